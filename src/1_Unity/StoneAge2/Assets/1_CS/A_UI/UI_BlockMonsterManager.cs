@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UI_BlockMonsterManager : MonoBehaviour
+{
+    public BaseDungeonStructure TargetStructure;
+}

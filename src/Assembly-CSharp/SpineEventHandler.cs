@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class SpineEventHandler
+{
+    public string EventName;
+    public UnityEngine.Events.UnityEvent OnHandleEvent;
+}

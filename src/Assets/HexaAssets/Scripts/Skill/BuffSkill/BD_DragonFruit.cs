@@ -1,0 +1,20 @@
+public class Buff_DragonFruit : HXBaseBuff
+{
+    public float atkIncreaseRate = 0.25f;
+
+    public override void Calculate(ref CharacterAbility ability)
+    {
+        UnityEngine.Debug.Log("용과 아이템 버프 데미지 증가량 = " + atkIncreaseRate);
+        ability.status.AddAttackPoint(ability.status.GetCalculatedAttackPoint() * atkIncreaseRate);
+        UnityEngine.Debug.Log("용과 아이템 버프 계산! = " + ability.status.GetCalculatedAttackPoint());
+        buffTarget.skillController.RemoveBuff(this);
+    }
+
+    public override void InitializeSkill()
+    {
+    }
+
+    public override void OnDebuff()
+    {
+    }
+}

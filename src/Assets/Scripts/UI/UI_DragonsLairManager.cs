@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class UI_DragonsLairManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EasySaveTest : MonoBehaviour
+{
+    public TestSaveData data;
+    public List<TestSaveData> dataList;
+    public string SaveKey = "testSave";
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TempEnemyWaveInfo : MonoBehaviour
+{
+    public WaveInfo[] waveInfo;
+}

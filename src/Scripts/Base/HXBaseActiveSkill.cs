@@ -1,0 +1,10 @@
+using UnityEngine;
+using DarkTonic.MasterAudio;
+
+public abstract class HXBaseActiveSkill : HXBasePassiveSkill
+{
+    public abstract void SkillActivate(System.Action OnEndcallback);
+
+
+
+}

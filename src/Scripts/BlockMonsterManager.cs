@@ -1,0 +1,10 @@
+using BackEnd.Tcp;
+using UnityEngine;
+
+public class BlockMonsterManager : MonoBehaviour
+{
+    public void Initialize()
+    {
+        
+    }
+}

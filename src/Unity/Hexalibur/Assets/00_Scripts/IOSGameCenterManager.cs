@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class IOSGameCenterManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
