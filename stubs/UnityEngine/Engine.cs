@@ -276,6 +276,33 @@ namespace UnityEngine
             if (f.DeclaringType.Assembly == typeof(Engine).Assembly) return true;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.Name.EndsWith(">k__BackingField") && f.IsDefined(typeof(SerializeField), true);
         }
+        /// <summary>Gives null serialized fields of game types the values Unity's serializer gives them: an empty
+        /// string, list or array, a new instance of a [Serializable] class.</summary>
+        internal static void InitSerialized(object target, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (var t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            {
+                if (t.Assembly == typeof(Engine).Assembly) continue;
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+                    var ft = f.FieldType;
+                    object v = null;
+                    if (ft == typeof(string)) v = "";
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && ft.IsDefined(typeof(SerializableAttribute), false) && !(ft.Namespace ?? "").StartsWith("System")
+                        && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    {
+                        v = Activator.CreateInstance(ft, true);
+                        InitSerialized(v, depth + 1);
+                    }
+                    if (v != null) f.SetValue(target, v);
+                }
+            }
+        }
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
         {
             for (var t = from.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)

@@ -76,6 +76,7 @@ namespace UnityEngine
                     if (rt != null && GetComponent(rt) == null) AddComponent(rt);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
+            Engine.InitSerialized(c);
             m_Components.Add(c);
             Engine.OnComponentAdded(c);
             return c;

@@ -60,6 +60,7 @@ namespace UnityEngine
             else
             {
                 asset = (Object)Activator.CreateInstance(type, true);
+                Engine.InitSerialized(asset);
                 if (asset is ScriptableObject && file.EndsWith(".json") && new FileInfo(file).Length > 0)
                     JsonFields.Populate(asset, File.ReadAllText(file));
             }
@@ -116,6 +117,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.InitSerialized(so);
             var m = Engine.FindMethod(type, "Awake", 0); if (m != null) Engine.Call(so, m);
             m = Engine.FindMethod(type, "OnEnable", 0); if (m != null) Engine.Call(so, m);
             return so;
