@@ -31,7 +31,13 @@ namespace UnityEngine.UI
         public int fillOrigin { get; set; }
         public bool fillClockwise { get; set; } = true;
         public bool preserveAspect { get; set; }
+        public float alphaHitTestMinimumThreshold { get; set; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+    }
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
     public class Text : MaskableGraphic
     {
