@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioSource: no sound is made; it holds its clip, volume and whether it plays, and a
-// clip that does not loop stops after its length in game time.
+// clip that does not loop stops after its length in game time. AudioListener: a plain component.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -26,6 +26,7 @@ namespace UnityEngine
         public void Pause() => m_Playing = false;
         public void UnPause() => m_Playing = true;
     }
+    public class AudioListener : Behaviour { }
 }
 
 namespace UnityEngine.Audio

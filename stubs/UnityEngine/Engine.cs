@@ -80,6 +80,8 @@ namespace UnityEngine
             if (name == "Start" && r is IEnumerator e && b is MonoBehaviour mb && mb.isActiveAndEnabled) mb.StartCoroutine(e);
         }
 
+        /// <summary>A component that is not a Behaviour but is told when its object becomes active or inactive.</summary>
+        internal interface IActivation { void ActiveChanged(bool active); }
         internal static void OnComponentAdded(Component c)
         {
             if (c is Behaviour b)
@@ -87,6 +89,7 @@ namespace UnityEngine
                 s_Behaviours.Add(b);
                 if (s_Deferred == 0 && c.gameObject.activeInHierarchy) Activate(b);
             }
+            else if (c is IActivation a && s_Deferred == 0 && c.gameObject.activeInHierarchy) a.ActiveChanged(true);
         }
         static void Activate(Behaviour b)
         {
@@ -113,6 +116,7 @@ namespace UnityEngine
             go.m_WasActive = active;
             foreach (var c in go.m_Components.ToArray())
                 if (c is Behaviour b && !b.m_Destroyed) { if (active) Activate(b); else Deactivate(b); }
+                else if (c is IActivation a && !c.m_Destroyed) a.ActiveChanged(active);
             foreach (var child in go.transform.m_Children.ToArray())
                 if (child.gameObject.m_ActiveSelf) UpdateActivation(child.gameObject);
         }

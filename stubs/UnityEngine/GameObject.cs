@@ -107,6 +107,10 @@ namespace UnityEngine
             }
         }
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessageUpwards(string methodName, SendMessageOptions options)
+        {
+            for (var t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, null, options);
+        }
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             SendMessage(methodName, parameter, options);
