@@ -26,7 +26,7 @@ namespace UnityEngine
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         void Begin()
         {
-            if (!gameObject.activeInHierarchy) return;
+            if (!gameObject.activeInHierarchy || isPlaying) return;
             m_Playing = true;
             m_StartedAt = Time.time;
         }
