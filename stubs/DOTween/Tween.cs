@@ -53,9 +53,9 @@ namespace DG.Tweening
         /// <summary>Moves the tween to a time (delay included), applying its value and firing the callbacks crossed.</summary>
         internal void Goto(float time)
         {
-            time = Mathf.Clamp(time, 0f, FullDuration);
+            time = time > FullDuration - 0.0001f ? FullDuration : Mathf.Max(time, 0f);
             m_Time = time;
-            if (!m_Started && time < m_Delay) return;
+            if (!m_Started && time < m_Delay - 0.0001f) return;
             if (!m_Started) { m_Started = true; Init(); m_OnStart?.Invoke(); }
             float t = Mathf.Max(0f, time - m_Delay), frac = 1f;
             int loop = Math.Max(m_Loops, 1) - 1, completed = Math.Max(m_Loops, 1);
@@ -201,20 +201,21 @@ namespace DG.Tweening
             DOTween.s_Tweens.Remove(t);
             t.m_InSequence = true;
             m_Items.Add((at, t));
+            m_LastAppend = at;
             m_Duration = Mathf.Max(m_Duration, at + t.FullDuration);
             return this;
         }
-        public Sequence Append(Tween t) { m_LastAppend = m_Duration; return Add(m_Duration, t); }
+        public Sequence Append(Tween t) => Add(m_Duration, t);
         public Sequence Join(Tween t) => Add(m_LastAppend, t);
         public Sequence Insert(float atPosition, Tween t) => Add(atPosition, t);
         public Sequence Prepend(Tween t)
         {
             float d = t.FullDuration;
             for (int i = 0; i < m_Items.Count; i++) m_Items[i] = (m_Items[i].at + d, m_Items[i].tween);
-            m_Duration += d; m_LastAppend = 0;
+            m_Duration += d;
             return Add(0, t);
         }
-        public Sequence AppendInterval(float interval) { m_Duration += interval; return this; }
+        public Sequence AppendInterval(float interval) { m_LastAppend = m_Duration; m_Duration += interval; return this; }
         public Sequence PrependInterval(float interval) { for (int i = 0; i < m_Items.Count; i++) m_Items[i] = (m_Items[i].at + interval, m_Items[i].tween); m_Duration += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) => InsertCallback(m_Duration, callback);
         public Sequence InsertCallback(float atPosition, TweenCallback callback) => Add(atPosition, new CallbackTween { m_OnComplete = callback });
