@@ -216,7 +216,6 @@ namespace DG.Tweening
             return Add(0, t);
         }
         public Sequence AppendInterval(float interval) { m_LastAppend = m_Duration; m_Duration += interval; return this; }
-        public Sequence PrependInterval(float interval) { for (int i = 0; i < m_Items.Count; i++) m_Items[i] = (m_Items[i].at + interval, m_Items[i].tween); m_Duration += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) => InsertCallback(m_Duration, callback);
         public Sequence InsertCallback(float atPosition, TweenCallback callback) => Add(atPosition, new CallbackTween { m_OnComplete = callback });
 
