@@ -108,6 +108,8 @@ namespace UnityEngine.EventSystems
             if (target == null || !target.activeInHierarchy) return;
             var data = NewData(target);
             s_Pressed = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d));
+            // A world object with a collider gets the mouse messages, as Unity sends them.
+            if (target.GetComponent<Collider2D>() != null) target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         }
         internal static void OnRelease(GameObject target)
         {
@@ -117,6 +119,11 @@ namespace UnityEngine.EventSystems
             ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(s_Pressed ?? target, data, (h, d) => h.OnPointerUp((PointerEventData)d));
             if (target.activeInHierarchy)
                 ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick((PointerEventData)d));
+            if (target.activeInHierarchy && target.GetComponent<Collider2D>() != null)
+            {
+                target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+            }
             s_Pressed = null;
         }
         internal static void EndFrame(bool released) { if (released) s_Target = null; }

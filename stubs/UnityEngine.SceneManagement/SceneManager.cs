@@ -28,6 +28,7 @@ namespace UnityEngine.SceneManagement
         static readonly List<(string name, AsyncOperation op)> s_Async = new List<(string, AsyncOperation)>();
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
         public static int sceneCount => 1;
         public static int sceneCountInBuildSettings => s_Order.Count;
 
@@ -78,6 +79,7 @@ namespace UnityEngine.SceneManagement
             s_ActiveName = name;
             Time.LevelLoaded();
             Engine.BuildDeferred(s_Builders[name]);
+            activeSceneChanged?.Invoke(old, GetActiveScene());
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
     }

@@ -1,5 +1,5 @@
-// Stand-in for DOTween's SetEase(AnimationCurve) (DG.Tweening): the curve gives the eased progress. Left out of the
-// build until UnityEngine.AnimationCurve exists in the stubs.
+// Stand-in for DOTween's SetEase(AnimationCurve) (DG.Tweening): the curve gives
+// the eased progress.
 using UnityEngine;
 
 namespace DG.Tweening
