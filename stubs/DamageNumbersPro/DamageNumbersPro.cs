@@ -1,0 +1,2 @@
+// Stand-in for Damage Numbers Pro: the files only name its namespace.
+namespace DamageNumbersPro { }
