@@ -1,2 +1,5 @@
-// Stand-in for Damage Numbers Pro: the files only name its namespace.
-namespace DamageNumbersPro { }
+// Stand-in for Damage Numbers Pro: the files only name its namespace, which needs a type to exist.
+namespace DamageNumbersPro
+{
+    internal static class Placeholder { }
+}

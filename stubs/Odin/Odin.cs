@@ -1,5 +1,5 @@
 // Stand-in for Odin Inspector (Sirenix.OdinInspector, Sirenix.Utilities, Sirenix.Serialization): the inspector
-// attributes that the files use, which only mark; the other namespaces give nothing that the files call.
+// attributes that the files use, which only mark; the other two are only named (a placeholder type makes each exist).
 using System;
 
 namespace Sirenix.OdinInspector
@@ -8,5 +8,12 @@ namespace Sirenix.OdinInspector
     public sealed class EnumToggleButtonsAttribute : Attribute { }
 }
 
-namespace Sirenix.Utilities { }
-namespace Sirenix.Serialization { }
+namespace Sirenix.Utilities
+{
+    internal static class Placeholder { }
+}
+
+namespace Sirenix.Serialization
+{
+    internal static class Placeholder { }
+}
