@@ -14,9 +14,9 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         /// <summary>Runs step(0..1) over the duration by game time, then done.</summary>
         protected static IEnumerator Timed(float duration, Action<float> step, Action done)
         {
-            for (float t = 0; t < duration; t += Time.deltaTime)
+            for (float start = Time.time; Time.time - start < duration - 0.0001f; )
             {
-                step?.Invoke(t / duration);
+                step?.Invoke((Time.time - start) / duration);
                 yield return null;
             }
             step?.Invoke(1f);
@@ -165,11 +165,11 @@ namespace Com.LuisPedroFonseca.ProCamera2D
                 var from = transform.position;
                 var to = target.TargetTransform != null ? target.TargetTransform.position : from;
                 to.z = from.z;
-                yield return Timed(target.EaseInDuration, p => transform.position = Vector3.Lerp(from, to, p), null);
-                yield return Timed(target.HoldDuration, null, null);
+                for (var e = Timed(target.EaseInDuration, p => transform.position = Vector3.Lerp(from, to, p), null); e.MoveNext(); ) yield return null;
+                for (var e = Timed(target.HoldDuration, null, null); e.MoveNext(); ) yield return null;
             }
             var end = transform.position;
-            yield return Timed(EndDuration, p => transform.position = Vector3.Lerp(end, start, p), null);
+            for (var e = Timed(EndDuration, p => transform.position = Vector3.Lerp(end, start, p), null); e.MoveNext(); ) yield return null;
             Finish();
         }
         public void Stop()
@@ -215,8 +215,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         IEnumerator Run(float delay, float duration, float from, float to, Func<Action> ended)
         {
             Step = from;
-            yield return Timed(delay, null, null);
-            yield return Timed(duration, p => Step = Mathf.Lerp(from, to, p), null);
+            for (var e = Timed(delay, null, null); e.MoveNext(); ) yield return null;
+            for (var e = Timed(duration, p => Step = Mathf.Lerp(from, to, p), null); e.MoveNext(); ) yield return null;
             m_Transition = null;
             ended()?.Invoke();
             OnTransitionEnded?.Invoke();
