@@ -35,14 +35,9 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
     public class ProCamera2D : BasePC2D
     {
-        static ProCamera2D s_Instance;
-        public static ProCamera2D Instance => s_Instance ? s_Instance : (s_Instance = FindObjectOfType<ProCamera2D>());
         public List<CameraTarget> CameraTargets = new List<CameraTarget>();
-        public bool FollowHorizontal = true, FollowVertical = true;
         public Action<float> OnUpdateScreenSizeFinished;
         public Camera GameCamera => GetComponent<Camera>();
-
-        void Awake() => s_Instance = this;
 
         public CameraTarget AddCameraTarget(Transform targetTransform, float targetInfluenceH = 1f, float targetInfluenceV = 1f, float duration = 0f, Vector2 targetOffset = default)
         {
@@ -59,11 +54,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         {
             foreach (var t in targetsTransforms) AddCameraTarget(t, targetsInfluenceH, targetsInfluenceV, duration, targetOffset);
         }
-        public void RemoveCameraTarget(Transform targetTransform, float duration = 0f) => CameraTargets.RemoveAll(t => t.TargetTransform == targetTransform);
         public void RemoveAllCameraTargets(float duration = 0f) => CameraTargets.Clear();
-        public void CenterOnTargets() => LateUpdate();
-        public void MoveCameraInstantlyToPosition(Vector2 cameraPos) => transform.position = new Vector3(cameraPos.x, cameraPos.y, transform.position.z);
-        public void Reset(bool centerOnTargets = true, bool resetSize = true, bool resetExtensions = true) { if (centerOnTargets) CenterOnTargets(); }
 
         /// <summary>Changes the camera's orthographic size to newSize over duration, then calls OnUpdateScreenSizeFinished.</summary>
         public void UpdateScreenSize(float newSize, float duration = 0f)
@@ -87,8 +78,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
                 sy += (p.y + t.TargetOffset.y) * t.TargetInfluenceV; wy += t.TargetInfluenceV;
             }
             var pos = transform.position;
-            if (FollowHorizontal && wx > 0) pos.x = sx / wx;
-            if (FollowVertical && wy > 0) pos.y = sy / wy;
+            if (wx > 0) pos.x = sx / wx;
+            if (wy > 0) pos.y = sy / wy;
             transform.position = pos;
         }
     }
@@ -106,7 +97,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         static ProCamera2DShake s_Instance;
         public static ProCamera2DShake Instance => s_Instance ? s_Instance : (s_Instance = FindObjectOfType<ProCamera2DShake>());
         public List<ShakePreset> ShakePresets = new List<ShakePreset>();
-        public Action OnShakeCompleted;
         public bool IsShaking { get; private set; }
         Coroutine m_Shake;
 
@@ -123,13 +113,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             if (!isActiveAndEnabled) return;
             if (m_Shake != null) StopCoroutine(m_Shake);
             IsShaking = true;
-            m_Shake = StartCoroutine(Timed(duration, null, () => { IsShaking = false; m_Shake = null; OnShakeCompleted?.Invoke(); }));
-        }
-        public void StopShaking()
-        {
-            if (m_Shake != null) StopCoroutine(m_Shake);
-            m_Shake = null;
-            IsShaking = false;
+            m_Shake = StartCoroutine(Timed(duration, null, () => { IsShaking = false; m_Shake = null; }));
         }
     }
 
@@ -148,14 +132,13 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         public UnityEvent OnCinematicStarted = new UnityEvent();
         public UnityEvent OnCinematicFinished = new UnityEvent();
         public bool IsPlaying { get; private set; }
-        Coroutine m_Play;
 
         public void Play()
         {
             if (IsPlaying || !isActiveAndEnabled) return;
             IsPlaying = true;
             OnCinematicStarted.Invoke();
-            m_Play = StartCoroutine(Run());
+            StartCoroutine(Run());
         }
         IEnumerator Run()
         {
@@ -170,17 +153,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             }
             var end = transform.position;
             for (var e = Timed(EndDuration, p => transform.position = Vector3.Lerp(end, start, p), null); e.MoveNext(); ) yield return null;
-            Finish();
-        }
-        public void Stop()
-        {
-            if (!IsPlaying) return;
-            if (m_Play != null) StopCoroutine(m_Play);
-            Finish();
-        }
-        void Finish()
-        {
-            m_Play = null;
             IsPlaying = false;
             OnCinematicFinished.Invoke();
         }
@@ -194,13 +166,11 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         public TransitionsFXShaders TransitionShaderEnter = TransitionsFXShaders.Fade, TransitionShaderExit = TransitionsFXShaders.Fade;
         public float DurationEnter = 0.5f, DelayEnter, DurationExit = 0.5f, DelayExit;
         public Color BackgroundColorEnter = Color.black, BackgroundColorExit = Color.black;
-        public bool StartSceneOnEnterState = true;
-        public Action OnTransitionStarted, OnTransitionEnded, OnTransitionEnterStarted, OnTransitionEnterEnded, OnTransitionExitStarted, OnTransitionExitEnded;
+        public Action OnTransitionEnterStarted, OnTransitionEnterEnded, OnTransitionExitStarted, OnTransitionExitEnded;
         /// <summary>How much of the screen the transition covers (0 clear, 1 covered).</summary>
         public float Step { get; private set; }
         Coroutine m_Transition;
 
-        void Awake() { if (StartSceneOnEnterState) Step = 1f; }
         public void UpdateTransitionsColor() { }
         public void UpdateTransitionsShaders() { }
         public void TransitionEnter() => Transition(DelayEnter, DurationEnter, 1f, 0f, OnTransitionEnterStarted, () => OnTransitionEnterEnded);
@@ -208,7 +178,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         void Transition(float delay, float duration, float from, float to, Action started, Func<Action> ended)
         {
             if (m_Transition != null) StopCoroutine(m_Transition);
-            OnTransitionStarted?.Invoke();
             started?.Invoke();
             m_Transition = StartCoroutine(Run(delay, duration, from, to, ended));
         }
@@ -219,21 +188,13 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             for (var e = Timed(duration, p => Step = Mathf.Lerp(from, to, p), null); e.MoveNext(); ) yield return null;
             m_Transition = null;
             ended()?.Invoke();
-            OnTransitionEnded?.Invoke();
         }
     }
 
     public class ProCamera2DPixelPerfect : BasePC2D
     {
-        public float PixelsPerUnit = 32f;
         public float Zoom { get; set; } = 1f;
     }
-    public class ProCamera2DTriggerZoom : BasePC2D
-    {
-        public float TargetZoom = 1.5f, ZoomSmoothness = 1f;
-    }
-    public class ProCamera2DPanAndZoom : BasePC2D
-    {
-        public bool AllowPan = true, AllowZoom = true;
-    }
+    public class ProCamera2DTriggerZoom : BasePC2D { }
+    public class ProCamera2DPanAndZoom : BasePC2D { }
 }

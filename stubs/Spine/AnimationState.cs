@@ -37,12 +37,6 @@ namespace Spine
         public Animation(string name, float duration) { Name = name; Duration = duration; }
         public override string ToString() => Name;
     }
-    public class Skin
-    {
-        public string Name { get; }
-        public Skin(string name) { Name = name; }
-        public override string ToString() => Name;
-    }
 
     public class SkeletonData
     {
@@ -50,9 +44,7 @@ namespace Spine
         readonly Dictionary<string, Animation> m_Unlisted = new Dictionary<string, Animation>();
         public string Name { get; set; }
         public ExposedList<Animation> Animations { get; } = new ExposedList<Animation>();
-        public List<Skin> Skins { get; } = new List<Skin>();
         public List<EventData> Events { get; } = new List<EventData>();
-        public Skin DefaultSkin { get; set; } = new Skin("default");
         /// <summary>The listed animation of that name, else one of the fixed length (the stand-in has no other data).</summary>
         public Animation FindAnimation(string name)
         {
@@ -62,33 +54,15 @@ namespace Spine
             if (!m_Unlisted.TryGetValue(name, out a)) m_Unlisted[name] = a = new Animation(name, DefaultDuration);
             return a;
         }
-        public Skin FindSkin(string name) => name == "default" ? DefaultSkin : Skins.Find(x => x.Name == name) ?? new Skin(name);
         public EventData FindEvent(string name) => Events.Find(x => x.Name == name);
     }
 
     public class Skeleton
     {
         public SkeletonData Data { get; }
-        public Skin Skin { get; set; }
         public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
-        public bool FlipX { get => ScaleX < 0; set => ScaleX = Math.Abs(ScaleX) * (value ? -1 : 1); }
-        public bool FlipY { get => ScaleY < 0; set => ScaleY = Math.Abs(ScaleY) * (value ? -1 : 1); }
-        public float R { get; set; } = 1f;
-        public float G { get; set; } = 1f;
-        public float B { get; set; } = 1f;
         public float A { get; set; } = 1f;
-        public float X { get; set; }
-        public float Y { get; set; }
-        public Skeleton(SkeletonData data) { Data = data; Skin = data.DefaultSkin; }
-        public void SetSkin(string skinName) => Skin = Data.FindSkin(skinName);
-        public void SetSkin(Skin skin) => Skin = skin;
-        public void SetSlotsToSetupPose() { }
-        public void SetBonesToSetupPose() { }
-        public void SetToSetupPose() { }
-        public void UpdateWorldTransform() { }
-        public void SetColor(UnityEngine.Color c) { R = c.r; G = c.g; B = c.b; A = c.a; }
-        public UnityEngine.Color GetColor() => new UnityEngine.Color(R, G, B, A);
+        public Skeleton(SkeletonData data) { Data = data; }
     }
 
     public class TrackEntry
@@ -99,14 +73,8 @@ namespace Spine
         public float Delay { get; set; }
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
-        public float MixDuration { get; set; }
-        public float Alpha { get; set; } = 1f;
-        public float AnimationStart { get; set; }
         public float AnimationEnd { get; set; }
-        public float AnimationTime => AnimationEnd <= 0 ? 0 : Loop ? TrackTime % AnimationEnd : Math.Min(TrackTime, AnimationEnd);
-        public bool IsComplete => TrackTime >= AnimationEnd;
         public TrackEntry Next { get; internal set; }
-        public TrackEntry Previous { get; internal set; }
         internal int m_Completed;
         internal float m_Last = -1f;
         public event AnimationState.TrackEntryDelegate Start, End, Complete;
@@ -124,11 +92,11 @@ namespace Spine
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
         const float Epsilon = 0.0001f;
         readonly ExposedList<TrackEntry> m_Tracks = new ExposedList<TrackEntry>();
-        public SkeletonData Data { get; }
+        readonly SkeletonData m_Data;
         public float TimeScale { get; set; } = 1f;
         public event TrackEntryDelegate Start, End, Complete;
         public event TrackEntryEventDelegate Event;
-        public AnimationState(SkeletonData data) { Data = data; }
+        public AnimationState(SkeletonData data) { m_Data = data; }
         public ExposedList<TrackEntry> Tracks => m_Tracks;
 
         public TrackEntry GetCurrent(int trackIndex) => trackIndex < m_Tracks.Count ? m_Tracks[trackIndex] : null;
@@ -156,11 +124,9 @@ namespace Spine
             }
             while (last.Next != null) last = last.Next;
             last.Next = entry;
-            entry.Previous = last;
             entry.Delay = delay > 0 ? delay : Math.Max(0f, last.AnimationEnd + delay);
             return entry;
         }
-        public TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration) { ClearTrack(trackIndex); return null; }
         public void ClearTrack(int trackIndex)
         {
             var old = GetCurrent(trackIndex);
@@ -168,10 +134,6 @@ namespace Spine
             m_Tracks[trackIndex] = null;
             old.Next = null;
             FireEnd(old);
-        }
-        public void ClearTracks()
-        {
-            for (int i = 0; i < m_Tracks.Count; i++) ClearTrack(i);
         }
 
         /// <summary>Advances every track by delta seconds of game time (the skeleton component's Update calls it).</summary>
@@ -191,17 +153,15 @@ namespace Spine
                 {
                     next.TrackTime = (e.TrackTime - next.Delay) * next.TimeScale;
                     e.Next = null;
-                    next.Previous = null;
                     SetCurrent(i, next);
                     Fire(next);
                 }
             }
         }
-        public bool Apply(Skeleton skeleton) => true;
 
         Animation Find(string name)
         {
-            var a = Data.FindAnimation(name);
+            var a = m_Data.FindAnimation(name);
             if (a == null) throw new ArgumentException("Animation not found: " + name, nameof(name));
             return a;
         }

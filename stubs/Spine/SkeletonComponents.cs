@@ -28,17 +28,13 @@ namespace Spine.Unity
             public string name; public float duration = SkeletonData.DefaultDuration; public EventInfo[] events;
         }
         public AtlasAssetBase[] atlasAssets = { new SpineAtlasAsset() };
-        public TextAsset skeletonJSON;
-        public float scale = 0.01f;
         public AnimationInfo[] animations;
-        public string[] skins;
         [NonSerialized] SkeletonData m_Data;
 
         public SkeletonData GetSkeletonData(bool quiet)
         {
             if (m_Data != null) return m_Data;
             m_Data = new SkeletonData { Name = name };
-            foreach (var s in skins ?? new string[0]) m_Data.Skins.Add(new Skin(s));
             foreach (var info in animations ?? new AnimationInfo[0])
             {
                 var a = new Animation(info.name, info.duration);
@@ -54,23 +50,12 @@ namespace Spine.Unity
             return m_Data;
         }
         public void Clear() => m_Data = null;
-        public bool IsLoaded => m_Data != null;
     }
 
-    internal static class SkeletonBuilder
-    {
-        internal static Skeleton Build(SkeletonDataAsset asset, string skin)
-        {
-            var skeleton = new Skeleton(asset != null ? asset.GetSkeletonData(false) : new SkeletonData());
-            if (!string.IsNullOrEmpty(skin)) skeleton.SetSkin(skin);
-            return skeleton;
-        }
-    }
 
     public class SkeletonRenderer : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;
-        public string initialSkinName;
         [NonSerialized] public Skeleton skeleton;
         [NonSerialized] public bool valid;
         public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
@@ -79,7 +64,7 @@ namespace Spine.Unity
         public virtual void Initialize(bool overwrite)
         {
             if (valid && !overwrite) return;
-            skeleton = SkeletonBuilder.Build(skeletonDataAsset, initialSkinName);
+            skeleton = new Skeleton(skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData());
             valid = true;
         }
         protected virtual void Awake() => Initialize(false);
@@ -120,15 +105,12 @@ namespace Spine.Unity
     public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
     {
         public SkeletonDataAsset skeletonDataAsset;
-        public string initialSkinName;
         public string startingAnimation;
         public bool startingLoop;
         public float timeScale = 1f;
-        public bool freeze;
         [NonSerialized] Skeleton skeleton;
         [NonSerialized] AnimationState state;
         public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
-        public bool IsValid => skeleton != null;
         public Skeleton Skeleton { get { Initialize(false); return skeleton; } }
         public AnimationState AnimationState { get { Initialize(false); return state; } }
         /// <summary>The animation playing on track 0.</summary>
@@ -137,14 +119,14 @@ namespace Spine.Unity
         public void Initialize(bool overwrite)
         {
             if (skeleton != null && !overwrite) return;
-            skeleton = SkeletonBuilder.Build(skeletonDataAsset, initialSkinName);
+            skeleton = new Skeleton(skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData());
             state = new AnimationState(skeleton.Data);
             if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);
         }
         protected override void Awake() => Initialize(false);
         protected virtual void Update()
         {
-            if (state != null && !freeze) state.Update(Time.deltaTime * timeScale);
+            if (state != null) state.Update(Time.deltaTime * timeScale);
         }
     }
 
@@ -181,9 +163,5 @@ namespace Spine.Unity.Modules
     public class SkeletonGhost : MonoBehaviour
     {
         public bool ghostingEnabled = true;
-        public float spawnInterval = 1f / 30f;
-        public Color32 color = new Color32(0xFF, 0xFF, 0xFF, 0x00);
-        public int maximumGhosts = 10;
-        public float fadeSpeed = 10f;
     }
 }
