@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public struct DungeonStructureStateData
+{
+    public StructureState currentState;
+    public int Level;
+    public bool ArtifactActivated;
+}

@@ -1,0 +1,9 @@
+public enum StructureState
+{
+    SEALED,
+    UNSEALABLE,
+    BUILDABLE,
+    APEAR,
+    UPGRADABLE,
+    UPGRADE_MAX
+}

@@ -1,0 +1,5 @@
+public enum StructureType
+{
+    STRUCTURE,
+    ARTIFACT
+}

@@ -1,0 +1,5 @@
+public interface IMiniPopupVisibleItem
+{
+    string GetTitleText();
+    string GetDescriptionText();
+}

@@ -1,0 +1,15 @@
+public enum AnimationStates
+{
+    Idle,
+    Walk,
+    Attack,
+    Damage,
+    Death,
+    Victory,
+    Magic,
+    Skill,
+    Run,
+    Jump,
+    IdleBattle,
+    IdleWait
+}

@@ -1,0 +1,14 @@
+public enum CharacterState
+{
+    IDLE,
+    RUN,
+    ATTACK,
+    DAMAGE,
+    DEAD,
+    VICTORY,
+    CASTING,
+    SKILL,
+    SUMMONING,
+    RETURNING,
+    NONE
+}

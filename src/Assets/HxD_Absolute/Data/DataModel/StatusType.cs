@@ -1,0 +1,9 @@
+public enum StatusType
+{
+    ATK,
+    HP,
+    DEF,
+    CRI,
+    EVA,
+    SPD
+}

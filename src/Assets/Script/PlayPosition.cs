@@ -1,0 +1,4 @@
+public enum PlayPosition
+{
+    PLAY_LEFT
+}

@@ -1,0 +1,8 @@
+public enum WorkSlotState
+{
+    LOCKED,
+    SLOT_PURCHASABLE,
+    EMPTY,
+    BOX_INSERTED,
+    FINISHED
+}

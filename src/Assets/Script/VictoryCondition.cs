@@ -1,0 +1,6 @@
+public enum VictoryCondition
+{
+    WAVE_CLEAR,
+    ORB_CHARGE,
+    BOSS_KILL
+}

@@ -1,0 +1,6 @@
+public enum CharacterEffects
+{
+    NONE,
+    GHOST,
+    AFTER_IMAGE
+}

@@ -1,0 +1,8 @@
+public enum PuzzleState
+{
+    WAITING,
+    MERGING,
+    MERGE_FINISHED,
+    END,
+    GAME_OVER
+}

@@ -1,0 +1,10 @@
+public enum CostType
+{
+    GOLD,
+    GEM,
+    SOUL_CRYSTAL,
+    AP,
+    HP,
+    SP,
+    MANA
+}

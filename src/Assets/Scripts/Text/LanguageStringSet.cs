@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct LanguageStringSet
+{
+    public string Content;
+    public SystemLanguage language;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct AttendanceCheckData
+{
+    public long bLastcheck;
+    public int AttendanceProccessDay;
+}

@@ -1,0 +1,7 @@
+public enum BuffType
+{
+    BUFF,
+    DEBUFF,
+    PASSIVE,
+    CHARACTER_SKILL
+}

@@ -1,0 +1,10 @@
+public enum CameraControlMode
+{
+    MODE_MOVE,
+    MODE_BATTLE_WAIT,
+    MODE_LOOK_PLAYER,
+    MODE_LOOK_ENEMY,
+    MODE_PLAYER_READY,
+    MODE_ENEMY_READY,
+    NONE
+}

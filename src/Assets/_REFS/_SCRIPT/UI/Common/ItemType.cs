@@ -1,0 +1,10 @@
+public enum ItemType
+{
+    FOODS,
+    MISC,
+    SCROLLS,
+    TREASURE_BOX,
+    ASSETS,
+    WEAPON,
+    BLOCK
+}

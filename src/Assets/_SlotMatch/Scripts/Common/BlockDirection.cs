@@ -1,0 +1,10 @@
+public enum BlockDirection
+{
+    UpRight,
+    Right,
+    DownRight,
+    DownLeft,
+    Left,
+    UpLeft,
+    None
+}

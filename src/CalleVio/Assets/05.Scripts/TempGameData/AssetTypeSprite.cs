@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AssetTypeSprite
+{
+    public AssetType type;
+    public Sprite sprite;
+}

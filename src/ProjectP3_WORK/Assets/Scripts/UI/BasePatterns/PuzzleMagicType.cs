@@ -1,0 +1,6 @@
+public enum PuzzleMagicType
+{
+    DESTROY,
+    DESTINY,
+    ALTERATION
+}

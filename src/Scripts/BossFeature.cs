@@ -1,0 +1,8 @@
+public enum BossFeature
+{
+    NONE,
+    STRONG,
+    POWERFULL,
+    NIMBLE,
+    RANDOM
+}

@@ -1,0 +1,15 @@
+public enum BGM
+{
+    NONE,
+    TITLE,
+    WORLD_THEME,
+    DUNGEON_VILLAGE,
+    DUNGEON_UNDERGROUND,
+    BOSS_BATTLE_SIGNAL,
+    BOSS_BATTLE,
+    EPIC_BOSS_SIGNAL,
+    EPIC_BOSS_BATTLE,
+    WIN,
+    LOSE,
+    MAX
+}

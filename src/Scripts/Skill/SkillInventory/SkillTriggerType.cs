@@ -1,0 +1,7 @@
+public enum SkillTriggerType
+{
+    NONE,
+    IMMEDIATLY,
+    ONTURNEND,
+    ONATTACK
+}

@@ -1,0 +1,5 @@
+public enum UIWIndowTweenType
+{
+    MOVE_FROM,
+    SCALE_FROM
+}

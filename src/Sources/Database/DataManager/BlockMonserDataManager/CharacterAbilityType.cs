@@ -1,0 +1,6 @@
+public enum CharacterAbilityType
+{
+    INVALID,
+    NONE,
+    MAX
+}

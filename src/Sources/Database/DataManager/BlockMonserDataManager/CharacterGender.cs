@@ -1,0 +1,6 @@
+public enum CharacterGender
+{
+    INVALID,
+    NONE,
+    MAX
+}

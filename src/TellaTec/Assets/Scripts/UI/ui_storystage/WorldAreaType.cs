@@ -1,0 +1,6 @@
+public enum WorldAreaType
+{
+    STARTING_POINT,
+    STAGE,
+    END_POINT
+}

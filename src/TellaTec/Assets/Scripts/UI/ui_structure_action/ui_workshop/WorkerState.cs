@@ -1,0 +1,7 @@
+public enum WorkerState
+{
+    NONE,
+    WORKING,
+    FINISHED,
+    WAIT_FOR_OTHER
+}

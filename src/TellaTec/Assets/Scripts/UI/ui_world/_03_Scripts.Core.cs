@@ -1,0 +1,3 @@
+namespace _03_Scripts.Core
+{
+}

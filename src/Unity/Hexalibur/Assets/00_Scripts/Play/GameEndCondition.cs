@@ -1,0 +1,9 @@
+namespace HEXA
+{
+    public enum GameEndCondition
+    {
+        NONE,
+        FAIL,
+        WIN
+    }
+}
