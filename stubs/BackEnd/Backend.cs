@@ -1,4 +1,4 @@
-// Stand-in for the game's server SDK (namespace BackEnd): in-process; Initialize answers success on the next frame,
+// Stand-in for the game's server SDK (namespace BackEnd): in-process; Initialize answers success in the next frame,
 // the server time is this machine's UTC clock.
 using System;
 using LitJson;
@@ -28,9 +28,11 @@ namespace BackEnd
 
         public static void Initialize(Action<BackendReturnObject> callback)
         {
+            int asked = Time.frameCount;
             Action answer = null;
             answer = () =>
             {
+                if (Time.frameCount <= asked) return;
                 Engine.OnFrame -= answer;
                 callback(new BackendReturnObject("200", "", "Success", "{}"));
             };

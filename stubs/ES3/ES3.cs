@@ -24,7 +24,7 @@ public static class ES3
     static void SkipNonSerialized(JsonTypeInfo info)
     {
         for (int i = info.Properties.Count - 1; i >= 0; i--)
-            if (info.Properties[i].AttributeProvider is FieldInfo f && f.IsNotSerialized) info.Properties.RemoveAt(i);
+            if (info.Properties[i].AttributeProvider is FieldInfo f && f.IsDefined(typeof(NonSerializedAttribute))) info.Properties.RemoveAt(i);
     }
 
     static string FilePath => Path.Combine(Application.persistentDataPath, "SaveFile.es3");

@@ -1,10 +1,9 @@
-// Stand-in for DarkTonic.MasterAudio: the game's files name the namespace only; a sound asked for is logged.
+// Stand-in for DarkTonic.MasterAudio: the game's files import the namespace and call nothing in it.
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
 {
     public class MasterAudio : MonoBehaviour
     {
-        public static void PlaySound(string soundGroupName) => Debug.Log("MasterAudio would play " + soundGroupName);
     }
 }
