@@ -1,10 +1,7 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): the result that an ad shown reports.
-namespace UnityEngine.Advertisements
+// Stand-in for Unity Ads: the result that an ad shown reports, named as the game's files name it (no namespace).
+public enum ShowResult
 {
-    public enum ShowResult
-    {
-        Failed,
-        Skipped,
-        Finished
-    }
+    Failed,
+    Skipped,
+    Finished
 }
