@@ -36,7 +36,7 @@ public class LoadingSceneManager : MonoBehaviour
         if(GameDatabase<BlockMonsterData, BlockMonsterDataManager>.Instance != null)
         {
             uiSpine.gameObject.SetActive(true);
-            var unlockedMonsters = GameDatabase<BlockMonsterData, BlockMonsterDataManager>.Instance.GetAllMonsterIDList(mustUnlocked: true);
+            var unlockedMonsters = GameDatabase<BlockMonsterData, BlockMonsterDataManager>.Instance.GetAllMonsterIDList(UsableFilter: true);
 
             string spineId = unlockedMonsters[Random.Range(0, unlockedMonsters.Count)];
             
