@@ -82,6 +82,8 @@ public class UIController : Singleton<UIController>
 
     public void ChangeUI(string pairKey)
     {
+        CloseUI();
+        AddUI(pairKey);
     }
 
     public void ChangeUI(UI_CanvasCameraPair pair)
