@@ -247,7 +247,7 @@ public class CharacterAbility : MonoBehaviour
     {
     }
 
-    public void AbsoluteDamage(float _damage, HXCharacterController attacker)
+    public void AbsoluteDamage(float _damage, HXCharacterController attacker = null)
     {
         if (status.GetCurrentStatus().HP > 0)
         {

@@ -144,7 +144,7 @@ public class NextBlockManager : Singleton<NextBlockManager>
     }
   }
 
-  public void CurrentBlocksClearAnimation(System.Action OnComplete)
+  public void CurrentBlocksClearAnimation(System.Action OnComplete = null)
   {
     StartCoroutine(ieCurrentBlocksClearAnimation(OnComplete));
   }

@@ -75,7 +75,7 @@ public class UI_AttackBlock : MonoBehaviour
         });
     }
 
-    public void ShowNextNumberAnimation(int level, System.Action OnComplete)
+    public void ShowNextNumberAnimation(int level, System.Action OnComplete = null)
     {
         SetLevel(level); 
 

@@ -343,7 +343,7 @@ public class HexagonBlock : HXCommandActor
         }
     }
 
-    public void ClearBlock(int _blockLevel, Action ClearEndCallback)
+    public void ClearBlock(int _blockLevel, Action ClearEndCallback = null)
     {
         if (tempBuffer != null && tempBuffer.gameObject.activeSelf == true)
         {

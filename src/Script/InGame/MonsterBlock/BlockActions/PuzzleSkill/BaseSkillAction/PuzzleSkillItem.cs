@@ -119,4 +119,5 @@ public class PuzzleSkillItem : ISlotItem
         consumptionAmountText.text = puzzleSkill.GetConsumptionAmount().ToString();
     }
 
+    public override void UpdateUI() { }
 }
