@@ -233,7 +233,7 @@ public class BattleManager : Singleton<BattleManager>
 
     public void NextWave(System.Action waveEndCallback)
     {
-        if((Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.DIE_ALL || Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.BOSS_KILL) && waveIndex >= enemyManager.TotalWaveCount)
+        if((Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.WAVE_CLEAR || Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.BOSS_KILL) && waveIndex >= enemyManager.TotalWaveCount)
         {
             OnClearAllWaves?.Invoke();
             waveEndCallback();
@@ -244,7 +244,7 @@ public class BattleManager : Singleton<BattleManager>
 
     public bool IsClearAllWaves()
     {
-        if(Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.DIE_ALL || Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.BOSS_KILL)
+        if(Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.WAVE_CLEAR || Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.BOSS_KILL)
             return waveIndex >= enemyManager.TotalWaveCount && CheckAllEnemyDied();
         else if (Singleton<GameParameter>.Instance.stageItemData.victoryCondition == VictoryCondition.ORB_CHARGE)
             return waveIndex >= 15 && CheckAllEnemyDied();
@@ -302,7 +302,7 @@ public class BattleManager : Singleton<BattleManager>
 
         }
 
-        if (currentVictoryCondition == VictoryCondition.DIE_ALL || currentVictoryCondition == VictoryCondition.BOSS_KILL)
+        if (currentVictoryCondition == VictoryCondition.WAVE_CLEAR || currentVictoryCondition == VictoryCondition.BOSS_KILL)
         {
             Singleton<GameUIManager>.Instance.WaveCountText.text = (waveIndex + 1)+"/"+enemyManager.TotalWaveCount;
         }
@@ -502,7 +502,7 @@ public class BattleManager : Singleton<BattleManager>
     public void UsePlayerActiveSkill()
     {
         if(!battleProgressing && Singleton<PlayManager>.Instance.currentState == GameState.PUZZLE && 
-            Singleton<PuzzleProcessManager>.Instance.State == PuzzleProcessManager.EPuzzleState.READY && player.ability.currentSP >= player.ability.maxSP)
+            Singleton<PuzzleProcessManager>.Instance.State == PuzzleState.WAITING && player.ability.currentSP >= player.ability.maxSP)
         {
             Singleton<GameUIManager>.Instance.SpecialMoveButton.gameObject.SetActive(false);
             player.skillController.ActiveSkill.SkillActivate(() =>

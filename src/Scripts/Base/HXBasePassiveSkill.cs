@@ -14,7 +14,7 @@ public abstract class HXBasePassiveSkill : HXBaseBuff
     protected virtual void Start() {
     }
 
-    public virtual void SetupData(int _skillLevel, bool AddBuffList)
+    public virtual void SetupData(int _skillLevel, bool AddBuffList = false)
     {
         skillLevel = _skillLevel;
         IsActive = skillLevel > 0;

@@ -15,7 +15,7 @@ public class HXPlayerCharacterAI : HXCharacterAI
 
     public void OnEnemySelected(HXCharacterBehaviour enemy)
     {
-        if(Singleton<PlayManager>.Instance.currentState == GameState.PUZZLE && Singleton<PuzzleProcessManager>.Instance.State == PuzzleProcessStep.SPELL_PRIORITY)
+        if(Singleton<PlayManager>.Instance.currentState == GameState.PUZZLE && Singleton<PuzzleProcessManager>.Instance.State == PuzzleState.WAITING)
         {
             if (CheckSelectableEnemy(enemy))
                 SelectEnemy(enemy.controller, true);

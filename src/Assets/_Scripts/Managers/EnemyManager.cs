@@ -215,7 +215,7 @@ public class EnemyManager : Singleton<EnemyManager>
         
         if(monsterData != null)
         {
-            if(monsterData.GetAttackType() == EFFECT_TYPE.MELEE)
+            if(monsterData.GetAttackType() == AttackType.MELEE)
             {
                 prefab = Instantiate(meleeAttackCharacterPrefab);
             }

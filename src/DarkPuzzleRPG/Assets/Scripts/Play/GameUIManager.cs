@@ -414,7 +414,7 @@ public class GameUIManager : Singleton<GameUIManager>
         currentTargetEnemy = enemy;
     }
 
-    public void ShowBossAppear(Action OnEndCallback)
+    public void ShowBossAppear(Action OnEndCallback = null)
     {
         StartCoroutine(ieShowBossBattle(OnEndCallback));
     }
