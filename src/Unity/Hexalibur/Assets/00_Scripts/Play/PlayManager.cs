@@ -203,7 +203,7 @@ public class PlayManager : Singleton<PlayManager>
     private IEnumerator ieGameProgressing()
     {
         //시나리오 맵의 경우 블록을 불러와야 한다.
-        if(GameParameter.Instance.selectedMode == StageType.SCENARIO)
+        if(GameParameter.Instance.selectedMode == GameMode.STORY_MODE)
             BlockStageManager.Instance.LoadScenarioBlocks(); //미리 UI를 로드하는 타이밍에 Start를 하면 우선순위가 애매해진다. 필요하면 사용
 
         //===================================================================
@@ -277,7 +277,7 @@ public class PlayManager : Singleton<PlayManager>
         });
 
         // 시나리오 모드가 아닐 때, 진행중인 스토리/튜토리얼 여부 확인하여 NextBlock 생성
-        if ( GameParameter.Instance.selectedMode == StageType.SCENARIO && GameDatabase<GameProgressData, GameProgressManager>.Instance.currentProgressData == null )
+        if ( GameParameter.Instance.selectedMode == GameMode.STORY_MODE && GameDatabase<GameProgressData, GameProgressManager>.Instance.currentProgressData == null )
         {
             nextBlockManager.Initialize( nextBlockManager.LoadNumberLimit() );   //DB에서 정보 가져와서 모드에 세팅
         }
@@ -293,7 +293,7 @@ public class PlayManager : Singleton<PlayManager>
             }
         }
 
-        if(GameParameter.Instance.selectedMode == StageType.SCENARIO && GameParameter.Instance.stageItemData.EpisodeID == 1 && GameParameter.Instance.stageItemData.EpisodeSubID <= 1)
+        if(GameParameter.Instance.selectedMode == GameMode.STORY_MODE && GameParameter.Instance.stageItemData.EpisodeID == 1 && GameParameter.Instance.stageItemData.EpisodeSubID <= 1)
         {
             List<HexagonBlock> blockTargets = new List<HexagonBlock>();
 
@@ -537,7 +537,7 @@ public class PlayManager : Singleton<PlayManager>
         //리워드 데이터를 저장.
         puzzleManager.PuzzleInterfaceEnable(false);
 
-        if(GameParameter.Instance.selectedMode == StageType.SCENARIO)
+        if(GameParameter.Instance.selectedMode == GameMode.STORY_MODE)
         {
             BlockStageManager.Instance.SaveScenarioBlocks();
             nextBlockManager.SaveNumberLimit();
@@ -596,7 +596,7 @@ public class PlayManager : Singleton<PlayManager>
             DataController.Instance.assets[AssetType.GOLD] += PlayDataController.Instance.GetGoldWalletResult();
             rewardList.Insert(0, new InventoryItemData(Prefixes.AssetItemIds[0], PlayDataController.Instance.GetGoldWalletResult()));
         }
-        if(GameParameter.Instance.selectedMode == StageType.SCENARIO)
+        if(GameParameter.Instance.selectedMode == GameMode.STORY_MODE)
         {
             //I.나머지 보상을 저장
             GameDatabase<PlayerLevelData, PlayerDataManager>.Instance.ClearStage(GameParameter.Instance.stageItemData.StageID, darkstars);
