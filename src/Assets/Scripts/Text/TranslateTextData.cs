@@ -37,7 +37,7 @@ public struct TranslateTextData
 		
 	}
 
-	public void UpdateParam(string[] _params)
+	public void UpdateParam(params string[] _params)
 	{
 		Params = null;
 		Params = _params;
