@@ -147,4 +147,6 @@ public class SkillItem : ISlotItem
             CheckCooldown();
         }
     }
+
+    public override void UpdateUI() { }
 }
