@@ -62,7 +62,7 @@ public class BaseDungeonStructure : MonoBehaviour
     {
         if (stateData.currentState == StructureState.SEALED)
         {
-            DungeonUnlockTicket _t = Singleton<ItemInventory>.Instance.FindItemData(data.UnlockItemId);
+            InventoryItemData _t = Singleton<ItemInventory>.Instance.FindItemData(data.UnlockItemId);
             if (_t != null)
             {
                 stateData.currentState = StructureState.UNSEALABLE;

@@ -30,12 +30,12 @@ public class SkeletonBlackSmith : MonoBehaviour
     private IEnumerator ieReinforceEvent(System.Action OnComplete)
     {
         yield return new WaitForSeconds(.5f);
-        float waitTime = controller.spineAnimation.SkeletonDataAsset.GetSkeletonData(true).FindAnimation(controller.spineAnimationNames[(int)HXCharacterController.CharacterState.ATTACK]).Duration;
+        float waitTime = controller.spineAnimation.SkeletonDataAsset.GetSkeletonData(true).FindAnimation(controller.spineAnimationNames[(int)CharacterState.ATTACK]).Duration;
 
         for(int i = 0; i < 3; i++)
         {
-            controller.spineAnimation.AnimationState.SetAnimation(0, controller.spineAnimationNames[(int)HXCharacterController.CharacterState.ATTACK], false);
-            controller.spineAnimation.AnimationState.AddAnimation(0, controller.spineAnimationNames[(int)HXCharacterController.CharacterState.IDLE], true, waitTime + .1f);
+            controller.spineAnimation.AnimationState.SetAnimation(0, controller.spineAnimationNames[(int)CharacterState.ATTACK], false);
+            controller.spineAnimation.AnimationState.AddAnimation(0, controller.spineAnimationNames[(int)CharacterState.IDLE], true, waitTime + .1f);
             yield return new WaitForSeconds(waitTime + .3f);
         }
 

@@ -105,7 +105,7 @@ public class UI_CharacterInspector : MonoBehaviour
 
     public void OpenForgeUI()
     {
-        if (DungeonStructureManager.Instance.GetStructure("ds_forge").stateData.currentState >= DungeonStructureState.OPERATABLE)
+        if (DungeonStructureManager.Instance.GetStructure("ds_forge").stateData.currentState >= StructureState.UPGRADABLE)
         {
             UIController.Instance.AddUI("forge");
             UI_ForgeManager.Instance.SelectCharacter(currentCharacterId);

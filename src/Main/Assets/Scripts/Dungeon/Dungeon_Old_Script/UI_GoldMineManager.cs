@@ -132,7 +132,7 @@ public class UI_GoldMineManager : MonoBehaviour
 
 	void OnStructureStateChanged()
 	{
-		if (GoldMineStructure.stateData.currentState >= BaseDungeonStructure.DungeonStructureState.COMPLETED &&
+		if (GoldMineStructure.stateData.currentState >= StructureState.UPGRADABLE &&
 			StateData.IsStarted == false)
 		{
 			StartWork();
