@@ -71,7 +71,7 @@ public class UI_BlockMonsterChooser : Singleton<UI_BlockMonsterChooser>
         }
     }
 
-    public void Show(Action<string> _OnChoose, Action _OnCancel)
+    public void Show(Action<string> _OnChoose, Action _OnCancel = null)
     {
         choosenId = string.Empty;
         onChoose = _OnChoose;

@@ -73,7 +73,7 @@ public class UI_CharacterLevelUp : Singleton<UI_CharacterLevelUp>
         
         // 스킬 강화정보가 있는 경우
         int skillGroup = 0; int skillLevel = 0;
-        if (CharacterUpgradeDM.Instance.GetSkillUpgradeInfo(levelupData.level + 1, out skillGroup, out skillLevel))
+        if (CharacterUpgradeDM.Instance.GetSkillUpgradeInfo(levelupData.level + 1, ref skillGroup, ref skillLevel))
         {
             // 스킬 강화 뷰를 보여줌.
             skillItem.gameObject.SetActive(true);
