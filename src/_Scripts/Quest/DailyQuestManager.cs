@@ -127,7 +127,7 @@ public class DailyQuestManager : Singleton<DailyQuestManager>
     {
         if (Singleton<PlayManager>.Instance != null)
         {
-            if (Singleton<GameParameter>.Instance.selectedMode == GameMode.StageMode)
+            if (Singleton<GameParameter>.Instance.selectedMode == GameMode.STORY_MODE)
             {
                 UnityEngine.Debug.Log("일일 퀘스트 : 스테이지 클리어!");
                 data.TodayStageClearCount++;

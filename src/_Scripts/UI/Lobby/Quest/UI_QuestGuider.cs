@@ -40,6 +40,18 @@ public class UI_QuestGuider : BaseListView<UI_QuestGuiderListItem>
     {
     }
 
+    public override void AddItem(UI_QuestGuiderListItem item)
+    {
+    }
+
+    public override void AddItem(UI_QuestGuiderListItem item, int count)
+    {
+    }
+
+    public override void AddItem(string item_id, int count)
+    {
+    }
+
     public override void AddItem(string item_id)
     {
         UI_QuestGuiderListItem go = MakeItem(item_id);
