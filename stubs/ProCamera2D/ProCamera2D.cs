@@ -57,7 +57,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         public void RemoveAllCameraTargets(float duration = 0f) => CameraTargets.Clear();
 
         /// <summary>Changes the camera's orthographic size to newSize over duration, then calls OnUpdateScreenSizeFinished.</summary>
-        public void UpdateScreenSize(float newSize, float duration = 0f)
+        public void UpdateScreenSize(float newSize, float duration = 0f, EaseType easeType = EaseType.EaseInOut)
         {
             var cam = GameCamera;
             float from = cam != null ? cam.orthographicSize : newSize;
@@ -158,6 +158,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         }
     }
 
+    public enum EaseType { EaseInOut, EaseOut, EaseIn, Linear }
     public enum TransitionsFXShaders { Fade, Wipe, Blinds, Shutters, Circle, Shapes, Pixelate }
 
     /// <summary>A screen transition: Step goes 1 to 0 on enter and 0 to 1 on exit over the durations.</summary>

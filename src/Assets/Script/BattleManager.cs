@@ -259,8 +259,8 @@ public class BattleManager : Singleton<BattleManager>
         Singleton<GameUIManager>.Instance.SetPuzzleProgressIcon(GameState.WAIT);
         Singleton<GameUIManager>.Instance.SetPuzzleProgressPanel(true);
 
-        foreach (var enemy in enemies)
-            enemy.OnCharacterClick = null;
+        foreach (var waveEnemy in enemies)
+            waveEnemy.OnCharacterClick = null;
 
         enemyManager.ClearCurrent();
         enemies.Clear();

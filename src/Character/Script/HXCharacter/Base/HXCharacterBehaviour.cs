@@ -188,7 +188,7 @@ public class HXCharacterBehaviour : MonoBehaviour
     {
         if(controller.CurrentState != CharacterState.DEAD)
         {
-            this.controller.Idle(loop: false);
+            this.controller.Idle(afterAttack: false);
         }
         endcallback();
     }
