@@ -9,6 +9,7 @@ namespace Player
         public static void RegisterAll()
         {
             SceneManager.Register("Title", BuildTitle);
+            SceneManager.Register("Dungeon", BuildDungeon);
         }
 
         static void BuildTitle()
