@@ -42,7 +42,6 @@ namespace Player
                 l.GameStartTransitionsFX = fx;
                 l.cnFromSky = Cine("cnFromSky"); l.cnToSky = Cine("cnToSky"); l.cnToDungeon = Cine("cnToDungeon"); l.cnFromDungeon = Cine("cnFromDungeon");
             });
-            cam.With<CameraFocusTarget>(c => { c.MainCamera = pc; c.ZoomTarget = camTarget; });
 
             // the town's structures, from the structure table
             var town = Build.Obj("Town");
@@ -61,8 +60,8 @@ namespace Player
             var gm = (DS_GoldMine)structures[3];
             gm.Workers = gm.Structures.transform.Cast<Transform>().Select(t => Build.Add<SpineGoldMineWorker>("Miner", t, ui: false)).ToArray();
             foreach (var w in gm.Workers) Fill(w.gameObject.With<SkeletonAnimation>(), null, 1);
-            Build.Add<DS_DungeonEnterance>("DungeonEnterance", town.transform, null, ui: false);
-            var portal = Build.Add<PortalContoller>("Portal", town.transform, null, ui: false);
+            Structure<DS_DungeonEnterance>(town, "DungeonEnterance", 1).PAZController = cam.GetComponent<ProCamera2DPanAndZoom>();
+            var portal = Build.Add<PortalContoller>("Portal", town.transform, x => s_ToFill.Add((x, null, 1)), ui: false);
             Build.Add<DungeonNPCManager>("DungeonNPCManager", town.transform, n =>
             {
                 n.VillagerSpawnPoints = Enumerable.Range(0, 7).Select(i => Build.Obj("Spawn" + i, town.transform).transform).ToArray();
@@ -72,14 +71,14 @@ namespace Player
 
             // the main UI: the default pair with the menu bar, name tags and the player bar
             var main = Pair<UI_MainMenuController>(ui.transform, "main", true);
-            main.pair.gameObject.With<LobbyMainUI>();
+            s_ToFill.Add((main.pair.gameObject.With<LobbyMainUI>(l => { l.mainUICamera = cam.GetComponent<Camera>(); l.panAndZoom = cam.GetComponent<ProCamera2DPanAndZoom>(); l.shaker = shake; }), main.pair, 0));
             var menuRoot = Build.Obj("MenuBar", main.window, ui: true);
             main.script.MenuRoot = menuRoot;
             ui.MainGameUI = main.pair.PairCanvas.gameObject;
             ui.MenuBar = menuRoot;
             lobby.MainUI = main.script;
             Build.Add<UI_PlayerInfoBar>("PlayerInfoBar", main.window, b => Fill(b, main.pair, 0));
-            lobby.StructureNameTags = structures.Select(s => Build.Add<UI_StructureNameTag>("NameTag_" + s.StructureId, main.window, t => t.targetStructureId = s.StructureId)).ToArray();
+            lobby.StructureNameTags = structures.Select(s => Build.Add<UI_StructureNameTag>("NameTag_" + s.StructureId, main.window, t => { t.targetStructureId = s.StructureId; s_ToFill.Add((t, null, 1)); })).ToArray();
             Build.Obj("Toasts", ui, ui: true).With<ToastPopupManager>();
             Build.Obj("WorldUIManager", ui, ui: true).With<WorldUIManager>();
 
@@ -123,7 +122,8 @@ namespace Player
             modal.pair.HideOnOtherPairAdded = false;
             var dialogue = Pair<DialogueSystem>(ui.transform, "dialogue");
             dialogue.pair.gameObject.With<DialoguePlayer>();
-            Build.Obj("MiniPopup", ui, ui: true).With<UI_MiniPopup>();
+            s_ToFill.Add((Build.Obj("MiniPopup", ui, ui: true).With<UI_MiniPopup>(), null, 1));
+            Build.Obj("ObjectPool").With<ObjectPool>();
 
             // each built structure opens its window
             structures[0].OnClickRunPair = forge.pair;
@@ -133,6 +133,8 @@ namespace Player
             structures[1].OnClickRunPair = quests.pair;
             structures[5].OnClickRunPair = treasure.pair;
             portalUi.script.DarkPotalWorldTransform = portal.transform;
+            goldmine.script.GoldMineStructure = gm;
+            workshop.script.workshopStructure = (DS_Workshop)structures[2];
 
             // the menu bar's buttons
             void Menu(string name, UI_CanvasCameraPair p)
@@ -153,6 +155,7 @@ namespace Player
             Menu("Settings", config.pair);
             modeSelect.script.StoryModeUI = story.pair;
             story.script.StageSelectorPair = stageSelect.pair;
+            cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = camTarget; });
 
             FillAll();
         }
@@ -203,7 +206,7 @@ namespace Player
         /// names, a prefab asset for a prefab field, the scene's one manager for a singleton's type, the window's pair.</summary>
         static void Fill(Component c, UI_CanvasCameraPair pair, int depth)
         {
-            var parent = pair != null && depth == 0 ? pair.PairCanvas.transform.GetChild(0) : c.transform;
+            var parent = pair != null && c == pair.GetComponent(c.GetType()) ? pair.PairCanvas.transform.GetChild(0) : c.transform;
             for (var t = c.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -221,17 +224,20 @@ namespace Player
             if (ft == typeof(Transform) || ft == typeof(RectTransform)) return Build.Obj(name, parent, ui: true).transform;
             if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Camera) && depth > 0) return null;
             bool game = ft.Assembly != typeof(Engine).Assembly;
+            if (typeof(BaseDungeonStructure).IsAssignableFrom(ft)) return null;
             if (game && IsSingleton(ft)) return UnityEngine.Object.FindObjectOfType(ft, true);
+            var own = (pair != null ? pair.GetComponent(ft) : null) ?? parent.GetComponent(ft);
+            if (own != null) return own;
             if (game && depth >= 2) return null;
             if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.EndsWith("Item") && typeof(ListItemObject).IsAssignableFrom(ft))
                 return Engine.BuildAsset(() =>
                 {
                     var a = Build.Obj(name, (Transform)null, true).AddComponent(ft);
-                    if (game) Fill(a, null, depth + 1);
+                    if (game) Fill(a, pair, depth + 1);
                     return a;
                 });
             var comp = Build.Obj(name, parent, ui: true).AddComponent(ft);
-            if (game) Fill(comp, null, depth + 1);
+            if (game) Fill(comp, pair, depth + 1);
             return comp;
         }
 
