@@ -123,7 +123,7 @@ namespace Player
             var dialogue = Pair<DialogueSystem>(ui.transform, "dialogue");
             dialogue.pair.gameObject.With<DialoguePlayer>();
             s_ToFill.Add((Build.Obj("MiniPopup", ui, ui: true).With<UI_MiniPopup>(), null, 1));
-            Build.Obj("ObjectPool").With<ObjectPool>();
+            var pool = Build.Obj("ObjectPool").With<ObjectPool>();
 
             // each built structure opens its window
             structures[0].OnClickRunPair = forge.pair;
@@ -157,7 +157,9 @@ namespace Player
             story.script.StageSelectorPair = stageSelect.pair;
             cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = camTarget; });
 
+            s_Pooled.Clear();
             FillAll();
+            pool.Prefabs = s_Pooled.ToArray();
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure
@@ -211,7 +213,7 @@ namespace Player
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerializedField(f) || f.GetValue(c) is UnityEngine.Object o && o != null) continue;
-                    var v = Make(f.FieldType, f.Name, parent, pair, depth);
+                    var v = f.Name == "ListItemPrefab" ? ListItemPrefab(c, pair, depth) : Make(f.FieldType, f.Name, parent, pair, depth);
                     if (v != null) f.SetValue(c, v);
                 }
         }
@@ -240,6 +242,23 @@ namespace Player
             if (game) Fill(comp, pair, depth + 1);
             return comp;
         }
+
+        /// <summary>A list view's item prefab: an asset holding the list's item component, put in the scene's object pool.</summary>
+        static GameObject ListItemPrefab(Component list, UI_CanvasCameraPair pair, int depth)
+        {
+            var t = list.GetType();
+            while (!(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(BaseListView<>))) t = t.BaseType;
+            var itemType = t.GetGenericArguments()[0];
+            var prefab = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj(itemType.Name, (Transform)null, true);
+                Fill(go.AddComponent(itemType), pair, depth + 1);
+                return go;
+            });
+            s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
+            return prefab;
+        }
+        static readonly List<ObjectPoolItem> s_Pooled = new List<ObjectPoolItem>();
 
         static bool IsSingleton(Type t)
         {
