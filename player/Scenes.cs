@@ -9,6 +9,7 @@ namespace Player
         public static void RegisterAll()
         {
             SceneManager.Register("Title", BuildTitle);
+            RegisterGameScene();
         }
 
         static void BuildTitle()

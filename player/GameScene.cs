@@ -1,0 +1,230 @@
+// The GameScene: a stage's match (PlayManager and its managers, the hexagon board, the battle, the HUD, the camera,
+// the background, the title card and the result, game-over and pause dialogs) and the prefabs it loads by path.
+using System;
+using System.Reflection;
+using Com.LuisPedroFonseca.ProCamera2D;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void RegisterGameScene()
+        {
+            SceneManager.Register("GameScene", BuildGameScene);
+            foreach (var id in new[] { "Beelzevela", "Astaroth" })
+                Resources.RegisterPrefab("PlayerCharacter/" + id, () => Character(id, id.ToLower() + "_SkeletonData", true, id == "Beelzevela"));
+            foreach (var id in Enum.GetNames(typeof(BackgroundManager.BackgroundIds)))
+                Resources.RegisterPrefab("Backgrounds/" + id, () => Build.Obj(id).With<BackgroundItem>(b => b.Id = id).gameObject);
+            foreach (var id in new[] { "Arrow", "Fireball" })
+                Resources.RegisterPrefab(Prefixes.ProjectileResourcePath + id, () => Build.Obj(id).With<BaseProjectile>().gameObject);
+        }
+
+        /// <summary>Children named after the fields of c, typed as the fields are, set into them.</summary>
+        static T Kids<T>(this T c, params string[] fields) where T : Component
+        {
+            foreach (var name in fields)
+            {
+                var f = Field(c.GetType(), name);
+                var go = Build.Obj(name, c.transform, c.transform is RectTransform);
+                var t = f.FieldType;
+                object v = t == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(t) ? go.transform : t == typeof(Sprite) ? new Sprite() : (object)go.AddComponent(t);
+                if (t == typeof(Sprite)) UnityEngine.Object.DestroyImmediate(go);
+                f.SetValue(c, v);
+            }
+            return c;
+        }
+        static FieldInfo Field(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (f != null) return f;
+            }
+            throw new MissingFieldException(name);
+        }
+        static T Get<T>(this Component c, string name) => (T)Field(c.GetType(), name).GetValue(c);
+
+        static UI_GageBar Gage(this UI_GageBar g) => g.Kids("Background", "BarBackground", "Bar", "AmountTMText");
+        static T StatusBar<T>(this T b) where T : CharacterStatusBar
+        {
+            b.Kids("hpGage", "spGage", "apNumber", "apBG", "AlertImage", "AlertImage2", "BuffListRoot");
+            b.hpGage.Gage(); b.spGage.Gage();
+            return b;
+        }
+
+        /// <summary>A UIController pair: the object with the pair, its camera and its canvas (the canvas's first child is its panel).</summary>
+        static T Pair<T>(Transform root, string key, string name, bool modal = false) where T : Component
+        {
+            var pair = Build.Add<UI_CanvasCameraPair>(name, root, p => { p.PairKey = key; p.IsModalDialog = modal; }, ui: false);
+            pair.PairCamera = Build.Add<Camera>("Camera", pair, ui: false);
+            pair.PairCanvas = Build.Add<Canvas>("Canvas", pair);
+            return Build.Add<T>("Panel", pair.PairCanvas);
+        }
+
+        static void BuildGameScene()
+        {
+            // camera
+            var cam = Build.Obj("Main Camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            var pro = cam.With<ProCamera2D>();
+            cam.AddComponent<ProCamera2DShake>();
+            cam.AddComponent<ProCamera2DPixelPerfect>();
+            cam.AddComponent<ProCamera2DTransitionsFX>();
+            var camCtl = Build.Add<CameraController>("CameraController", cam.transform, c => { c.GameViewCamera = pro; }, ui: false);
+            camCtl.Kids("ZoomTrigger");
+            camCtl.zoomItem = new CameraModeZoomLevelItem[7];
+            for (int i = 0; i < camCtl.zoomItem.Length; i++) camCtl.zoomItem[i] = new CameraModeZoomLevelItem();
+
+            var ui = Build.Add<UIController>("UIController", (Transform)null, ui: false);
+            Build.Add<EventSystem>("EventSystem", (Transform)null, ui: false);
+            Build.Add<BackgroundManager>("BackgroundManager", (Transform)null, ui: false);
+            Build.Add<Effects>("Effects", (Transform)null, ui: false);
+            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false);
+            Build.Add<PlayDataController>("PlayDataController", (Transform)null, ui: false);
+            Build.Add<HXCommandQueue>("HXCommandQueue", (Transform)null, ui: false);
+            Build.Add<NumberGenerator>("NumberGenerator", (Transform)null, ui: false, init: n => n.numberChance = new float[] { 0, 10, 10, 8, 6, 4, 2, 1 });
+
+            // pools
+            var pool = Build.Add<ObjectPool>("ObjectPool", (Transform)null, ui: false);
+            pool.Prefabs = new[]
+            {
+                PoolItem(StatusBarPrefab()),
+                PoolItem(Build.Obj("RaisingText", ui: true).With<RaisingText>().Kids("text").gameObject),
+                PoolItem(Build.Obj("DropItem").With<DropItem>().gameObject),
+            };
+
+            // HUD
+            var hud = Build.Add<Canvas>("GameUI", (Transform)null);
+            var gui = Build.Add<GameUIManager>("GameUIManager", hud).Kids("UIRoot", "PlayerStatusBar", "ArcanaSystemMP", "SpecialSkillBG", "SpecialMoveButton",
+                "DamageEffectScreen", "TopUIRoot", "BlockStageRoot", "TileParent", "LowHPAlarmImage", "PuzzleFullImage", "EnemyAttackAlarmImage",
+                "SummoningModeUIRoot", "OrbOfDestructionGageBar", "EnemyStatusBar", "BossApearPanel", "WaveCountText", "TurnCountText",
+                "PlayerCharacterImage", "PlayerCharacterTextBallonText", "LootedItemInfoPanel", "lootedItemInfo", "LootedItemPanelText",
+                "AttackPowerUI", "DamageText", "Text_ComboCount", "puzzleScreen", "PuzzleProgressPanelRoot", "PuzzleProgressIconImage",
+                "StageClearText", "puzzleSkillPreparePanel", "SkillEffectPanel", "SkillEffectName", "ScreenCurtain", "BattleWaveNumberBG",
+                "BattleWaveNumberText");
+            gui.SpecialMoveButton.gameObject.AddComponent<Image>();
+            gui.PlayerStatusBar.StatusBar().Kids("PortraitImage", "PortraitBG", "NameText");
+            gui.EnemyStatusBar.StatusBar().Kids("PortraitImage", "PortraitBG", "NameText");
+            gui.ArcanaSystemMP.Gage(); gui.OrbOfDestructionGageBar.Gage();
+            gui.BattleWaveNumberText.transform.SetParent(gui.BattleWaveNumberBG.transform, false);
+            Build.Add<ArcanaSystem>("ArcanaSystem", hud, a => a.ManaGageBar = gui.ArcanaSystemMP, ui: false);
+
+            // the board
+            var board = Build.Add<BlockStageManager>("BlockStage", gui.BlockStageRoot);
+            ((RectTransform)board.transform).sizeDelta = new Vector2(1080, 820);
+            board.blockMaxCoordinate = new Vector3Int(3, 3, 3);
+            board.blockMinCoordinate = new Vector3Int(-3, -3, -3);
+            board.blockBuilder = board.gameObject.With<BlockBuilder>(b =>
+            {
+                b.SpawnParent = board.transform; b.hexagonBlockPrefab = HexagonBlockPrefab();
+                b.blockMaxCoordinate = board.blockMaxCoordinate; b.blockMinCoordinate = board.blockMinCoordinate;
+            });
+            var bim = Build.Add<BlockInterfaceManager>("BlockInterfaceManager", gui.BlockStageRoot);
+            bim.guideBlockManager = Build.Add<GuideBlockManager>("GuideBlocks", bim, g => g.guideBlockPrefab = Build.Obj("GuideBlock", ui: true).With<GuideBlock>().gameObject);
+            bim.guideBlockManager.guideBlockParent = bim.guideBlockManager.transform;
+            bim.CanvasCamera = cam.GetComponent<Camera>();
+
+            // managers
+            var pm = Build.Add<PlayManager>("PlayManager", (Transform)null, ui: false);
+            pm.PlayerCharacterParent = Build.Obj("Characters");
+            pm.PlayerCharaterDefaultTransform = Build.Obj("PlayerPosition").transform;
+            pm.puzzleManager = Build.Add<PuzzleProcessManager>("PuzzleProcessManager", pm, ui: false);
+            pm.battleManager = Build.Add<BattleManager>("BattleManager", pm, ui: false);
+            pm.blockMonsterManager = Build.Add<BlockMonsterManager>("BlockMonsterManager", pm, ui: false);
+            pm.blockSkillManager = Build.Add<BlockSkillManager>("BlockSkillManager", pm, ui: false);
+            pm.skillManager = Build.Add<SkillManager>("SkillManager", pm, ui: false).Kids("SkillSlotsParent", "EnemySkillsParent", "BlockSkillsParent", "PuzzleSkillParent", "ItemSkilParent");
+            pm.nextBlockManager = Build.Add<NextBlockManager>("NextBlockManager", gui.BlockStageRoot);
+            pm.orbManager = Build.Add<OrbOfDestructionManager>("OrbOfDestructionManager", pm, ui: false).Kids("Orb");
+            pm.DroppedItemPrefab = pool.Prefabs[2].Prefab.GetComponent<DropItem>();
+            var bm = pm.battleManager;
+            bm.battleMonsterManager = Build.Add<BattleMonsterManager>("BattleMonsterManager", bm, ui: false).Kids("BattleMonsterPoolParent", "TestMonsterPool");
+            bm.enemyManager = Build.Add<EnemyManager>("EnemyManager", bm, ui: false).Kids("EnemyPositionParent", "EnemyPoolParent", "CurrentEnemyParent", "TestEnemyPool");
+            bm.battleMonsterManager.meleeAttackCharacterPrefab = bm.enemyManager.meleeAttackCharacterPrefab = Character("Melee", "303", false, true);
+            bm.battleMonsterManager.rangeAttackCharacterPrefab = bm.enemyManager.rangeAttackCharacterPrefab = Character("Range", "303", false, false);
+            var abm = Build.Add<AttackBlockManager>("AttackBlockManager", gui.TopUIRoot).Kids("AttackReadyImage");
+            abm.AttackBlocks = new UI_AttackBlock[3];
+            for (int i = 0; i < 3; i++) abm.AttackBlocks[i] = Build.Add<UI_AttackBlock>("AttackBlock" + i, abm).Kids("BackgroundImage", "NumberImage");
+
+            // dialogs
+            var title = Pair<UI_GameTitlePanel>(ui.transform, "game_title", "GameTitle").Kids("TitleText", "SubTitleText", "dimBG", "contentParent");
+            var over = Pair<UI_GameOver>(ui.transform, "dialog_gameover", "GameOver").Kids("GaafImage", "TextBallonImage", "BallonText", "LoseText",
+                "ChracterUpgradePanel", "MonsterBlockUpgradePanel", "WeaponUpgradePanel", "ToDungeonButton");
+            var pause = Pair<UI_PausePanel>(ui.transform, "pause_panel", "PausePanel");
+            var result = Build.Add<UI_GameResultDialog>("GameResult", hud).Kids("levelupDialog", "popupPanel", "dim", "StageNameText", "StageClearUIText",
+                "TurnCountText", "ScoreText", "PlayerLevelText", "ExpGage", "GameResultPanel", "RewardCalculatePanel", "RewardItemListRoot",
+                "NoItemText", "ToDungeonButton", "RetryButton", "NextStageButton");
+            result.ExpGage.Gage();
+            result.MainCamera = cam.GetComponent<Camera>();
+            result.stars = new GameObject[3];
+            result.starRequirements = new TranslateUITextMeshPro[3];
+            for (int i = 0; i < 3; i++)
+            {
+                result.stars[i] = Build.Obj("Star" + i, result, true);
+                result.starRequirements[i] = Build.Add<TranslateUITextMeshPro>("StarRequirement" + i, result);
+            }
+            result.RewardItemPrefab = Build.Obj("RewardItem", ui: true).With<UI_ItemInfoItem>();
+            result.RetryButton.onClick.AddPersistent((UnityAction)pm.RestartGame);
+            result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
+            over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+        }
+
+        static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
+
+        static GameObject StatusBarPrefab() => Build.Obj("CharacterStatusBar", ui: true).With<CharacterStatusBar>().StatusBar().gameObject;
+
+        static GameObject HexagonBlockPrefab()
+        {
+            var go = Build.Obj("HexagonBlock", ui: true);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(130, 150);
+            go.AddComponent<Image>();
+            var b = go.With<HexagonBlock>().Kids("blockImage", "BlockOutlineImage", "CoverImage", "blockEdgeEffectImage", "monsterBlock", "blockDataText");
+            b.monsterBlock.Kids("LevelText", "LevelTextDot", "MonsterImage", "edgeImage", "LevelEdgeImage", "BackgroundImage", "UpgradeEdgeImage", "AttackBlockIconImage");
+            b.button = go.AddComponent<BlockInterfaceHandler>();
+            return go;
+        }
+
+        /// <summary>A battle character: Spine body, ability, controller with its state nodes, skills and AI.</summary>
+        static GameObject Character(string name, string skeleton, bool player, bool melee)
+        {
+            var go = Build.Obj(name);
+            if (player) go.tag = "Player";
+            go.AddComponent<MeshRenderer>();
+            go.With<SkeletonAnimation>(s => s.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(skeleton) ?? ScriptableObject.CreateInstance<SkeletonDataAsset>());
+            go.AddComponent<CharacterAbility>();
+            go.With<HXCharacterController>(c => c.IsPlayerCharacter = player);
+            var states = Build.Obj("States", go.transform);
+            states.AddComponent<MoveStateNode>();
+            states.AddComponent<SummoningStateNode>();
+            states.AddComponent<ReturningStateNode>();
+            if (melee) states.AddComponent<MeleeAttackStateNode>(); else states.AddComponent<RangeAttackStateNode>().muzzle = Build.Obj("Muzzle", go.transform).transform;
+            var ch = go.With<HXCharacterBehaviour>();
+            if (player)
+            {
+                go.With<HXPlayerCharacterSkill>(s => s.playerSkillsParent = Build.Obj("Skills", go.transform).transform);
+                go.AddComponent<HXPlayerCharacterAI>();
+                ch.summoningPoints = Build.Obj("SummoningPoints", go.transform);
+                ch.enemyPositions = Build.Obj("EnemyPositions", go.transform);
+                for (int i = 0; i < 3; i++)
+                {
+                    Build.Obj("Point" + i, ch.summoningPoints.transform).transform.localPosition = new Vector3(1 + i, 0, 0);
+                    Build.Obj("Position" + i, ch.enemyPositions.transform).transform.localPosition = new Vector3(6 + i, 0, 0);
+                }
+            }
+            else
+            {
+                go.AddComponent<HXEnemyCharacterSkill>();
+                go.AddComponent<HXEnemyCharacerAI>();
+            }
+            return go;
+        }
+    }
+}
