@@ -1,6 +1,7 @@
 // The GameScene: a stage's match (PlayManager and its managers, the hexagon board, the battle, the HUD, the camera,
 // the background, the title card and the result, game-over and pause dialogs) and the prefabs it loads by path.
 using System;
+using System.Linq;
 using System.Reflection;
 using Com.LuisPedroFonseca.ProCamera2D;
 using Spine.Unity;
@@ -20,7 +21,7 @@ namespace Player
             SceneManager.Register("GameScene", BuildGameScene);
             foreach (var id in new[] { "Beelzevela", "Astaroth" })
                 Resources.RegisterPrefab("PlayerCharacter/" + id, () => Character(id, id.ToLower() + "_SkeletonData", true, id == "Beelzevela"));
-            foreach (var id in Enum.GetNames(typeof(BackgroundManager.BackgroundIds)))
+            foreach (var id in new[] { "BG_FOREST", "BG_CAVE", "BG_CASTLE" }.Concat(Enum.GetNames(typeof(BackgroundManager.BackgroundIds))))
                 Resources.RegisterPrefab("Backgrounds/" + id, () => Build.Obj(id).With<BackgroundItem>(b => b.Id = id).gameObject);
             foreach (var id in new[] { "Arrow", "Fireball" })
                 Resources.RegisterPrefab(Prefixes.ProjectileResourcePath + id, () => Build.Obj(id).With<BaseProjectile>().gameObject);
