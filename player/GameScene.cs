@@ -22,18 +22,19 @@ namespace Player
             foreach (var id in new[] { "Beelzevela", "Astaroth" })
                 Resources.RegisterPrefab("PlayerCharacter/" + id, () => Character(id, id.ToLower() + "_SkeletonData", true, id == "Beelzevela"));
             foreach (var id in new[] { "BG_FOREST", "BG_CAVE", "BG_CASTLE" }.Concat(Enum.GetNames(typeof(BackgroundManager.BackgroundIds))))
-                Resources.RegisterPrefab("Backgrounds/" + id, () => Build.Obj(id).With<BackgroundItem>(b => b.Id = id).gameObject);
+                Resources.RegisterPrefab("Backgrounds/" + id, () => Build.Obj(id).With<BackgroundItem>(b => { b.Id = id; b.StageBGM = BGM.DUNGEON_UNDERGROUND; }).gameObject);
             foreach (var id in new[] { "Arrow", "Fireball" })
                 Resources.RegisterPrefab(Prefixes.ProjectileResourcePath + id, () => Build.Obj(id).With<BaseProjectile>().gameObject);
         }
 
         /// <summary>Children named after the fields of c, typed as the fields are, set into them.</summary>
-        static T Kids<T>(this T c, params string[] fields) where T : Component
+        static T Kids<T>(this T c, params string[] fields) where T : Component => c.KidsIn(c.transform, fields);
+        static T KidsIn<T>(this T c, Transform parent, params string[] fields) where T : Component
         {
             foreach (var name in fields)
             {
                 var f = Field(c.GetType(), name);
-                var go = Build.Obj(name, c.transform, c.transform is RectTransform);
+                var go = Build.Obj(name, parent, parent is RectTransform);
                 var t = f.FieldType;
                 object v = t == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(t) ? go.transform : t == typeof(Sprite) ? new Sprite() : (object)go.AddComponent(t);
                 if (t == typeof(Sprite)) UnityEngine.Object.DestroyImmediate(go);
@@ -56,17 +57,18 @@ namespace Player
         static T StatusBar<T>(this T b) where T : CharacterStatusBar
         {
             b.Kids("hpGage", "spGage", "apNumber", "apBG", "AlertImage", "AlertImage2", "BuffListRoot");
+            b.canvas = b.GetComponent<Canvas>() ?? b.gameObject.AddComponent<Canvas>();
             b.hpGage.Gage(); b.spGage.Gage();
             return b;
         }
 
-        /// <summary>A UIController pair: the object with the pair, its camera and its canvas (the canvas's first child is its panel).</summary>
-        static T Pair<T>(Transform root, string key, string name, bool modal = false) where T : Component
+        /// <summary>A UIController pair with its script T: its camera and its canvas, whose first child (the panel) holds the fields.</summary>
+        static T Pair<T>(Transform root, string key, string name, params string[] fields) where T : Component
         {
-            var pair = Build.Add<UI_CanvasCameraPair>(name, root, p => { p.PairKey = key; p.IsModalDialog = modal; }, ui: false);
+            var pair = Build.Add<UI_CanvasCameraPair>(name, root, p => p.PairKey = key, ui: false);
             pair.PairCamera = Build.Add<Camera>("Camera", pair, ui: false);
             pair.PairCanvas = Build.Add<Canvas>("Canvas", pair);
-            return Build.Add<T>("Panel", pair.PairCanvas);
+            return pair.gameObject.With<T>().KidsIn(Build.Obj("Panel", pair.PairCanvas, true).transform, fields);
         }
 
         static void BuildGameScene()
@@ -98,7 +100,7 @@ namespace Player
             pool.Prefabs = new[]
             {
                 PoolItem(StatusBarPrefab()),
-                PoolItem(Build.Obj("RaisingText", ui: true).With<RaisingText>().Kids("text").gameObject),
+                PoolItem(Build.Obj("RaisingText", ui: true).With<RaisingText>().Kids("text", "IconImage").gameObject),
                 PoolItem(Build.Obj("DropItem").With<DropItem>().gameObject),
             };
 
@@ -142,6 +144,7 @@ namespace Player
             pm.blockMonsterManager = Build.Add<BlockMonsterManager>("BlockMonsterManager", pm, ui: false);
             pm.blockSkillManager = Build.Add<BlockSkillManager>("BlockSkillManager", pm, ui: false);
             pm.skillManager = Build.Add<SkillManager>("SkillManager", pm, ui: false).Kids("SkillSlotsParent", "EnemySkillsParent", "BlockSkillsParent", "PuzzleSkillParent", "ItemSkilParent");
+            pm.skillManager.SkillItemPrefab = Build.Obj("Skill").With<Skill>();
             pm.nextBlockManager = Build.Add<NextBlockManager>("NextBlockManager", gui.BlockStageRoot);
             pm.orbManager = Build.Add<OrbOfDestructionManager>("OrbOfDestructionManager", pm, ui: false).Kids("Orb");
             pm.DroppedItemPrefab = pool.Prefabs[2].Prefab.GetComponent<DropItem>();
@@ -155,21 +158,25 @@ namespace Player
             for (int i = 0; i < 3; i++) abm.AttackBlocks[i] = Build.Add<UI_AttackBlock>("AttackBlock" + i, abm).Kids("BackgroundImage", "NumberImage");
 
             // dialogs
-            var title = Pair<UI_GameTitlePanel>(ui.transform, "game_title", "GameTitle").Kids("TitleText", "SubTitleText", "dimBG", "contentParent");
-            var over = Pair<UI_GameOver>(ui.transform, "dialog_gameover", "GameOver").Kids("GaafImage", "TextBallonImage", "BallonText", "LoseText",
+            var title = Pair<UI_GameTitlePanel>(ui.transform, "game_title", "GameTitle", "TitleText", "SubTitleText", "dimBG", "contentParent");
+            var over = Pair<UI_GameOver>(ui.transform, "dialog_gameover", "GameOver", "GaafImage", "TextBallonImage", "BallonText", "LoseText",
                 "ChracterUpgradePanel", "MonsterBlockUpgradePanel", "WeaponUpgradePanel", "ToDungeonButton");
-            var pause = Pair<UI_PausePanel>(ui.transform, "pause_panel", "PausePanel");
-            var result = Build.Add<UI_GameResultDialog>("GameResult", hud).Kids("levelupDialog", "popupPanel", "dim", "StageNameText", "StageClearUIText",
+            Pair<UI_PausePanel>(ui.transform, "pause_panel", "PausePanel");
+            var result = Pair<UI_GameResultDialog>(ui.transform, "game_result", "GameResult", "popupPanel", "dim", "StageNameText", "StageClearUIText",
                 "TurnCountText", "ScoreText", "PlayerLevelText", "ExpGage", "GameResultPanel", "RewardCalculatePanel", "RewardItemListRoot",
                 "NoItemText", "ToDungeonButton", "RetryButton", "NextStageButton");
             result.ExpGage.Gage();
+            result.levelupDialog = Pair<UI_LevelupDialog>(ui.transform, "dialog_levelup", "LevelupDialog", "DimImage", "DialogImage", "LevelText",
+                "ArcanaPowerText", "AddAtkText", "AddHPText", "OkButton", "LevelUpEventSFX");
+            result.GameResultPanel.AddComponent<Image>();
             result.MainCamera = cam.GetComponent<Camera>();
             result.stars = new GameObject[3];
             result.starRequirements = new TranslateUITextMeshPro[3];
             for (int i = 0; i < 3; i++)
             {
-                result.stars[i] = Build.Obj("Star" + i, result, true);
-                result.starRequirements[i] = Build.Add<TranslateUITextMeshPro>("StarRequirement" + i, result);
+                result.stars[i] = Build.Add<Image>("Star" + i, result.GameResultPanel.transform).gameObject;
+                Build.Obj("Shine", result.stars[i].transform, true); Build.Add<Image>("Glow", result.stars[i].transform);
+                result.starRequirements[i] = Build.Add<TranslateUITextMeshPro>("StarRequirement" + i, result.GameResultPanel.transform);
             }
             result.RewardItemPrefab = Build.Obj("RewardItem", ui: true).With<UI_ItemInfoItem>();
             result.RetryButton.onClick.AddPersistent((UnityAction)pm.RestartGame);
@@ -188,7 +195,8 @@ namespace Player
             ((RectTransform)go.transform).sizeDelta = new Vector2(130, 150);
             go.AddComponent<Image>();
             var b = go.With<HexagonBlock>().Kids("blockImage", "BlockOutlineImage", "CoverImage", "blockEdgeEffectImage", "monsterBlock", "blockDataText");
-            b.monsterBlock.Kids("LevelText", "LevelTextDot", "MonsterImage", "edgeImage", "LevelEdgeImage", "BackgroundImage", "UpgradeEdgeImage", "AttackBlockIconImage");
+            b.monsterBlock.BackgroundImage = b.monsterBlock.gameObject.AddComponent<Image>();
+            b.monsterBlock.Kids("LevelText", "LevelTextDot", "MonsterImage", "edgeImage", "LevelEdgeImage", "UpgradeEdgeImage", "AttackBlockIconImage");
             b.button = go.AddComponent<BlockInterfaceHandler>();
             return go;
         }
@@ -198,7 +206,7 @@ namespace Player
         {
             var go = Build.Obj(name);
             if (player) go.tag = "Player";
-            go.AddComponent<MeshRenderer>();
+            go.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
             go.With<SkeletonAnimation>(s => s.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(skeleton) ?? ScriptableObject.CreateInstance<SkeletonDataAsset>());
             go.AddComponent<CharacterAbility>();
             go.With<HXCharacterController>(c => c.IsPlayerCharacter = player);
@@ -210,7 +218,9 @@ namespace Player
             var ch = go.With<HXCharacterBehaviour>();
             if (player)
             {
-                go.With<HXPlayerCharacterSkill>(s => s.playerSkillsParent = Build.Obj("Skills", go.transform).transform);
+                var skills = go.With<HXPlayerCharacterSkill>(s => s.playerSkillsParent = Build.Obj("Skills", go.transform).transform);
+                skills.ActiveSkill = melee ? Build.Obj("Bloodlust", go.transform).With<SkillBloodlust>(k => k.skill_id = 101)
+                    : (HXBaseActiveSkill)Build.Obj("ShadowStrike", go.transform).With<SkillShadowStrike>(k => k.skill_id = 111);
                 go.AddComponent<HXPlayerCharacterAI>();
                 ch.summoningPoints = Build.Obj("SummoningPoints", go.transform);
                 ch.enemyPositions = Build.Obj("EnemyPositions", go.transform);
