@@ -10,6 +10,7 @@ namespace Player
         {
             SceneManager.Register("Title", BuildTitle);
             SceneManager.Register("Dungeon", BuildDungeon);
+            RegisterGameScene();
         }
 
         static void BuildTitle()
