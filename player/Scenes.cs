@@ -11,8 +11,5 @@ namespace Player
             SceneManager.Register("Title", BuildTitle);
         }
 
-        static void BuildTitle()
-        {
-        }
     }
 }

@@ -1,0 +1,100 @@
+// The persistent root that the title scene holds: "GameSystem" kept with DontDestroyOnLoadObject, holding every data
+// table and every service singleton that the later scenes use (children in the order their Awake needs them).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        public static void BuildSystem()
+        {
+            if (GameObject.Find("GameSystem") != null) return;
+            var root = Build.Obj("GameSystem");
+            root.With<DontDestroyOnLoadObject>();
+            var t = root.transform;
+
+            void Table<T>(string file, Action<T> init = null) where T : MonoBehaviour
+            {
+                var c = Build.Add(typeof(T).Name, t, init, ui: false);
+                typeof(T).GetField("filePath").SetValue(c, "Data/" + file);
+            }
+            Table<TranslateTextDataManager>("TextData");
+            Table<StageWaveDataManager>("StageWaveData");
+            Table<StageDataManager>("StageData");
+            Table<PlayerCharacterRawDM>("PlayerCharacterData");
+            Table<BlockMonsterDataManager>("BlockMonsterData", m =>
+            {
+                m.AttackCoeffients = new CoeffientByLevel[7];
+                for (int g = 0; g < 7; g++)
+                {
+                    m.AttackCoeffients[g] = new CoeffientByLevel { Coefiient = new float[BlockMonsterData.MAX_LEVEL] };
+                    for (int l = 0; l < BlockMonsterData.MAX_LEVEL; l++) m.AttackCoeffients[g].Coefiient[l] = 1f + 0.1f * l;
+                }
+            });
+            Table<MonsterAbilityTable>("MonsterAbilityData");
+            Table<BlockMonsterUpgradeTable>("BlockMonsterUpgradeData");
+            Table<BlockSkillFactorTable>("BlockSkillFactorData");
+            Table<CharacterWeaponUpgradeTable>("CharacterWeaponUpgradeData");
+            Table<BlockMonsterSocketDataTable>("BlockMonsterSocketData");
+            Table<ItemDatabase>("ItemData");
+            Table<WeaponItemDatabase>("WeaponItemData");
+            Table<ItemDropPackTable>("ItemDropPackData");
+            Table<TreasureBoxDatabase>("TreasureBoxData");
+            Table<RecipeDatabase>("RecipeData");
+            Table<SkillRawDataManager>("SkillData");
+            Table<QuestManager>("QuestData");
+            Table<DialogueDataImporter>("DialogueData");
+            Table<DialogueConversationDatabase>("DialogueConversationData");
+            Table<GameProgressManager>("GameProgressData");
+            Build.Add<ServerTimeUtils>("ServerTimeUtils", t, null, ui: false);
+            Table<PlayerDataManager>("PlayerLevelData");
+            Table<CharacterUpgradeDM>("CharacterAbilityData");
+            Build.Add<DataController>("DataController", t, d => d.lang = SystemLanguage.English, ui: false);
+            Build.Add<GameParameter>("GameParameter", t, null, ui: false);
+            Build.Add<WeaponStateManager>("WeaponStateManager", t, null, ui: false);
+            Build.Add<BlockMonsterListDM>("BlockMonsterListDM", t, d => d.defaultMonsterDeck = new List<int> { 101, 102, 103, 104, 105, 106, 107 }, ui: false);
+            Build.Add<ItemInventory>("ItemInventory", t, null, ui: false);
+            Build.Add<BlockMonsterSocketDataManager>("BlockMonsterSocketDataManager", t, null, ui: false);
+            Build.Add<ArcanaEnergyManager>("ArcanaEnergyManager", t, null, ui: false);
+            Build.Add<DailyQuestManager>("DailyQuestManager", t, null, ui: false);
+            Build.Add<TreasureBoxManager>("TreasureBoxManager", t, null, ui: false);
+            Build.Add<SpriteData>("SpriteData", t, s =>
+            {
+                s.ResourcePaths = new[] { "Sprites" };
+                s.NoImageSprite = Resources.Load<Sprite>("Sprites/NoImage");
+                var types = new List<AssetTypeSprite>();
+                for (var a = (AssetType)0; a < AssetType.MAX; a++)
+                    types.Add(new AssetTypeSprite { type = a, sprite = Resources.Load<Sprite>("Sprites/Asset_" + a) });
+                s.AssetSprites = types.ToArray();
+            }, ui: false);
+            BuildAudio(t);
+            Build.Add<AnalyticsManager>("AnalyticsManager", t, null, ui: false);
+            Build.Add<InAppPurchaser>("InAppPurchaser", t, null, ui: false);
+            Build.Add<SocialServiceManager>("SocialServiceManager", t, s => s.UseGPGS = true, ui: false);
+        }
+
+        /// <summary>AudioManager: one AudioSource per BGM and per SFX value, in enum order (it indexes them by value).</summary>
+        static void BuildAudio(Transform parent)
+        {
+            var go = Build.Obj("AudioManager", parent);
+            var mix = go.With<MixLevels>(m => m.masterMixer = new AudioMixer { name = "MasterMixer" });
+            var bgm = Build.Obj("BGM_Root", go.transform);
+            for (var b = (BGM)0; b < BGM.MAX; b++)
+                Build.Add<AudioSource>(b.ToString(), bgm.transform, s => s.clip = new AudioClip { name = "BGM_" + b, length = 60f }, ui: false);
+            var sfx = Build.Obj("SFX_Root", go.transform);
+            for (var s = (SFX)0; s < SFX.MAX; s++)
+                Build.Add<AudioSource>(s.ToString(), sfx.transform, a => a.clip = new AudioClip { name = "SFX_" + s }, ui: false);
+            var oneShot = Build.Add<AudioSource>("OneShotSFX_Source", go.transform, null, ui: false);
+            go.With<AudioManager>(a =>
+            {
+                a.mixer = mix;
+                a.BGM_Root = bgm;
+                a.SFX_Root = sfx;
+                a.OneShotSFX_Source = oneShot;
+            });
+        }
+    }
+}
