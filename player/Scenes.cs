@@ -13,8 +13,5 @@ namespace Player
             RegisterGameScene();
         }
 
-        static void BuildTitle()
-        {
-        }
     }
 }
