@@ -90,7 +90,7 @@ namespace Player
             Build.Add<EventSystem>("EventSystem", (Transform)null, ui: false);
             Build.Add<BackgroundManager>("BackgroundManager", (Transform)null, ui: false);
             Build.Add<Effects>("Effects", (Transform)null, ui: false);
-            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false);
+            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false).Kids("aimMarker").aimMarker.Kids("LightingMarker", "TouchParticle");
             Build.Add<PlayDataController>("PlayDataController", (Transform)null, ui: false);
             Build.Add<HXCommandQueue>("HXCommandQueue", (Transform)null, ui: false);
             Build.Add<NumberGenerator>("NumberGenerator", (Transform)null, ui: false, init: n => n.numberChance = new float[] { 0, 10, 10, 8, 6, 4, 2, 1 });
@@ -209,12 +209,14 @@ namespace Player
             go.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
             go.With<SkeletonAnimation>(s => s.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(skeleton) ?? ScriptableObject.CreateInstance<SkeletonDataAsset>());
             go.AddComponent<CharacterAbility>();
-            go.With<HXCharacterController>(c => c.IsPlayerCharacter = player);
+            go.With<HXCharacterController>(c => { c.IsPlayerCharacter = player; c.shadow = Build.Obj("Shadow", go.transform).AddComponent<SpriteRenderer>();
+                c.spineAnimationNames = new[] { "idle", "walk", "attack", "damage", "death", "victory", "magic", "skill", "run", "jump", "idle_battle", "idle_wait" }; });
             var states = Build.Obj("States", go.transform);
             states.AddComponent<MoveStateNode>();
             states.AddComponent<SummoningStateNode>();
             states.AddComponent<ReturningStateNode>();
-            if (melee) states.AddComponent<MeleeAttackStateNode>(); else states.AddComponent<RangeAttackStateNode>().muzzle = Build.Obj("Muzzle", go.transform).transform;
+            var muzzle = Build.Obj("Muzzle", go.transform).transform;
+            if (melee) states.AddComponent<MeleeAttackStateNode>(); else states.AddComponent<RangeAttackStateNode>().muzzle = muzzle;
             var ch = go.With<HXCharacterBehaviour>();
             if (player)
             {
