@@ -183,6 +183,7 @@ namespace Player
             result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            BuildPuzzle(hud, pm, pool);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
@@ -197,7 +198,7 @@ namespace Player
             var b = go.With<HexagonBlock>().Kids("blockImage", "BlockOutlineImage", "CoverImage", "blockEdgeEffectImage", "monsterBlock", "blockDataText");
             b.monsterBlock.BackgroundImage = b.monsterBlock.gameObject.AddComponent<Image>();
             b.monsterBlock.Kids("LevelText", "LevelTextDot", "MonsterImage", "edgeImage", "LevelEdgeImage", "UpgradeEdgeImage", "AttackBlockIconImage");
-            b.button = go.AddComponent<BlockInterfaceHandler>();
+            PuzzleBlockParts(b);
             return go;
         }
 

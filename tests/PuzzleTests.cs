@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -8,7 +10,7 @@ namespace Tests
 {
     public class PuzzleTests : GameTest
     {
-        static void ToStage()
+        static void ToPuzzle()
         {
             Commands.Start();
             Do("wait 1");
@@ -16,29 +18,43 @@ namespace Tests
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
             if (!SceneManager.IsRegistered("LoadingScene")) SceneManager.LoadScene("GameScene");
+            for (int i = 0; i < 40 && PlayManager.Instance?.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
+            Do("wait 0.5");
+        }
+
+        static void Send<T>(GameObject go, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+            => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), f);
+
+        /// <summary>A drag as the event system sends it: down and drag start on the first cell, enter on the others, up over the last.</summary>
+        static void Drag(IList<HexagonBlock> cells, Vector3? releaseAt = null)
+        {
+            var touch = cells.Select(c => c.button.gameObject).ToList();
+            Input.mousePosition = Camera.main.WorldToScreenPoint(releaseAt ?? cells.Last().transform.position);
+            Send(touch[0], ExecuteEvents.pointerDownHandler);
+            Send(touch[0], ExecuteEvents.beginDragHandler);
+            foreach (var t in touch.Skip(1)) Send(t, ExecuteEvents.pointerEnterHandler);
+            Send(touch.Last(), ExecuteEvents.pointerUpHandler);
+        }
+
+        static List<HexagonBlock> Path(int n)
+        {
+            var board = BlockStageManager.Instance;
+            var list = new List<HexagonBlock> { board.GetAllBlockList().First(b => b.IsEmptyBlock()) };
+            while (list.Count < n) list.Add(list.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !list.Contains(b)));
+            return list;
         }
 
         [Fact]
         public void Scratch()
         {
-            ToStage();
-            for (int i = 0; i < 20; i++)
-            {
-                Do("wait 0.5");
-                System.Console.WriteLine($"t={Time.time} scene={SceneManager.GetActiveScene().name} state={PlayManager.Instance?.currentState}");
-            }
-            System.IO.File.WriteAllText("/tmp/pz/tree.txt", Do("tree"));
-            var bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
-            foreach (var mb in Object.FindObjectsOfType<MonoBehaviour>())
-            {
-                var list = (System.Collections.IList)typeof(MonoBehaviour).GetField("m_Coroutines", bf).GetValue(mb);
-                foreach (var c in list)
-                {
-                    var r = c.GetType().GetField("m_Routine", bf).GetValue(c);
-                    var st = r.GetType().GetField("<>1__state", bf)?.GetValue(r);
-                    System.Console.WriteLine($"CO {mb.name} {r.GetType().Name} state={st}");
-                }
-            }
+            ToPuzzle();
+            var nbm = NextBlockManager.Instance;
+            System.Console.WriteLine($"state={PlayManager.Instance.currentState} current={string.Join(",", nbm.currentNumbers)} shown={string.Join(",", nbm.currentBlocks.Select(b => b.monsterBlock.LevelText.text))} next={string.Join(",", nbm.nextBlocks.Select(b => b.Level))} bim={BlockInterfaceManager.Instance.EnableInterface} mode={BlockInterfaceManager.Instance.currentMode} limit={BlockInterfaceManager.Instance.DragLengthLimit}");
+            var cells = Path(nbm.currentNumbers.Count);
+            var levels = nbm.currentNumbers.ToArray();
+            Drag(cells);
+            System.Console.WriteLine($"placed={string.Join(",", cells.Select(c => c.BlockLevel))} want={string.Join(",", levels)}");
+            for (int i = 0; i < 10; i++) { Do("wait 0.5"); System.Console.WriteLine($"t={Time.time} state={PlayManager.Instance.currentState} puzzle={PuzzleProcessManager.Instance.State}"); }
         }
     }
 }
