@@ -10,6 +10,7 @@ namespace Tests
 {
     public class PuzzleTests : GameTest
     {
+        /// <summary>The program's start, then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
         static void ToPuzzle()
         {
             Commands.Start();
@@ -25,7 +26,7 @@ namespace Tests
         static void Send<T>(GameObject go, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
             => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), f);
 
-        /// <summary>A drag as the event system sends it: down and drag start on the first cell, enter on the others, up over the last.</summary>
+        /// <summary>A drag as the event system sends it: down and drag start on the first cell, enter on the others, up at the pointer.</summary>
         static void Drag(IList<HexagonBlock> cells, Vector3? releaseAt = null)
         {
             var touch = cells.Select(c => c.button.gameObject).ToList();
@@ -36,25 +37,76 @@ namespace Tests
             Send(touch.Last(), ExecuteEvents.pointerUpHandler);
         }
 
-        static List<HexagonBlock> Path(int n)
+        /// <summary>A chain of n empty neighbouring cells from start, avoiding the cells in skip.</summary>
+        static List<HexagonBlock> Path(HexagonBlock start, int n, params HexagonBlock[] skip)
         {
-            var board = BlockStageManager.Instance;
-            var list = new List<HexagonBlock> { board.GetAllBlockList().First(b => b.IsEmptyBlock()) };
-            while (list.Count < n) list.Add(list.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !list.Contains(b)));
+            var list = new List<HexagonBlock> { start };
+            while (list.Count < n)
+                list.Add(list.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !list.Contains(b) && !skip.Contains(b)));
             return list;
         }
 
+        static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+
         [Fact]
-        public void Scratch()
+        public void TheCurrentAndNextGroupsAreShownOnTheirSlots()
         {
             ToPuzzle();
             var nbm = NextBlockManager.Instance;
-            System.Console.WriteLine($"state={PlayManager.Instance.currentState} current={string.Join(",", nbm.currentNumbers)} shown={string.Join(",", nbm.currentBlocks.Select(b => b.monsterBlock.LevelText.text))} next={string.Join(",", nbm.nextBlocks.Select(b => b.Level))} bim={BlockInterfaceManager.Instance.EnableInterface} mode={BlockInterfaceManager.Instance.currentMode} limit={BlockInterfaceManager.Instance.DragLengthLimit}");
-            var cells = Path(nbm.currentNumbers.Count);
-            var levels = nbm.currentNumbers.ToArray();
+            Assert.InRange(nbm.currentNumbers.Count, 1, 3);
+            Assert.Equal(nbm.currentNumbers.Count, nbm.currentNumbers.Distinct().Count());
+            Assert.Equal(nbm.currentNumbers, nbm.currentBlocks.Take(nbm.currentNumbers.Count).Select(b => b.monsterBlock.LevelTextDot.Number));
+            Assert.Equal(nbm.blockQueue.Peek().Concat(new[] { 0, 0, 0 }).Take(3), nbm.nextBlocks.Select(b => b.Level));
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
+
+        [Fact]
+        public void DraggingTheGroupOverEmptyCellsPlacesItAndPassesTheTurnToBattle()
+        {
+            ToPuzzle();
+            var levels = NextBlockManager.Instance.currentNumbers.ToArray();
+            var next = NextBlockManager.Instance.blockQueue.Peek().ToArray();
+            var cells = Path(Center, levels.Length);
             Drag(cells);
-            System.Console.WriteLine($"placed={string.Join(",", cells.Select(c => c.BlockLevel))} want={string.Join(",", levels)}");
-            for (int i = 0; i < 10; i++) { Do("wait 0.5"); System.Console.WriteLine($"t={Time.time} state={PlayManager.Instance.currentState} puzzle={PuzzleProcessManager.Instance.State}"); }
+            Assert.Equal(levels, cells.Select(c => c.BlockLevel));
+            Do("wait 2");
+            Assert.Equal(GameState.BATTLE, PlayManager.Instance.currentState);
+            Assert.Equal(next, NextBlockManager.Instance.currentNumbers);
+            Assert.Equal(levels, cells.Select(c => c.monsterBlock.LevelTextDot.Number));
+        }
+
+        [Fact]
+        public void ADragReleasedAwayFromTheLastCellOrTooShortPlacesNothing()
+        {
+            ToPuzzle();
+            var levels = NextBlockManager.Instance.currentNumbers.ToArray();
+            Assert.Equal(3, levels.Length);
+            var cells = Path(Center, 3);
+            Drag(cells, cells.Last().transform.position + Vector3.right * 3);
+            Drag(cells.Take(2).ToList());
+            Do("wait 1");
+            Assert.All(cells, c => Assert.Equal(0, c.BlockLevel));
+            Assert.Equal(GameState.PUZZLE, PlayManager.Instance.currentState);
+            Drag(cells);
+            Assert.Equal(levels, cells.Select(c => c.BlockLevel));
+        }
+
+        [Fact]
+        public void ThreeOfALevelMergeIntoTheBaseOneLevelUpAndAChainCountsAsACombo()
+        {
+            ToPuzzle();
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var baseCell = Center;
+            var around = baseCell.neighbors.Select(x => x.block).ToList();
+            around[0].SetBlockLevel(level); around[1].SetBlockLevel(level);
+            around[3].SetBlockLevel(level + 1); around[4].SetBlockLevel(level + 1);
+            var cells = Path(baseCell, NextBlockManager.Instance.currentNumbers.Count, around.ToArray()[..5]);
+            Drag(cells);
+            Assert.Equal(new List<int> { level, level + 1 }, PuzzleProcessManager.Instance.comboList.Take(2));
+            Assert.Equal(level + 2, baseCell.BlockLevel);
+            Assert.All(new[] { around[0], around[1], around[3], around[4] }, b => Assert.Equal(0, b.BlockLevel));
+            Do("wait 3");
+            Assert.True(BattleManager.Instance.BattleMonsterList.Count >= 2);
         }
     }
 }
