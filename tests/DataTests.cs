@@ -195,7 +195,7 @@ namespace Tests
             Assert.False(pd.IsEpisodeCleared(1));
             pd.ClearStage("ST_1_3", 1);
             Assert.True(pd.IsEpisodeCleared(1));
-            Assert.Equal(3, pd.GetStageClearCount());
+            Assert.Equal(2, pd.GetStageClearCount());   // ST_1_1 gives no exp
             Assert.Equal(3, pd.PlayerLevelUp());   // 5 stars: level 1 needs 2, level 2 needs 5 in all
             Assert.Equal(3, pd.GetExpRequiredToNextLevel());
             string changed = null;
