@@ -254,5 +254,30 @@ namespace Tests
             Assert.Equal("MI_103", SpriteData.Instance.GetSkillIcon("MI_103").name);
             Assert.Same(SpriteData.Instance.GetNoImage(), SpriteData.Instance.GetData("NO_SUCH_SPRITE"));
         }
+
+        [Fact]
+        public void GameProgressGivesPlayableLimitsRunsItsCommandAndIsSaved()
+        {
+            Launch();
+            var gp = GameProgressManager.Instance;
+            Assert.Equal((1, 1), (gp.PlayableEpisodeLimit, gp.PlayableSubStageLimit));
+            bool ended = false;
+            gp.CheckAndStartEventProgress(() => ended = true);   // progress 0's event is in the Dungeon, not here
+            Assert.True(ended);
+            Assert.Null(gp.currentProgressData);
+            Assert.Equal(0, DataController.Instance.TutorialProgress);
+            gp.SetTutorialProgress(2);
+            Assert.Equal((1, 2), (gp.PlayableEpisodeLimit, gp.PlayableSubStageLimit));
+
+            Restart();
+            gp = GameProgressManager.Instance;
+            Assert.Equal((2, 1, 2), (DataController.Instance.TutorialProgress, gp.PlayableEpisodeLimit, gp.PlayableSubStageLimit));
+            gp.SetTutorialProgress(7);
+            Assert.Equal(2, gp.PlayableEpisodeLimit);
+            gp.RunCommand("LOAD_SCENE_TUTORIAL");
+            var p = GameParameter.Instance;
+            Assert.Equal((true, GameMode.STORY_MODE, "ST_1_1"), (p.BattleTutorial, p.selectedMode, p.stageItemData.StageID));
+            Assert.Equal("GameScene", LoadingSceneManager.nextScene);
+        }
     }
 }

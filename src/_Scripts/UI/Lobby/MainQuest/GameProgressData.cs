@@ -3,6 +3,7 @@ public class GameProgressData : DatabaseObject
     public string SceneName;
     public string TutorialId;
     public string Command;
+    public int DialogueId;
     public int PlayableEpisodeLimit;
     public int PlayableSubStageLimit;
 

@@ -22,8 +22,9 @@ public class GameProgressManager : GameDatabase<GameProgressData, GameProgressMa
 
     protected override GameProgressData MakeDataObject(JSONObject jsonObj) {
         GameProgressData data = new GameProgressData(((int)jsonObj.GetNumber("PROGRESS_ID")).ToString());
-        data.SceneName = jsonObj.GetString("SCENE_NAME");
+        data.SceneName = jsonObj.GetString("EVENT_SCENE");
         data.TutorialId = jsonObj.GetString("TUTORIAL_ID");
+        data.DialogueId = (int)jsonObj.GetNumber("DIALOGUE_ID");
         data.Command = jsonObj.GetString("COMMAND");
         data.PlayableEpisodeLimit = (int)jsonObj.GetNumber("PLAYABLE_EPISODE_LIMIT");
         data.PlayableSubStageLimit = (int)jsonObj.GetNumber("PLAYABLE_SUB_STAGE_LIMIT");
@@ -70,7 +71,16 @@ public class GameProgressManager : GameDatabase<GameProgressData, GameProgressMa
 
         Debug.Log("진행도 이벤트 시작 : " + data.DataID);
         currentProgressData = data;
-        PlayTutorial(data, () => FinishEventProgress(data, OnEnd));
+        PlayDialogue(data, () => PlayTutorial(data, () => FinishEventProgress(data, OnEnd)));
+    }
+
+    // 진행도의 스토리 대화 (DIALOGUE_ID가 0이면 없음)
+    private void PlayDialogue(GameProgressData data, Action next) {
+        if (data.DialogueId > 0 && DialoguePlayer.Instance != null) {
+            DialoguePlayer.Instance.PlayStory(data.DialogueId, true, next);
+        } else {
+            next();
+        }
     }
 
     private void PlayTutorial(GameProgressData data, Action next) {
