@@ -9,10 +9,9 @@ namespace Player
         public static void RegisterAll()
         {
             SceneManager.Register("Title", BuildTitle);
+            SceneManager.Register("Dungeon", BuildDungeon);
+            RegisterGameScene();
         }
 
-        static void BuildTitle()
-        {
-        }
     }
 }
