@@ -272,7 +272,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GameProgressGivesPlayableLimitsRunsItsCommandAndIsSaved()
+        public void GameProgressGivesPlayableLimitsAndIsSaved()
         {
             Launch();
             var gp = GameProgressManager.Instance;
@@ -290,10 +290,23 @@ namespace Tests
             Assert.Equal((2, 1, 2), (DataController.Instance.TutorialProgress, gp.PlayableEpisodeLimit, gp.PlayableSubStageLimit));
             gp.SetTutorialProgress(7);
             Assert.Equal(2, gp.PlayableEpisodeLimit);
-            gp.RunCommand("LOAD_SCENE_TUTORIAL");
+        }
+
+        [Fact]
+        public void TheTownRunsProgressZerosEventThenItsTutorialCommand()
+        {
+            Launch();
+            Do("load Dungeon");
+            Do("wait 3");
+            Assert.Equal(1, DataController.Instance.TutorialProgress);
             var p = GameParameter.Instance;
             Assert.Equal((true, GameMode.STORY_MODE, "ST_1_1"), (p.BattleTutorial, p.selectedMode, p.stageItemData.StageID));
             Assert.Equal("GameScene", LoadingSceneManager.nextScene);
+            bool ended = false;
+            GameProgressManager.Instance.CheckAndStartEventProgress(() => ended = true);   // the tutorial's replay is for the GameScene
+            Assert.True(ended);
+            Assert.Null(GameProgressManager.Instance.currentProgressData);
+            Assert.Equal(1, DataController.Instance.TutorialProgress);
         }
     }
 }
