@@ -9,6 +9,10 @@ namespace Player
         public static void RegisterAll()
         {
             SceneManager.Register("Title", BuildTitle);
+            SceneManager.Register("LoadingScene", BuildLoadingScene);
+            SceneManager.Register("Opening", BuildOpening);
+            SceneManager.Register("Dungeon", BuildDungeon);
+            SceneManager.Register("GameScene", BuildGameScene);
         }
 
     }

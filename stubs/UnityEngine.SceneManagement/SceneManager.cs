@@ -79,8 +79,9 @@ namespace UnityEngine.SceneManagement
             s_ActiveName = name;
             Time.LevelLoaded();
             Engine.BuildDeferred(s_Builders[name]);
-            activeSceneChanged?.Invoke(old, GetActiveScene());
-            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
+            // As in Unity, an exception in a handler is logged and the load goes on.
+            try { activeSceneChanged?.Invoke(old, GetActiveScene()); } catch (Exception e) { Debug.LogException(e); }
+            try { sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); }
         }
     }
 }
