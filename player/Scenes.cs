@@ -12,7 +12,7 @@ namespace Player
             SceneManager.Register("LoadingScene", BuildLoadingScene);
             SceneManager.Register("Opening", BuildOpening);
             SceneManager.Register("Dungeon", BuildDungeon);
-            SceneManager.Register("GameScene", BuildGameScene);
+            RegisterGameScene();
         }
 
     }
