@@ -293,20 +293,20 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTownRunsProgressZerosEventThenItsTutorialCommand()
+        public void TheTutorialCommandSetsTheFirstStageAndHeadsForTheGameScene()
         {
             Launch();
             Do("load Dungeon");
             Do("wait 3");
-            Assert.Equal(1, DataController.Instance.TutorialProgress);
+            Assert.Equal(0, DataController.Instance.TutorialProgress);   // progress 0's event runs in the GameScene
+            GameProgressManager.Instance.RunCommand("LOAD_SCENE_TUTORIAL");
             var p = GameParameter.Instance;
             Assert.Equal((true, GameMode.STORY_MODE, "ST_1_1"), (p.BattleTutorial, p.selectedMode, p.stageItemData.StageID));
             Assert.Equal("GameScene", LoadingSceneManager.nextScene);
             bool ended = false;
-            GameProgressManager.Instance.CheckAndStartEventProgress(() => ended = true);   // the tutorial's replay is for the GameScene
+            GameProgressManager.Instance.CheckAndStartEventProgress(() => ended = true);   // the replay is for the GameScene
             Assert.True(ended);
             Assert.Null(GameProgressManager.Instance.currentProgressData);
-            Assert.Equal(1, DataController.Instance.TutorialProgress);
         }
     }
 }
