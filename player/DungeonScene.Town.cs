@@ -15,6 +15,8 @@ namespace Player
             // the manager initialises the structures in its Awake, so they stand before it (their Awake lists their levels)
             town.GetComponentInChildren<DungeonStructureManager>().transform.SetAsLastSibling();
             GameObject.Find("Main Camera").With<ProCamera2DPixelPerfect>();
+            var info = Object.FindObjectOfType<UI_DungeonStructureInfoDialog>(true);
+            info.BuildButton.onClick.AddPersistent((UnityAction)info.OnButtonClick);
             foreach (var s in town.GetComponentsInChildren<BaseDungeonStructure>(true))
                 s.unsealEvent.EventTimes = new[] { 1.5f };
             foreach (var w in town.GetComponentsInChildren<SpineGoldMineWorker>(true))

@@ -157,10 +157,10 @@ namespace Player
             story.script.StageSelectorPair = stageSelect.pair;
             cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = camTarget; });
 
-            BuildTown(town);
             s_Pooled.Clear();
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
+            BuildTown(town);
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure

@@ -87,9 +87,9 @@ namespace UnityEngine.EventSystems
         public int pixelDragThreshold { get; set; } = 10;
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
-        /// <summary>True while the touch being handled was aimed at an object (a UI element).</summary>
-        public bool IsPointerOverGameObject() => s_Target != null;
-        public bool IsPointerOverGameObject(int pointerId) => s_Target != null;
+        /// <summary>True while the touch being handled was aimed at a UI element (not a world object).</summary>
+        public bool IsPointerOverGameObject() => s_Target != null && s_Target.transform is RectTransform;
+        public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
