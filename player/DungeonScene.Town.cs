@@ -5,6 +5,7 @@ using Com.LuisPedroFonseca.ProCamera2D;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -17,6 +18,7 @@ namespace Player
             GameObject.Find("Main Camera").With<ProCamera2DPixelPerfect>();
             var info = Object.FindObjectOfType<UI_DungeonStructureInfoDialog>(true);
             info.BuildButton.onClick.AddPersistent((UnityAction)info.OnButtonClick);
+            info.StructureImage = Build.Add<Image>("StructureImage", info.BuildButton.transform.parent);
             foreach (var s in town.GetComponentsInChildren<BaseDungeonStructure>(true))
                 s.unsealEvent.EventTimes = new[] { 1.5f };
             foreach (var w in town.GetComponentsInChildren<SpineGoldMineWorker>(true))

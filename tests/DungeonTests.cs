@@ -46,5 +46,43 @@ namespace Tests
             Do("wait 1");
             Assert.Null(UIController.Instance.Peek());
         }
+
+        [Fact]
+        public void TapOnASealedStructureShowsItsInfoAndTheKeyUnsealsAndBuildsIt()
+        {
+            ToTown();
+            Singleton<ItemInventory>.Instance.AddItem("IT_T001");
+            var library = Structure("ds_library");
+            Do("click Town/ds_library/Button");
+            Do("wait 1");
+            Assert.Equal("structure_info", UIController.Instance.Peek().PairKey);
+            Assert.Equal(StructureState.UNSEALABLE, library.stateData.currentState);
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 12");
+            Assert.Equal(StructureState.UPGRADE_MAX, library.stateData.currentState);
+            Assert.Equal(1, library.stateData.Level);
+            Assert.True(library.Structures.activeSelf && !library.SealObject.activeSelf);
+            Assert.Equal("contents_unlock", UIController.Instance.Peek().PairKey);
+        }
+
+        [Fact]
+        public void BuildWaitsForItsGoldCost()
+        {
+            ToTown(("ds_forge", StructureState.UNSEALABLE, 0));
+            var forge = Structure("ds_forge");
+            Do("click Town/ds_forge/Button");
+            Do("wait 1");
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 6");
+            Assert.Equal(StructureState.BUILDABLE, forge.stateData.currentState);
+            DataController.Instance.assets[AssetType.GOLD] = 99;
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 6");
+            Assert.Equal(0, forge.stateData.Level);
+            DataController.Instance.assets[AssetType.GOLD] = 100;
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 6");
+            Assert.Equal((StructureState.UPGRADABLE, 1), (forge.stateData.currentState, forge.stateData.Level));
+        }
     }
 }
