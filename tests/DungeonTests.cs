@@ -7,14 +7,14 @@ namespace Tests
 {
     public class DungeonTests : GameTest
     {
-        /// <summary>A returning player (past the first tutorial) with these structures saved, touching the title.</summary>
+        /// <summary>A player with these structures saved touches the title and comes to the town.</summary>
         static void ToTown(params (string id, StructureState state, int level)[] saved)
         {
-            PlayerPrefs.SetInt("TutorialProgress", 2);
             foreach (var (id, state, level) in saved) ES3.Save(id, new DungeonStructureStateData { currentState = state, Level = level });
             Commands.Start();
-            Do("load Dungeon");
-            Do("wait 2");
+            Do("wait 15");
+            Do("click Canvas/TouchToStartBG");
+            Do("wait 5");
         }
 
         static BaseDungeonStructure Structure(string id) => DungeonStructureManager.Instance.GetStructure(id);
