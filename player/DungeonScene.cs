@@ -160,6 +160,7 @@ namespace Player
             s_Pooled.Clear();
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
+            BuildTown(town);
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure
