@@ -122,6 +122,7 @@ namespace Player
             modal.pair.HideOnOtherPairAdded = false;
             var dialogue = Pair<DialogueSystem>(ui.transform, "dialogue");
             dialogue.pair.gameObject.With<DialoguePlayer>();
+            BuildDialogue(dialogue.pair, dialogue.script, dialogue.window);
             s_ToFill.Add((Build.Obj("MiniPopup", ui, ui: true).With<UI_MiniPopup>(), null, 1));
             var pool = Build.Obj("ObjectPool").With<ObjectPool>();
 

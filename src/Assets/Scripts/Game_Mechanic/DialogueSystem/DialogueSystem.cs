@@ -165,6 +165,7 @@ public class DialogueSystem : Singleton<DialogueSystem> {
             if (t != null)
             {
                 background.sprite = t;
+                background.color = Color.white;
             }
             else
             {
@@ -231,6 +232,7 @@ public class DialogueSystem : Singleton<DialogueSystem> {
             if (t != null)
             {
                 background.sprite = t;
+                background.color = Color.white;
             }
             else
             {
