@@ -1,4 +1,6 @@
+using System.Linq;
 using Player;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,24 +18,114 @@ namespace Tests
             Do("wait 1");
         }
 
-        static string Touch(float wait = 0.5f)
+        static void Touch(float wait = 0.5f)
         {
             Do("click UI/dialogue/Canvas/Window/TouchArea");
-            return Do("wait " + wait);
+            Do("wait " + wait);
         }
 
+        static DialogueCharacterImage Portrait(bool left) => Box.imageManager.GetCharacter(left);
+
         [Fact]
-        public void StoryPlaysBlockByBlockOnTouchAndCallsBackWhenClosed()
+        public void StoryPlaysFullScreenBlockByBlockOnTouchAndCallsBackWhenClosed()
         {
             ToTown();
             bool ended = false;
             DialoguePlayer.Instance.PlayStory(1, true, () => ended = true);
             Do("wait 2");
-            System.Console.WriteLine(Do("tree UI/dialogue"));
+            Assert.Equal("dialogue", UIController.Instance.Peek().PairKey);
+            Assert.False(UIController.Instance.MainGameUI.activeSelf);
+            Assert.Equal(Color.black, Box.background.color);
             Touch();
-            System.Console.WriteLine(Do("tree UI/dialogue"));
+            Assert.Equal("Deep underground lies the demon's dungeon.", Box.dialogueText.text);
             Touch(3);
-            System.Console.WriteLine(Do("tree UI/dialogue"));
+            Assert.Equal("Beelzevela", Box.nameText.text);
+            Assert.Equal("This is our new dungeon.", Box.dialogueText.text);
+            Assert.Equal(("DG_Dungeon", Color.white), (Box.background.sprite.name, Box.background.color));
+            Assert.True(Portrait(true).GetComponent<Image>().enabled && Portrait(false).GetComponent<Image>().enabled);
+            Assert.Equal(("Beelzevela", "Astaroth"), (Portrait(true).GetComponent<Image>().sprite.name, Portrait(false).GetComponent<Image>().sprite.name));
+            Assert.Equal(Portrait(true).transform, Box.imageManager.transform.GetChild(1));
+            Assert.Equal(Color.gray, Portrait(false).GetComponent<Image>().color);
+            for (int i = 0; i < 8 && Box.nameText.text != "Astaroth"; i++) Touch();
+            Assert.Equal(Portrait(false).transform, Box.imageManager.transform.GetChild(1));
+            for (int i = 0; i < 8 && !ended; i++) Touch(1.5f);
+            Assert.True(ended);
+            Assert.Null(UIController.Instance.Peek());
+            Assert.True(UIController.Instance.MainGameUI.activeSelf);
+        }
+
+        [Fact]
+        public void SkipRunsTheStoryToItsEndWithoutTouches()
+        {
+            ToTown();
+            bool ended = false;
+            DialoguePlayer.Instance.PlayStory(10, true, () => ended = true);
+            Do("wait 1.5");
+            Do("click UI/dialogue/Canvas/Window/SkipButton");
+            Do("wait 4");
+            Assert.True(ended);
+            Assert.Equal(Color.white, Box.SkipButton.image.color);
+        }
+
+        [Fact]
+        public void AMissingStoryCallsBackAtOnce()
+        {
+            ToTown();
+            bool ended = false;
+            DialoguePlayer.Instance.PlayStory(999, true, () => ended = true);
+            Assert.True(ended);
+            Assert.Null(UIController.Instance.Peek());
+        }
+
+        [Fact]
+        public void TextsComeByIdWithParametersAndLabelsTranslateThemselves()
+        {
+            ToTown();
+            var texts = TranslateTextDataManager.Instance;
+            Assert.Equal("Got Gold!", texts.GetText("UI_TEXT_DROP_ITEM_LOOTED", "Gold"));
+            Assert.Equal("NO_SUCH_TEXT", texts.GetText(" NO_SUCH_TEXT ", new string[0]));
+            Assert.Equal("NO_SUCH_TEXT", texts.GetNonParamText("NO_SUCH_TEXT"));
+            var label = new GameObject("Label", typeof(RectTransform));
+            label.AddComponent<Text>();
+            label.AddComponent<TranslateUIText>().textData = new TranslateTextData("UI_TITLE_SKILL_MANAGER", null);
+            var tmp = new GameObject("TmpLabel", typeof(RectTransform));
+            tmp.AddComponent<TextMeshProUGUI>();
+            tmp.AddComponent<TranslateUITextMeshPro>().textData = new TranslateTextData("UI_TXT_CONTENT_WORK_FINISH_IMMEDIATELY", new[] { "30" });
+            Do("wait 0.1");
+            Assert.Equal("Skills", label.GetComponent<Text>().text);
+            Assert.Equal("Finish now for 30 gems?", tmp.GetComponent<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void ScriptCommandsActOnTheDialogueTheUiAndTheCharacters()
+        {
+            ToTown();
+            DialoguePlayer.Instance.PlayStory(2, false, () => { }, false);
+            Do("wait 1");
+            var run = Box.scriptInterpreter;
+            bool done = false;
+            run.Analyze("([hide_dialogue]);([set_character_count])1;");
+            run.RunInterpretedCommand(() => done = true);
+            Do("wait 1");
+            Assert.True(Portrait(true).GetComponent<Image>().enabled);
+            Assert.False(Portrait(false).GetComponent<Image>().enabled);
+            Assert.True(Box.dialogueText.color.a < 0.1f);
+            Assert.False(done);
+            Do("wait 2.5");
+            Assert.True(done);
+            run.Analyze("([show_tutorial])0;([show_ui_dialog])forge;([show_dialogue]);");
+            run.RunInterpretedCommand(() => { });
+            Do("wait 0.5");
+            Assert.True(Box.dialogueText.color.a > 0.9f);
+            Assert.Equal("forge", UIController.Instance.Peek().PairKey);
+            Assert.True(UIController.Instance.FindUI("tutorial_guide").IsClosed());
+            Box.CloseDialogue(true);
+            Assert.Equal("tutorial_guide", UIController.Instance.Peek().PairKey);
+            run.Analyze("([gamestart_storymode])3;");
+            run.RunInterpretedCommand(() => { });
+            Box.CloseDialogue(false);
+            Do("wait 0.5");
+            Assert.Equal((GameMode.STORY_MODE, 3), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex));
         }
     }
 }
