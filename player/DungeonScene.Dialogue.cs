@@ -12,7 +12,7 @@ namespace Player
     public static partial class Scenes
     {
         /// <summary>Sets the dialogue pair's fields as the scene sets them (the pair holds DialogueSystem and DialoguePlayer).</summary>
-        static void BuildDialogue(UI_CanvasCameraPair pair, DialogueSystem ds, Transform window)
+        static void BuildDialogue(UI_CanvasCameraPair pair, DialogueSystem ds, Transform window, bool lobby = true)
         {
             UnityEngine.Object.DestroyImmediate(pair.GetComponent<UI_WindowTweener>());
             ds.pair = pair;
@@ -35,7 +35,7 @@ namespace Player
             ds.SkipButton = Build.Add<Button>("SkipButton", window);
             ds.SkipButton.image = ds.SkipButton.gameObject.With<Image>();
             ds.SkipButton.onClick.AddPersistent((UnityAction)ds.SkipDialogue);
-            Build.Obj("TempDialogueController").With<TempDialogueController>();
+            if (lobby) Build.Obj("TempDialogueController").With<TempDialogueController>();
             BuildDialogueData();
         }
 

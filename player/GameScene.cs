@@ -168,6 +168,7 @@ namespace Player
             result.ExpGage.Gage();
             result.levelupDialog = Pair<UI_LevelupDialog>(ui.transform, "dialog_levelup", "LevelupDialog", "DimImage", "DialogImage", "LevelText",
                 "ArcanaPowerText", "AddAtkText", "AddHPText", "OkButton", "LevelUpEventSFX");
+            BuildGameDialogue(ui.transform);
             result.GameResultPanel.AddComponent<Image>();
             result.MainCamera = cam.GetComponent<Camera>();
             result.stars = new GameObject[3];

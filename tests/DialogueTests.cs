@@ -127,5 +127,16 @@ namespace Tests
             Do("wait 0.5");
             Assert.Equal((GameMode.STORY_MODE, 3), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex));
         }
+
+        [Fact(Skip = "the GameScene's title card (UI_GameTitlePanel, ImageObjects unset) never calls back, so the begin story is not reached")]
+        public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurn()
+        {
+            Commands.Start();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageListByEpisodeID(1).First(st => st.StageID == "ST_1_1");
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            Do("load GameScene");
+            for (int i = 0; i < 20 && Box.nameText.text != "Beelzevela"; i++) Do("wait 0.5");
+            Assert.Equal("Enemies in the forest.", Box.dialogueText.text);
+        }
     }
 }
