@@ -138,5 +138,18 @@ namespace Tests
             for (int i = 0; i < 20 && Box.nameText.text != "Beelzevela"; i++) Do("wait 0.5");
             Assert.Equal("Enemies in the forest.", Box.dialogueText.text);
         }
+
+        [Fact]
+        public void LevelTwoPlaysStory49OverTheLevelUpDialogThenShowsOk()
+        {
+            ToTown();
+            var dlg = Object.FindObjectOfType<UI_LevelupDialog>(true).Setup(2);
+            dlg.Show();
+            Do("wait 1");
+            Assert.Equal("Beelzevela", Box.nameText.text);
+            for (int i = 0; i < 8 && dlg.OkButton.transform.localScale == Vector3.zero; i++) Touch(1);
+            Do("wait 1.5");
+            Assert.Equal(Vector3.one, dlg.OkButton.transform.localScale);
+        }
     }
 }
