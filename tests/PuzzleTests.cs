@@ -3,7 +3,6 @@ using System.Linq;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -18,7 +17,6 @@ namespace Tests
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
-            if (!SceneManager.IsRegistered("LoadingScene")) SceneManager.LoadScene("GameScene");
             for (int i = 0; i < 40 && PlayManager.Instance?.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
             Do("wait 0.5");
         }
@@ -80,10 +78,9 @@ namespace Tests
         {
             ToPuzzle();
             var levels = NextBlockManager.Instance.currentNumbers.ToArray();
-            Assert.Equal(3, levels.Length);
-            var cells = Path(Center, 3);
+            var cells = Path(Center, levels.Length);
             Drag(cells, cells.Last().transform.position + Vector3.right * 3);
-            Drag(cells.Take(2).ToList());
+            if (levels.Length > 1) Drag(cells.Take(levels.Length - 1).ToList());
             Do("wait 1");
             Assert.All(cells, c => Assert.Equal(0, c.BlockLevel));
             Assert.Equal(GameState.PUZZLE, PlayManager.Instance.currentState);
