@@ -183,6 +183,7 @@ namespace Player
             result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            BuildSkills(pm, gui, hud.transform);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
@@ -222,6 +223,7 @@ namespace Player
                 skills.ActiveSkill = melee ? Build.Obj("Bloodlust", go.transform).With<SkillBloodlust>(k => k.skill_id = 101)
                     : (HXBaseActiveSkill)Build.Obj("ShadowStrike", go.transform).With<SkillShadowStrike>(k => k.skill_id = 111);
                 go.AddComponent<HXPlayerCharacterAI>();
+                PlayerSkills(skills, ch, melee);
                 ch.summoningPoints = Build.Obj("SummoningPoints", go.transform);
                 ch.enemyPositions = Build.Obj("EnemyPositions", go.transform);
                 for (int i = 0; i < 3; i++)

@@ -13,6 +13,7 @@ namespace Player
             SceneManager.Register("Opening", BuildOpening);
             SceneManager.Register("Dungeon", BuildDungeon);
             RegisterGameScene();
+            RegisterSkills();
         }
 
     }

@@ -1,0 +1,103 @@
+// The GameScene's skills and buffs: the block and race skill prefabs (BlockSkills/), the enemy skills under the
+// SkillManager, the buff list, the special-move button and the player characters' passive and active skills.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void RegisterSkills()
+        {
+            Block<BS_ComboDamageAmplifier>(1001);
+            Block<BlockSkillBuffCreator>(1002, b => { b.BuffPrefab = Buff<Buff_Defender>("Defender", 1002, BuffType.BUFF).gameObject; b.triggerType = BlockSkillBuffCreator.TriggerType.ON_DAMAGE; });
+            Block<BS_OverPower>(1003);
+            Block<RS_WildStrength>(2001);
+            Block<RS_GoldPouch>(2002);
+        }
+
+        static void Block<T>(int id, System.Action<T> init = null) where T : BaseBlockSkill
+            => Resources.RegisterPrefab("BlockSkills/" + id, () => Build.Obj(typeof(T).Name).With<T>(s => { s.skill_id = id; s.buffType = BuffType.PASSIVE; init?.Invoke(s); }).gameObject);
+
+        static T Buff<T>(string name, int id, BuffType type, int turns = -1) where T : HXBaseBuff
+            => Engine.BuildAsset(() => Build.Obj(name).With<T>(b => { b.skill_id = id; b.buffType = type; b.InitBuffDuration = turns; }));
+
+        static void BuildSkills(PlayManager pm, GameUIManager gui, Transform hud)
+        {
+            var sm = pm.skillManager;
+            UnityEngine.Object.DestroyImmediate(sm.SkillItemPrefab.gameObject);
+            sm.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());
+
+            // enemy skills: 401 guard (a defender buff on the caster), 402 protector (a shield with block-level break conditions)
+            var guard = ScriptableObject.CreateInstance<BaseSkillCreateBuff>();
+            guard.TargetBuff = Buff<Buff_Defender>("Guard", 401, BuffType.BUFF, 2);
+            var protect = ScriptableObject.CreateInstance<SkillProtector>();
+            protect.buffObject = Buff<Buff_Protector>("Protector", 402, BuffType.BUFF).gameObject;
+            protect.BuffSheildCountByLevel = new[] { new Vector2Int(1, 2) };
+            EnemySkill(sm, 401, guard);
+            EnemySkill(sm, 402, protect);
+
+            // buff list
+            var list = Build.Add<UI_BuffListManager>("BuffList", hud);
+            list.SlotParent = list.transform;
+            list.SlotPrefab = Engine.BuildAsset(() => BuffSlot("BuffSlot", null)).gameObject;
+            list.MainSkillSlots = Enumerable.Range(0, 3).Select(i => BuffSlot("MainSkill" + i, list.transform)).ToArray();
+
+            // special move
+            gui.SpecialMoveButton.gameObject.AddComponent<UI_SpecialMoveButtonController>();
+            gui.SpecialMoveButton.onClick.AddPersistent((UnityAction)pm.battleManager.UsePlayerActiveSkill);
+        }
+
+        static void EnemySkill(SkillManager sm, int id, BaseSkill step)
+        {
+            var data = ScriptableObject.CreateInstance<SkillData>();
+            data.name = "ES_" + id;
+            data.skillProperty = new SkillProperty { skillID = id, skillName = data.name, skillTriggerType = SkillTriggerType.ONATTACK, coolDown = 2 };
+            data.ExeSkills = new[] { step };
+            Build.Add<Skill>(data.name, sm.EnemySkillsParent, s => { s.skillData = data; s.targets = new System.Collections.Generic.List<HXCharacterController>(); }, ui: false);
+        }
+
+        static Slot BuffSlot(string name, Transform parent)
+        {
+            var slot = Build.Add<Slot>(name, parent);
+            var item = Build.Add<SlotItem_Skill>("Item", slot, active: parent == null);
+            item.SlotItemImage = item.gameObject.AddComponent<Image>();
+            item.DurationText = Build.Add<TMPro.TextMeshProUGUI>("DurationText", item);
+            slot.slotItem = item;
+            return slot;
+        }
+
+        /// <summary>The player character's passives (one a slot, unlocked by level) and its special move's parts.</summary>
+        static void PlayerSkills(HXPlayerCharacterSkill skills, HXCharacterBehaviour ch, bool melee)
+        {
+            var p = skills.playerSkillsParent;
+            HXBasePassiveSkill[] passives = melee
+                ? new HXBasePassiveSkill[] { Build.Obj("HeadCrush", p).With<SkillHeadCrush>(), Build.Obj("CriticalHit", p).With<SkillCriticalHit>(c => c.criticalProbability = new[] { 0.1f, 0.2f, 0.3f }), Build.Obj("Evasion", p).With<SkillEvasion>() }
+                : new HXBasePassiveSkill[] { Build.Obj("ShadowEnchant", p).With<SkillShadowEnchant>(s => s.increaseAttackByCharge = new[] { 0.1f, 0.2f, 0.3f, 0.4f, 0.5f }), Build.Obj("Meditation", p).With<SkillMeditation>(), Build.Obj("PowerAmplification", p).With<SkillPowerAmplification>(s => s.increaseAttackBySkillLevel = new[] { 0.1f, 0.2f, 0.3f }) };
+            for (int i = 0; i < passives.Length; i++)
+            {
+                passives[i].skill_id = (melee ? 102 : 112) + i;
+                passives[i].buffType = BuffType.PASSIVE;
+                passives[i].caster = ch;
+            }
+            var a = skills.ActiveSkill;
+            a.caster = ch;
+            a.buffType = BuffType.CHARACTER_SKILL;
+            a.SkillNameTextID = "SKILL_NAME_" + a.skill_id;
+            if (a is SkillShadowStrike s)
+            {
+                s.ChargeParticle = Build.Add<ParticleSystem>("Charge", a, ui: false);
+                s.ExplosionParticle = Build.Add<ParticleSystem>("Explosion", a, ui: false);
+                s.ImpactAS = a.gameObject.AddComponent<AudioSource>();
+                s.DamageArr = new[] { 1f, 1.5f, 2f };
+            }
+            if (a is SkillBloodlust b)
+            {
+                b.AuraEffect = Build.Add<ParticleSystem>("Aura", a, ui: false);
+                b.SlashEffect = Build.Add<ParticleSystem>("Slash", a, ui: false);
+            }
+        }
+    }
+}
