@@ -12,8 +12,8 @@ namespace Player
         static void RegisterSkills()
         {
             Block<BS_ComboDamageAmplifier>(1001);
-            Block<BlockSkillBuffCreator>(1002, b => { b.BuffPrefab = Buff<Buff_Defender>("Defender", 1002, BuffType.BUFF).gameObject; b.triggerType = BlockSkillBuffCreator.TriggerType.ON_DAMAGE; });
-            Block<BS_OverPower>(1003);
+            Block<BS_Exhaustion>(1002);
+            Block<BlockSkillBuffCreator>(1003, b => b.BuffPrefab = Buff<Buff_DragonFruit>("DragonFruit", 1003, BuffType.BUFF).gameObject);
             Block<RS_WildStrength>(2001);
             Block<RS_GoldPouch>(2002);
         }
@@ -43,6 +43,8 @@ namespace Player
             var list = Build.Add<UI_BuffListManager>("BuffList", hud);
             list.SlotParent = list.transform;
             list.SlotPrefab = Engine.BuildAsset(() => BuffSlot("BuffSlot", null)).gameObject;
+            foreach (var bar in UnityEngine.Object.FindObjectOfType<ObjectPool>().Prefabs.Select(p => p.Prefab.GetComponent<CharacterStatusBar>()).Where(b => b != null))
+                bar.BuffIconPrefab = list.SlotPrefab;
             list.MainSkillSlots = Enumerable.Range(0, 3).Select(i => BuffSlot("MainSkill" + i, list.transform)).ToArray();
 
             // special move
@@ -63,7 +65,7 @@ namespace Player
         {
             var slot = Build.Add<Slot>(name, parent);
             var item = Build.Add<SlotItem_Skill>("Item", slot, active: parent == null);
-            item.SlotItemImage = item.gameObject.AddComponent<Image>();
+            item.SlotItemImage = item.GetComponent<Image>();
             item.DurationText = Build.Add<TMPro.TextMeshProUGUI>("DurationText", item);
             slot.slotItem = item;
             return slot;

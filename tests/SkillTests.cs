@@ -1,37 +1,109 @@
-// Skills and buffs: the buff container, block, race, passive, special and enemy skills in the GameScene.
+// Skills and buffs in the GameScene: the buff container, the deck's block and race skills, the player's passives,
+// the special move and the enemy skills. The stage is set as the sortie sets it; the battle turn is not reached
+// through play yet, so the skills are reached through the calls their callers make.
 using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
     public class SkillTests : GameTest
     {
-        readonly ITestOutputHelper o;
-        public SkillTests(ITestOutputHelper o) { this.o = o; }
-
-        static void Stage()
+        static HXCharacterBehaviour Stage()
         {
             Commands.Start();
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 1).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
+            Do("wait 8");
+            return BattleManager.Instance.player;
+        }
+
+        static Skill EnemySkill(int id) => SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == id);
+
+        [Fact]
+        public void TheBuffContainerAddsOncePerIdAppliesCountsDownAndClears()
+        {
+            var player = Stage();
+            var guard = EnemySkill(401);
+            guard.caster = player.controller;
+            bool ended = false;
+            guard.ApplySkill(() => ended = true, 1);
+            guard.ApplySkill(null, 1);   // the same skill id again: no second buff
+            Do("wait 0.2");
+            Assert.True(ended);
+            Assert.Single(player.skillController.buffs, b => b.skill_id == 401);
+            Assert.True(player.skillController.HasBuff(typeof(Buff_Defender)));
+
+            PlayManager.Instance.OnTurnStartEvent();
+            Assert.Equal(1, player.skillController.buffs.First(b => b.skill_id == 401).GetCurrentDuration());
+            PlayManager.Instance.OnTurnStartEvent();
+            Assert.False(player.skillController.HasBuff(401));
+
+            guard.ApplySkill(null, 1);
+            player.skillController.ClearAllBuff();
+            Assert.Empty(player.skillController.buffs);   // the passives go too
+            var fruit = Object.Instantiate(SkillManager.Instance.BlockSkills[1003].GetComponent<BlockSkillBuffCreator>().BuffPrefab).GetComponent<HXBaseBuff>();
+            player.skillController.AddBuff(fruit, 1003, 1);
+            var ability = player.ability;
+            ability.ResetStatus();
+            float atk = ability.status.GetCalculatedAttackPoint();
+            player.skillController.ApplyBuff(ref ability);
+            Assert.Equal(atk * 1.25f, ability.status.GetCalculatedAttackPoint(), 3);
+            Assert.False(player.skillController.HasBuff(1003));   // a one-shot buff goes after its calculation
+
         }
 
         [Fact]
-        public void Scratch()
+        public void TheDecksBlockAndRaceSkillsStartWithTheStageAndFireOnAttack()
         {
-            Stage();
-            o.WriteLine(Do("wait 8"));
-            o.WriteLine(Do("scene"));
-            var sm = SkillManager.Instance;
-            o.WriteLine(string.Join(",", Enumerable.Range(0, sm.BlockSkillsParent.childCount).Select(i => sm.BlockSkillsParent.GetChild(i).name)));
-            var pl = BattleManager.Instance.player;
-            o.WriteLine(string.Join(",", pl.skillController.buffs.Select(b => b.name + b.skill_id)));
-            o.WriteLine(PlayManager.Instance.currentState + " " + PuzzleProcessManager.Instance.State);
-            o.WriteLine(Do("tree GameUI"));
+            var player = Stage();
+            var parent = SkillManager.Instance.BlockSkillsParent;
+            var ids = Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).GetComponent<BaseBlockSkill>().skill_id).ToArray();
+            Assert.Equal(new[] { 2002, 1001, 1002, 1003 }, ids);   // four demons share race skill 2002, so the gold pouch starts
+            Assert.Equal(0.04f, PlayDataController.Instance.BonusRate, 3);
+            Assert.Equal(100 + 20 + 15, BattleManager.Instance.GetComboBonusDamageRate(1));   // combo amplifier: grades 1, 4, 7 at 5%
+            Assert.Equal(new[] { "SI_2002", "SI_1001", "SI_1003" },
+                UI_BuffListManager.Instance.slotList.Select(s => s.slotItem.SlotItemImage.sprite.name).ToArray());
+
+            var grade2 = BattleMonsterManager.Instance.GetMonsterByGrade(2).controller;
+            var grade3 = BattleMonsterManager.Instance.GetMonsterByGrade(3).controller;
+            var enemy = BattleMonsterManager.Instance.GetMonsterByGrade(5).controller;   // no enemy has come yet at the first turn start
+            enemy.ability.IncreaseAP(3);
+            float ap = enemy.ability.currentAP;
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade2, enemy);   // exhaustion: grade 2's attack takes 1 AP
+            Assert.Equal(ap - 1, enemy.ability.currentAP);
+            Assert.Equal(0.06f, SkillManager.Instance.BlockSkillsParent.GetChild(3).GetComponent<BlockSkillBuffCreator>().TotalChance, 3);
+            for (int i = 0; i < 100 && !player.skillController.HasBuff(1003); i++)
+                BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade3, enemy);
+            Assert.True(player.skillController.HasBuff(typeof(Buff_DragonFruit)));
+        }
+
+        [Fact]
+        public void PassivesUnlockByCharacterLevelInTheirSlots()
+        {
+            var player = Stage();
+            var skills = (HXPlayerCharacterSkill)player.skillController;
+            Assert.Equal(new[] { 102 }, skills.buffs.Select(b => b.skill_id).ToArray());   // level 1: head crush only
+            Assert.Equal("SI_102", UI_BuffListManager.Instance.MainSkillSlots[0].slotItem.SlotItemImage.sprite.name);
+            Assert.False(UI_BuffListManager.Instance.MainSkillSlots[1].slotItem.gameObject.activeSelf);
+
+            skills.ClearAllBuff();
+            skills.SetupSkill(11);   // levels 2, 2, 1
+            var evasion = skills.buffs.OfType<SkillEvasion>().Single();
+            Assert.Equal(new[] { 2, 2, 1 }, skills.buffs.OfType<HXBasePassiveSkill>().Select(p => p.skillLevel).ToArray());
+            Assert.True(UI_BuffListManager.Instance.MainSkillSlots[2].slotItem.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheSpecialMoveButtonNeedsFullSPAndTheWaitingPuzzle()
+        {
+            var player = Stage();
+            var button = GameUIManager.Instance.SpecialMoveButton;
+            button.gameObject.SetActive(true);
+            Do("click GameUI/GameUIManager/SpecialMoveButton");
+            Assert.True(button.gameObject.activeSelf);   // SP is not full
         }
     }
 }
