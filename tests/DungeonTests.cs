@@ -7,37 +7,82 @@ namespace Tests
 {
     public class DungeonTests : GameTest
     {
-        const string Pending = "needs the title's SystemObjects and LoadingScene";
-
-        static void ToTown()
+        /// <summary>A player with these structures saved touches the title and comes to the town.</summary>
+        static void ToTown(params (string id, StructureState state, int level)[] saved)
         {
+            foreach (var (id, state, level) in saved) ES3.Save(id, new DungeonStructureStateData { currentState = state, Level = level });
             Commands.Start();
-            Do("wait 12");
-            Do("click " + Object.FindObjectsOfType<UnityEngine.UI.Button>().First().name);
-            Do("wait 8");
+            Do("wait 15");
+            Do("click Canvas/TouchToStartBG");
+            Do("wait 5");
         }
 
-        [Fact(Skip = Pending)]
+        static BaseDungeonStructure Structure(string id) => DungeonStructureManager.Instance.GetStructure(id);
+
+        [Fact]
         public void TouchOnTitleBringsTheTownWithItsStructuresByState()
         {
-            ToTown();
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1), ("ds_goldmine", StructureState.UPGRADABLE, 2));
             Assert.Equal("Dungeon\n", Do("scene").Replace("\r", ""));
-            var forge = DungeonStructureManager.Instance.GetStructure("ds_forge");
-            Assert.Equal(StructureState.BUILDABLE, forge.stateData.currentState);
-            Assert.True(forge.SealObject.activeSelf == false && !forge.Structures.activeSelf);
+            var forge = Structure("ds_forge");
+            Assert.True(!forge.SealObject.activeSelf && forge.Structures.activeSelf && forge.NPC.activeSelf);
+            Assert.Equal(new[] { true, false, false }, new[] { 0, 1, 2 }.Select(i => forge.Structures.transform.GetChild(i).gameObject.activeSelf));
+            var mine = (DS_GoldMine)Structure("ds_goldmine");
+            Assert.Equal(StructureState.UPGRADE_MAX, mine.stateData.currentState);
+            Assert.True(mine.Workers[1].gameObject.activeInHierarchy);
+            var shop = Structure("ds_workshop");
+            Assert.Equal(StructureState.SEALED, shop.stateData.currentState);
+            Assert.True(shop.SealObject.activeSelf && !shop.Structures.activeSelf);
         }
 
-        [Fact(Skip = Pending)]
+        [Fact]
         public void TapOnABuiltStructureOpensItsWindowAndEscapeClosesIt()
         {
-            ToTown();
-            var forge = DungeonStructureManager.Instance.GetStructure("ds_forge");
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
             Do("click Town/ds_forge/Button");
             Do("wait 1");
             Assert.Equal("forge", UIController.Instance.Peek().PairKey);
             Do("key Escape");
             Do("wait 1");
             Assert.Null(UIController.Instance.Peek());
+        }
+
+        [Fact]
+        public void TapOnASealedStructureShowsItsInfoAndTheKeyUnsealsAndBuildsIt()
+        {
+            ToTown();
+            Singleton<ItemInventory>.Instance.AddItem("IT_T001");
+            var library = Structure("ds_library");
+            Do("click Town/ds_library/Button");
+            Do("wait 1");
+            Assert.Equal("structure_info", UIController.Instance.Peek().PairKey);
+            Assert.Equal(StructureState.UNSEALABLE, library.stateData.currentState);
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 12");
+            Assert.Equal(StructureState.UPGRADE_MAX, library.stateData.currentState);
+            Assert.Equal(1, library.stateData.Level);
+            Assert.True(library.Structures.activeSelf && !library.SealObject.activeSelf);
+            Assert.Equal("contents_unlock", UIController.Instance.Peek().PairKey);
+        }
+
+        [Fact]
+        public void BuildWaitsForItsGoldCost()
+        {
+            ToTown(("ds_forge", StructureState.UNSEALABLE, 0));
+            var forge = Structure("ds_forge");
+            Do("click Town/ds_forge/Button");
+            Do("wait 1");
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 6");
+            Assert.Equal(StructureState.BUILDABLE, forge.stateData.currentState);
+            DataController.Instance.assets[AssetType.GOLD] = 99;
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 6");
+            Assert.Equal(0, forge.stateData.Level);
+            DataController.Instance.assets[AssetType.GOLD] = 100;
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 6");
+            Assert.Equal((StructureState.UPGRADABLE, 1), (forge.stateData.currentState, forge.stateData.Level));
         }
     }
 }
