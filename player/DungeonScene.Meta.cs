@@ -1,0 +1,160 @@
+// The Dungeon scene's meta windows as the scene sets them: the treasure room's slots and its box cut-scene, the main
+// quest panel's group prefab, the quest guide's tabs with the daily quests, the attendance days, the settings sliders.
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void BuildMeta(Transform ui)
+        {
+            UI_CanvasCameraPair P(string key) => ui.Find(key).GetComponent<UI_CanvasCameraPair>();
+            Transform W(UI_CanvasCameraPair p) => p.PairCanvas.transform.GetChild(0);
+
+            // the modal dialog's yes and no buttons
+            var modal = P("modal").GetComponent<UI_ModalDialog>();
+            modal.OKButton = MetaButton("OKButton", W(P("modal")), modal.OnYesClick);
+            modal.CancelButton = MetaButton("CancelButton", W(P("modal")), modal.OnNoClick);
+
+            // treasure room: three work slots (the first bought, the others for sale from a level) and the cut-scene
+            var roomPair = P("treasure_room");
+            var room = roomPair.GetComponent<UI_TreasureRoom>();
+            var boxPair = P("BoxOpenEvent");
+            var box = boxPair.GetComponent<UI_BoxOpenEventPanel>();
+            room.boxOpenUI = box;
+            room.SlotRoot = Build.Obj("Slots", W(roomPair), ui: true).transform;
+            int[] levels = { 1, 1, 5 };
+            for (int i = 0; i < levels.Length; i++)
+            {
+                var slot = Build.Add<UI_TreasureBoxSlot>("Slot" + i, room.SlotRoot, null);
+                slot.SlotPurchasableLevel = levels[i];
+                slot.slotState = i == 0 ? WorkSlotState.EMPTY : WorkSlotState.LOCKED;
+                slot.SlotButton = MetaButton("SlotButton", slot.transform, slot.OnSlotClick);
+                slot.PurchaseButton = MetaButton("PurchaseButton", slot.transform, slot.OnSlotClick);
+                slot.CostImage = Build.Add<AssetTypeImage>("CostImage", slot, c => { c.type = AssetType.GEM; c.gameObject.AddComponent<Image>(); });
+                slot.ItemLocker = Build.Add<UI_ItemLocker>("ItemLocker", slot.transform, l => l.anim = l.gameObject.AddComponent<Animator>());
+                s_ToFill.Add((slot, null, 1));
+            }
+            var badge = Build.Add<TreasureChestCompleteAlarmChecker>("BoxReadyBadge", ui.Find("main/Canvas/Window/MenuBar"), a =>
+            {
+                a.AlarmImage = a.gameObject.AddComponent<Image>();
+                a.CheckTargetSlots = room.SlotRoot.GetComponentsInChildren<UI_TreasureBoxSlot>().ToList();
+            });
+            box.thisPairCamera = boxPair.PairCamera;
+            box.itemPrefab = MetaItemPrefab("BoxResultItem");
+            box.CloseButton = MetaButton("CloseButton", W(boxPair), () => boxPair.GetComponent<UI_WindowTweener>().Close());
+            box.WorldObjectRoot = Build.Obj("WorldObjectRoot", boxPair.transform);
+            box.boxRenderer = Build.Add<SpriteRenderer>("Box", box.WorldObjectRoot.transform, b => box.BoxAnimator = b.gameObject.AddComponent<Animator>(), ui: false);
+            s_ToFill.Add((box, boxPair, 1));
+
+            // main quests: a group per episode and sub-stage, two quest rows in each
+            var quests = P("quests").GetComponent<UI_MainQuestPanel>();
+            quests.QuestListRoot = Build.Obj("QuestList", W(P("quests")), ui: true).transform;
+            quests.mainQuestGroupItemPrefab = Engine.BuildAsset(() =>
+            {
+                var g = Build.Obj("QuestGroup", (Transform)null, true).AddComponent<UI_MainQuestGroupListItem>();
+                g.SubStageBackgroundImage = Build.Add<Image>("Background", g);
+                g.SubStageText = Build.Add<TextMeshProUGUI>("SubStage", g);
+                for (int i = 0; i < 2; i++)
+                {
+                    var q = Build.Add<UI_MainQuestListItem>("Quest" + i, g);
+                    q.QuestTypeIcon = Build.Add<Image>("Icon", q);
+                    q.StageText = Build.Add<TextMeshProUGUI>("Stage", q);
+                    q.StageMissionText = Build.Add<TextMeshProUGUI>("Mission", q);
+                    q.RewardInfoArr = new[] { MetaItem("Reward0", q.transform), MetaItem("Reward1", q.transform) };
+                    q.MoveAndRewardButton = MetaButton("MoveAndRewardButton", q.transform, null);
+                    g.ItemList.Add(q);
+                }
+                return g;
+            });
+
+            // the quest guide: a tab per quest type, the daily quests on the third
+            var guidePair = P("quest_guide");
+            var tabs = Build.Add<TabPanel>("Tabs", W(guidePair));
+            guidePair.GetComponent<UI_QuestGuidePanel>().tabPanel = tabs;
+            var daily = new BaseQuestChecker[5];
+            foreach (var (name, i) in new[] { "Main", "Sub", "Daily", "Event" }.Select((n, i) => (n, i)))
+            {
+                var tab = Build.Add<TabObject>(name + "Tab", tabs);
+                tab.tabButton = MetaButton("TabButton", tab.transform, tab.OnTabButtonClick);
+                tab.tabContent = Build.Obj("Contents", tab.transform, ui: true);
+                s_ToFill.Add((tab, null, 1));
+                if (name != "Daily") continue;
+                daily[0] = MetaDaily<DOCheck_StageClear>(tab.tabContent.transform, "DQ_STAGE_CLEAR", 3, P("story_mode"));
+                daily[1] = MetaDaily<DQCheck_SummoningBlockMonster>(tab.tabContent.transform, "DQ_LEVEL7_SUMMON", 1, P("mode_select"));
+                daily[2] = MetaDaily<DQCehck_DarkPortalFreeSummon>(tab.tabContent.transform, "DQ_FREE_RECALL", 1, P("dark_portal"));
+                daily[3] = MetaDaily<DQCheck_TreasureChestOpen>(tab.tabContent.transform, "DQ_BOX_OPEN", 1, roomPair);
+                daily[4] = MetaDaily<DQCheck_FinishAllDailyQuest>(tab.tabContent.transform, "DQ_FINISH_ALL", 4, null);
+                ((DQCheck_FinishAllDailyQuest)daily[4]).TargetQuests = daily.Take(4).ToArray();
+            }
+
+            // attendance: 28 days, each with its item
+            var att = P("attendance");
+            var days = Build.Obj("Days", W(att), ui: true).transform;
+            att.GetComponent<UI_AttendanceCheckManager>().ItemsParent = days;
+            string[] gifts = { "IT_0016", "IT_0017", "IT_0018", "IT_F101" };
+            for (int i = 0; i < 28; i++)
+            {
+                var d = Build.Add<UI_AttendanceItem>("Day" + (i + 1), days, x => { x.ItemId = gifts[i % 4]; x.amount = i % 4 == 1 ? 10 : 100; });
+                s_ToFill.Add((d, null, 1));
+            }
+            MetaButton("CloseButton", W(att), att.GetComponent<UI_AttendanceCheckManager>().CloseClick);
+
+            // settings: the sliders report their value to the dialog
+            var config = P("config").GetComponent<UI_ConfigDialog>();
+            Slider S(string name) => Build.Add<Slider>(name, W(P("config")), s => s.onValueChanged.AddPersistent((UnityAction<float>)(_ => config.OnVolumeChange(s))));
+            config.BGMSlider = S("BGMSlider");
+            config.SFXSlider = S("SFXSlider");
+        }
+
+        static Button MetaButton(string name, Transform parent, UnityAction onClick)
+        {
+            var b = Build.Add<Button>(name, parent, x => x.gameObject.AddComponent<Image>());
+            Build.Add<TextMeshProUGUI>("Text", b);
+            if (onClick != null) b.onClick.AddPersistent(onClick);
+            return b;
+        }
+
+        static UI_ItemInfoItem MetaItem(string name, Transform parent)
+        {
+            var item = Build.Add<UI_ItemInfoItem>(name, parent);
+            item.ItemImage = Build.Add<Image>("Image", item);
+            item.ItemCountText = Build.Add<TextMeshProUGUI>("Count", item);
+            item.ItemNameText = Build.Add<TextMeshProUGUI>("Name", item);
+            return item;
+        }
+
+        static GameObject MetaItemPrefab(string name)
+        {
+            var prefab = Engine.BuildAsset(() => MetaItem(name, null).gameObject);
+            s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
+            return prefab;
+        }
+
+        static T MetaDaily<T>(Transform parent, string questId, int count, UI_CanvasCameraPair area) where T : BaseQuestChecker
+        {
+            var go = Build.Obj(questId, parent, ui: true);
+            var checker = go.With<T>(c => c.RewardItem = new InventoryItemData("IT_0017", 5));
+            typeof(BaseQuestChecker).GetField("QuestProgressData", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(checker, new SD_QuestProgress { QuestId = questId, ProgressRepeatCount = count });
+            if (checker is DOCheck_StageClear sc) sc.CheckingMode = GameMode.STORY_MODE;
+            go.With<UI_DailyQuestListItem>(q =>
+            {
+                q.QuestChecker = checker;
+                q.QuestAreaNode = area;
+                q.MoveAndReceiveButton = MetaButton("MoveAndReceiveButton", go.transform, q.OnMoveAndReceiveButtonClick);
+                q.ProgressBar = Build.Add<UI_GageBar>("Progress", go.transform, g => s_ToFill.Add((g, null, 1)));
+                q.QuestContentTextData = new TranslateTextData("QUEST_" + questId, null);
+                q.ReceiveTextData = new TranslateTextData("UI_TEXT_REWARD_RECEIVE", null);
+                q.MoveTextData = new TranslateTextData("UI_TEXT_MOVE", null);
+                s_ToFill.Add((q, null, 1));
+            });
+            return checker;
+        }
+    }
+}
