@@ -16,6 +16,9 @@ namespace Player
             UI_CanvasCameraPair P(string key) => ui.Find(key).GetComponent<UI_CanvasCameraPair>();
             Transform W(UI_CanvasCameraPair p) => p.PairCanvas.transform.GetChild(0);
 
+            // the popups that stand over the window that opened them
+            foreach (var key in new[] { "item_selector", "get_item", "item_payment" }) P(key).IsModalDialog = true;
+
             // the modal dialog's yes and no buttons
             var modal = P("modal").GetComponent<UI_ModalDialog>();
             modal.OKButton = MetaButton("OKButton", W(P("modal")), modal.OnYesClick);
