@@ -49,7 +49,7 @@ namespace Player
                 a.CheckTargetSlots = room.SlotRoot.GetComponentsInChildren<UI_TreasureBoxSlot>().ToList();
             });
             box.thisPairCamera = boxPair.PairCamera;
-            box.itemPrefab = MetaItemPrefab("BoxResultItem");
+            box.itemPrefab = MetaItemPrefab("ItemInfoItem");
             box.CloseButton = MetaButton("CloseButton", W(boxPair), () => boxPair.GetComponent<UI_WindowTweener>().Close());
             box.WorldObjectRoot = Build.Obj("WorldObjectRoot", boxPair.transform);
             box.boxRenderer = Build.Add<SpriteRenderer>("Box", box.WorldObjectRoot.transform, b => box.BoxAnimator = b.gameObject.AddComponent<Animator>(), ui: false);
@@ -151,11 +151,13 @@ namespace Player
                 q.QuestChecker = checker;
                 q.QuestAreaNode = area;
                 q.MoveAndReceiveButton = MetaButton("MoveAndReceiveButton", go.transform, q.OnMoveAndReceiveButtonClick);
-                q.ProgressBar = Build.Add<UI_GageBar>("Progress", go.transform, g => s_ToFill.Add((g, null, 1)));
+                q.ProgressBar = Build.Add<UI_GageBar>("Progress", go.transform, g => { g.gageBarType = UI_GageBar.GageBarType.CUSTOM; s_ToFill.Add((g, null, 1)); });
                 q.QuestContentTextData = new TranslateTextData("QUEST_" + questId, null);
                 q.ReceiveTextData = new TranslateTextData("UI_TEXT_REWARD_RECEIVE", null);
                 q.MoveTextData = new TranslateTextData("UI_TEXT_MOVE", null);
-                s_ToFill.Add((q, null, 1));
+                q.IconImage = Build.Add<Image>("Icon", go.transform);
+                q.QuestContentsText = Build.Add<TextMeshProUGUI>("Contents", go.transform);
+                q.CompletedPanel = Build.Obj("CompletedPanel", go.transform, ui: true);
             });
             return checker;
         }

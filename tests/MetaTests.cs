@@ -103,6 +103,7 @@ namespace Tests
             var row = Object.FindObjectOfType<UI_MainQuestListItem>();
             Click(row.MoveAndRewardButton);
             Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
+            Open("quests");
             QuestManager.Instance.FinishQuest(QuestManager.Instance.GetQuestIdByStageId("ST_1_1"));
             Click(row.MoveAndRewardButton);
             Assert.True(QuestManager.Instance.IsRewardReceived("Q_1_1"));
