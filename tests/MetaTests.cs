@@ -101,13 +101,14 @@ namespace Tests
             ToTown();
             Open("quests");
             var row = Object.FindObjectOfType<UI_MainQuestListItem>();
-            Click(row.MoveAndRewardButton);
-            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
-            Open("quests");
+            Assert.True(row.MoveAndRewardButton.interactable);
+            QuestManager.Instance.SetRewardReceived("Q_1_1");
+            Assert.False(QuestManager.Instance.IsRewardReceived("Q_1_1"));
             QuestManager.Instance.FinishQuest(QuestManager.Instance.GetQuestIdByStageId("ST_1_1"));
             Click(row.MoveAndRewardButton);
             Assert.True(QuestManager.Instance.IsRewardReceived("Q_1_1"));
             Assert.Equal(5, DataController.Instance.assets[AssetType.GEM]);
+            Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
             Assert.False(row.MoveAndRewardButton.interactable);
         }
 
