@@ -122,6 +122,7 @@ namespace Player
             modal.pair.HideOnOtherPairAdded = false;
             var dialogue = Pair<DialogueSystem>(ui.transform, "dialogue");
             dialogue.pair.gameObject.With<DialoguePlayer>();
+            BuildDialogue(dialogue.pair, dialogue.script, dialogue.window);
             s_ToFill.Add((Build.Obj("MiniPopup", ui, ui: true).With<UI_MiniPopup>(), null, 1));
             var pool = Build.Obj("ObjectPool").With<ObjectPool>();
 
@@ -161,6 +162,7 @@ namespace Player
             BuildMeta(ui.transform);
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
+            BuildTown(town);
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure

@@ -9,6 +9,8 @@ namespace Player
         public static void RegisterAll()
         {
             SceneManager.Register("Title", BuildTitle);
+            SceneManager.Register("LoadingScene", BuildLoadingScene);
+            SceneManager.Register("Opening", BuildOpening);
             SceneManager.Register("Dungeon", BuildDungeon);
             RegisterGameScene();
         }
