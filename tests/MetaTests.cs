@@ -117,8 +117,8 @@ namespace Tests
         {
             ToTown();
             UI_DarkPortalManager.Instance.OnRecall(true);
-            UI_QuestGuidePanel.Instance.Show(2);
-            Do("wait 1");
+            Open("quest_guide");
+            Do("click UI/quest_guide/Canvas/Window/Tabs/DailyTab/TabButton");
             var items = Object.FindObjectsOfType<UI_DailyQuestListItem>();
             var recall = items.First(q => q.name == "DQ_FREE_RECALL");
             Assert.Equal("1 / 1", recall.ProgressBar.AmountTMText.text);
