@@ -1,0 +1,62 @@
+// The Dungeon scene's common UI: the toast ring, the modal dialog's buttons, the pooled mini-popup, the asset
+// counters on the main UI and the quest guide's tabs, as the scene holds them.
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void BuildDungeonUi(UIController ui, ObjectPool pool)
+        {
+            var toasts = ui.transform.Find("Toasts").GetComponent<ToastPopupManager>();
+            toasts.InitPosition = Build.Obj("InitPosition", toasts, ui: true).transform;
+            toasts.Popups = Enumerable.Range(0, 3).Select(i => Build.Add<UI_ToastPopup>("Toast" + i, toasts, t =>
+            {
+                t.background = t.gameObject.With<Image>();
+                t.content = Build.Add<TextMeshProUGUI>("Text", t);
+            })).ToArray();
+
+            var modal = ui.transform.Find("modal").GetComponent<UI_ModalDialog>();
+            modal.OKButton.onClick.AddPersistent((UnityAction)modal.OnYesClick);
+            modal.CancelButton.onClick.AddPersistent((UnityAction)modal.OnNoClick);
+
+            var mini = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj("MiniPopup", (Transform)null, true);
+                go.With<UI_MiniPopup>(m =>
+                {
+                    m.Popup = Build.Add<Image>("Popup", go.transform);
+                    m.TitleText = Build.Add<TextMeshProUGUI>("Title", m.Popup);
+                    m.ContentText = Build.Add<TextMeshProUGUI>("Content", m.Popup);
+                });
+                return go;
+            });
+            pool.Prefabs = pool.Prefabs.Append(new ObjectPoolItem { Prefab = mini, defaultBufferAmount = 1 }).ToArray();
+
+            var assets = Build.Obj("Assets", ui.MainGameUI.transform.GetChild(0), ui: true).transform;
+            foreach (var type in new[] { AssetType.GOLD, AssetType.GEM })
+                Build.Add<AssetListener>(type.ToString(), assets, a =>
+                {
+                    a.assetType = type;
+                    a.AssetTypeImage = a.gameObject.With<Image>();
+                    a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
+                });
+
+            var tabs = ui.transform.Find("quest_guide").GetComponent<UI_QuestGuidePanel>().tabPanel;
+            foreach (var name in new[] { "MainQuest", "DailyQuest" })
+                Build.Add<TabObject>(name, tabs, t =>
+                {
+                    t.tabButton = Build.Add<Button>("Button", t);
+                    t.tabButton.image = t.tabButton.gameObject.With<Image>();
+                    t.tabButton.onClick.AddPersistent((UnityAction)t.OnTabButtonClick);
+                    t.tabContent = Build.Obj("Content", t, ui: true);
+                    t.SelectedButtonColor = Color.white;
+                    t.UnselectedButtonColor = Color.gray;
+                });
+        }
+    }
+}
