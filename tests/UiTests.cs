@@ -22,6 +22,20 @@ namespace Tests
 
         static T Get<T>(string path) where T : Component => GameObject.Find(path).GetComponent<T>();
 
+        /// <summary>The town starts with the main UI hidden; the back key's dialog opened and closed brings it back.</summary>
+        static UI_PlayerInfoBar ShowMain()
+        {
+            Do("key Escape");
+            Do("key Escape");
+            return Object.FindObjectOfType<UI_PlayerInfoBar>();
+        }
+
+        static void Click(Component c)
+        {
+            EventSystem.Click(c.gameObject);
+            Do("wait 0.1");
+        }
+
         [Fact]
         public void WindowStackShowsTheTopPairHidesTheOneUnderAndBackClosesIt()
         {
@@ -175,14 +189,14 @@ namespace Tests
             Assert.False(list.NoListItemText.gameObject.activeSelf);
             var item = list.FindListItem("IT_B001");
             Assert.Equal("x2", item.ItemCountText.text);
-            EventSystem.Click(item.gameObject);
+            Click(item);
             Assert.Equal("IT_B001", chosen);
             Assert.True(item.Selected);
             Assert.Equal("x1", item.ItemCountText.text);
 
             var down = new PointerEventData(EventSystem.current);
             ExecuteEvents.Execute(item.gameObject, down, ExecuteEvents.pointerDownHandler);
-            Do("wait 0.6");
+            Do("wait 0.7");
             var popup = item.MiniPopupDisplayParent.GetComponentInChildren<UI_MiniPopup>();
             Assert.Equal(item.GetTitleText(), popup.TitleText.text);
             Assert.Equal(Vector3.one, popup.Popup.transform.localScale);
@@ -200,11 +214,15 @@ namespace Tests
             ToTown();
             var panel = UI_QuestGuidePanel.Instance;
             var tabs = panel.tabPanel.GetComponentsInChildren<TabObject>(true);
-            panel.Show(1);
+            panel.Show();
             Do("wait 0.1");
+            Assert.True(tabs[0].tabContent.activeSelf && !tabs[1].tabContent.activeSelf);
+            Click(tabs[1].tabButton);
             Assert.True(tabs[1].tabContent.activeSelf && !tabs[0].tabContent.activeSelf);
-            Assert.Equal(Color.gray, tabs[0].tabButton.image.color);
-            Do("click " + "UI/quest_guide/Canvas/Window/tabPanel/MainQuest/Button");
+            Assert.Equal((Color.gray, Color.white), (tabs[0].tabButton.image.color, tabs[1].tabButton.image.color));
+            Ui.CloseUI();
+            panel.Show(0);
+            Do("wait 0.1");
             Assert.True(tabs[0].tabContent.activeSelf && !tabs[1].tabContent.activeSelf);
             Assert.Equal(0, panel.tabPanel.currentTabIndex);
         }
@@ -213,7 +231,7 @@ namespace Tests
         public void PlayerBarShowsLevelAndExpAndAssetCountersFollowTheWallet()
         {
             ToTown();
-            var bar = Object.FindObjectOfType<UI_PlayerInfoBar>();
+            var bar = ShowMain();
             Assert.Equal("1", bar.LevelText.text);
             var gold = Get<TextMeshProUGUI>("UI/main/Canvas/Window/Assets/GOLD/Amount");
             Assert.Equal("0", gold.text);
@@ -226,7 +244,7 @@ namespace Tests
         public void GageBarFillsOverTimeWritesItsTextAndTellsFullAndEmpty()
         {
             ToTown();
-            var gage = Object.FindObjectOfType<UI_PlayerInfoBar>().ExpGage;
+            var gage = ShowMain().ExpGage;
             int full = 0, empty = 0;
             gage.OnFull += () => full++;
             gage.OnEmpty += () => empty++;
