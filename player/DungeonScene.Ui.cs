@@ -1,5 +1,5 @@
-// The Dungeon scene's common UI: the toast ring, the modal dialog's buttons, the pooled mini-popup, the asset
-// counters on the main UI and the quest guide's tabs, as the scene holds them.
+// The Dungeon scene's common UI: the toast ring, the pooled mini-popup, the asset counters on the main UI and the
+// quest guide's tab colours, as the scene holds them.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -19,10 +19,6 @@ namespace Player
                 t.background = t.gameObject.With<Image>();
                 t.content = Build.Add<TextMeshProUGUI>("Text", t);
             })).ToArray();
-
-            var modal = ui.transform.Find("modal").GetComponent<UI_ModalDialog>();
-            modal.OKButton.onClick.AddPersistent((UnityAction)modal.OnYesClick);
-            modal.CancelButton.onClick.AddPersistent((UnityAction)modal.OnNoClick);
 
             var mini = Engine.BuildAsset(() =>
             {
@@ -46,17 +42,12 @@ namespace Player
                     a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
                 });
 
-            var tabs = ui.transform.Find("quest_guide").GetComponent<UI_QuestGuidePanel>().tabPanel;
-            foreach (var name in new[] { "MainQuest", "DailyQuest" })
-                Build.Add<TabObject>(name, tabs, t =>
-                {
-                    t.tabButton = Build.Add<Button>("Button", t);
-                    t.tabButton.image = t.tabButton.gameObject.With<Image>();
-                    t.tabButton.onClick.AddPersistent((UnityAction)t.OnTabButtonClick);
-                    t.tabContent = Build.Obj("Content", t, ui: true);
-                    t.SelectedButtonColor = Color.white;
-                    t.UnselectedButtonColor = Color.gray;
-                });
+            foreach (var t in ui.transform.Find("quest_guide").GetComponent<UI_QuestGuidePanel>().tabPanel.GetComponentsInChildren<TabObject>(true))
+            {
+                t.tabButton.image = t.tabButton.GetComponent<Image>() ?? t.tabButton.gameObject.With<Image>();
+                t.SelectedButtonColor = Color.white;
+                t.UnselectedButtonColor = Color.gray;
+            }
         }
     }
 }

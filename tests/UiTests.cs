@@ -130,7 +130,6 @@ namespace Tests
             Do("wait 0.3");
             Assert.Null(Ui.Peek());
             Assert.True(Application.QuitRequested);
-            typeof(Application).GetProperty("QuitRequested").SetValue(null, false);
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
         public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         /// <summary>Set by Quit: the player stops reading input.</summary>
-        public static bool QuitRequested { get; private set; }
+        public static bool QuitRequested { get; internal set; }
         public static event Action quitting;
         public static void Quit() { Debug.Log("Application.Quit"); QuitRequested = true; quitting?.Invoke(); }
         public static void Quit(int exitCode) => Quit();

@@ -218,6 +218,7 @@ namespace UnityEngine
         {
             foreach (var r in Roots.Where(r => all || !r.m_DontDestroy).ToList()) DestroyNow(r);
             s_ToDestroy.RemoveAll(d => !d.obj);
+            if (all) Application.QuitRequested = false;
         }
 
         // ---- Instantiate ----
