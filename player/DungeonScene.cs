@@ -158,6 +158,7 @@ namespace Player
             cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = camTarget; });
 
             s_Pooled.Clear();
+            BuildCharacterWindows(ui.transform);
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
         }
