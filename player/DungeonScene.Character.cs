@@ -14,7 +14,6 @@ namespace Player
         {
             T Script<T>(string key) where T : Component => ui.Find(key).GetComponent<T>();
             Transform Window(string key) => ui.Find(key + "/Canvas/Window");
-            UI_CanvasCameraPair PairOf(string key) => Script<UI_CanvasCameraPair>(key);
 
             // the training panel on its own pair, its level-up button wired
             var training = Script<UI_CharacterTrainingPanel>("character_training");
