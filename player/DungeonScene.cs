@@ -161,6 +161,7 @@ namespace Player
             BuildCharacterWindows(ui.transform);
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
+            BuildTown(town);
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure
