@@ -37,7 +37,10 @@ namespace Player
             spine.characterSelectManager = select;
 
             // the sortie: its character list saves the play character
-            Script<UI_BattlePrepare>("battle_prepare").characterSelect = CharacterSelect(Window("battle_prepare"), null, true);
+            var prepare = Script<UI_BattlePrepare>("battle_prepare");
+            prepare.characterSelect = CharacterSelect(Window("battle_prepare"), null, true);
+            prepare.InfoItemPrefab = Pooled<UI_ItemInfoItem>();
+            prepare.FoodItemPrefab = Pooled<SelectableListItem>();
 
             // the story map's stage list
             Script<UI_StoryModeSelectManager>("story_mode").StageSelector = Script<UI_StageSelectPanel>("stage_select");
@@ -76,6 +79,14 @@ namespace Player
                 return go;
             });
             return s;
+        }
+
+        /// <summary>A list item prefab of the scene's object pool (found there by its name).</summary>
+        static GameObject Pooled<T>() where T : Component
+        {
+            var prefab = Engine.BuildAsset(() => { var go = Build.Obj(typeof(T).Name, (Transform)null, true); Fillable<T>(go); return go; });
+            s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
+            return prefab;
         }
 
         static Button Button(Transform parent, string name, UnityAction onClick)

@@ -14,6 +14,7 @@ namespace Tests
             Commands.Start();
             Do("load Dungeon");
             Do("wait 2");
+            if (key == null) return;
             UIController.Instance.AddUI(key);
             Do("wait 1");
         }
@@ -26,6 +27,12 @@ namespace Tests
         }
 
         static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
+
+        static void Click(Component c)
+        {
+            UnityEngine.EventSystems.EventSystem.Click(c.gameObject);
+            Do("wait 0.1");
+        }
 
         static T[] Items<T>(string path) where T : Component => GameObject.Find(path).GetComponentsInChildren<T>();
 
@@ -78,6 +85,28 @@ namespace Tests
             Do("wait 5");
             Assert.Equal(1, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Beelzevela").level);
             Assert.Equal(gold, DataController.Instance.assets[AssetType.GOLD]);
+        }
+    
+        [Fact]
+        public void StageListOpensTheSortieForAnUnlockedStageAndTheSortieSavesTheCharacter()
+        {
+            Open(null);
+            CharacterUpgradeDM.Instance.UnlockCharacter("Astaroth");
+            Object.FindObjectOfType<UI_StageSelectPanel>(true).SetEpisode(1, new EpisodeSubAreaData { EpisodeSubId = 1, AreaNameTextId = "" });
+            UIController.Instance.AddUI("stage_select");
+            Do("wait 1");
+            var stages = Items<UI_StageSelectItem>("UI/stage_select/Canvas/Window/StageList/Content");
+            Assert.Equal(new[] { "ST_1_1", "ST_1_2" }, stages.Select(i => i.ItemId));
+            Assert.True(stages[1].LockObject.activeSelf && !stages[0].LockObject.activeSelf);
+            Click(stages[1]);
+            Assert.Equal("stage_select", UIController.Instance.Peek().PairKey);
+            Click(stages[0]);
+            Do("wait 1");
+            Assert.Equal("battle_prepare", UIController.Instance.Peek().PairKey);
+            Assert.Equal(GameMode.STORY_MODE, GameParameter.Instance.selectedMode);
+            Assert.Equal("ST_1_1", GameParameter.Instance.stageItemData.StageID);
+            Do("click UI/battle_prepare/Canvas/Window/CharacterSelect/Next");
+            Assert.Equal("Astaroth", PlayerDataManager.Instance.GetCurrentPlayCharacterId());
         }
     }
 }
