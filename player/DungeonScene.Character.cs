@@ -39,8 +39,16 @@ namespace Player
             // the sortie: its character list saves the play character
             var prepare = Script<UI_BattlePrepare>("battle_prepare");
             prepare.characterSelect = CharacterSelect(Window("battle_prepare"), null, true);
-            prepare.InfoItemPrefab = Pooled<UI_ItemInfoItem>();
-            prepare.FoodItemPrefab = Pooled<SelectableListItem>();
+            prepare.InfoItemPrefab = Pooled<UI_ItemInfoItem>("ItemInfoItem");
+            prepare.FoodItemPrefab = Pooled<SelectableListItem>("FoodItem");
+
+            // the dragon's lair: a product on sale, bought through the payment dialog
+            var product = Fillable<UI_DragonsLairProductItem>("Product", Window("dragons_lair"));
+            product.ItemId = "IT_X001";
+            product.StockData = new SD_StockData { itemData = new InventoryItemData("IT_X001", 3), StockCount = 3, paymentType = AssetType.GOLD, Price = 100 };
+            product.PurchaseButton = Button(product.transform, "PurchaseButton", product.OnPurchaseButtonClick);
+            var payment = Script<UI_ItemPaymentInfoDialog>("item_payment");
+            Button(Window("item_payment"), "PurchaseButton", payment.OnPurchaseButtonClick);
 
             // the story map's stage list
             Script<UI_StoryModeSelectManager>("story_mode").StageSelector = Script<UI_StageSelectPanel>("stage_select");
@@ -81,10 +89,10 @@ namespace Player
             return s;
         }
 
-        /// <summary>A list item prefab of the scene's object pool (found there by its name).</summary>
-        static GameObject Pooled<T>() where T : Component
+        /// <summary>A list item prefab of the scene's object pool (the code asks the pool for it by name).</summary>
+        static GameObject Pooled<T>(string name) where T : Component
         {
-            var prefab = Engine.BuildAsset(() => { var go = Build.Obj(typeof(T).Name, (Transform)null, true); Fillable<T>(go); return go; });
+            var prefab = Engine.BuildAsset(() => { var go = Build.Obj(name, (Transform)null, true); Fillable<T>(go); return go; });
             s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
             return prefab;
         }

@@ -108,5 +108,22 @@ namespace Tests
             Do("click UI/battle_prepare/Canvas/Window/CharacterSelect/Next");
             Assert.Equal("Astaroth", PlayerDataManager.Instance.GetCurrentPlayCharacterId());
         }
+    
+        [Theory]
+        [InlineData(250, 150, 2)]
+        [InlineData(99, 99, 3)]
+        public void DragonsLairSellsItsStockForTheItemsPrice(int gold, int goldAfter, int stockAfter)
+        {
+            Open("dragons_lair");
+            DataController.Instance.assets[AssetType.GOLD] = gold;
+            Do("click UI/dragons_lair/Canvas/Window/Product/PurchaseButton");
+            Do("wait 1");
+            Assert.Equal("item_payment", UIController.Instance.Peek().PairKey);
+            Do("click UI/item_payment/Canvas/Window/PurchaseButton");
+            Do("wait 1");
+            Assert.Equal(goldAfter, DataController.Instance.assets[AssetType.GOLD]);
+            Assert.Equal(stockAfter, Object.FindObjectOfType<UI_DragonsLairProductItem>(true).StockData.StockCount);
+            Assert.Equal(3 - stockAfter, ItemInventory.Instance.FindItemData("IT_X001")?.Count ?? 0);
+        }
     }
 }
