@@ -90,7 +90,7 @@ namespace Player
             Build.Add<EventSystem>("EventSystem", (Transform)null, ui: false);
             Build.Add<BackgroundManager>("BackgroundManager", (Transform)null, ui: false);
             Build.Add<Effects>("Effects", (Transform)null, ui: false);
-            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false);
+            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false).Kids("aimMarker").aimMarker.Kids("LightingMarker", "TouchParticle");
             Build.Add<PlayDataController>("PlayDataController", (Transform)null, ui: false);
             Build.Add<HXCommandQueue>("HXCommandQueue", (Transform)null, ui: false);
             Build.Add<NumberGenerator>("NumberGenerator", (Transform)null, ui: false, init: n => n.numberChance = new float[] { 0, 10, 10, 8, 6, 4, 2, 1 });
@@ -168,6 +168,7 @@ namespace Player
             result.ExpGage.Gage();
             result.levelupDialog = Pair<UI_LevelupDialog>(ui.transform, "dialog_levelup", "LevelupDialog", "DimImage", "DialogImage", "LevelText",
                 "ArcanaPowerText", "AddAtkText", "AddHPText", "OkButton", "LevelUpEventSFX");
+            BuildGameDialogue(ui.transform);
             result.GameResultPanel.AddComponent<Image>();
             result.MainCamera = cam.GetComponent<Camera>();
             result.stars = new GameObject[3];
@@ -183,6 +184,8 @@ namespace Player
             result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            BuildPuzzle(hud, pm, pool);
+            BuildSkills(pm, gui, hud.transform);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
@@ -197,7 +200,7 @@ namespace Player
             var b = go.With<HexagonBlock>().Kids("blockImage", "BlockOutlineImage", "CoverImage", "blockEdgeEffectImage", "monsterBlock", "blockDataText");
             b.monsterBlock.BackgroundImage = b.monsterBlock.gameObject.AddComponent<Image>();
             b.monsterBlock.Kids("LevelText", "LevelTextDot", "MonsterImage", "edgeImage", "LevelEdgeImage", "UpgradeEdgeImage", "AttackBlockIconImage");
-            b.button = go.AddComponent<BlockInterfaceHandler>();
+            PuzzleBlockParts(b);
             return go;
         }
 
@@ -209,12 +212,14 @@ namespace Player
             go.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
             go.With<SkeletonAnimation>(s => s.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(skeleton) ?? ScriptableObject.CreateInstance<SkeletonDataAsset>());
             go.AddComponent<CharacterAbility>();
-            go.With<HXCharacterController>(c => c.IsPlayerCharacter = player);
+            go.With<HXCharacterController>(c => { c.IsPlayerCharacter = player; c.shadow = Build.Obj("Shadow", go.transform).AddComponent<SpriteRenderer>();
+                c.spineAnimationNames = new[] { "idle", "walk", "attack", "damage", "death", "victory", "magic", "skill", "run", "jump", "idle_battle", "idle_wait" }; });
             var states = Build.Obj("States", go.transform);
             states.AddComponent<MoveStateNode>();
             states.AddComponent<SummoningStateNode>();
             states.AddComponent<ReturningStateNode>();
-            if (melee) states.AddComponent<MeleeAttackStateNode>(); else states.AddComponent<RangeAttackStateNode>().muzzle = Build.Obj("Muzzle", go.transform).transform;
+            var muzzle = Build.Obj("Muzzle", go.transform).transform;
+            if (melee) states.AddComponent<MeleeAttackStateNode>(); else states.AddComponent<RangeAttackStateNode>().muzzle = muzzle;
             var ch = go.With<HXCharacterBehaviour>();
             if (player)
             {
@@ -222,6 +227,7 @@ namespace Player
                 skills.ActiveSkill = melee ? Build.Obj("Bloodlust", go.transform).With<SkillBloodlust>(k => k.skill_id = 101)
                     : (HXBaseActiveSkill)Build.Obj("ShadowStrike", go.transform).With<SkillShadowStrike>(k => k.skill_id = 111);
                 go.AddComponent<HXPlayerCharacterAI>();
+                PlayerSkills(skills, ch, melee);
                 ch.summoningPoints = Build.Obj("SummoningPoints", go.transform);
                 ch.enemyPositions = Build.Obj("EnemyPositions", go.transform);
                 for (int i = 0; i < 3; i++)
