@@ -183,6 +183,7 @@ namespace Player
             result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            BuildBattle(pool);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
@@ -235,6 +236,7 @@ namespace Player
                 go.AddComponent<HXEnemyCharacterSkill>();
                 go.AddComponent<HXEnemyCharacerAI>();
             }
+            CharacterBattle(go);
             return go;
         }
     }

@@ -1,0 +1,34 @@
+// The GameScene's battle parts: the characters' Spine animation names, shadow and muzzle, the hit, coin and soul
+// crystal particles in the object pool and the Effects list, the aim marker.
+using System.Linq;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>Spine animation names in AnimationStates order (the state nodes index them by number).</summary>
+        static readonly string[] SpineAnimationNames = { "idle", "walk", "attack", "damage", "death", "victory", "magic", "skill", "run", "jump", "idle_battle", "idle_wait" };
+
+        static void CharacterBattle(GameObject go)
+        {
+            var c = go.GetComponent<HXCharacterController>();
+            c.spineAnimationNames = SpineAnimationNames.Concat(new string[2]).ToArray();
+            c.shadow = Build.Add<SpriteRenderer>("Shadow", go.transform, ui: false);
+            if (go.transform.Find("Muzzle") == null) Build.Obj("Muzzle", go.transform).transform.localPosition = new Vector3(0.3f, 0.3f, 0);
+        }
+
+        static void BuildBattle(ObjectPool pool)
+        {
+            var particles = new[] { "damageEffect", "CoinPop", "SoulCrystalPop", "SummoningImpact" }.Select(n => Build.Obj(n).With<ParticleSystem>()).ToArray();
+            pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => PoolItem(p.gameObject))).ToArray();
+            var effects = Object.FindObjectOfType<Effects>();
+            effects.EffectList = effects.EffectList.Concat(new[] { EffectType.COIN_POP, EffectType.SOUL_CRYSTAL_POP, EffectType.PUZZLE_SUMMONING_IMPACT }
+                .Select((t, i) => new Effects.EffectItem { type = t, Prefab = particles[i + 1] })).ToArray();
+            var aim = Build.Add<AimMarker>("AimMarker", Object.FindObjectOfType<WorldUIManager>(), ui: false, active: false);
+            aim.LightingMarker = Build.Obj("LightingMarker", aim).transform;
+            aim.TouchParticle = Build.Add<ParticleSystem>("TouchParticle", aim, ui: false);
+            aim.GetComponentInParent<WorldUIManager>().aimMarker = aim;
+        }
+    }
+}
