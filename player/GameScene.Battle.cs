@@ -1,5 +1,5 @@
 // The GameScene's battle parts: the characters' Spine animation names, shadow and muzzle, the hit, coin and soul
-// crystal particles in the object pool and the Effects list, the aim marker.
+// crystal particles in the object pool and the Effects list, the aim marker, gold and soul crystals by level.
 using System.Linq;
 using UnityEngine;
 
@@ -21,6 +21,7 @@ namespace Player
         static void BuildBattle(ObjectPool pool)
         {
             var particles = new[] { "damageEffect", "CoinPop", "SoulCrystalPop", "SummoningImpact" }.Select(n => Build.Obj(n).With<ParticleSystem>()).ToArray();
+            for (int i = 0; i < 2; i++) Build.Add<ParticleSystem>("Ring" + i, particles[3], ui: false);
             pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => PoolItem(p.gameObject))).ToArray();
             var effects = Object.FindObjectOfType<Effects>();
             effects.EffectList = effects.EffectList.Concat(new[] { EffectType.COIN_POP, EffectType.SOUL_CRYSTAL_POP, EffectType.PUZZLE_SUMMONING_IMPACT }
@@ -29,6 +30,12 @@ namespace Player
             aim.LightingMarker = Build.Obj("LightingMarker", aim).transform;
             aim.TouchParticle = Build.Add<ParticleSystem>("TouchParticle", aim, ui: false);
             aim.GetComponentInParent<WorldUIManager>().aimMarker = aim;
+            var play = Object.FindObjectOfType<PlayDataController>();
+            for (int i = 0; i < play.GoldCreateMinMaxByLevel.Length; i++)
+            {
+                play.GoldCreateMinMaxByLevel[i] = new Vector2Int(10 * i, 20 * i);
+                play.SoulCrystalCreateMinMaxByLevel[i] = new Vector2Int(i, 2 * i);
+            }
         }
     }
 }
