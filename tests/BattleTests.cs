@@ -40,18 +40,52 @@ namespace Tests
             PuzzleProcessManager.Instance.OnPuzzleEnd();
         }
 
+        static HXCharacterBehaviour Enemy(int i) => Battle.enemies[i];
+        static void Until(System.Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
+
         [Fact]
+        public void TheWavesEnemiesWalkInToTheirPlaces()
+        {
+            Sortie("ST_1_2");
+            Assert.Equal("1/2", GameUIManager.Instance.WaveCountText.text);
+            Assert.Equal(2, Battle.enemies.Count);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(Battle.EnemyPositions.GetChild(i).position, Enemy(i).transform.position);
+                Assert.Equal((48f, 48f), (Enemy(i).ability.CurrentHP, Enemy(i).statusBar.hpGage.Bar.fillAmount * 48));
+                Assert.Equal("901", Enemy(i).CharacterId);
+            }
+            Assert.Same(Enemy(0).controller, ((HXPlayerCharacterAI)Battle.player.characterAI).customTargetEnemy);
+            Assert.True(WorldUIManager.Instance.aimMarker.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheSummonedMonsterThenThePlayerAttackAfterThePuzzleMove()
+        {
+            Sortie("ST_1_2");
+            Turn(1, 3);
+            Until(() => Enemy(0).ability.CurrentHP < 48);
+            Assert.Equal(48 - (15 * 3 - 2 * 3), Enemy(0).ability.CurrentHP);     // atk 15 x 3 merged, less the defence (counted twice)
+            Assert.Equal(45u, PlayDataController.Instance.Score);
+            Until(() => Enemy(0).controller.CurrentState == CharacterState.DEAD);
+            Assert.Equal(0, Enemy(0).ability.CurrentHP);
+            Assert.False(Battle.GetBattleMonsterController(1).gameObject.activeSelf);
+            Assert.InRange(PlayDataController.Instance.GoldWallet, 20, 39);          // a level 2 enemy: row 2 of the gold ranges
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            Assert.Equal((2, 1), (PlayManager.Instance.turnCount, Enemy(1).ability.currentAP));
+        }
         public void Scratch()
         {
             Sortie("ST_1_2");
             o.WriteLine(string.Join(",", Battle.enemies.Select(e => e.name + " " + e.ability.CurrentHP + " " + e.transform.position + " " + e.gameObject.activeInHierarchy)));
             o.WriteLine(GameUIManager.Instance.WaveCountText.text);
-            o.WriteLine(Battle.SummoningPoint.name + " " + Battle.SummoningPoint.childCount + " " + Battle.SummoningPoint.parent?.name + " " + Battle.EnemyPositions.childCount + " " + Battle.EnemyPositions.GetChild(0).name); o.WriteLine(Do("tree Characters"));
+
             Turn(1);
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < 24; i++)
             {
                 Do("wait 0.5");
-                o.WriteLine(PlayManager.Instance.currentState + " " + string.Join(",", Battle.enemies.Select(e => e.ability.CurrentHP + "/" + e.ability.currentAP + " " + e.controller.CurrentState)) + " p=" + Battle.player.ability.CurrentHP + " s=" + PlayDataController.Instance.Score);
+                o.WriteLine(PlayManager.Instance.currentState + " " + string.Join(",", Battle.enemies.Select(e => e.ability.CurrentHP + "/" + e.ability.currentAP + " " + e.controller.CurrentState)) + " p=" + Battle.player.ability.CurrentHP + " s=" + PlayDataController.Instance.Score + " g=" + PlayDataController.Instance.GoldWallet + " w=" + GameUIManager.Instance.WaveCountText.text + " t=" + PlayManager.Instance.turnCount);
+                if (PlayManager.Instance.currentState == GameState.PUZZLE) Turn(2);
             }
         }
     }
