@@ -20,12 +20,13 @@ namespace Player
 
         static void BuildBattle(ObjectPool pool)
         {
-            var particles = new[] { "damageEffect", "CoinPop", "SoulCrystalPop", "SummoningImpact" }.Select(n => Build.Obj(n).With<ParticleSystem>()).ToArray();
-            for (int i = 0; i < 2; i++) Build.Add<ParticleSystem>("Ring" + i, particles[3], ui: false);
+            var particles = new[] { "damageEffect", "CoinPop", "SoulCrystalPop" }.Select(n => Build.Obj(n).With<ParticleSystem>()).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => PoolItem(p.gameObject))).ToArray();
             var effects = Object.FindObjectOfType<Effects>();
-            effects.EffectList = effects.EffectList.Concat(new[] { EffectType.COIN_POP, EffectType.SOUL_CRYSTAL_POP, EffectType.PUZZLE_SUMMONING_IMPACT }
+            effects.EffectList = effects.EffectList.Concat(new[] { EffectType.COIN_POP, EffectType.SOUL_CRYSTAL_POP }
                 .Select((t, i) => new Effects.EffectItem { type = t, Prefab = particles[i + 1] })).ToArray();
+            var impact = effects.EffectList.First(e => e.type == EffectType.PUZZLE_SUMMONING_IMPACT).Prefab.transform;
+            while (impact.childCount < 2) Build.Add<ParticleSystem>("Ring", impact, ui: false);     // the summoning and returning nodes colour two rings
             var aim = Build.Add<AimMarker>("AimMarker", Object.FindObjectOfType<WorldUIManager>(), ui: false, active: false);
             aim.LightingMarker = Build.Obj("LightingMarker", aim).transform;
             aim.TouchParticle = Build.Add<ParticleSystem>("TouchParticle", aim, ui: false);
