@@ -1,18 +1,15 @@
 // The battle in the GameScene: waves, the turn's attacks, damage, death, loot, the enemies' turn, the player's death.
-// The puzzle move is not on main yet: a turn's merge is queued through the calls the puzzle makes (AddMonsterToQueue,
-// the summoned monster's Summoning) and the puzzle's end through PuzzleProcessManager.OnPuzzleEnd, as PlayManager joins it.
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
     public class BattleTests : GameTest
     {
-        readonly ITestOutputHelper o;
-        public BattleTests(ITestOutputHelper o) { this.o = o; }
         static BattleManager Battle => BattleManager.Instance;
 
         /// <summary>Starts the program, sets the stage as the sortie does and plays until the first puzzle turn.</summary>
@@ -26,18 +23,23 @@ namespace Tests
             for (int i = 0; i < 30 && (PlayManager.Instance == null || PlayManager.Instance.currentState != GameState.PUZZLE); i++) Do("wait 0.5");
         }
 
-        /// <summary>A merge of blocks of that grade summons its monster; the puzzle turn then ends.</summary>
-        static void Turn(int grade = 0, int merged = 3)
+        /// <summary>The puzzle move: the current group dragged from the board's centre over empty cells, with two blocks of the
+        /// first level beside the centre when it is to merge (three merged blocks summon that level's monster).</summary>
+        static void Move(bool merge)
         {
-            if (grade > 0)
-            {
-                Battle.AddMonsterToQueue(grade, merged);
-                var m = Battle.GetBattleMonsterController(grade);
-                m.gameObject.SetActive(true);
-                m.transform.position = Battle.GetSummonigPosition(Battle.BattleMonsterList.Count - 1);
-                m.Summoning();
-            }
-            PuzzleProcessManager.Instance.OnPuzzleEnd();
+            var levels = NextBlockManager.Instance.currentNumbers;
+            var centre = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+            var pair = centre.neighbors.Select(x => x.block).Take(2).ToList();
+            if (merge) pair.ForEach(b => b.SetBlockLevel(levels.Peek()));
+            var cells = new List<HexagonBlock> { centre };
+            while (cells.Count < levels.Count)
+                cells.Add(cells.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !cells.Contains(b) && !pair.Contains(b)));
+            Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.beginDragHandler);
+            foreach (var c in cells.Skip(1)) ExecuteEvents.Execute(c.button.gameObject, data, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.Execute(cells.Last().button.gameObject, data, ExecuteEvents.pointerUpHandler);
         }
 
         static HXCharacterBehaviour Enemy(int i) => Battle.enemies[i];
@@ -63,30 +65,20 @@ namespace Tests
         public void TheSummonedMonsterThenThePlayerAttackAfterThePuzzleMove()
         {
             Sortie("ST_1_2");
-            Turn(1, 3);
+            int level = NextBlockManager.Instance.currentNumbers.Peek();
+            Move(true);
+            var monster = Battle.GetBattleMonsterController(level);
+            Assert.Equal(3, Battle.BattleMonsterList.Single().mergeCount);
             Until(() => Enemy(0).ability.CurrentHP < 48);
-            Assert.Equal(48 - (15 * 3 - 2 * 3), Enemy(0).ability.CurrentHP);     // atk 15 x 3 merged, less the defence (counted twice)
-            Assert.Equal(45u, PlayDataController.Instance.Score);
+            float atk = monster.ability.status.GetCalculatedAttackPoint() * 3;
+            Assert.Equal((uint)atk, PlayDataController.Instance.Score);
+            Assert.Equal(48 - (atk - 2 * 3), Enemy(0).ability.CurrentHP);         // less the defence (counted twice)
             Until(() => Enemy(0).controller.CurrentState == CharacterState.DEAD);
             Assert.Equal(0, Enemy(0).ability.CurrentHP);
-            Assert.False(Battle.GetBattleMonsterController(1).gameObject.activeSelf);
+            Assert.False(monster.gameObject.activeSelf);
             Assert.InRange(PlayDataController.Instance.GoldWallet, 20, 39);          // a level 2 enemy: row 2 of the gold ranges
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
             Assert.Equal((2, 1), (PlayManager.Instance.turnCount, Enemy(1).ability.currentAP));
-        }
-        public void Scratch()
-        {
-            Sortie("ST_1_2");
-            o.WriteLine(string.Join(",", Battle.enemies.Select(e => e.name + " " + e.ability.CurrentHP + " " + e.transform.position + " " + e.gameObject.activeInHierarchy)));
-            o.WriteLine(GameUIManager.Instance.WaveCountText.text);
-
-            Turn(1);
-            for (int i = 0; i < 24; i++)
-            {
-                Do("wait 0.5");
-                o.WriteLine(PlayManager.Instance.currentState + " " + string.Join(",", Battle.enemies.Select(e => e.ability.CurrentHP + "/" + e.ability.currentAP + " " + e.controller.CurrentState)) + " p=" + Battle.player.ability.CurrentHP + " s=" + PlayDataController.Instance.Score + " g=" + PlayDataController.Instance.GoldWallet + " w=" + GameUIManager.Instance.WaveCountText.text + " t=" + PlayManager.Instance.turnCount);
-                if (PlayManager.Instance.currentState == GameState.PUZZLE) Turn(2);
-            }
         }
     }
 }
