@@ -1,6 +1,7 @@
 // The battle in the GameScene: waves, the turn's attacks, damage, death, loot, the enemies' turn, the player's death.
 using System.Collections.Generic;
 using System.Linq;
+using HEXA;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -23,12 +24,12 @@ namespace Tests
             for (int i = 0; i < 30 && (PlayManager.Instance == null || PlayManager.Instance.currentState != GameState.PUZZLE); i++) Do("wait 0.5");
         }
 
-        /// <summary>The puzzle move: the current group dragged from the board's centre over empty cells, with two blocks of the
-        /// first level beside the centre when it is to merge (three merged blocks summon that level's monster).</summary>
+        /// <summary>The puzzle move: the current group dragged from an open cell over empty cells, with two blocks of the
+        /// first level beside it when it is to merge (three merged blocks summon that level's monster).</summary>
         static void Move(bool merge)
         {
             var levels = NextBlockManager.Instance.currentNumbers;
-            var centre = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+            var centre = BlockStageManager.Instance.GetAllBlockList().First(b => b.IsEmptyBlock() && b.neighbors.Count(n => n.block.IsEmptyBlock()) >= 4);
             var pair = centre.neighbors.Select(x => x.block).Take(2).ToList();
             if (merge) pair.ForEach(b => b.SetBlockLevel(levels.Peek()));
             var cells = new List<HexagonBlock> { centre };
@@ -79,6 +80,84 @@ namespace Tests
             Assert.InRange(PlayDataController.Instance.GoldWallet, 20, 39);          // a level 2 enemy: row 2 of the gold ranges
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
             Assert.Equal((2, 1), (PlayManager.Instance.turnCount, Enemy(1).ability.currentAP));
+        }
+
+        [Fact]
+        public void DamageLessDefenceAtLeastOneEvasionAbsoluteDamageHealingAndDeath()
+        {
+            Sortie("ST_1_2");
+            var a = Enemy(0).ability;
+            a.Damage(20, Battle.player.controller);
+            Assert.Equal(48 - (20 - 6), a.CurrentHP);
+            a.Damage(3, Battle.player.controller);
+            Assert.Equal(33, a.CurrentHP);
+            a.OnEvasionCalc = () => true;
+            a.Damage(20, Battle.player.controller);
+            Assert.Equal(33, a.CurrentHP);
+            Assert.Contains(Object.FindObjectsOfType<RaisingText>(), t => t.isActiveAndEnabled && t.text.text == "EVADED!");
+            a.AbsoluteDamage(10);
+            a.HealHP(100);
+            Assert.Equal(48, a.CurrentHP);
+            Assert.Equal(CharacterState.DAMAGE, Enemy(0).controller.CurrentState);
+            a.AbsoluteDamage(48);
+            Assert.Equal(CharacterState.DEAD, Enemy(0).controller.CurrentState);
+            Assert.Null(Enemy(0).statusBar.isActiveAndEnabled ? Enemy(0).statusBar : null);
+            Assert.True(PlayDataController.Instance.GoldWallet > 0);
+            Assert.Same(Enemy(1).controller, ((HXPlayerCharacterAI)Battle.player.characterAI).customTargetEnemy);
+            Assert.Equal(new[] { 100, 120, 140 }, new[] { 0, 1, 2 }.Select(Battle.GetComboBonusDamageRate));
+        }
+
+        [Fact]
+        public void WhenTheWaveIsDownThePlayerWalksOnToTheNextWave()
+        {
+            Sortie("ST_1_2");
+            float x = Battle.player.transform.position.x;
+            Battle.KillAllEnemy(false);
+            Move(false);
+            Until(() => Battle.WaveIndex == 2, 900);
+            Assert.Equal("2/2", GameUIManager.Instance.WaveCountText.text);
+            Assert.Equal(x + 2.7f, Battle.player.transform.position.x, 3);
+            Assert.Single(Battle.enemies);
+            Assert.Equal(48, Enemy(0).ability.CurrentHP);
+            Assert.False(Battle.IsClearAllWaves());
+        }
+
+        [Fact]
+        public void TheBossWaveBringsTheBossWithItsFeatureAndItDropsSoulCrystals()
+        {
+            Sortie("ST_2_3");
+            Battle.KillAllEnemy(false);
+            Move(false);
+            Until(() => GameUIManager.Instance.BossApearPanel.gameObject.activeSelf, 900);
+            Until(() => Battle.WaveIndex == 2, 900);
+            var boss = Enemy(0).ability;
+            Assert.True(boss.isBoss);                                             // story mode: a random feature (journey mode takes the row's)
+            Assert.NotEqual(boss.status.NameText, boss.GetCharacterName());
+            Assert.Equal(boss.GetCharacterName(), GameUIManager.Instance.EnemyStatusBar.NameText.text);
+            boss.AbsoluteDamage(boss.CurrentHP);
+            Assert.Contains(PlayDataController.Instance.GetLootedItemList(), i => i.ItemId == Prefixes.AssetItemIds[2]);
+            Assert.True(Battle.IsClearAllWaves());
+        }
+
+        [Fact]
+        public void AnEnemyWhoseTurnHasComeAttacksThePlayerAndMayKillIt()
+        {
+            Sortie("ST_1_2");
+            var p = Battle.player.ability;
+            Enemy(0).ability.IncreaseAP(10);
+            Move(false);
+            Until(() => p.CurrentHP < p.maxHP);
+            Assert.Equal(p.maxHP - Mathf.Max(1, Enemy(0).ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP);
+            Until(() => PlayManager.Instance.currentState == GameState.TURN_END);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            Do("wait 0.5");
+            Assert.Equal(0, Enemy(0).ability.currentAP);
+            p.AbsoluteDamage(p.CurrentHP - 1);
+            Enemy(1).ability.IncreaseAP(10);
+            Move(false);
+            Until(() => UIController.Instance.Peek()?.PairKey == "dialog_gameover", 900);
+            Assert.Equal(CharacterState.DEAD, Battle.player.controller.CurrentState);
+            Assert.Equal(GameEndCondition.FAIL, PlayManager.Instance.gameEndState);
         }
     }
 }

@@ -701,7 +701,7 @@ public class BattleManager : Singleton<BattleManager>
     public void KillAllEnemy(bool CheckNextWave, float delay = 1.0f)
     {
         for (int i = 0; i < enemies.Count; ++i)
-            enemies[i].ability.Damage(enemies[i].ability.CurrentHP, player.controller);
+            enemies[i].ability.AbsoluteDamage(enemies[i].ability.CurrentHP, player.controller);
         if (CheckNextWave)
             Invoke("CheckEnemyAndNextWave", delay);
     }
