@@ -71,7 +71,7 @@ namespace Tests
             var monster = Battle.GetBattleMonsterController(level);
             Assert.Equal(3, Battle.BattleMonsterList.Single().mergeCount);
             Until(() => Enemy(0).ability.CurrentHP < 48);
-            float atk = monster.ability.status.GetCalculatedAttackPoint() * 3;
+            float atk = monster.ability.status.GetCalculatedAttackPoint() * 3 * Battle.GetComboBonusDamageRate(0) / 100f;
             Assert.Equal((uint)atk, PlayDataController.Instance.Score);
             Assert.Equal(48 - (atk - 2 * 3), Enemy(0).ability.CurrentHP);         // less the defence (counted twice)
             Until(() => Enemy(0).controller.CurrentState == CharacterState.DEAD);
@@ -104,6 +104,7 @@ namespace Tests
             Assert.Null(Enemy(0).statusBar.isActiveAndEnabled ? Enemy(0).statusBar : null);
             Assert.True(PlayDataController.Instance.GoldWallet > 0);
             Assert.Same(Enemy(1).controller, ((HXPlayerCharacterAI)Battle.player.characterAI).customTargetEnemy);
+            Battle.SetComboBonusDamageAdder(0);
             Assert.Equal(new[] { 100, 120, 140 }, new[] { 0, 1, 2 }.Select(Battle.GetComboBonusDamageRate));
         }
 
@@ -144,14 +145,14 @@ namespace Tests
         {
             Sortie("ST_1_2");
             var p = Battle.player.ability;
-            Enemy(0).ability.IncreaseAP(10);
+            Enemy(1).ability.IncreaseAP(10);
             Move(false);
             Until(() => p.CurrentHP < p.maxHP);
-            Assert.Equal(p.maxHP - Mathf.Max(1, Enemy(0).ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP);
+            Assert.Equal(p.maxHP - Mathf.Max(1, Enemy(1).ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP);
             Until(() => PlayManager.Instance.currentState == GameState.TURN_END);
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
             Do("wait 0.5");
-            Assert.Equal(0, Enemy(0).ability.currentAP);
+            Assert.Equal(0, Enemy(1).ability.currentAP);
             p.AbsoluteDamage(p.CurrentHP - 1);
             Enemy(1).ability.IncreaseAP(10);
             Move(false);
