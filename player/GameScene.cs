@@ -183,6 +183,7 @@ namespace Player
             result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            GameFlow(pm);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
@@ -209,7 +210,8 @@ namespace Player
             go.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
             go.With<SkeletonAnimation>(s => s.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(skeleton) ?? ScriptableObject.CreateInstance<SkeletonDataAsset>());
             go.AddComponent<CharacterAbility>();
-            go.With<HXCharacterController>(c => c.IsPlayerCharacter = player);
+            go.With<HXCharacterController>(c => { c.IsPlayerCharacter = player; c.shadow = Build.Obj("Shadow", go.transform).AddComponent<SpriteRenderer>();
+                c.spineAnimationNames = Enum.GetNames(typeof(AnimationStates)).Select(n => n == "IdleBattle" ? "idle_battle" : n == "IdleWait" ? "idle_wait" : n.ToLower()).ToArray(); });
             var states = Build.Obj("States", go.transform);
             states.AddComponent<MoveStateNode>();
             states.AddComponent<SummoningStateNode>();

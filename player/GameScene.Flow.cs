@@ -1,0 +1,21 @@
+// The GameScene's stage flow: the title card's content, the skill item prefab as an asset, and what the match's
+// start, turn loop, result and game over use.
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void GameFlow(PlayManager pm)
+        {
+            // the title card: the texts stand under the content that fades in and out
+            var title = Object.FindObjectOfType<UI_GameTitlePanel>();
+            title.TitleText.transform.SetParent(title.contentParent, false);
+            title.SubTitleText.transform.SetParent(title.contentParent, false);
+
+            // the skill item is a prefab, not an object of the scene
+            Object.DestroyImmediate(pm.skillManager.SkillItemPrefab.gameObject);
+            pm.skillManager.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());
+        }
+    }
+}
