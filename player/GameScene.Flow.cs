@@ -16,6 +16,11 @@ namespace Player
             // the skill item is a prefab, not an object of the scene
             Object.DestroyImmediate(pm.skillManager.SkillItemPrefab.gameObject);
             pm.skillManager.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());
+
+            // the aim marker over the player's target
+            var wui = Object.FindObjectOfType<WorldUIManager>();
+            wui.aimMarker = Build.Add<AimMarker>("AimMarker", wui, a => a.LightingMarker = Build.Obj("LightingMarker", a).transform, ui: false);
+            wui.aimMarker.TouchParticle = Build.Obj("TouchParticle", wui.aimMarker).AddComponent<ParticleSystem>();
         }
     }
 }

@@ -216,7 +216,8 @@ namespace Player
             states.AddComponent<MoveStateNode>();
             states.AddComponent<SummoningStateNode>();
             states.AddComponent<ReturningStateNode>();
-            if (melee) states.AddComponent<MeleeAttackStateNode>(); else states.AddComponent<RangeAttackStateNode>().muzzle = Build.Obj("Muzzle", go.transform).transform;
+            var muzzle = Build.Obj("Muzzle", go.transform).transform;
+            if (melee) states.AddComponent<MeleeAttackStateNode>(); else states.AddComponent<RangeAttackStateNode>().muzzle = muzzle;
             var ch = go.With<HXCharacterBehaviour>();
             if (player)
             {
