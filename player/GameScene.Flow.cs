@@ -1,5 +1,6 @@
 // The GameScene's stage flow: the title card's content, the skill item prefab as an asset, and what the match's
 // start, turn loop, result and game over use.
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -16,6 +17,17 @@ namespace Player
             // the skill item is a prefab, not an object of the scene
             Object.DestroyImmediate(pm.skillManager.SkillItemPrefab.gameObject);
             pm.skillManager.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());
+
+            // the hit effect in the pool
+            var pool = Object.FindObjectOfType<ObjectPool>();
+            pool.Prefabs = pool.Prefabs.Append(PoolItem(Engine.BuildAsset(() => Build.Obj("damageEffect").With<ParticleSystem>().gameObject))).ToArray();
+
+            // the battle's particle effects, pooled (the puzzle's come with the board)
+            var fx = Object.FindObjectOfType<Effects>();
+            var battleFx = new[] { EffectType.COIN_POP, EffectType.SOUL_CRYSTAL_POP, EffectType.GENERATE_MANA, EffectType.HEALING, EffectType.SKILL_CHARGE_ATTACK }
+                .Select(t => new Effects.EffectItem { type = t, Prefab = Engine.BuildAsset(() => Build.Obj(t.ToString()).With<ParticleSystem>()) }).ToArray();
+            fx.EffectList = fx.EffectList.Concat(battleFx).ToArray();
+            pool.Prefabs = pool.Prefabs.Concat(battleFx.Select(e => PoolItem(e.Prefab.gameObject))).ToArray();
 
             // the aim marker over the player's target
             var wui = Object.FindObjectOfType<WorldUIManager>();
