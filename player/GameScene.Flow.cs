@@ -14,6 +14,18 @@ namespace Player
             title.TitleText.transform.SetParent(title.contentParent, false);
             title.SubTitleText.transform.SetParent(title.contentParent, false);
 
+            // the reward item: a prefab with its icon and count
+            var result = Object.FindObjectOfType<UI_GameResultDialog>();
+            Object.DestroyImmediate(result.RewardItemPrefab.gameObject);
+            result.RewardItemPrefab = Engine.BuildAsset(() => Build.Obj("RewardItem", ui: true).With<UI_ItemInfoItem>().Kids("ItemImage", "ItemCountText", "ItemNameText"));
+
+            // the result dialog's dark star requirements: self-translating texts
+            foreach (var req in result.starRequirements)
+            {
+                req.TargetUIText = req.GetComponent<TMPro.TextMeshProUGUI>();
+                req.textData = new TranslateTextData("UI_TXT_DARK_STAR_TURNS", new[] { "" });
+            }
+
             // the skill item is a prefab, not an object of the scene
             Object.DestroyImmediate(pm.skillManager.SkillItemPrefab.gameObject);
             pm.skillManager.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());

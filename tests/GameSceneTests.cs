@@ -28,7 +28,7 @@ namespace Tests
                 }
             }
             System.Console.WriteLine("END " + PlayManager.Instance.currentState + " " + PlayManager.Instance.gameEndState);
-            Do("wait 5");
+            Do("wait 8");
             System.IO.File.WriteAllText("/tmp/g10/tree.txt", Do("tree"));
         }
     }
