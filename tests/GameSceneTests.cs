@@ -1,35 +1,109 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using HEXA;
 using Player;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
     public class GameSceneTests : GameTest
     {
-        [Fact]
-        public void Scratch()
+        /// <summary>From the title, a story stage is set and the GameScene loaded through the loading scene, as the sortie does.</summary>
+        static void ToStage(string stageId, GameState until = GameState.PUZZLE)
         {
             Commands.Start();
             Do("wait 1");
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
-            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("ST_1_2").ToStageItemData();
-            UnityEngine.SceneManagement.SceneManager.LoadScene("GameScene");
-            for (int i = 0; i < 120 && PlayManager.Instance.currentState < GameState.END; i++)
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject(stageId).ToStageItemData();
+            LoadingSceneManager.LoadScene("GameScene");
+            for (int i = 0; i < 40 && PlayManager.Instance?.currentState != until; i++) Do("wait 0.5");
+        }
+
+        /// <summary>The move the puzzle takes when the player lays the next blocks on empty cells.</summary>
+        static void Move()
+        {
+            var numbers = NextBlockManager.Instance.currentNumbers;
+            PuzzleProcessManager.Instance.SetBlocks(BlockStageManager.Instance.GetAllEmptyBlock().Take(numbers.Count).ToList(), numbers, true);
+        }
+
+        /// <summary>Plays moves until the match ends; gives the states the loop went through.</summary>
+        static List<GameState> PlayToTheEnd()
+        {
+            var seen = new List<GameState>();
+            for (int i = 0; i < 600 && PlayManager.Instance.currentState < GameState.END; i++)
             {
-                Do("wait 1");
+                Do("wait 0.2");
                 var pm = PlayManager.Instance;
-                System.Console.WriteLine("STATE " + pm.currentState + " turn " + pm.turnCount + " puzzle " + pm.puzzleManager.State + " php " + pm.battleManager.player.ability.CurrentHP);
-                if (pm.currentState == GameState.PUZZLE && pm.puzzleManager.State == PuzzleState.WAITING)
-                {
-                    var nb = NextBlockManager.Instance.currentNumbers;
-                    var empty = BlockStageManager.Instance.GetAllEmptyBlock().Take(nb.Count).ToList();
-                    pm.puzzleManager.SetBlocks(empty, nb, true);
-                }
+                if (seen.LastOrDefault() != pm.currentState) seen.Add(pm.currentState);
+                if (pm.currentState == GameState.PUZZLE && pm.puzzleManager.State == PuzzleState.WAITING) Move();
             }
-            System.Console.WriteLine("END " + PlayManager.Instance.currentState + " " + PlayManager.Instance.gameEndState);
-            Do("wait 8");
-            System.IO.File.WriteAllText("/tmp/g10/tree.txt", Do("tree"));
+            return seen;
+        }
+
+        static string Scene() => SceneManager.GetActiveScene().name;
+
+        [Fact]
+        public void StagePlayedToItsWaveClearSavesRewardsAndItsResultLeadsBackToTown()
+        {
+            ToStage("ST_1_2");
+            var seen = PlayToTheEnd();
+            Assert.Equal(new[] { GameState.PUZZLE, GameState.BATTLE }, seen.Take(2));
+            Assert.Contains(GameState.TURN_START, seen);
+            Assert.Equal(PlayManager.Instance.turnCount - 1, seen.Count(s => s == GameState.PUZZLE));
+            Assert.Equal(GameEndCondition.WIN, PlayManager.Instance.gameEndState);
+            Do("wait 12");
+            // dark stars by turns (9999, 5, 3): only the first; the first-clear pack's gold into the wallet, its item into the inventory
+            Assert.True(PlayManager.Instance.turnCount > 5);
+            Assert.Equal(1, PlayDataController.Instance.DarkStarCount);
+            Assert.Equal(150, DataController.Instance.assets[AssetType.GOLD]);
+            Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_X001").Count);
+            Assert.True(PlayerDataManager.Instance.GetStageClearData("ST_1_2").IsCleared);
+            Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
+            Assert.Contains("RewardItem(Clone) [UI_ItemInfoItem]", Do("tree UIController/GameResult/Canvas/Panel/RewardItemListRoot"));
+            Assert.False(UI_GameResultDialog.Instance.NextStageButton.interactable); // the last stage of its part
+            Do("click UIController/GameResult/Canvas/Panel/ToDungeonButton");
+            Assert.Equal("LoadingScene", Scene());
+            Do("wait 6");
+            Assert.Equal("Dungeon", Scene());
+        }
+
+        [Fact]
+        public void PlayersDeathEndsInGameOverWhoseButtonLeadsBackToTown()
+        {
+            ToStage("ST_1_2");
+            var player = PlayManager.Instance.battleManager.player;
+            player.ability.AbsoluteDamage(player.ability.maxHP);
+            PlayToTheEnd();
+            Assert.Equal(GameEndCondition.FAIL, PlayManager.Instance.gameEndState);
+            Do("wait 4");
+            Assert.Equal("dialog_gameover", UIController.Instance.Peek().PairKey);
+            Assert.False(PlayerDataManager.Instance.GetStageClearData("ST_1_2").IsCleared);
+            Do("click UIController/GameOver/Canvas/Panel/ToDungeonButton");
+            Do("wait 6");
+            Assert.Equal("Dungeon", Scene());
+        }
+
+        [Fact]
+        public void QuestTitleCardShowsTheQuestAndATouchSkipsIt()
+        {
+            ToStage("ST_2_1", GameState.TURN_START);
+            for (int i = 0; i < 20 && UIController.Instance.Peek()?.PairKey != "game_title"; i++) Do("wait 0.2");
+            Do("wait 1");
+            Assert.Equal(QuestManager.Instance.GetQuestItemByStage("ST_2_1").GetTitleText(), UI_GameTitlePanel.Instance.TitleText.text);
+            Do("click UIController/GameTitle/Canvas/Panel");
+            Do("wait 1");
+            Assert.NotEqual("game_title", UIController.Instance.Peek()?.PairKey);
+        }
+
+        [Fact]
+        public void EscapeInTheMatchOpensThePausePanel()
+        {
+            ToStage("ST_1_2");
+            Do("key Escape");
+            Assert.Equal("pause_panel", UIController.Instance.Peek().PairKey);
         }
     }
 }
