@@ -161,6 +161,7 @@ namespace Player
             s_Pooled.Clear();
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
+            BuildSortie(pool);
             BuildTown(town);
         }
 

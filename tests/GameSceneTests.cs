@@ -105,5 +105,24 @@ namespace Tests
             Do("key Escape");
             Assert.Equal("pause_panel", UIController.Instance.Peek().PairKey);
         }
+
+        [Fact]
+        public void ScratchSortie()
+        {
+            Commands.Start();
+            Do("wait 1");
+            Do("load Dungeon");
+            Do("wait 2");
+            var prep = UI_BattlePrepare.Instance;
+            prep.SetStageData(StageDataManager.Instance.GetObject("ST_1_2").ToStageItemData());
+            prep.Show();
+            Do("wait 1");
+            System.Console.WriteLine("ENERGY " + DataController.Instance.assets[AssetType.ARCANA_ENERGY] + " peek " + UIController.Instance.Peek()?.PairKey + " btn " + prep.gameStartButton.onClick.GetPersistentEventCount());
+            prep.gameStartButton.onClick.Invoke();
+            Do("wait 3");
+            System.Console.WriteLine("ENERGY " + DataController.Instance.assets[AssetType.ARCANA_ENERGY] + " scene " + Scene());
+            Do("wait 5");
+            System.Console.WriteLine("scene " + Scene() + PlayManager.Instance?.currentState);
+        }
     }
 }

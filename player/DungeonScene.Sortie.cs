@@ -1,0 +1,25 @@
+// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool and its start button.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void BuildSortie(ObjectPool pool)
+        {
+            var prep = Object.FindObjectOfType<UI_BattlePrepare>(true);
+            var pair = prep.GetComponent<UI_CanvasCameraPair>();
+            prep.InfoItemPrefab = Engine.BuildAsset(() => Build.Obj("InfoItem", (Transform)null, true).With<UI_ItemInfoItem>().Kids("ItemImage", "ItemCountText", "ItemNameText").gameObject);
+            prep.FoodItemPrefab = Engine.BuildAsset(() =>
+            {
+                var food = Build.Obj("FoodItem", (Transform)null, true).With<SelectableListItem>();
+                Fill(food, pair, 1);
+                return food.gameObject;
+            });
+            pool.Prefabs = pool.Prefabs.Concat(new[] { prep.InfoItemPrefab, prep.FoodItemPrefab }.Select(p => new ObjectPoolItem { Prefab = p })).ToArray();
+            prep.gameStartButton.onClick.AddPersistent((UnityAction)prep.StartGame);
+        }
+    }
+}
