@@ -1,5 +1,5 @@
-// The GameScene's stage flow: the title card's content, the skill item prefab as an asset, and what the match's
-// start, turn loop, result and game over use.
+// The GameScene's stage flow: the title card's content, the result dialog's reward item and dark star texts, and
+// the battle's pooled effects that the turn loop's hits and kills use.
 using System.Linq;
 using UnityEngine;
 
@@ -26,10 +26,6 @@ namespace Player
                 req.textData = new TranslateTextData("UI_TXT_DARK_STAR_TURNS", new[] { "" });
             }
 
-            // the skill item is a prefab, not an object of the scene
-            Object.DestroyImmediate(pm.skillManager.SkillItemPrefab.gameObject);
-            pm.skillManager.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());
-
             // the hit effect in the pool
             var pool = Object.FindObjectOfType<ObjectPool>();
             pool.Prefabs = pool.Prefabs.Append(PoolItem(Engine.BuildAsset(() => Build.Obj("damageEffect").With<ParticleSystem>().gameObject))).ToArray();
@@ -41,10 +37,6 @@ namespace Player
             fx.EffectList = fx.EffectList.Concat(battleFx).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(battleFx.Select(e => PoolItem(e.Prefab.gameObject))).ToArray();
 
-            // the aim marker over the player's target
-            var wui = Object.FindObjectOfType<WorldUIManager>();
-            wui.aimMarker = Build.Add<AimMarker>("AimMarker", wui, a => a.LightingMarker = Build.Obj("LightingMarker", a).transform, ui: false);
-            wui.aimMarker.TouchParticle = Build.Obj("TouchParticle", wui.aimMarker).AddComponent<ParticleSystem>();
         }
     }
 }
