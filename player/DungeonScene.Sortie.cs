@@ -1,4 +1,5 @@
-// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool and its start button.
+// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool and its start
+// button; the toast popups it shows.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -20,6 +21,11 @@ namespace Player
             });
             pool.Prefabs = pool.Prefabs.Concat(new[] { prep.InfoItemPrefab, prep.FoodItemPrefab }.Select(p => new ObjectPoolItem { Prefab = p })).ToArray();
             prep.gameStartButton.onClick.AddPersistent((UnityAction)prep.StartGame);
+
+            // the toasts that tell the player what is missing
+            var toasts = Object.FindObjectOfType<ToastPopupManager>();
+            toasts.InitPosition = Build.Obj("InitPosition", toasts, true).transform;
+            toasts.Popups = Enumerable.Range(0, 3).Select(i => Build.Add<UI_ToastPopup>("Toast" + i, toasts).Kids("background", "content")).ToArray();
         }
     }
 }

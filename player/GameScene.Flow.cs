@@ -36,7 +36,6 @@ namespace Player
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Engine.BuildAsset(() => Build.Obj(t.ToString()).With<ParticleSystem>()) }).ToArray();
             fx.EffectList = fx.EffectList.Concat(battleFx).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(battleFx.Select(e => PoolItem(e.Prefab.gameObject))).ToArray();
-
         }
     }
 }

@@ -55,7 +55,7 @@ namespace Player
         {
             var go = Build.Obj(name);
             var ps = go.AddComponent<ParticleSystem>();
-            Build.Obj("Sub", go.transform).AddComponent<ParticleSystem>();
+            foreach (var sub in new[] { "Sub", "Sub2" }) Build.Obj(sub, go.transform).AddComponent<ParticleSystem>();
             go.AddComponent<PoolObjectBehaviour>();
             if (projectile) go.AddComponent<PuzzleSummoningProjectileEffect>();
             return ps;
