@@ -162,6 +162,7 @@ namespace Player
             BuildMeta(ui.transform);
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
+            BuildDungeonUi(ui, pool);
             BuildSortie(pool);
             BuildTown(town);
         }
