@@ -20,7 +20,6 @@ namespace Player
             });
             pool.Prefabs = pool.Prefabs.Concat(new[] { prep.InfoItemPrefab, prep.FoodItemPrefab }.Select(p => new ObjectPoolItem { Prefab = p })).ToArray();
             prep.gameStartButton.onClick.AddPersistent((UnityAction)prep.StartGame);
-
         }
     }
 }
