@@ -187,6 +187,7 @@ namespace Player
             BuildPuzzle(hud, pm, pool);
             BuildSkills(pm, gui, hud.transform);
             BuildBattle(pool);
+            GameFlow(pm);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
