@@ -99,8 +99,7 @@ namespace Player
                     if (v == null || v is bool b && (name == "interactable" ? b : !b) && name != "isOn") continue;
                     if (v is UnityEngine.Object o) v = o ? o.name : null;
                     if (v == null) continue;
-                    if (v is float f) v = f.ToString("0.##", CultureInfo.InvariantCulture);
-                    sb.Append(' ').Append(name).Append('=').Append(v is string s ? '"' + s.Replace("\n", "\\n") + '"' : v);
+                    sb.Append(' ').Append(name).Append('=').Append(v is string s ? '"' + s.Replace("\n", "\\n") + '"' : v is float f ? f.ToString("0.##", CultureInfo.InvariantCulture) : v);
                 }
                 var color = c.GetType().GetProperty("color", BindingFlags.Public | BindingFlags.Instance);
                 if (color?.PropertyType == typeof(Color) && ((Color)color.GetValue(c)).a < 1f)
