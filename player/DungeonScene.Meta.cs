@@ -19,10 +19,10 @@ namespace Player
             // the popups that stand over the window that opened them
             foreach (var key in new[] { "item_selector", "get_item", "item_payment" }) P(key).IsModalDialog = true;
 
-            // the modal dialog's yes and no buttons
+            // the modal dialog's yes and no buttons (wired by BuildDungeonUi)
             var modal = P("modal").GetComponent<UI_ModalDialog>();
-            modal.OKButton = MetaButton("OKButton", W(P("modal")), modal.OnYesClick);
-            modal.CancelButton = MetaButton("CancelButton", W(P("modal")), modal.OnNoClick);
+            modal.OKButton = MetaButton("OKButton", W(P("modal")), null);
+            modal.CancelButton = MetaButton("CancelButton", W(P("modal")), null);
 
             // treasure room: three work slots (the first bought, the others for sale from a level) and the cut-scene
             var roomPair = P("treasure_room");
@@ -85,6 +85,8 @@ namespace Player
             {
                 var tab = Build.Add<TabObject>(name + "Tab", tabs);
                 tab.tabButton = MetaButton("TabButton", tab.transform, tab.OnTabButtonClick);
+                tab.tabButton.image = tab.tabButton.GetComponent<Image>();
+                tab.UnselectedButtonColor = Color.gray;
                 tab.tabContent = Build.Obj("Contents", tab.transform, ui: true);
                 s_ToFill.Add((tab, null, 1));
                 if (name != "Daily") continue;

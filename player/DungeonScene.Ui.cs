@@ -1,5 +1,5 @@
 // The Dungeon scene's common UI: the toast ring, the modal dialog's buttons, the pooled mini-popup, the asset
-// counters on the main UI and the quest guide's tabs, as the scene holds them.
+// counters on the main UI, as the scene holds them.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -44,18 +44,6 @@ namespace Player
                     a.assetType = type;
                     a.AssetTypeImage = a.gameObject.With<Image>();
                     a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
-                });
-
-            var tabs = ui.transform.Find("quest_guide").GetComponent<UI_QuestGuidePanel>().tabPanel;
-            foreach (var name in new[] { "MainQuest", "DailyQuest" })
-                Build.Add<TabObject>(name, tabs, t =>
-                {
-                    t.tabButton = Build.Add<Button>("Button", t);
-                    t.tabButton.image = t.tabButton.gameObject.With<Image>();
-                    t.tabButton.onClick.AddPersistent((UnityAction)t.OnTabButtonClick);
-                    t.tabContent = Build.Obj("Content", t, ui: true);
-                    t.SelectedButtonColor = Color.white;
-                    t.UnselectedButtonColor = Color.gray;
                 });
         }
     }
