@@ -33,8 +33,6 @@ namespace Tests
 
         static void Yes() => Do("click UI/modal/Canvas/Window/OKButton");
 
-        const string DeckPending = "needs the deck window's BlockUIItem filled (blockmonster_chooser): its OnUpdated handler throws on a block piece";
-
         static UI_TreasureBoxSlot InsertBox()
         {
             ItemInventory.Instance.AddItem("IT_B001", 1);
@@ -59,7 +57,7 @@ namespace Tests
             Assert.Equal(WorkSlotState.FINISHED, slot.slotState);
         }
 
-        [Fact(Skip = DeckPending)]
+        [Fact]
         public void AFinishedBoxOpensWithItsRewardsAndCutScene()
         {
             ToTown();
