@@ -186,6 +186,7 @@ namespace Player
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             BuildPuzzle(hud, pm, pool);
             BuildSkills(pm, gui, hud.transform);
+            BuildGameMeta(hud, pool, gui);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };

@@ -198,5 +198,35 @@ namespace Tests
             AnalyticsManager.Instance.ReportAppEvent("Product_GEM_Click");
             Assert.Equal("Product_GEM_Click", seen);
         }
+
+        static void ToStage(bool tutorial)
+        {
+            Commands.Start();
+            Do("wait 1");
+            GameParameter.Instance.BattleTutorial = tutorial;
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
+            LoadingSceneManager.LoadScene("GameScene");
+            for (int i = 0; i < 40 && (BattleManager.Instance == null || BattleManager.Instance.WaveIndex < 1); i++) Do("wait 0.5");
+            Do("wait 1");
+        }
+
+        [Fact]
+        public void TheBattleTutorialSetsTheBlockQueueTalksOnWaveOneAndAdvancesTheProgress()
+        {
+            ToStage(true);
+            Assert.Equal(new[] { 1, 1 }, NextBlockManager.Instance.currentNumbers);
+            var special = GameUIManager.Instance.SpecialMoveButton;
+            Assert.False(special.interactable);
+            Assert.True(TutorialManager.Instance.IsRunning());
+            for (int i = 0; i < 20 && DataController.Instance.TutorialProgress == 0; i++)
+            {
+                Do("click TutorialScreen/Canvas/MiniDialogueBox");
+                Do("wait 1");
+            }
+            Assert.Equal(1, DataController.Instance.TutorialProgress);
+            Assert.True(special.interactable);
+            Assert.False(GameObject.Find("TutorialScreen").transform.GetChild(1).gameObject.activeSelf);
+        }
     }
 }

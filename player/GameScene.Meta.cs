@@ -1,0 +1,58 @@
+// The GameScene's meta pieces: the in-game item inventory with its usable slots, the tutorial overlay and the
+// TutorialManager holding the battle tutorial (progress 0's BATTLE_TUTORIAL: a set block queue, then on wave 1 a
+// talk step that locks the special-move button until it ends).
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void BuildGameMeta(Canvas hud, ObjectPool pool, GameUIManager gui)
+        {
+            // the in-game inventory: scrolls in pooled slots, a touch uses one
+            var slot = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj("UsableInventoryItem", (Transform)null, true);
+                var u = go.With<UI_UsableItem>().Kids("ItemImage", "ItemCountText", "ItemNameText");
+                go.With<Image>();
+                go.With<Button>().onClick.AddPersistent((UnityAction)u.Use);
+                return go;
+            });
+            pool.Prefabs = pool.Prefabs.Append(new ObjectPoolItem { Prefab = slot, defaultBufferAmount = 30 }).ToArray();
+            Build.Add<UI_InGameItemInventory>("ItemInventory", hud, i => i.itemTypeFilter = ItemTypeFilter.SCROLLS).Kids("MiscItemListParent");
+
+            // the tutorial overlay: its own camera and canvas, the dim, the buttons, the pointer and the talk box
+            var screen = Build.Obj("TutorialScreen").With<TutorialScreen>();
+            screen.camera = Build.Add<Camera>("Camera", screen, ui: false);
+            screen.canvas = Build.Add<Canvas>("Canvas", screen);
+            screen.KidsIn(screen.canvas.transform, "DimImage", "DelegateButton", "FinishButton", "TargetPointer", "MiniDialogueBox");
+            screen.DelegateButton.gameObject.With<Image>();
+            screen.FinishButton.gameObject.With<Image>();
+            var box = screen.GetMiniDialoguePlayer().Kids("CharacterImage", "NameText", "dialogueText", "DialogueStateIcon");
+            box.gameObject.With<Image>();
+            box.gameObject.With<Button>().onClick.AddPersistent((UnityAction)box.OnTouchScreen);
+            screen.MiniDialogueBoxPosition = Enumerable.Range(0, 5).Select(i => Build.Obj("DialoguePosition" + i, screen.canvas, true).transform).ToArray();
+
+            // the battle tutorial
+            var tm = Build.Obj("TutorialManager").With<TutorialManager>();
+            var battle = Build.Add<TutorialProgressItem>("BATTLE_TUTORIAL", tm, t => t.TutorialId = "BATTLE_TUTORIAL", ui: false);
+            var queue = Build.Add<TutorialBlockQueueGenerator>("BlockQueue", battle, q => q.CustomQueueData = new List<Vector3Int> { new Vector3Int(1, 1, 0), new Vector3Int(2, 0, 0), new Vector3Int(1, 2, 0) }, ui: false);
+            var wave = Build.Add<TutorialProgressItemInGame>("Wave1", battle, w => w.StartTutorialWaveNumber = 1, ui: false);
+            var locker = Build.Add<TutorialContentsLocker>("LockSpecialMove", wave, l => l.LockTargets = new[] { gui.SpecialMoveButton.gameObject }, ui: false);
+            var talk = Build.Add<TutorialPointAndTouchListener>("Talk", wave, s =>
+            {
+                s.UseMiniDialogue = true;
+                s.MiniDialogueId = 2;
+                s.finishCondition = TutorialItemFinishCondition.DIALOGUE_END;
+                s.FunctionItems = new BaseTutorialItem[] { locker };
+            }, ui: false);
+            wave.ChildTutorialItems = new BaseTutorialItem[] { talk };
+            battle.ChildTutorialItems = new BaseTutorialItem[] { queue, wave };
+            tm.TutorialItems = new[] { battle };
+        }
+    }
+}
