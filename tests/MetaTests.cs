@@ -201,7 +201,7 @@ namespace Tests
 
         static void ToStage(bool tutorial)
         {
-            Commands.Start();
+            if (GameParameter.Instance == null) Commands.Start();
             Do("wait 1");
             GameParameter.Instance.BattleTutorial = tutorial;
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
@@ -227,6 +227,22 @@ namespace Tests
             Assert.Equal(1, DataController.Instance.TutorialProgress);
             Assert.True(special.interactable);
             Assert.False(GameObject.Find("TutorialScreen").transform.GetChild(1).gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheInGameInventoryShowsTheScrollsAndATouchUsesOne()
+        {
+            Commands.Start();
+            ItemInventory.Instance.AddItem("IT_S001", 2);
+            ItemInventory.Instance.AddItem("IT_0016", 5);
+            ToStage(false);
+            var slots = Object.FindObjectOfType<UI_InGameItemInventory>().InventoryItemList;
+            Assert.Equal(30, slots.Count);
+            Assert.Equal(1, slots.Count(s => !s.IsEmpty()));
+            Click(slots[0]);
+            Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_S001").Count);
+            Assert.Equal(1, PlayManager.Instance.itemUseCount);
+            Assert.Equal("1", slots[0].ItemCountText.text);
         }
     }
 }
