@@ -115,6 +115,53 @@ namespace Player
             Slider S(string name) => Build.Add<Slider>(name, W(P("config")), s => s.onValueChanged.AddPersistent((UnityAction<float>)(_ => config.OnVolumeChange(s))));
             config.BGMSlider = S("BGMSlider");
             config.SFXSlider = S("SFXSlider");
+            // buying with in-game currency: the payment dialog's buttons, the scroll on sale in the sortie window
+            var payPair = P("item_payment");
+            var pay = payPair.GetComponent<UI_ItemPaymentInfoDialog>();
+            MetaButton("PurchaseButton", W(payPair), pay.OnPurchaseButtonClick);
+            MetaButton("IncreaseButton", W(payPair), () => pay.IncreaseAmount());
+            MetaButton("MaxButton", W(payPair), pay.IncreaseAmountToMax);
+            MetaButton("DecreaseButton", W(payPair), pay.DecreaseAmount);
+            var scroll = MetaItem("Scroll", W(P("battle_prepare")));
+            scroll.CustomSettingItemId = "IT_S001";
+            var buy = MetaButton("BuyButton", scroll.transform, null);
+            buy.onClick.AddPersistent((UnityAction)buy.gameObject.With<PurchasableItem>(x => { x.ItemId = "IT_S001"; x.UpdateTargetUIItem = scroll; }).ShowPurchaseDialog);
+
+            // the inventory grid in the player's info window
+            var info = W(P("player_info"));
+            Build.Add<UI_ItemInventory>("ItemInventory", info, i =>
+            {
+                i.itemTypeFilter = ItemTypeFilter.FOODS | ItemTypeFilter.MISC | ItemTypeFilter.SCROLLS | ItemTypeFilter.TREASURE_BOX;
+                i.MiscItemListParent = Build.Obj("Items", i, ui: true).transform;
+                i.DialogParent = info;
+            });
+
+            // the treasure room opens only once its statue stands; a rewarded ad for gems on the main UI
+            var menu = ui.Find("main/Canvas/Window/MenuBar/TreasureRoom");
+            menu.gameObject.With<FunctionAvailableChecker>(f => { f.NeedStructure = true; f.targetStructureId = "ds_statue"; f.NeedBuildPanel = Build.Obj("NeedBuildPanel", menu, ui: true); });
+            MetaButton("RewardAdButton", W(ui.Find("main").GetComponent<UI_CanvasCameraPair>()), null).gameObject
+                .With<RewardAdButton>(r => r.AssetRewardItems = new[] { new AssetRewardItem { RewardAssetType = AssetType.GEM, RewardAmount = 10 } });
+            Build.Obj("IOSGameCenterManager", ui.parent).With<IOSGameCenterManager>();
+
+            // the tutorial guide's one guide
+            var guide = P("tutorial_guide").GetComponent<UI_TutorialGuide>();
+            guide.Tutorials = new[] { Build.Obj("TouchAndAction", W(P("tutorial_guide")), ui: true, active: false) };
+
+            // the developer tools in the settings dialog
+            var devRoot = Build.Obj("DevTools", W(P("config")), ui: true).transform;
+            var dev = devRoot.gameObject.With<TestFunctions>(t =>
+            {
+                t.ItemIdIF = Build.Add<InputField>("ItemId", devRoot);
+                t.ItemCountIF = Build.Add<InputField>("ItemCount", devRoot);
+                t.IFGameProgressId = Build.Add<InputField>("GameProgressId", devRoot);
+            });
+            MetaButton("AddAssets", devRoot, dev.AddAssets);
+            MetaButton("CreateItem", devRoot, dev.CreateItem);
+            MetaButton("SetTutorialProgress", devRoot, dev.SetTutorialProgress);
+            var getItem = devRoot.gameObject.With<TestItemGet>(t => { t.item_id = "IT_0016"; t.count = 100; t.panel = P("get_item").GetComponent<UI_GetItemEventPanel>(); });
+            MetaButton("TestItemGet", devRoot, getItem.OnClick);
+            var testBox = devRoot.gameObject.With<TestTreasureBox>(t => { t.TargetMonsterId = 101; t.PieceCount = 5; });
+            MetaButton("TestTreasureBox", devRoot, testBox.Open);
         }
 
         static Button MetaButton(string name, Transform parent, UnityAction onClick)

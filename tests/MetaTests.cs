@@ -19,6 +19,12 @@ namespace Tests
             Do("wait 1");
         }
 
+        static void ShowMain()
+        {
+            Do("key Escape");
+            Do("key Escape");
+        }
+
         static void Open(string key)
         {
             UIController.Instance.AddUI(key);
@@ -243,6 +249,76 @@ namespace Tests
             Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_S001").Count);
             Assert.Equal(1, PlayManager.Instance.itemUseCount);
             Assert.Equal("1", slots[0].ItemCountText.text);
+        }
+
+        [Fact]
+        public void AScrollIsBoughtForGemsInTheChosenAmountAndShownInTheInventoryGrid()
+        {
+            ToTown();
+            DataController.Instance.assets.Add(AssetType.GEM, 25);
+            Open("battle_prepare");
+            Do("click UI/battle_prepare/Canvas/Window/Scroll/BuyButton");
+            const string Pay = "click UI/item_payment/Canvas/Window/";
+            Do(Pay + "MaxButton");
+            Do(Pay + "PurchaseButton");
+            Assert.Null(ItemInventory.Instance.FindItemData("IT_S001"));
+            for (int i = 0; i < 18; i++) Do(Pay + "DecreaseButton");
+            Do(Pay + "PurchaseButton");
+            Do("wait 1");
+            Assert.Equal(2, ItemInventory.Instance.FindItemData("IT_S001").Count);
+            Assert.Equal(5, DataController.Instance.assets[AssetType.GEM]);
+            Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
+            Assert.Equal("2", GameObject.Find("UI/battle_prepare/Canvas/Window/Scroll").GetComponent<UI_ItemInfoItem>().ItemCountText.text);
+            UIController.Instance.CloseUI();
+            Open("player_info");
+            var grid = Object.FindObjectOfType<UI_ItemInventory>().InventoryItemList;
+            Assert.Equal(("IT_S001", 29), (grid[0].GetItemData().DataID, grid.Count(x => x.IsEmpty())));
+        }
+
+        [Fact]
+        public void TheTreasureRoomButtonOpensOnceItsStatueIsBuilt()
+        {
+            ToTown();
+            ShowMain();
+            var button = GameObject.Find("UI/main/Canvas/Window/MenuBar/TreasureRoom");
+            Assert.False(button.GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.True(button.transform.Find("NeedBuildPanel").gameObject.activeSelf);
+            DungeonStructureManager.Instance.GetStructure("ds_statue").Build(null);
+            Do("wait 6");
+            Assert.True(button.GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.False(button.transform.Find("NeedBuildPanel").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ARewardedAdGivesItsGemsOnlyWhenItFinished()
+        {
+            ToTown();
+            ShowMain();
+            var ad = Object.FindObjectOfType<RewardAdButton>();
+            Click(ad);
+            Assert.False(ad.GetComponent<UnityEngine.UI.Button>().interactable);
+            ad.OnADResult(ShowResult.Skipped);
+            Assert.Equal(("modal", 0), (UIController.Instance.Peek().PairKey, DataController.Instance.assets[AssetType.GEM]));
+            ad.OnADResult(ShowResult.Finished);
+            Assert.Equal(10, DataController.Instance.assets[AssetType.GEM]);
+            Assert.True(ad.GetComponent<UnityEngine.UI.Button>().interactable);
+        }
+
+        [Fact]
+        public void TheDeveloperToolsAddAssetsItemsAndBlockPieces()
+        {
+            ToTown();
+            Open("config");
+            const string Dev = "UI/config/Canvas/Window/DevTools/";
+            Do("click " + Dev + "AddAssets");
+            Assert.Equal(10000, DataController.Instance.assets[AssetType.GOLD]);
+            GameObject.Find(Dev + "ItemId").GetComponent<UnityEngine.UI.InputField>().text = "IT_S001";
+            GameObject.Find(Dev + "ItemCount").GetComponent<UnityEngine.UI.InputField>().text = "3";
+            Do("click " + Dev + "CreateItem");
+            Assert.Equal(3, ItemInventory.Instance.FindItemData("IT_S001").Count);
+            int pieces = BlockMonsterListDM.Instance.GetMonsterSD(101).count;
+            Do("click " + Dev + "TestTreasureBox");
+            Assert.Equal(pieces + 5, BlockMonsterListDM.Instance.GetMonsterSD(101).count);
         }
     }
 }
