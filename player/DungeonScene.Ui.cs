@@ -1,5 +1,5 @@
-// The Dungeon scene's common UI: the toast ring, the modal dialog's buttons, the pooled mini-popup, the asset
-// counters on the main UI, as the scene holds them.
+// The Dungeon scene's common UI: the toast ring, the pooled mini-popup, the asset counters on the main UI and the
+// quest guide's tab colours, as the scene holds them.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -19,10 +19,6 @@ namespace Player
                 t.background = t.gameObject.With<Image>();
                 t.content = Build.Add<TextMeshProUGUI>("Text", t);
             })).ToArray();
-
-            var modal = ui.transform.Find("modal").GetComponent<UI_ModalDialog>();
-            modal.OKButton.onClick.AddPersistent((UnityAction)modal.OnYesClick);
-            modal.CancelButton.onClick.AddPersistent((UnityAction)modal.OnNoClick);
 
             var mini = Engine.BuildAsset(() =>
             {
@@ -45,6 +41,13 @@ namespace Player
                     a.AssetTypeImage = a.gameObject.With<Image>();
                     a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
                 });
+
+            foreach (var t in ui.transform.Find("quest_guide").GetComponent<UI_QuestGuidePanel>().tabPanel.GetComponentsInChildren<TabObject>(true))
+            {
+                t.tabButton.image = t.tabButton.GetComponent<Image>() ?? t.tabButton.gameObject.With<Image>();
+                t.SelectedButtonColor = Color.white;
+                t.UnselectedButtonColor = Color.gray;
+            }
         }
     }
 }

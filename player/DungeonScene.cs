@@ -159,10 +159,12 @@ namespace Player
             cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = camTarget; });
 
             s_Pooled.Clear();
+            BuildCharacterWindows(ui.transform);
             BuildMeta(ui.transform);
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
             BuildDungeonUi(ui, pool);
+            BuildSortie(pool);
             BuildTown(town);
         }
 

@@ -186,6 +186,8 @@ namespace Player
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             BuildPuzzle(hud, pm, pool);
             BuildSkills(pm, gui, hud.transform);
+            BuildBattle(pool);
+            GameFlow(pm);
             BuildGameMeta(hud, pool, gui);
         }
 
@@ -242,6 +244,7 @@ namespace Player
                 go.AddComponent<HXEnemyCharacterSkill>();
                 go.AddComponent<HXEnemyCharacerAI>();
             }
+            CharacterBattle(go);
             return go;
         }
     }
