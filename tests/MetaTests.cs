@@ -236,6 +236,15 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutTheBattleTutorialProgressZeroEndsAtOnce()
+        {
+            ToStage(false);
+            Assert.False(TutorialManager.Instance.IsRunning());
+            Assert.Equal(1, DataController.Instance.TutorialProgress);
+            Assert.Null(GameObject.Find("TutorialScreen/Canvas/MiniDialogueBox"));
+        }
+
+        [Fact]
         public void TheInGameInventoryShowsTheScrollsAndATouchUsesOne()
         {
             Commands.Start();
