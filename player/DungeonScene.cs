@@ -42,6 +42,12 @@ namespace Player
                 l.GameStartTransitionsFX = fx;
                 l.cnFromSky = Cine("cnFromSky"); l.cnToSky = Cine("cnToSky"); l.cnToDungeon = Cine("cnToDungeon"); l.cnFromDungeon = Cine("cnFromDungeon");
             });
+            // the main UI and the menu bar come back when the camera has arrived at a place
+            foreach (var cn in new[] { lobby.cnToDungeon, lobby.cnFromDungeon, lobby.cnFromSky })
+            {
+                cn.OnCinematicFinished.AddPersistent((UnityEngine.Events.UnityAction)ui.ShowMainUI);
+                cn.OnCinematicFinished.AddPersistent((UnityEngine.Events.UnityAction)ui.ShowMenuBar);
+            }
 
             // the town's structures, from the structure table
             var town = Build.Obj("Town");
