@@ -128,7 +128,7 @@ namespace Tests
             Assert.Equal((GameMode.STORY_MODE, 3), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex));
         }
 
-        [Fact(Skip = "the GameScene's title card (UI_GameTitlePanel, ImageObjects unset) never calls back, so the begin story is not reached")]
+        [Fact]
         public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurn()
         {
             Commands.Start();
@@ -136,6 +136,7 @@ namespace Tests
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             Do("load GameScene");
             for (int i = 0; i < 20 && Box.nameText.text != "Beelzevela"; i++) Do("wait 0.5");
+            Do("wait 1.5");
             Assert.Equal("Enemies in the forest.", Box.dialogueText.text);
         }
 
