@@ -152,5 +152,32 @@ namespace Tests
             Do("wait 1.5");
             Assert.Equal(Vector3.one, dlg.OkButton.transform.localScale);
         }
+
+        static void ToStage(string id)
+        {
+            Commands.Start();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageListByEpisodeID(1).First(st => st.StageID == id);
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            Do("load GameScene");
+            Do("wait 0.5");
+        }
+
+        [Fact]
+        public void TheTutorialsMiniDialogueTypesItsLinesOnTouchAndCallsBackAtTheEnd()
+        {
+            ToStage("ST_1_2");
+            var mini = TutorialScreen.Instance.GetMiniDialoguePlayer();
+            bool ended = false;
+            TutorialScreen.Instance.PlayMiniDialogue(2, () => ended = true);
+            Do("wait 1");
+            Assert.True(TutorialScreen.Instance.canvas.gameObject.activeSelf);
+            Assert.Equal(("Beelzevela", "Drag blocks to merge them."), (mini.NameText.text, mini.dialogueText.text));
+            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Do("wait 1");
+            Assert.Equal("Same numbers merge.", mini.dialogueText.text);
+            Assert.False(ended);
+            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Assert.True(ended);
+        }
     }
 }
