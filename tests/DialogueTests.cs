@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -129,15 +131,35 @@ namespace Tests
         }
 
         [Fact]
-        public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurn()
+        public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurnAndItsFinishStoryBeforeTheResult()
         {
-            Commands.Start();
-            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageListByEpisodeID(1).First(st => st.StageID == "ST_1_1");
-            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
-            Do("load GameScene");
+            ToStage("ST_1_1");
             for (int i = 0; i < 20 && Box.nameText.text != "Beelzevela"; i++) Do("wait 0.5");
             Do("wait 1.5");
             Assert.Equal("Enemies in the forest.", Box.dialogueText.text);
+            Skip();
+            for (int wave = 0; wave < 2; wave++)
+            {
+                for (int i = 0; i < 40 && PlayManager.Instance.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
+                foreach (var e in PlayManager.Instance.battleManager.enemies) e.ability.CurrentHP = 0;   // the wave's enemies fallen
+                var cells = BlockStageManager.Instance.GetAllBlockList().Where(c => c.IsEmptyBlock()).ToList();
+                var path = new List<HexagonBlock> { cells[0] };
+                while (path.Count < NextBlockManager.Instance.currentNumbers.Count)
+                    path.Add(path.Last().neighbors.Select(x => x.block).First(c => c.IsEmptyBlock() && !path.Contains(c)));
+                Input.mousePosition = Camera.main.WorldToScreenPoint(path.Last().transform.position);
+                Send(path[0], ExecuteEvents.pointerDownHandler);
+                Send(path[0], ExecuteEvents.beginDragHandler);
+                foreach (var c in path.Skip(1)) Send(c, ExecuteEvents.pointerEnterHandler);
+                Send(path.Last(), ExecuteEvents.pointerUpHandler);
+                for (int i = 0; i < 20 && Box.nameText.text == ""; i++) Do("wait 0.5");
+                Do("wait 1");
+                Assert.Equal(wave == 0 ? "There are more!" : "We did it!", Box.dialogueText.text);
+                if (wave == 0) Skip();
+            }
+            Assert.True(UIController.Instance.FindUI("game_result").IsClosed());
+            Skip();
+            Assert.True(GameDatabase<QuestItemData, QuestManager>.Instance.IsQuestCompleted(GameDatabase<QuestItemData, QuestManager>.Instance.GetQuestIdByStageId("ST_1_1")));
+            Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
         }
 
         [Fact]
@@ -152,6 +174,15 @@ namespace Tests
             Do("wait 1.5");
             Assert.Equal(Vector3.one, dlg.OkButton.transform.localScale);
         }
+
+        static void Skip()
+        {
+            Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+            Do("wait 6");
+        }
+
+        static void Send<T>(HexagonBlock b, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+            => ExecuteEvents.Execute(b.button.gameObject, new PointerEventData(EventSystem.current), f);
 
         static void ToStage(string id)
         {
