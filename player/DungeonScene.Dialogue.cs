@@ -35,8 +35,34 @@ namespace Player
             ds.SkipButton = Build.Add<Button>("SkipButton", window);
             ds.SkipButton.image = ds.SkipButton.gameObject.With<Image>();
             ds.SkipButton.onClick.AddPersistent((UnityAction)ds.SkipDialogue);
-            if (lobby) Build.Obj("TempDialogueController").With<TempDialogueController>();
+            if (lobby) BuildStoryChain(window.root);
             BuildDialogueData();
+        }
+
+        /// <summary>The prototype's inspector-made stories under TempDialogueController (story 1, told after the welcome
+        /// step, by its trigger button) and the debug trigger that plays a story by the id typed in its field.</summary>
+        static void BuildStoryChain(Transform ui)
+        {
+            var chain = Build.Obj("TempDialogueController").With<TempDialogueController>();
+            DialogCharacterImageData Talker(string id, bool left) => new DialogCharacterImageData(id, id, left) { imagePath = "DialogueImage/" + id };
+            Dialogue Block(DialogCharacterImageData who, params DialogueSentence[] lines)
+                => new Dialogue { imageData = who, BackgroundResName = "DG_Dungeon", DialogueBGM = BGM.NONE, sentences = lines };
+            Build.Obj("Story1", chain.transform).With<TestWelcomeDialogue>(t =>
+            {
+                t.DialogueId = 1;
+                t.InitImageLeft = Talker("Beelzevela", true);
+                t.InitImageRight = Talker("Astaroth", false);
+                t.dialogues = new[]
+                {
+                    Block(Talker("Beelzevela", true), new DialogueSentence("([set_character_count])2;", "The portal is ready."), new DialogueSentence("", "Pick a stage.")),
+                    Block(Talker("Astaroth", false), new DialogueSentence("", "I'll lead the way.")),
+                };
+            });
+            var trigger = Build.Add<Button>("StoryTrigger", ui).gameObject.With<TempStoryTrigger>(t => { t.RequiredProgressIndex = 1; t.TargetProgressIndex = 1; });
+            trigger.GetComponent<Button>().onClick.AddPersistent((UnityAction)trigger.PlayStory);
+            var debug = Build.Add<Button>("DialogueTrigger", ui).gameObject.With<DialogueTrigger>();
+            debug.inputField = Build.Add<InputField>("InputField", debug);
+            debug.GetComponent<Button>().onClick.AddPersistent((UnityAction)debug.PlayDialogue);
         }
 
         /// <summary>The story library: one root object kept across scenes, reading the system's two dialogue tables.</summary>

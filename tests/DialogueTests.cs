@@ -210,5 +210,33 @@ namespace Tests
             Do("click TutorialScreen/Canvas/MiniDialogue");
             Assert.True(ended);
         }
+
+        [Fact]
+        public void TheStoryTriggerTellsItsInspectorMadeStoryOnceAtItsProgress()
+        {
+            ToTown();
+            Do("click UI/StoryTrigger");
+            Do("wait 1.5");
+            Assert.Equal(("Beelzevela", "The portal is ready."), (Box.nameText.text, Box.dialogueText.text));
+            for (int i = 0; i < 8 && Box.nameText.text != "Astaroth"; i++) Touch();
+            Do("wait 1");
+            Assert.Equal("I'll lead the way.", Box.dialogueText.text);
+            Touch(1);
+            Assert.Null(UIController.Instance.Peek());
+            Assert.Equal(2, TempDialogueController.Instance.StoryModeProgressIndex);
+            Do("click UI/StoryTrigger");
+            Do("wait 1.5");
+            Assert.Null(UIController.Instance.Peek());
+        }
+
+        [Fact]
+        public void TheDebugTriggerPlaysTheStoryTypedInItsField()
+        {
+            ToTown();
+            Object.FindObjectOfType<DialogueTrigger>().inputField.text = "2";
+            Do("click UI/DialogueTrigger");
+            Do("wait 3");
+            Assert.Equal("Drag blocks to merge them.", Box.dialogueText.text);
+        }
     }
 }
