@@ -1,0 +1,164 @@
+// The battle in the GameScene: waves, the turn's attacks, damage, death, loot, the enemies' turn, the player's death.
+using System.Collections.Generic;
+using System.Linq;
+using HEXA;
+using Player;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Tests
+{
+    public class BattleTests : GameTest
+    {
+        static BattleManager Battle => BattleManager.Instance;
+
+        /// <summary>Starts the program, sets the stage as the sortie does and plays until the first puzzle turn.</summary>
+        static void Sortie(string stage)
+        {
+            Commands.Start();
+            Do("wait 0.2");
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject(stage).ToStageItemData();
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            LoadingSceneManager.LoadScene("GameScene");
+            for (int i = 0; i < 30 && (PlayManager.Instance == null || PlayManager.Instance.currentState != GameState.PUZZLE); i++) Do("wait 0.5");
+        }
+
+        /// <summary>The puzzle move: the current group dragged from an open cell over empty cells, with two blocks of the
+        /// first level beside it when it is to merge (three merged blocks summon that level's monster).</summary>
+        static void Move(bool merge)
+        {
+            var levels = NextBlockManager.Instance.currentNumbers;
+            var centre = BlockStageManager.Instance.GetAllBlockList().First(b => b.IsEmptyBlock() && b.neighbors.Count(n => n.block.IsEmptyBlock()) >= 4);
+            var pair = centre.neighbors.Select(x => x.block).Take(2).ToList();
+            if (merge) pair.ForEach(b => b.SetBlockLevel(levels.Peek()));
+            var cells = new List<HexagonBlock> { centre };
+            while (cells.Count < levels.Count)
+                cells.Add(cells.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !cells.Contains(b) && !pair.Contains(b)));
+            Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.beginDragHandler);
+            foreach (var c in cells.Skip(1)) ExecuteEvents.Execute(c.button.gameObject, data, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.Execute(cells.Last().button.gameObject, data, ExecuteEvents.pointerUpHandler);
+        }
+
+        static HXCharacterBehaviour Enemy(int i) => Battle.enemies[i];
+        static void Until(System.Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
+
+        [Fact]
+        public void TheWavesEnemiesWalkInToTheirPlaces()
+        {
+            Sortie("ST_1_2");
+            Assert.Equal("1/2", GameUIManager.Instance.WaveCountText.text);
+            Assert.Equal(2, Battle.enemies.Count);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(Battle.EnemyPositions.GetChild(i).position, Enemy(i).transform.position);
+                Assert.Equal((48f, 48f), (Enemy(i).ability.CurrentHP, Enemy(i).statusBar.hpGage.Bar.fillAmount * 48));
+                Assert.Equal("901", Enemy(i).CharacterId);
+            }
+            Assert.Same(Enemy(0).controller, ((HXPlayerCharacterAI)Battle.player.characterAI).customTargetEnemy);
+            Assert.True(WorldUIManager.Instance.aimMarker.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheSummonedMonsterThenThePlayerAttackAfterThePuzzleMove()
+        {
+            Sortie("ST_1_2");
+            int level = NextBlockManager.Instance.currentNumbers.Peek();
+            Move(true);
+            var monster = Battle.GetBattleMonsterController(level);
+            Assert.Equal(3, Battle.BattleMonsterList.Single().mergeCount);
+            Until(() => Enemy(0).ability.CurrentHP < 48);
+            float atk = monster.ability.status.GetCalculatedAttackPoint() * 3 * Battle.GetComboBonusDamageRate(0) / 100f;
+            Assert.Equal((uint)atk, PlayDataController.Instance.Score);
+            Assert.Equal(48 - (atk - 2 * 3), Enemy(0).ability.CurrentHP);         // less the defence (counted twice)
+            Until(() => Enemy(0).controller.CurrentState == CharacterState.DEAD);
+            Assert.Equal(0, Enemy(0).ability.CurrentHP);
+            Assert.False(monster.gameObject.activeSelf);
+            Assert.InRange(PlayDataController.Instance.GoldWallet, 20, 39);          // a level 2 enemy: row 2 of the gold ranges
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            Assert.Equal((2, 1), (PlayManager.Instance.turnCount, Enemy(1).ability.currentAP));
+        }
+
+        [Fact]
+        public void DamageLessDefenceAtLeastOneEvasionAbsoluteDamageHealingAndDeath()
+        {
+            Sortie("ST_1_2");
+            var a = Enemy(0).ability;
+            a.Damage(20, Battle.player.controller);
+            Assert.Equal(48 - (20 - 6), a.CurrentHP);
+            a.Damage(3, Battle.player.controller);
+            Assert.Equal(33, a.CurrentHP);
+            a.OnEvasionCalc = () => true;
+            a.Damage(20, Battle.player.controller);
+            Assert.Equal(33, a.CurrentHP);
+            Assert.Contains(Object.FindObjectsOfType<RaisingText>(), t => t.isActiveAndEnabled && t.text.text == "EVADED!");
+            a.AbsoluteDamage(10);
+            a.HealHP(100);
+            Assert.Equal(48, a.CurrentHP);
+            Assert.Equal(CharacterState.DAMAGE, Enemy(0).controller.CurrentState);
+            a.AbsoluteDamage(48);
+            Assert.Equal(CharacterState.DEAD, Enemy(0).controller.CurrentState);
+            Assert.Null(Enemy(0).statusBar.isActiveAndEnabled ? Enemy(0).statusBar : null);
+            Assert.True(PlayDataController.Instance.GoldWallet > 0);
+            Assert.Same(Enemy(1).controller, ((HXPlayerCharacterAI)Battle.player.characterAI).customTargetEnemy);
+            Battle.SetComboBonusDamageAdder(0);
+            Assert.Equal(new[] { 100, 120, 140 }, new[] { 0, 1, 2 }.Select(Battle.GetComboBonusDamageRate));
+        }
+
+        [Fact]
+        public void WhenTheWaveIsDownThePlayerWalksOnToTheNextWave()
+        {
+            Sortie("ST_1_2");
+            float x = Battle.player.transform.position.x;
+            Battle.KillAllEnemy(false);
+            Move(false);
+            Until(() => Battle.WaveIndex == 2, 900);
+            Assert.Equal("2/2", GameUIManager.Instance.WaveCountText.text);
+            Assert.Equal(x + 2.7f, Battle.player.transform.position.x, 3);
+            Assert.Single(Battle.enemies);
+            Assert.Equal(48, Enemy(0).ability.CurrentHP);
+            Assert.False(Battle.IsClearAllWaves());
+        }
+
+        [Fact]
+        public void TheBossWaveBringsTheBossWithItsFeatureAndItDropsSoulCrystals()
+        {
+            Sortie("ST_2_3");
+            Battle.KillAllEnemy(false);
+            Move(false);
+            Until(() => GameUIManager.Instance.BossApearPanel.gameObject.activeSelf, 900);
+            Until(() => Battle.WaveIndex == 2, 900);
+            var boss = Enemy(0).ability;
+            Assert.True(boss.isBoss);                                             // story mode: a random feature (journey mode takes the row's)
+            Assert.NotEqual(boss.status.NameText, boss.GetCharacterName());
+            Assert.Equal(boss.GetCharacterName(), GameUIManager.Instance.EnemyStatusBar.NameText.text);
+            boss.AbsoluteDamage(boss.CurrentHP);
+            Assert.Contains(PlayDataController.Instance.GetLootedItemList(), i => i.ItemId == Prefixes.AssetItemIds[2]);
+            Assert.True(Battle.IsClearAllWaves());
+        }
+
+        [Fact]
+        public void AnEnemyWhoseTurnHasComeAttacksThePlayerAndMayKillIt()
+        {
+            Sortie("ST_1_2");
+            var p = Battle.player.ability;
+            Enemy(1).ability.IncreaseAP(10);
+            Move(false);
+            Until(() => p.CurrentHP < p.maxHP);
+            Assert.Equal(p.maxHP - Mathf.Max(1, Enemy(1).ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP);
+            Until(() => PlayManager.Instance.currentState == GameState.TURN_END);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            Do("wait 0.5");
+            Assert.Equal(0, Enemy(1).ability.currentAP);
+            p.AbsoluteDamage(p.CurrentHP - 1);
+            Enemy(1).ability.IncreaseAP(10);
+            Move(false);
+            Until(() => UIController.Instance.Peek()?.PairKey == "dialog_gameover", 900);
+            Assert.Equal(CharacterState.DEAD, Battle.player.controller.CurrentState);
+            Assert.Equal(GameEndCondition.FAIL, PlayManager.Instance.gameEndState);
+        }
+    }
+}
