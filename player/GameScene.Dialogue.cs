@@ -16,10 +16,6 @@ namespace Player
             ds.gameObject.With<DialoguePlayer>();
             var pair = ds.GetComponent<UI_CanvasCameraPair>();
             BuildDialogue(pair, ds, pair.PairCanvas.transform.GetChild(0), false);
-            // the title card fades the texts under its content (gathered in its Awake): without them it never calls back
-            var title = ui.GetComponentInChildren<UI_GameTitlePanel>(true);
-            title.TitleText.transform.SetParent(title.contentParent);
-            title.SubTitleText.transform.SetParent(title.contentParent);
             BuildTutorialScreen();
         }
 

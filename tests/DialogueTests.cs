@@ -141,7 +141,7 @@ namespace Tests
             for (int wave = 0; wave < 2; wave++)
             {
                 for (int i = 0; i < 40 && PlayManager.Instance.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
-                foreach (var e in PlayManager.Instance.battleManager.enemies) e.ability.CurrentHP = 0;   // the wave's enemies fallen
+                PlayManager.Instance.battleManager.KillAllEnemy(false);
                 var cells = BlockStageManager.Instance.GetAllBlockList().Where(c => c.IsEmptyBlock()).ToList();
                 var path = new List<HexagonBlock> { cells[0] };
                 while (path.Count < NextBlockManager.Instance.currentNumbers.Count)
