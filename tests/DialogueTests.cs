@@ -238,5 +238,22 @@ namespace Tests
             Do("wait 3");
             Assert.Equal("Drag blocks to merge them.", Box.dialogueText.text);
         }
+
+        [Fact]
+        public void WithSkipLastTheMiniDialogueEndsByItselfAndAMissingIdCallsBackAtOnce()
+        {
+            ToStage("ST_1_2");
+            int ended = 0;
+            TutorialScreen.Instance.PlayMiniDialogue(999, () => ended++);
+            Assert.Equal(1, ended);
+            TutorialScreen.Instance.SetMiniDialogueSkipLast();
+            TutorialScreen.Instance.SetCloseByDialogueEnd();
+            TutorialScreen.Instance.PlayMiniDialogue(49, () => ended++);
+            Do("wait 1.5");
+            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Do("wait 1.5");
+            Assert.Equal(2, ended);
+            Assert.False(TutorialScreen.Instance.canvas.gameObject.activeSelf);
+        }
     }
 }
