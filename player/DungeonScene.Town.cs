@@ -54,6 +54,39 @@ namespace Player
                 v.AddComponent<VilliageCharacterController>();
                 return v;
             });
+            BuildTownWindows(town);
+        }
+
+        static void Click(Button b, UnityAction a) => b.onClick.AddPersistent(a);
+
+        /// <summary>The town windows' buttons and the objects they work on, as the scene wires them.</summary>
+        static void BuildTownWindows(GameObject town)
+        {
+            // the item cell that the get-item panel takes from the pool
+            var pool = Object.FindObjectOfType<ObjectPool>(true);
+            var cell = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj("ItemInfoItem", (Transform)null, true);
+                Fill(go.AddComponent<UI_ItemInfoItem>(), null, 1);
+                return go;
+            });
+            pool.Prefabs = pool.Prefabs.Append(new ObjectPoolItem { Prefab = cell }).ToArray();
+
+            // the dark portal: a tap on it opens its window; free and coin draws over the draw table, the skip
+            var dp = Object.FindObjectOfType<UI_DarkPortalManager>(true);
+            var dpPair = dp.GetComponent<UI_CanvasCameraPair>();
+            dp.portal = town.GetComponentInChildren<PortalContoller>();
+            var pb = Build.Obj("Button", dp.portal.transform);
+            pb.With<Collider2D>();
+            pb.With<WorldObjectButton>(b => { b.OnClick = new UnityEvent(); b.OnClick.AddPersistent((UnityAction)(() => UIController.Instance.AddUI(dpPair))); });
+            Click(dp.FreeRecallButton, dp.OnRecallButtonClick);
+            Click(dp.CoinRecallButton, dp.OnCoinRecallButtonClick);
+            Click(dp.SkipButton, dp.OnSkipButtonClick);
+            dp.GotchaItemArray = new[]
+            {
+                new GotchaItemSetupData { ItemIdList = "IT_M101, IT_M102, IT_M103", MinCount = 1, MaxCount = 4, Weight = 3 },
+                new GotchaItemSetupData { ItemIdList = "IT_X001", MinCount = 2, MaxCount = 5, Weight = 1 },
+            };
         }
     }
 }

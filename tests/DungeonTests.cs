@@ -84,5 +84,33 @@ namespace Tests
             Do("wait 6");
             Assert.Equal((StructureState.UPGRADABLE, 1), (forge.stateData.currentState, forge.stateData.Level));
         }
+
+        static int Count(string id) => Singleton<ItemInventory>.Instance.FindItemData(id)?.Count ?? 0;
+
+        [Fact]
+        public void DarkPortalGivesOneFreeDrawADayThenDrawsForSkullCoins()
+        {
+            ToTown();
+            var draws = new System.Collections.Generic.List<bool>();
+            UI_DarkPortalManager.Instance.OnRecall += draws.Add;
+            Do("click Town/Portal/Button");
+            Do("wait 1");
+            Assert.Equal("dark_portal", UIController.Instance.Peek().PairKey);
+            Do("click UI/dark_portal/Canvas/Window/FreeRecallButton");
+            Do("wait 1");
+            Do("click UI/dark_portal/Canvas/Window/SkipButton");
+            Do("wait 2");
+            var got = new[] { "IT_M101", "IT_M102", "IT_M103", "IT_X001" }.Sum(Count);
+            Assert.InRange(got, 1, 4);
+            Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
+            Do("key Escape");
+            Do("wait 1");
+            Assert.False(UI_DarkPortalManager.Instance.FreeRecallButton.gameObject.activeSelf);
+            DataController.Instance.assets[AssetType.SKULL_COIN] = 7;
+            Do("click UI/dark_portal/Canvas/Window/CoinRecallButton");
+            Do("wait 5");
+            Assert.Equal(2, DataController.Instance.assets[AssetType.SKULL_COIN]);
+            Assert.Equal(new[] { true, false }, draws);
+        }
     }
 }
