@@ -87,6 +87,34 @@ namespace Player
                 new GotchaItemSetupData { ItemIdList = "IT_M101, IT_M102, IT_M103", MinCount = 1, MaxCount = 4, Weight = 3 },
                 new GotchaItemSetupData { ItemIdList = "IT_X001", MinCount = 2, MaxCount = 5, Weight = 1 },
             };
+
+            // the yes/no dialog's buttons
+            var modal = Object.FindObjectOfType<UI_ModalDialog>(true);
+            Click(modal.OKButton, modal.OnYesClick);
+            Click(modal.CancelButton, modal.OnNoClick);
+
+            // the gold mine's collect button
+            var mine = Object.FindObjectOfType<UI_GoldMineManager>(true);
+            Click(mine.AcquisitionButton, mine.OnAqquisitionButtonClick);
+
+            // the workshop's worker rows under its list root, each with its job and buttons
+            var shop = Object.FindObjectOfType<UI_Workshop>(true);
+            var shopPair = shop.GetComponent<UI_CanvasCameraPair>();
+            var rows = new[] { ("303", "IT_W001", 30, 20, 10), ("101", "IT_W002", 120, 60, 40) };
+            for (int i = 0; i < rows.Length; i++)
+            {
+                var (worker, item, min, lumber, iron) = rows[i];
+                var row = Build.Add<UI_WorkerItem>("Worker" + i, shop.WorkerItemListRoot, w =>
+                {
+                    w.WorkerId = worker; w.ItemId = item; w.RunningTimeMin = min;
+                    w.InitLumberProductionAmount = lumber; w.InitIronOreProductionAmount = iron;
+                });
+                Fill(row, shopPair, 1);
+                Click(row.StartButton, row.OnStartButtonClick);
+                Click(row.CancelButton, row.OnCancelButtonClick);
+                Click(row.FinishButton, row.OnFinishButtonClick);
+                Click(row.FinishImmediatelyButton, row.OnFinishImmediatelyButtonClick);
+            }
         }
     }
 }

@@ -112,5 +112,49 @@ namespace Tests
             Assert.Equal(2, DataController.Instance.assets[AssetType.SKULL_COIN]);
             Assert.Equal(new[] { true, false }, draws);
         }
+
+        [Fact]
+        public void GoldMineCollectsAFinishedShiftByLevelAndStartsTheNext()
+        {
+            var now = System.DateTime.UtcNow;
+            ES3.Save(UI_GoldMineManager.GoldMineDataKey, new SD_GoldMineState { IsStarted = true, startTime = now.AddHours(-9), finishTime = now.AddHours(-1) });
+            ToTown(("ds_goldmine", StructureState.UPGRADABLE, 2));
+            var mine = UnityEngine.Object.FindObjectOfType<UI_GoldMineManager>();
+            var (gold, gem) = (DataController.Instance.assets[AssetType.GOLD], DataController.Instance.assets[AssetType.GEM]);
+            Do("click Town/ds_goldmine/Button");
+            Do("wait 1");
+            Assert.Equal("작업 완료!", mine.WorkStateText.text);
+            Do("click UI/goldmine/Canvas/Window/AcquisitionButton");
+            Do("wait 1");
+            Assert.Equal(gold + 16000, DataController.Instance.assets[AssetType.GOLD]);
+            Assert.Equal(gem + 15, DataController.Instance.assets[AssetType.GEM]);
+            Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
+            Assert.False(mine.AcquisitionButton.interactable);
+            Assert.StartsWith("07:59:", mine.RemainingTimeText.text);
+        }
+
+        [Fact]
+        public void WorkshopRunsOneJobAtATimeAndFinishesItAtOnceForGems()
+        {
+            ToTown(("ds_workshop", StructureState.UPGRADABLE, 1));
+            var shop = (DS_Workshop)Structure("ds_workshop");
+            var rows = UnityEngine.Object.FindObjectOfType<UI_Workshop>().WorkerItemListRoot.GetComponentsInChildren<UI_WorkerItem>(true);
+            Do("click Town/ds_workshop/Button");
+            Do("wait 1");
+            Do("click UI/workshop/Canvas/Window/WorkerItemListRoot/Worker0/StartButton");
+            Do("wait 1");
+            Assert.Equal((WorkerState.WORKING, WorkerState.WAIT_FOR_OTHER), (rows[0].workerState, rows[1].workerState));
+            Assert.True(shop.TargetWorker.gameObject.activeSelf);
+            Assert.StartsWith("00:29:", shop.RemainTimeText.text);
+            DataController.Instance.assets[AssetType.GEM] = 6;
+            var (lumber, iron) = (DataController.Instance.assets[AssetType.LUMBER], DataController.Instance.assets[AssetType.IRONORE]);
+            Do("click UI/workshop/Canvas/Window/WorkerItemListRoot/Worker0/FinishImmediatelyButton");
+            Do("wait 1");
+            Do("click UI/modal/Canvas/Window/OKButton");
+            Do("wait 1");
+            Assert.Equal((lumber + 20, iron + 10), (DataController.Instance.assets[AssetType.LUMBER], DataController.Instance.assets[AssetType.IRONORE]));
+            Assert.Equal((WorkerState.NONE, WorkerState.NONE), (rows[0].workerState, rows[1].workerState));
+            Assert.False(shop.TargetWorker.gameObject.activeSelf);
+        }
     }
 }
