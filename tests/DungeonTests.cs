@@ -156,5 +156,21 @@ namespace Tests
             Assert.Equal((WorkerState.NONE, WorkerState.NONE), (rows[0].workerState, rows[1].workerState));
             Assert.False(shop.TargetWorker.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void TownMusicFollowsTheTopWindow()
+        {
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
+            Do("click Town/ds_forge/Button");
+            Do("key Escape");
+            Do("wait 1");
+            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
+            Do("wait 2");
+            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
+            Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.WORLD_THEME));
+            Do("key Escape");
+            Do("wait 1");
+            Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
+        }
     }
 }
