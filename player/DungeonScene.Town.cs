@@ -88,6 +88,49 @@ namespace Player
                 new GotchaItemSetupData { ItemIdList = "IT_X001", MinCount = 2, MaxCount = 5, Weight = 1 },
             };
 
+            // the forge: its character list, weapon sockets, material cells, the blacksmith and the upgrade button
+            var forge = Object.FindObjectOfType<UI_ForgeManager>(true);
+            var forgePair = forge.GetComponent<UI_CanvasCameraPair>();
+            var fwin = forgePair.PairCanvas.transform.GetChild(0);
+            forge.ForgeTransform = town.transform.Find("ds_forge");
+            var sel = forge.selector;
+            sel.ItemSelectController.Content = sel.Content;
+            sel.CharacterSelectItemPrefab = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj("CharacterSelectItem", (Transform)null, true);
+                go.With<Image>();
+                var item = go.With<UI_CharacterSelectItem>();
+                Fill(item, null, 1);
+                go.With<Button>().onClick.AddPersistent((UnityAction)item.Select);
+                return go;
+            });
+            forge.Sockets = Enumerable.Range(0, 3).Select(i => Build.Add<UI_WeaponSocket>("Socket" + i, fwin, x => { x.UnlockLevel = i * 5; Fill(x, forgePair, 1); })).ToArray();
+            forge.UpgradeRequirements = Enumerable.Range(1, 2).Select(i => Build.Add<UI_ItemInfoItem>("Requirement" + i, fwin, x => Fill(x, forgePair, 1))).ToArray();
+            Click(forge.UpgradeButton, forge.OnUpgradeButtonClick);
+            var smith = Build.Obj("Blacksmith", forge.ForgeTransform);
+            smith.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
+            smith.With<SkeletonAnimation>(a =>
+            {
+                a.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+                a.skeletonDataAsset.animations = new[]
+                {
+                    new SkeletonDataAsset.AnimationInfo { name = "atk", duration = 0.8f, events = new[] { new SkeletonDataAsset.EventInfo { name = "swing", time = 0.5f } } },
+                    new SkeletonDataAsset.AnimationInfo { name = "idle" },
+                };
+            });
+            var ctl = smith.With<HXCharacterController>(c =>
+            {
+                c.spineAnimationNames[(int)CharacterState.ATTACK] = "atk";
+                c.spineAnimationNames[(int)CharacterState.IDLE] = "idle";
+            });
+            forge.blacksmith = smith.With<SkeletonBlackSmith>(b =>
+            {
+                b.controller = ctl;
+                b.HitEffect = Build.Add<ParticleSystem>("HitEffect", smith.transform, null, ui: false);
+                b.HitSFX = smith.With<AudioSource>();
+            });
+            Object.DestroyImmediate(fwin.Find("blacksmith").gameObject);
+
             // the yes/no dialog's buttons
             var modal = Object.FindObjectOfType<UI_ModalDialog>(true);
             Click(modal.OKButton, modal.OnYesClick);

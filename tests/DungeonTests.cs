@@ -172,5 +172,25 @@ namespace Tests
             Do("wait 1");
             Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
         }
+
+        static SD_CharacterWeaponState Weapon(string id) => CharacterUpgradeDM.Instance.GetCharacterUpgradeData(id).Weapon;
+
+        [Fact]
+        public void ForgeUpgradesTheWeaponForGoldAndMaterials()
+        {
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
+            DataController.Instance.assets[AssetType.GOLD] = 150;
+            Singleton<ItemInventory>.Instance.AddItem(new InventoryItemData("IT_X001", 1));
+            Do("click Town/ds_forge/Button");
+            Do("wait 1");
+            Do("click UI/forge/Canvas/Window/UpgradeButton");
+            Do("wait 5");
+            Assert.Equal(2, Weapon("Beelzevela").level);
+            Assert.Equal((50, 0), (DataController.Instance.assets[AssetType.GOLD], Count("IT_X001")));
+            Assert.Equal("2레벨로 업그레이드 되었습니다.", UI_ModalDialog.Instance.ContentText.text);
+            Do("click UI/modal/Canvas/Window/CancelButton");
+            Do("wait 1");
+            Assert.Equal("2", UI_ForgeManager.Instance.WeaponLevelText.text);
+        }
     }
 }
