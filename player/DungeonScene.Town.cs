@@ -62,16 +62,6 @@ namespace Player
         /// <summary>The town windows' buttons and the objects they work on, as the scene wires them.</summary>
         static void BuildTownWindows(GameObject town)
         {
-            // the item cell that the get-item panel takes from the pool
-            var pool = Object.FindObjectOfType<ObjectPool>(true);
-            var cell = Engine.BuildAsset(() =>
-            {
-                var go = Build.Obj("ItemInfoItem", (Transform)null, true);
-                Fill(go.AddComponent<UI_ItemInfoItem>(), null, 1);
-                return go;
-            });
-            pool.Prefabs = pool.Prefabs.Append(new ObjectPoolItem { Prefab = cell }).ToArray();
-
             // the dark portal: a tap on it opens its window; free and coin draws over the draw table, the skip
             var dp = Object.FindObjectOfType<UI_DarkPortalManager>(true);
             var dpPair = dp.GetComponent<UI_CanvasCameraPair>();
@@ -130,11 +120,6 @@ namespace Player
                 b.HitSFX = smith.With<AudioSource>();
             });
             Object.DestroyImmediate(fwin.Find("blacksmith").gameObject);
-
-            // the yes/no dialog's buttons
-            var modal = Object.FindObjectOfType<UI_ModalDialog>(true);
-            Click(modal.OKButton, modal.OnYesClick);
-            Click(modal.CancelButton, modal.OnNoClick);
 
             // the gold mine's collect button
             var mine = Object.FindObjectOfType<UI_GoldMineManager>(true);
