@@ -97,6 +97,7 @@ namespace Player
             forge.Sockets = Enumerable.Range(0, 3).Select(i => Build.Add<UI_WeaponSocket>("Socket" + i, fwin, x => { x.UnlockLevel = i * 5; Fill(x, forgePair, 1); })).ToArray();
             forge.UpgradeRequirements = Enumerable.Range(1, 2).Select(i => Build.Add<UI_ItemInfoItem>("Requirement" + i, fwin, x => Fill(x, forgePair, 1))).ToArray();
             Click(forge.UpgradeButton, forge.OnUpgradeButtonClick);
+            Click(Build.Add<Button>("ChangeSocketButton", fwin), forge.OnChangeSocketColors);
             var smith = Build.Obj("Blacksmith", forge.ForgeTransform);
             smith.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
             smith.With<SkeletonAnimation>(a =>

@@ -192,5 +192,76 @@ namespace Tests
             Do("wait 1");
             Assert.Equal("2", UI_ForgeManager.Instance.WeaponLevelText.text);
         }
+
+        [Fact]
+        public void ForgeRerollsTheSocketColoursAndEmptiesTheSockets()
+        {
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
+            CharacterUpgradeDM.Instance.SetSocketColor("Beelzevela", 0, 101);
+            Do("click Town/ds_forge/Button");
+            Do("wait 1");
+            Do("click UI/forge/Canvas/Window/ChangeSocketButton");
+            Do("wait 1");
+            Do("click UI/modal/Canvas/Window/OKButton");
+            Do("wait 2");
+            var w = Weapon("Beelzevela");
+            Assert.Equal(new[] { 0, 0, 0 }, w.socketBlocks);
+            Assert.Equal(3, w.socketLevels.Distinct().Count(l => l >= 1 && l <= 7));
+            Assert.Equal(w.socketLevels, UI_ForgeManager.Instance.Sockets.Select(s => s.GetTargetBlockLevel()));
+        }
+
+        [Fact]
+        public void ForgeRefusesAnUpgradeBeyondItsLevelOrWithoutMaterials()
+        {
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
+            DataController.Instance.assets[AssetType.GOLD] = 10000;
+            Do("click Town/ds_forge/Button");
+            Do("wait 1");
+            Do("click UI/forge/Canvas/Window/UpgradeButton");
+            Do("wait 1");
+            Assert.StartsWith("재료[", UI_ModalDialog.Instance.ContentText.text);
+            Do("click UI/modal/Canvas/Window/CancelButton");
+            CharacterUpgradeDM.Instance.WeaponLevelUp("Beelzevela", 7);
+            Do("click UI/forge/Canvas/Window/UpgradeButton");
+            Do("wait 5");
+            Assert.Equal((8, 10000), (Weapon("Beelzevela").level, DataController.Instance.assets[AssetType.GOLD]));
+        }
+
+        [Fact]
+        public void WorkshopCancelEndsTheJobWithoutRewardAndInstantFinishWantsGems()
+        {
+            ToTown(("ds_workshop", StructureState.UPGRADABLE, 1));
+            DataController.Instance.assets[AssetType.GEM] = 0;
+            Do("click Town/ds_workshop/Button");
+            Do("wait 1");
+            Do("click UI/workshop/Canvas/Window/WorkerItemListRoot/Worker1/StartButton");
+            Do("wait 1");
+            Do("click UI/workshop/Canvas/Window/WorkerItemListRoot/Worker1/FinishImmediatelyButton");
+            Do("wait 1");
+            Do("click UI/modal/Canvas/Window/OKButton");
+            Do("wait 1");
+            var row = UnityEngine.Object.FindObjectOfType<UI_Workshop>().WorkerItemListRoot.GetChild(1).GetComponent<UI_WorkerItem>();
+            Assert.Equal(WorkerState.WORKING, row.workerState);
+            Do("click UI/workshop/Canvas/Window/WorkerItemListRoot/Worker1/CancelButton");
+            Do("wait 1");
+            Do("click UI/modal/Canvas/Window/OKButton");
+            Do("wait 1");
+            Assert.Equal(WorkerState.NONE, row.workerState);
+            Assert.Equal(0, DataController.Instance.assets[AssetType.LUMBER]);
+        }
+
+        [Fact]
+        public void PortalCoinDrawWantsFiveSkullCoins()
+        {
+            ES3.Save(UI_DarkPortalManager.FreeRecallSaveKey, new SD_DarkPortalState { lastFreeRecallDate = System.DateTime.UtcNow });
+            ToTown();
+            DataController.Instance.assets[AssetType.SKULL_COIN] = 4;
+            Do("click Town/Portal/Button");
+            Do("wait 1");
+            Do("click UI/dark_portal/Canvas/Window/CoinRecallButton");
+            Do("wait 1");
+            Assert.Equal(4, DataController.Instance.assets[AssetType.SKULL_COIN]);
+            Assert.Equal("dark_portal", UIController.Instance.Peek().PairKey);
+        }
     }
 }
