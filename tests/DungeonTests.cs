@@ -263,5 +263,25 @@ namespace Tests
             Assert.Equal(4, DataController.Instance.assets[AssetType.SKULL_COIN]);
             Assert.Equal("dark_portal", UIController.Instance.Peek().PairKey);
         }
+
+        [Fact]
+        public void NameTagsShowEachStructuresStateAndFollowItsChange()
+        {
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
+            Do("click Town/ds_forge/Button");
+            Do("key Escape");
+            Do("wait 1");
+            var tags = LobbyManager.Instance.StructureNameTags;
+            string T(string id) => TranslateTextDataManager.Instance.GetNonParamText(id);
+            Assert.Equal(T("STRUCT_NAME_ds_forge"), tags[0].LabelText.text);
+            Assert.True(tags[0].MarkImage.gameObject.activeSelf && !tags[0].LockImage.gameObject.activeSelf);
+            Assert.Equal(T("UI_TEXT_SEALED_STRUCTURE"), tags[1].LabelText.text);
+            Assert.False(tags[1].InfoText.gameObject.activeSelf);
+            Singleton<ItemInventory>.Instance.AddItem("IT_T001");
+            Do("click Town/ds_library/Button");
+            Do("wait 1");
+            Assert.True(tags[1].LockImage.gameObject.activeSelf && tags[1].InfoText.gameObject.activeSelf);
+            Assert.Equal(T("UI_TEXT_UNSEALABLE"), tags[1].InfoText.text);
+        }
     }
 }
