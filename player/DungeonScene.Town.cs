@@ -72,6 +72,8 @@ namespace Player
             Click(dp.FreeRecallButton, dp.OnRecallButtonClick);
             Click(dp.CoinRecallButton, dp.OnCoinRecallButtonClick);
             Click(dp.SkipButton, dp.OnSkipButtonClick);
+            dp.closer.gr = dpPair.PairCanvas.gameObject.With<GraphicRaycaster>();
+            dp.closer.gameObject.With<Image>();
             dp.GotchaItemArray = new[]
             {
                 new GotchaItemSetupData { ItemIdList = "IT_M101, IT_M102, IT_M103", MinCount = 1, MaxCount = 4, Weight = 3 },

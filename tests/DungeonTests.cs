@@ -283,5 +283,24 @@ namespace Tests
             Assert.True(tags[1].LockImage.gameObject.activeSelf && tags[1].InfoText.gameObject.activeSelf);
             Assert.Equal(T("UI_TEXT_UNSEALABLE"), tags[1].InfoText.text);
         }
+
+        [Fact]
+        public void ATapOutsideClosesThePortalWindowButNotDuringADraw()
+        {
+            ToTown();
+            Do("click Town/Portal/Button");
+            Do("wait 1");
+            Do("click UI/dark_portal/Canvas/Window/FreeRecallButton");
+            Do("wait 1");
+            Do("click UI/dark_portal/Canvas/Window/closer");
+            Do("wait 1");
+            Assert.Equal("dark_portal", UIController.Instance.Peek().PairKey);
+            Do("wait 3");
+            Do("key Escape");
+            Do("wait 1");
+            Do("click UI/dark_portal/Canvas/Window/closer");
+            Do("wait 1");
+            Assert.Null(UIController.Instance.Peek());
+        }
     }
 }
