@@ -124,6 +124,12 @@ namespace Player
             });
             Object.DestroyImmediate(fwin.Find("blacksmith").gameObject);
 
+            // the main screen's dungeon button opens the contents menu (the sanctum); its close button goes back
+            var contents = Object.FindObjectOfType<UI_MainContentsMenus>(true);
+            var mainWin = Object.FindObjectOfType<UIController>(true).MainGameUI.transform.GetChild(0);
+            Click(Build.Add<Button>("DungeonButton", mainWin), () => UIController.Instance.AddUI("contents_menu"));
+            Click(Build.Add<Button>("CloseButton", contents.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0)), contents.CloseButtonClick);
+
             // the gold mine's collect button
             var mine = Object.FindObjectOfType<UI_GoldMineManager>(true);
             Click(mine.AcquisitionButton, mine.OnAqquisitionButtonClick);

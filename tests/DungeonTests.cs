@@ -302,5 +302,21 @@ namespace Tests
             Do("wait 1");
             Assert.Null(UIController.Instance.Peek());
         }
+
+        [Fact]
+        public void TheContentsMenuTakesTheCameraToTheSanctumAndItsCloseBackToTheDungeon()
+        {
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
+            Do("click Town/ds_forge/Button");
+            Do("key Escape");
+            Do("wait 1");
+            Do("click UI/main/Canvas/Window/DungeonButton");
+            Do("wait 2");
+            Assert.Equal(("contents_menu", LobbyManager.LobbyPlace.SANCTUM), (UIController.Instance.Peek().PairKey, LobbyManager.Instance.CurrentLobbyPlace));
+            Do("click UI/contents_menu/Canvas/Window/CloseButton");
+            Do("wait 1");
+            Assert.Equal(LobbyManager.LobbyPlace.DUNGEON, LobbyManager.Instance.CurrentLobbyPlace);
+            Assert.Null(UIController.Instance.Peek());
+        }
     }
 }
