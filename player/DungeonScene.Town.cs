@@ -130,6 +130,34 @@ namespace Player
             Click(Build.Add<Button>("DungeonButton", mainWin), () => UIController.Instance.AddUI("contents_menu"));
             Click(Build.Add<Button>("CloseButton", contents.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0)), contents.CloseButtonClick);
 
+            // the story map: per episode a start point, two stage areas and an end point on the world map
+            var story = Object.FindObjectOfType<UI_StoryModeSelectManager>(true);
+            var map = town.GetComponentInChildren<WorldMap>();
+            Object.DestroyImmediate(story.worldMap.gameObject);
+            story.worldMap = map;
+            map.Character = Build.Obj("Character", map.transform).transform;
+            story.EpisodeDataArray = new[] { 1, 2 }.Select(ep =>
+            {
+                var root = Build.Obj("Ep" + ep, map.transform).transform;
+                root.position = new Vector3(0, (ep - 1) * 20, 0);
+                foreach (var (name, sub, type) in new[] { ("StartPoint", 0, WorldAreaType.STARTING_POINT), ("Area1", 1, WorldAreaType.STAGE),
+                    ("Area2", 2, WorldAreaType.STAGE), ("EndPoint", 4, WorldAreaType.END_POINT) })
+                    Build.Add<WorldAreaItem>(name, root, a =>
+                    {
+                        a.EpisodeId = ep; a.EpisodeSubId = sub; a.AreaType = type; a.Name = name;
+                        a.LockObject = Build.Obj("Lock", a.transform);
+                        a.SelectedObject = Build.Obj("Selected", a.transform, active: false);
+                        a.UnlockEffect = Build.Add<ParticleSystem>("UnlockEffect", a.transform, null, ui: false, active: false);
+                    }, ui: false);
+                return new EpisodeData
+                {
+                    EpisodeId = ep, EpisodeTitleTextId = "EPISODE_TITLE_" + ep, EpisodePositionOnWorldMap = root,
+                    SubAreas = new[] { 1, 2 }.Select(sub => new EpisodeSubAreaData { EpisodeSubId = sub, AreaNameTextId = $"AREA_NAME_{ep}_{sub}" }).ToArray(),
+                };
+            }).ToArray();
+            Click(story.UpButton, story.OnUpButtonClick);
+            Click(story.DownButton, story.OnDownButtonClick);
+
             // the gold mine's collect button
             var mine = Object.FindObjectOfType<UI_GoldMineManager>(true);
             Click(mine.AcquisitionButton, mine.OnAqquisitionButtonClick);

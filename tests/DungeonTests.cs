@@ -318,5 +318,43 @@ namespace Tests
             Assert.Equal(LobbyManager.LobbyPlace.DUNGEON, LobbyManager.Instance.CurrentLobbyPlace);
             Assert.Null(UIController.Instance.Peek());
         }
+
+        static void ToStoryMap()
+        {
+            ToTown(("ds_forge", StructureState.UPGRADABLE, 1));
+            Do("click Town/ds_forge/Button");
+            Do("key Escape");
+            Do("wait 1");
+            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
+            Do("wait 3");
+        }
+
+        [Fact]
+        public void StoryMapOpensTheFirstUnclearedAreaAndItsPointOpensTheStageList()
+        {
+            ToStoryMap();
+            var map = UnityEngine.Object.FindObjectOfType<WorldMap>();
+            Assert.Equal((true, false), (map.GetWorldAreaItem(1, 1).IsOpen, map.GetWorldAreaItem(1, 2).IsOpen));
+            Assert.True(map.GetWorldAreaItem(1, 1).UnlockEffect.isPlaying);
+            Do("click Town/WorldMap/Ep1/Area2");
+            Do("wait 1");
+            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
+            Do("click Town/WorldMap/Ep1/Area1");
+            Do("wait 1");
+            Assert.Equal("stage_select", UIController.Instance.Peek().PairKey);
+        }
+
+        [Fact]
+        public void StoryMapStartPointOffersTheTutorialAndTheEndPointWantsTheEpisodeCleared()
+        {
+            ToStoryMap();
+            Do("click Town/WorldMap/Ep1/EndPoint");
+            Do("wait 1");
+            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
+            Do("click Town/WorldMap/Ep1/StartPoint");
+            Do("wait 1");
+            Assert.Equal("튜토리얼 스테이지", UI_ModalDialog.Instance.TitleText.text);
+            Assert.Equal("modal", UIController.Instance.Peek().PairKey);
+        }
     }
 }
