@@ -124,6 +124,7 @@ namespace Tests
             Do("click Town/ds_goldmine/Button");
             Do("wait 1");
             Assert.Equal("작업 완료!", mine.WorkStateText.text);
+            Assert.Equal("win", mine.Workers[1].spineAni.AnimationName);
             Do("click UI/goldmine/Canvas/Window/AcquisitionButton");
             Do("wait 1");
             Assert.Equal(gold + 16000, DataController.Instance.assets[AssetType.GOLD]);
@@ -131,6 +132,7 @@ namespace Tests
             Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
             Assert.False(mine.AcquisitionButton.interactable);
             Assert.StartsWith("07:59:", mine.RemainingTimeText.text);
+            Assert.Equal("atk", mine.Workers[1].spineAni.AnimationName);
         }
 
         [Fact]
