@@ -164,6 +164,7 @@ namespace Player
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
             BuildDungeonUi(ui, pool);
+            BuildSortie(pool);
             BuildTown(town);
         }
 

@@ -1,0 +1,42 @@
+// The GameScene's battle parts: the characters' Spine animation names, shadow and muzzle, the hit, coin and soul
+// crystal particles in the object pool and the Effects list, the aim marker, gold and soul crystals by level.
+using System.Linq;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>Spine animation names in AnimationStates order (the state nodes index them by number).</summary>
+        static readonly string[] SpineAnimationNames = { "idle", "walk", "attack", "damage", "death", "victory", "magic", "skill", "run", "jump", "idle_battle", "idle_wait" };
+
+        static void CharacterBattle(GameObject go)
+        {
+            var c = go.GetComponent<HXCharacterController>();
+            c.spineAnimationNames = SpineAnimationNames.Concat(new string[2]).ToArray();
+            c.shadow = Build.Add<SpriteRenderer>("Shadow", go.transform, ui: false);
+            if (go.transform.Find("Muzzle") == null) Build.Obj("Muzzle", go.transform).transform.localPosition = new Vector3(0.3f, 0.3f, 0);
+        }
+
+        static void BuildBattle(ObjectPool pool)
+        {
+            var particles = new[] { "damageEffect", "CoinPop", "SoulCrystalPop" }.Select(n => Build.Obj(n).With<ParticleSystem>()).ToArray();
+            pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => PoolItem(p.gameObject))).ToArray();
+            var effects = Object.FindObjectOfType<Effects>();
+            effects.EffectList = effects.EffectList.Concat(new[] { EffectType.COIN_POP, EffectType.SOUL_CRYSTAL_POP }
+                .Select((t, i) => new Effects.EffectItem { type = t, Prefab = particles[i + 1] })).ToArray();
+            var impact = effects.EffectList.First(e => e.type == EffectType.PUZZLE_SUMMONING_IMPACT).Prefab.transform;
+            while (impact.childCount < 2) Build.Add<ParticleSystem>("Ring", impact, ui: false);     // the summoning and returning nodes colour two rings
+            var aim = Build.Add<AimMarker>("AimMarker", Object.FindObjectOfType<WorldUIManager>(), ui: false, active: false);
+            aim.LightingMarker = Build.Obj("LightingMarker", aim).transform;
+            aim.TouchParticle = Build.Add<ParticleSystem>("TouchParticle", aim, ui: false);
+            aim.GetComponentInParent<WorldUIManager>().aimMarker = aim;
+            var play = Object.FindObjectOfType<PlayDataController>();
+            for (int i = 0; i < play.GoldCreateMinMaxByLevel.Length; i++)
+            {
+                play.GoldCreateMinMaxByLevel[i] = new Vector2Int(10 * i, 20 * i);
+                play.SoulCrystalCreateMinMaxByLevel[i] = new Vector2Int(i, 2 * i);
+            }
+        }
+    }
+}
