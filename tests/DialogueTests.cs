@@ -17,7 +17,7 @@ namespace Tests
         {
             Commands.Start();
             Do("load Dungeon");
-            Do("wait 1");
+            Do("wait 2");   // the camera's arrival at the dungeon brings the main UI back
         }
 
         static void Touch(float wait = 0.5f)
@@ -203,11 +203,11 @@ namespace Tests
             Do("wait 1");
             Assert.True(TutorialScreen.Instance.canvas.gameObject.activeSelf);
             Assert.Equal(("Beelzevela", "Drag blocks to merge them."), (mini.NameText.text, mini.dialogueText.text));
-            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Do("click TutorialScreen/Canvas/MiniDialogueBox");
             Do("wait 1");
             Assert.Equal("Same numbers merge.", mini.dialogueText.text);
             Assert.False(ended);
-            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Do("click TutorialScreen/Canvas/MiniDialogueBox");
             Assert.True(ended);
         }
 
@@ -250,7 +250,7 @@ namespace Tests
             TutorialScreen.Instance.SetCloseByDialogueEnd();
             TutorialScreen.Instance.PlayMiniDialogue(49, () => ended++);
             Do("wait 1.5");
-            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Do("click TutorialScreen/Canvas/MiniDialogueBox");
             Do("wait 1.5");
             Assert.Equal(2, ended);
             Assert.False(TutorialScreen.Instance.canvas.gameObject.activeSelf);
