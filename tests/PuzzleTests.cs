@@ -44,6 +44,23 @@ namespace Tests
             return list;
         }
 
+        /// <summary>Places the current group, runs the battle turn, does setBoard while the battle runs, and waits for the next puzzle turn.</summary>
+        static void ToNextPuzzle(System.Action setBoard)
+        {
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
+            for (int i = 0; i < 10 && PlayManager.Instance.currentState != GameState.BATTLE; i++) Do("wait 0.5");
+            setBoard();
+            for (int i = 0; i < 30 && PlayManager.Instance.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
+        }
+
+        static List<HexagonBlock> Cells => BlockStageManager.Instance.GetAllBlockList();
+
+        /// <summary>Fills every cell but those given with levels that make no match (1 and 2 in alternate rows).</summary>
+        static void Fill(params HexagonBlock[] keep)
+        {
+            foreach (var c in Cells.Where(c => !keep.Contains(c))) c.SetBlockLevel(1 + (int)Mathf.Abs(c.coordnates.z) % 2 + (int)Mathf.Abs(c.coordnates.x) % 2 * 2);
+        }
+
         static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
 
         [Fact]
@@ -104,6 +121,31 @@ namespace Tests
             Assert.All(new[] { around[0], around[1], around[3], around[4] }, b => Assert.Equal(0, b.BlockLevel));
             Do("wait 3");
             Assert.True(BattleManager.Instance.BattleMonsterList.Count >= 2);
+        }
+    
+        [Fact]
+        public void TheNextGroupIsTrimmedToTheLargestFreeSpace()
+        {
+            ToPuzzle();
+            var next = NextBlockManager.Instance.blockQueue.Peek().ToArray();
+            Assert.True(next.Length > 1);
+            ToNextPuzzle(() => Fill(Cells.First(c => c.coordnates == new Vector3(3, -3, 0))));
+            Assert.Equal(GameState.PUZZLE, PlayManager.Instance.currentState);
+            Assert.Single(NextBlockManager.Instance.currentNumbers);
+            Assert.Equal(1, BlockInterfaceManager.Instance.DragLengthLimit);
+        }
+
+        [Fact]
+        public void WithNoFreeCellThePlayerLosesHalfItsHPAndHalfTheBoardIsCleared()
+        {
+            ToPuzzle();
+            var ability = BattleManager.Instance.player.ability;
+            ToNextPuzzle(() => Fill());
+            var hp = ability.CurrentHP;
+            Do("wait 6");
+            Assert.Equal(hp - ability.maxHP / 2, ability.CurrentHP, 1);
+            Assert.Equal(Cells.Count / 2, Cells.Count(c => c.IsEmptyBlock()));
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
         }
     }
 }
