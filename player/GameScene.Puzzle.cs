@@ -42,6 +42,9 @@ namespace Player
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
                 .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).ToArray();
+            // the hurt effect that the no-space penalty's damage shows (if the battle's part has not pooled it)
+            if (!pool.Prefabs.Any(p => p.Prefab.name == "damageEffect"))
+                pool.Prefabs = pool.Prefabs.Append(PoolItem(Engine.BuildAsset(() => Build.Obj("damageEffect").With<ParticleSystem>()).gameObject)).ToArray();
         }
 
         static HexagonBlock SlotBlock(GameObject prefab, Transform slot)
