@@ -36,6 +36,16 @@ namespace Player
             });
             bim.guideBlockManager.guideBlockPrefab.AddComponent<Image>();
 
+            // the attack blocks: how many target levels a round draws, the level dots and the break particle
+            var abm = Object.FindObjectOfType<AttackBlockManager>();
+            abm.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 });
+            foreach (var a in abm.AttackBlocks)
+            {
+                a.dotNumbers = Enumerable.Range(0, 8).Select(i => new Sprite { name = "dot" + i }).ToArray();
+                a.OnBreakParticle = Build.Add<ParticleSystem>("BreakParticle", a, ui: false);
+                Build.Obj("Sub", a.OnBreakParticle.transform).AddComponent<ParticleSystem>();
+            }
+
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
@@ -54,15 +64,16 @@ namespace Player
             return b;
         }
 
-        static ParticleSystem Particle(string name, bool projectile)
+        static ParticleSystem Particle(string name, bool projectile) => Engine.BuildAsset(() =>
         {
             var go = Build.Obj(name);
             var ps = go.AddComponent<ParticleSystem>();
             Build.Obj("Sub", go.transform).AddComponent<ParticleSystem>();
+            Build.Obj("Sub2", go.transform).AddComponent<ParticleSystem>();
             go.AddComponent<PoolObjectBehaviour>();
             if (projectile) go.AddComponent<PuzzleSummoningProjectileEffect>();
             return ps;
-        }
+        });
 
         /// <summary>A board block's cover particle, clear effect and touch target (the handler sits on a child of the block).</summary>
         static void PuzzleBlockParts(HexagonBlock b)

@@ -44,13 +44,23 @@ namespace Tests
             return list;
         }
 
-        /// <summary>Places the current group, runs the battle turn, does setBoard while the battle runs, and waits for the next puzzle turn.</summary>
+        /// <summary>Places the current group, then does setBoard and runs the battle up to the next puzzle turn.</summary>
         static void ToNextPuzzle(System.Action setBoard)
         {
             Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
-            for (int i = 0; i < 10 && PlayManager.Instance.currentState != GameState.BATTLE; i++) Do("wait 0.5");
             setBoard();
-            for (int i = 0; i < 30 && PlayManager.Instance.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
+            ToTurn2();
+        }
+
+        static void ToTurn2()
+        {
+            for (int i = 0; i < 30 && PlayManager.Instance.turnCount < 2; i++) Do("wait 0.5");
+            WaitFor(GameState.PUZZLE);
+        }
+
+        static void WaitFor(GameState state)
+        {
+            for (int i = 0; i < 30 && PlayManager.Instance.currentState != state; i++) Do("wait 0.5");
         }
 
         static List<HexagonBlock> Cells => BlockStageManager.Instance.GetAllBlockList();
@@ -60,6 +70,9 @@ namespace Tests
         {
             foreach (var c in Cells.Where(c => !keep.Contains(c))) c.SetBlockLevel(1 + (int)Mathf.Abs(c.coordnates.z) % 2 + (int)Mathf.Abs(c.coordnates.x) % 2 * 2);
         }
+
+        /// <summary>The cell beyond a neighbour of the centre, in the same direction.</summary>
+        static HexagonBlock Out(HexagonBlock b) => b.neighbors.Select(x => x.block).First(c => c.coordnates == b.coordnates * 2);
 
         static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
 
@@ -76,7 +89,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DraggingTheGroupOverEmptyCellsPlacesItAndPassesTheTurnToBattle()
+        public void DraggingTheGroupOverEmptyCellsPlacesItAndTheTurnGoesThroughBattleToTheNext()
         {
             ToPuzzle();
             var levels = NextBlockManager.Instance.currentNumbers.ToArray();
@@ -84,8 +97,8 @@ namespace Tests
             var cells = Path(Center, levels.Length);
             Drag(cells);
             Assert.Equal(levels, cells.Select(c => c.BlockLevel));
-            Do("wait 2");
-            Assert.Equal(GameState.BATTLE, PlayManager.Instance.currentState);
+            ToTurn2();
+            Assert.Equal(2, PlayManager.Instance.turnCount);
             Assert.Equal(next, NextBlockManager.Instance.currentNumbers);
             Assert.Equal(levels, cells.Select(c => c.monsterBlock.LevelTextDot.Number));
         }
@@ -146,6 +159,29 @@ namespace Tests
             Assert.Equal(hp - ability.maxHP / 2, ability.CurrentHP, 1);
             Assert.Equal(Cells.Count / 2, Cells.Count(c => c.IsEmptyBlock()));
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
+    
+        [Fact]
+        public void MergingEveryAttackLevelBreaksItsSlotAndOpensThePlayersAttack()
+        {
+            ToPuzzle();
+            var abm = AttackBlockManager.Instance;
+            var targets = abm.AttackBlocks.Where(a => a.gameObject.activeSelf).Select(a => a.Level).ToList();
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            Assert.NotEmpty(targets);
+            Assert.False(abm.CanPlayerAttack());
+            Assert.InRange(targets.Min() - level, 0, 2);
+            Assert.InRange(targets.Max() - level, 0, 2);
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            for (int l = level; l <= targets.Max(); l++)
+            {
+                around[l - level].SetBlockLevel(l);
+                Out(around[l - level]).SetBlockLevel(l);
+            }
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around[0], around[1], around[2], around[3], around[5]));
+            WaitFor(GameState.BATTLE);
+            Assert.All(abm.AttackBlocks, a => Assert.False(a.gameObject.activeSelf));
+            Assert.True(abm.CanPlayerAttack());
         }
     }
 }
