@@ -52,9 +52,6 @@ namespace Player
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
                 .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).ToArray();
-            // the hurt effect that the no-space penalty's damage shows (if the battle's part has not pooled it)
-            if (!pool.Prefabs.Any(p => p.Prefab.name == "damageEffect"))
-                pool.Prefabs = pool.Prefabs.Append(PoolItem(Engine.BuildAsset(() => Build.Obj("damageEffect").With<ParticleSystem>()).gameObject)).ToArray();
         }
 
         static HexagonBlock SlotBlock(GameObject prefab, Transform slot)
@@ -68,8 +65,7 @@ namespace Player
         {
             var go = Build.Obj(name);
             var ps = go.AddComponent<ParticleSystem>();
-            Build.Obj("Sub", go.transform).AddComponent<ParticleSystem>();
-            Build.Obj("Sub2", go.transform).AddComponent<ParticleSystem>();
+            foreach (var sub in new[] { "Sub", "Sub2" }) Build.Obj(sub, go.transform).AddComponent<ParticleSystem>();
             go.AddComponent<PoolObjectBehaviour>();
             if (projectile) go.AddComponent<PuzzleSummoningProjectileEffect>();
             return ps;
