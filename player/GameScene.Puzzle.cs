@@ -36,9 +36,8 @@ namespace Player
             });
             bim.guideBlockManager.guideBlockPrefab.AddComponent<Image>();
 
-            // the attack blocks: how many target levels a round draws, the level dots and the break particle
+            // the attack blocks' level dots and break particle (AttackBlockCountChance is left empty: no targets, the attack stays open)
             var abm = Object.FindObjectOfType<AttackBlockManager>();
-            abm.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 });
             foreach (var a in abm.AttackBlocks)
             {
                 a.dotNumbers = Enumerable.Range(0, 8).Select(i => new Sprite { name = "dot" + i }).ToArray();

@@ -9,14 +9,16 @@ namespace Tests
 {
     public class PuzzleTests : GameTest
     {
-        /// <summary>The program's start, then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
-        static void ToPuzzle()
+        /// <summary>The program's start (with setScene run once the GameScene is built), then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
+        static void ToPuzzle(System.Action setScene = null)
         {
             Commands.Start();
             Do("wait 1");
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
+            for (int i = 0; i < 40 && setScene != null && AttackBlockManager.Instance == null; i++) Do("wait 0.1");
+            setScene?.Invoke();
             for (int i = 0; i < 40 && PlayManager.Instance?.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
             Do("wait 0.5");
         }
@@ -137,6 +139,19 @@ namespace Tests
         }
     
         [Fact]
+        public void TwoOfALevelDoNotMerge()
+        {
+            ToPuzzle();
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var pair = Center.neighbors[0].block;
+            pair.SetBlockLevel(level);
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
+            Assert.Empty(PuzzleProcessManager.Instance.comboList);
+            Assert.Equal(level, Center.BlockLevel);
+            Assert.Equal(level, pair.BlockLevel);
+        }
+
+        [Fact]
         public void TheNextGroupIsTrimmedToTheLargestFreeSpace()
         {
             ToPuzzle();
@@ -164,7 +179,7 @@ namespace Tests
         [Fact]
         public void MergingEveryAttackLevelBreaksItsSlotAndOpensThePlayersAttack()
         {
-            ToPuzzle();
+            ToPuzzle(() => AttackBlockManager.Instance.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 }));
             var abm = AttackBlockManager.Instance;
             var targets = abm.AttackBlocks.Where(a => a.gameObject.activeSelf).Select(a => a.Level).ToList();
             var level = NextBlockManager.Instance.currentNumbers.Peek();
