@@ -9,14 +9,16 @@ namespace Tests
 {
     public class PuzzleTests : GameTest
     {
-        /// <summary>The program's start, then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
-        static void ToPuzzle()
+        /// <summary>The program's start (with setScene run once the GameScene is built), then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
+        static void ToPuzzle(System.Action setScene = null)
         {
             Commands.Start();
             Do("wait 1");
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
+            for (int i = 0; i < 40 && setScene != null && AttackBlockManager.Instance == null; i++) Do("wait 0.1");
+            setScene?.Invoke();
             for (int i = 0; i < 40 && PlayManager.Instance?.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
             Do("wait 0.5");
         }
@@ -44,6 +46,36 @@ namespace Tests
             return list;
         }
 
+        /// <summary>Places the current group, then does setBoard and runs the battle up to the next puzzle turn.</summary>
+        static void ToNextPuzzle(System.Action setBoard)
+        {
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
+            setBoard();
+            ToTurn2();
+        }
+
+        static void ToTurn2()
+        {
+            for (int i = 0; i < 30 && PlayManager.Instance.turnCount < 2; i++) Do("wait 0.5");
+            WaitFor(GameState.PUZZLE);
+        }
+
+        static void WaitFor(GameState state)
+        {
+            for (int i = 0; i < 30 && PlayManager.Instance.currentState != state; i++) Do("wait 0.5");
+        }
+
+        static List<HexagonBlock> Cells => BlockStageManager.Instance.GetAllBlockList();
+
+        /// <summary>Fills every cell but those given with levels that make no match (1 and 2 in alternate rows).</summary>
+        static void Fill(params HexagonBlock[] keep)
+        {
+            foreach (var c in Cells.Where(c => !keep.Contains(c))) c.SetBlockLevel(1 + (int)Mathf.Abs(c.coordnates.z) % 2 + (int)Mathf.Abs(c.coordnates.x) % 2 * 2);
+        }
+
+        /// <summary>The cell beyond a neighbour of the centre, in the same direction.</summary>
+        static HexagonBlock Out(HexagonBlock b) => b.neighbors.Select(x => x.block).First(c => c.coordnates == b.coordnates * 2);
+
         static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
 
         [Fact]
@@ -59,7 +91,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DraggingTheGroupOverEmptyCellsPlacesItAndPassesTheTurnToBattle()
+        public void DraggingTheGroupOverEmptyCellsPlacesItAndTheTurnGoesThroughBattleToTheNext()
         {
             ToPuzzle();
             var levels = NextBlockManager.Instance.currentNumbers.ToArray();
@@ -67,8 +99,8 @@ namespace Tests
             var cells = Path(Center, levels.Length);
             Drag(cells);
             Assert.Equal(levels, cells.Select(c => c.BlockLevel));
-            Do("wait 2");
-            Assert.Equal(GameState.BATTLE, PlayManager.Instance.currentState);
+            ToTurn2();
+            Assert.Equal(2, PlayManager.Instance.turnCount);
             Assert.Equal(next, NextBlockManager.Instance.currentNumbers);
             Assert.Equal(levels, cells.Select(c => c.monsterBlock.LevelTextDot.Number));
         }
@@ -104,6 +136,67 @@ namespace Tests
             Assert.All(new[] { around[0], around[1], around[3], around[4] }, b => Assert.Equal(0, b.BlockLevel));
             Do("wait 3");
             Assert.True(BattleManager.Instance.BattleMonsterList.Count >= 2);
+        }
+    
+        [Fact]
+        public void TwoOfALevelDoNotMerge()
+        {
+            ToPuzzle();
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var pair = Center.neighbors[0].block;
+            pair.SetBlockLevel(level);
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
+            Assert.Empty(PuzzleProcessManager.Instance.comboList);
+            Assert.Equal(level, Center.BlockLevel);
+            Assert.Equal(level, pair.BlockLevel);
+        }
+
+        [Fact]
+        public void TheNextGroupIsTrimmedToTheLargestFreeSpace()
+        {
+            ToPuzzle();
+            var next = NextBlockManager.Instance.blockQueue.Peek().ToArray();
+            Assert.True(next.Length > 1);
+            ToNextPuzzle(() => Fill(Cells.First(c => c.coordnates == new Vector3(3, -3, 0))));
+            Assert.Equal(GameState.PUZZLE, PlayManager.Instance.currentState);
+            Assert.Single(NextBlockManager.Instance.currentNumbers);
+            Assert.Equal(1, BlockInterfaceManager.Instance.DragLengthLimit);
+        }
+
+        [Fact]
+        public void WithNoFreeCellThePlayerLosesHalfItsHPAndHalfTheBoardIsCleared()
+        {
+            ToPuzzle();
+            var ability = BattleManager.Instance.player.ability;
+            ToNextPuzzle(() => Fill());
+            var hp = ability.CurrentHP;
+            Do("wait 6");
+            Assert.Equal(hp - ability.maxHP / 2, ability.CurrentHP, 1);
+            Assert.Equal(Cells.Count / 2, Cells.Count(c => c.IsEmptyBlock()));
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
+    
+        [Fact]
+        public void MergingEveryAttackLevelBreaksItsSlotAndOpensThePlayersAttack()
+        {
+            ToPuzzle(() => AttackBlockManager.Instance.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 }));
+            var abm = AttackBlockManager.Instance;
+            var targets = abm.AttackBlocks.Where(a => a.gameObject.activeSelf).Select(a => a.Level).ToList();
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            Assert.NotEmpty(targets);
+            Assert.False(abm.CanPlayerAttack());
+            Assert.InRange(targets.Min() - level, 0, 2);
+            Assert.InRange(targets.Max() - level, 0, 2);
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            for (int l = level; l <= targets.Max(); l++)
+            {
+                around[l - level].SetBlockLevel(l);
+                Out(around[l - level]).SetBlockLevel(l);
+            }
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around[0], around[1], around[2], around[3], around[5]));
+            WaitFor(GameState.BATTLE);
+            Assert.All(abm.AttackBlocks, a => Assert.False(a.gameObject.activeSelf));
+            Assert.True(abm.CanPlayerAttack());
         }
     }
 }
