@@ -2,6 +2,7 @@
 // effects in the pool, and the parts of a board block (cover particle, clear effect, the touch target).
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player
@@ -45,12 +46,38 @@ namespace Player
                 Build.Obj("Sub", a.OnBreakParticle.transform).AddComponent<ParticleSystem>();
             }
 
+            // the SP buttons: clear or raise one chosen block (the ready panel's button cancels)
+            var breaker = SpButton<TempBlockBreaker>(hud, "TempBlockBreaker", -400);
+            breaker.requiredSP = 5;
+            breaker.GetComponent<Button>().onClick.AddPersistent((UnityAction)breaker.OnSkillButtonClick);
+            breaker.SkillReadyUI = SpReady(hud, "BreakerReady", breaker.OnCancel);
+            var upgrader = SpButton<TempBlockUpgrader>(hud, "TempBlockUpgrader", -300);
+            upgrader.requiredSP = 5;
+            upgrader.GetComponent<Button>().onClick.AddPersistent((UnityAction)upgrader.OnSkillButtonClick);
+            upgrader.SkillReadyUI = SpReady(hud, "UpgraderReady", upgrader.OnCancel);
+
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
                 .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).ToArray();
+        }
+
+        static T SpButton<T>(Canvas hud, string name, float x) where T : MonoBehaviour
+        {
+            var b = Build.Add<Button>(name, hud);
+            b.transform.localPosition = new Vector3(x, -650, 0);
+            b.gameObject.AddComponent<Image>();
+            var t = b.gameObject.AddComponent<T>();
+            return t;
+        }
+
+        static RectTransform SpReady(Canvas hud, string name, UnityAction onCancel)
+        {
+            var panel = Build.Obj(name, hud.transform, true, false);
+            Build.Add<Button>("CancelButton", panel.transform).onClick.AddPersistent(onCancel);
+            return (RectTransform)panel.transform;
         }
 
         static HexagonBlock SlotBlock(GameObject prefab, Transform slot)

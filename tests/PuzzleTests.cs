@@ -10,10 +10,11 @@ namespace Tests
     public class PuzzleTests : GameTest
     {
         /// <summary>The program's start (with setScene run once the GameScene is built), then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
-        static void ToPuzzle(System.Action setScene = null)
+        static void ToPuzzle(System.Action setScene = null, int level = 1)
         {
             Commands.Start();
             Do("wait 1");
+            CharacterUpgradeDM.Instance.SetCharacterLevel(PlayerDataManager.Instance.GetCurrentPlayCharacterId(), level);
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
@@ -197,6 +198,53 @@ namespace Tests
             WaitFor(GameState.BATTLE);
             Assert.All(abm.AttackBlocks, a => Assert.False(a.gameObject.activeSelf));
             Assert.True(abm.CanPlayerAttack());
+        }
+    
+        /// <summary>A level-6 player earns SP at its turn's end; the SP button then takes a tapped block.</summary>
+        [Fact]
+        public void TheSPBreakerClearsATappedBlockForItsSP()
+        {
+            ToPuzzle(level: 6);
+            ToNextPuzzle(() => { });
+            var sp = BattleManager.Instance.player.ability;
+            var button = Object.FindObjectOfType<TempBlockBreaker>();
+            Assert.Equal(5, sp.currentSP);
+            Assert.True(button.thisButton.interactable);
+            Do("click GameUI/TempBlockBreaker");
+            Assert.True(button.SkillReadyUI.gameObject.activeSelf);
+            var cell = Cells.First(c => !c.IsEmptyBlock());
+            Drag(new[] { cell });
+            Assert.Equal(0, cell.BlockLevel);
+            Assert.Equal(0, sp.currentSP);
+            Assert.False(button.thisButton.interactable);
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
+
+        [Fact]
+        public void TheSPUpgraderRaisesABlockToSevenAndThreeSevensClearTheirNeighbours()
+        {
+            ToPuzzle(level: 6);
+            ToNextPuzzle(() => { });
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            Center.SetBlockLevel(6);
+            around[0].SetBlockLevel(7); Out(around[0]).SetBlockLevel(7); around[2].SetBlockLevel(3);
+            Do("click GameUI/TempBlockUpgrader");
+            Drag(new[] { Center });
+            Do("wait 3");
+            Assert.All(around.Append(Center), b => Assert.True(b.IsEmptyBlock()));
+            Assert.Equal(0, Out(around[0]).BlockLevel);
+            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+        }
+
+        [Fact]
+        public void BelowLevelSixThePlayerEarnsNoSPAndTheSPButtonsStayShut()
+        {
+            ToPuzzle();
+            ToNextPuzzle(() => { });
+            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+            Assert.False(Object.FindObjectOfType<TempBlockUpgrader>().thisButton.interactable);
+            Do("click GameUI/TempBlockUpgrader");
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
         }
     }
 }
