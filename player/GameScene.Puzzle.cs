@@ -56,6 +56,13 @@ namespace Player
             upgrader.GetComponent<Button>().onClick.AddPersistent((UnityAction)upgrader.OnSkillButtonClick);
             upgrader.SkillReadyUI = SpReady(hud, "UpgraderReady", upgrader.OnCancel);
 
+            // the orb of destruction and its three effects, shown when its gauge is full
+            var orb = pm.orbManager;
+            orb.Orb.SetActive(false);
+            orb.AppearFX = Build.Add<ParticleSystem>("AppearFX", orb.Orb.transform, ui: false);
+            orb.AuraFX = Build.Add<ParticleSystem>("AuraFX", orb.Orb.transform, ui: false);
+            orb.DestructionMagicFX = Build.Add<ParticleSystem>("DestructionMagicFX", orb.Orb.transform, ui: false);
+
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }

@@ -53,7 +53,7 @@ namespace Tests
         public void TablesLoadKeyedByIdAndGroupTheirRows()
         {
             Launch();
-            Assert.Equal(6, StageDataManager.Instance.Count);
+            Assert.Equal(7, StageDataManager.Instance.Count);
             Assert.Equal("Arrow", PlayerCharacterRawDM.Instance.GetObject("Astaroth").projectileName);
             var ability = MonsterAbilityTable.Instance.GetObject("1");
             Assert.Equal(12, ability.AbilityListByLevel.Count);
@@ -93,7 +93,7 @@ namespace Tests
             Assert.Equal(new[] { false, true, true }, stages.Select(s => s.IsLastStage));
             Assert.Equal(new[] { "ST_1_3" }, StageDataManager.Instance.GetStageListByEpisodeID(1, 2).Select(s => s.StageID));
             Assert.Equal("ST_2_2", StageDataManager.Instance.GetStageData(2, 2).StageID);
-            Assert.Null(StageDataManager.Instance.GetStageData(3, 1));
+            Assert.Null(StageDataManager.Instance.GetStageData(4, 1));
         }
 
         [Fact]

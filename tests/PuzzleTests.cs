@@ -10,12 +10,12 @@ namespace Tests
     public class PuzzleTests : GameTest
     {
         /// <summary>The program's start (with setScene run once the GameScene is built), then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
-        static void ToPuzzle(System.Action setScene = null, int level = 1)
+        static void ToPuzzle(System.Action setScene = null, int level = 1, int episode = 1, int order = 2)
         {
             Commands.Start();
             Do("wait 1");
             CharacterUpgradeDM.Instance.SetCharacterLevel(PlayerDataManager.Instance.GetCurrentPlayCharacterId(), level);
-            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(episode, order).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
             for (int i = 0; i < 40 && setScene != null && AttackBlockManager.Instance == null; i++) Do("wait 0.1");
@@ -245,6 +245,27 @@ namespace Tests
             Assert.False(Object.FindObjectOfType<TempBlockUpgrader>().thisButton.interactable);
             Do("click GameUI/TempBlockUpgrader");
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
+    
+        [Fact]
+        public void OnAnOrbStageEachSummonAndComboFillsTheGaugeAndAFullOrbKillsTheEnemiesAndWins()
+        {
+            ToPuzzle(episode: 3, order: 1);
+            var gauge = GameUIManager.Instance.OrbOfDestructionGageBar;
+            Assert.True(GameUIManager.Instance.SummoningModeUIRoot.gameObject.activeSelf);
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            around[0].SetBlockLevel(level); around[1].SetBlockLevel(level);
+            around[3].SetBlockLevel(level + 1); around[4].SetBlockLevel(level + 1);
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around.ToArray()[..5]));
+            WaitFor(GameState.BATTLE);
+            var enemies = BattleManager.Instance.enemies.ToList();
+            Assert.True(gauge.IsFull());
+            Assert.NotEmpty(enemies);
+            for (int i = 0; i < 30 && !PlayerDataManager.Instance.IsStageCleared("ST_3_1"); i++) Do("wait 0.5");
+            Assert.True(PlayManager.Instance.orbManager.Orb.activeSelf);
+            Assert.All(enemies, e => Assert.Equal(CharacterState.DEAD, e.controller.CurrentState));
+            Assert.True(PlayerDataManager.Instance.IsStageCleared("ST_3_1"));
         }
     }
 }
