@@ -18,6 +18,15 @@ namespace Player
             if (go.transform.Find("Muzzle") == null) Build.Obj("Muzzle", go.transform).transform.localPosition = new Vector3(0.3f, 0.3f, 0);
         }
 
+        /// <summary>A projectile: its sprite (shown in flight, hidden on impact) and its hit particle.</summary>
+        static GameObject Projectile(string id)
+        {
+            var go = Build.Obj(id);
+            go.AddComponent<SpriteRenderer>();
+            go.With<BaseProjectile>(p => p.OnDamageParticle = Build.Add<ParticleSystem>("Hit", go.transform, ui: false));
+            return go;
+        }
+
         static void BuildBattle(ObjectPool pool)
         {
             var particles = new[] { "damageEffect", "CoinPop", "SoulCrystalPop" }.Select(n => Build.Obj(n).With<ParticleSystem>()).ToArray();
