@@ -1,7 +1,10 @@
-// The GameScene's battle parts: the characters' Spine animation names, shadow and muzzle, the hit, coin and soul
-// crystal particles in the object pool and the Effects list, the aim marker, gold and soul crystals by level.
+// The GameScene's battle parts: the characters' Spine animation names, shadow, muzzle and click, the hit, coin and soul
+// crystal particles in the object pool and the Effects list, the aim marker, gold and soul crystals by level, the
+// projectiles, the dropped item and the looted-item panel.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace Player
 {
@@ -15,6 +18,13 @@ namespace Player
             var c = go.GetComponent<HXCharacterController>();
             c.spineAnimationNames = SpineAnimationNames.Concat(new string[2]).ToArray();
             c.shadow = Build.Add<SpriteRenderer>("Shadow", go.transform, ui: false);
+            var r = go.GetComponent<MeshRenderer>();
+            r.sharedMaterial = r.materials[0];                                         // the effects swap its shader
+            var skills = go.GetComponent<HXPlayerCharacterSkill>();
+            if (skills != null) skills.ActiveSkill.IsActive = true;                  // the special move is there from the start (its SP unlocks at level 6)
+            var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+            click.callback.AddPersistent((UnityAction)go.GetComponent<HXCharacterBehaviour>().CharacterClick);
+            go.With<EventTrigger>().triggers.Add(click);
             if (go.transform.Find("Muzzle") == null) Build.Obj("Muzzle", go.transform).transform.localPosition = new Vector3(0.3f, 0.3f, 0);
         }
 
@@ -40,6 +50,8 @@ namespace Player
             aim.LightingMarker = Build.Obj("LightingMarker", aim).transform;
             aim.TouchParticle = Build.Add<ParticleSystem>("TouchParticle", aim, ui: false);
             aim.GetComponentInParent<WorldUIManager>().aimMarker = aim;
+            pool.Prefabs[2].Prefab.GetComponent<DropItem>().Kids("itemSprite", "dropEffect");
+            Object.FindObjectOfType<GameUIManager>().lootedItemInfo.Kids("ItemImage", "ItemCountText", "ItemNameText");
             var play = Object.FindObjectOfType<PlayDataController>();
             for (int i = 0; i < play.GoldCreateMinMaxByLevel.Length; i++)
             {

@@ -81,7 +81,7 @@ namespace Player
             cam.AddComponent<ProCamera2DShake>();
             cam.AddComponent<ProCamera2DPixelPerfect>();
             cam.AddComponent<ProCamera2DTransitionsFX>();
-            var camCtl = Build.Add<CameraController>("CameraController", cam.transform, c => { c.GameViewCamera = pro; }, ui: false);
+            var camCtl = Build.Add<CameraController>("CameraController", (Transform)null, c => { c.GameViewCamera = pro; }, ui: false);
             camCtl.Kids("ZoomTrigger");
             camCtl.zoomItem = new CameraModeZoomLevelItem[7];
             for (int i = 0; i < camCtl.zoomItem.Length; i++) camCtl.zoomItem[i] = new CameraModeZoomLevelItem();

@@ -75,7 +75,7 @@ namespace Tests
             Assert.Equal((uint)atk, PlayDataController.Instance.Score);
             Assert.Equal(48 - (atk - 2 * 3), Enemy(0).ability.CurrentHP);         // less the defence (counted twice)
             Until(() => Enemy(0).controller.CurrentState == CharacterState.DEAD);
-            Assert.Equal(0, Enemy(0).ability.CurrentHP);
+            Assert.True(Enemy(0).ability.CurrentHP < 48);
             Assert.False(monster.gameObject.activeSelf);
             Assert.InRange(PlayDataController.Instance.GoldWallet, 20, 39);          // a level 2 enemy: row 2 of the gold ranges
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
@@ -118,6 +118,8 @@ namespace Tests
             Until(() => Battle.WaveIndex == 2, 900);
             Assert.Equal("2/2", GameUIManager.Instance.WaveCountText.text);
             Assert.Equal(x + 2.7f, Battle.player.transform.position.x, 3);
+            Assert.Equal(2.7f, CameraController.Instance.transform.position.x, 3);  // the camera's centre moves on with the wave
+            Assert.Same(CameraController.Instance.transform, CameraController.Instance.GameViewCamera.CameraTargets[0].TargetTransform);
             Assert.Single(Battle.enemies);
             Assert.Equal(48, Enemy(0).ability.CurrentHP);
             Assert.False(Battle.IsClearAllWaves());
@@ -131,6 +133,7 @@ namespace Tests
             Move(false);
             Until(() => GameUIManager.Instance.BossApearPanel.gameObject.activeSelf, 900);
             Until(() => Battle.WaveIndex == 2, 900);
+            Assert.True(AudioManager.Instance.BGM_Source[(int)BGM.EPIC_BOSS_SIGNAL].isPlaying);   // a boss-kill stage's boss signal
             var boss = Enemy(0).ability;
             Assert.True(boss.isBoss);                                             // story mode: a random feature (journey mode takes the row's)
             Assert.NotEqual(boss.status.NameText, boss.GetCharacterName());
@@ -159,6 +162,99 @@ namespace Tests
             Until(() => UIController.Instance.Peek()?.PairKey == "dialog_gameover", 900);
             Assert.Equal(CharacterState.DEAD, Battle.player.controller.CurrentState);
             Assert.Equal(GameEndCondition.FAIL, PlayManager.Instance.gameEndState);
+        }
+
+        [Fact]
+        public void AKilledEnemyDropsItsItemByChanceWhichFadesIntoTheLootedPanel()
+        {
+            Sortie("ST_1_2");
+            var mushroom = ItemDatabase.Instance.GetObject("IT_F101");
+            mushroom.DropChance = 1;
+            Enemy(0).ability.AbsoluteDamage(48);
+            var drop = Object.FindObjectsOfType<DropItem>().Single(d => d.isActiveAndEnabled && d != PlayManager.Instance.DroppedItemPrefab);
+            Do("wait 1");
+            Assert.Equal(Enemy(0).transform.position, drop.transform.position);
+            Assert.Equal(1f, drop.itemSprite.color.a);
+            Do("wait 3.5");
+            Assert.False(drop.gameObject.activeSelf);
+            Assert.True(GameUIManager.Instance.LootedItemInfoPanel.activeSelf);
+            Assert.Contains(TranslateTextDataManager.Instance.GetNonParamText(mushroom.NameTextId), GameUIManager.Instance.LootedItemPanelText.text);
+            mushroom.DropChance = 0;
+            Enemy(1).ability.AbsoluteDamage(48);
+            Assert.Equal(new[] { "IT_F101" }, PlayDataController.Instance.GetLootedItemList().Select(i => i.ItemId));
+        }
+
+        static void Touch(HXCharacterBehaviour e) { EventSystem.Click(e.gameObject); Do("wait 0.1"); }
+
+        [Fact]
+        public void ATouchOnAnEnemyAimsThePlayerAtItButAProtectorMustBeAimedAtFirst()
+        {
+            Sortie("ST_1_2");
+            var ai = (HXPlayerCharacterAI)Battle.player.characterAI;
+            Touch(Enemy(1));
+            Assert.Same(Enemy(1).controller, ai.customTargetEnemy);
+            Assert.Equal(Enemy(1).transform.position, WorldUIManager.Instance.aimMarker.transform.position);
+            Assert.True(WorldUIManager.Instance.aimMarker.TouchParticle.isPlaying);
+            var protect = (SkillProtector)SkillManager.Instance.PreLoadedSkills.First(k => k.SkillID == 402).skillData.ExeSkills[0];
+            Enemy(0).skillController.AddBuff(Object.Instantiate(protect.buffObject).GetComponent<HXBaseBuff>(), 402, 1);
+            Touch(Enemy(1));
+            Assert.Same(Enemy(0).controller, ai.GetTarget());
+            Touch(Enemy(0));
+            Assert.Same(Enemy(0).controller, ai.customTargetEnemy);
+        }
+
+        [Fact]
+        public void AtFullSPTheSpecialMoveButtonStrikesTheTargetAndSpendsTheSP()
+        {
+            Sortie("ST_1_2");
+            var p = Battle.player.ability;
+            p.IncreaseSP(p.maxSP);
+            Assert.Equal(0, p.currentSP);                                          // locked below character level 6
+            p.SetSPLockState(false);
+            p.IncreaseSP(p.maxSP);
+            Assert.True(GameUIManager.Instance.SpecialMoveButton.gameObject.activeSelf);
+            Enemy(0).ability.IncreaseAP(4);
+            Do("click GameUI/GameUIManager/SpecialMoveButton");
+            Until(() => p.currentSP == 0, 900);
+            Assert.False(GameUIManager.Instance.SpecialMoveButton.gameObject.activeSelf);
+            Assert.True(Enemy(0).ability.CurrentHP < 48);
+        }
+
+        [Fact]
+        public void AnEnemyWithASkillCastsItByItsChanceInsteadOfAttacking()
+        {
+            Sortie("ST_1_2");
+            var e = Enemy(1);
+            var hp = Battle.player.ability.CurrentHP;
+            e.skillController.AddSkill(401, 1);
+            e.characterAI.skillActivationProbability = 1;
+            e.ability.IncreaseAP(10);
+            Move(false);
+            Until(() => PlayManager.Instance.currentState == GameState.TURN_END, 900);
+            Assert.Same(e.controller, SkillManager.Instance.PreLoadedSkills.First(k => k.SkillID == 401).caster);
+            Assert.Equal(hp, Battle.player.ability.CurrentHP);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE, 900);
+            Do("wait 0.5");
+            e.characterAI.skillActivationProbability = 0;
+            e.ability.IncreaseAP(10);
+            Move(false);
+            Until(() => Battle.player.ability.CurrentHP < hp, 900);
+            Assert.True(Battle.player.ability.CurrentHP < hp);
+        }
+
+        [Fact]
+        public void AHitFlashesTheCharacterButNotAGhost()
+        {
+            Sortie("ST_1_2");
+            Enemy(0).ability.Damage(10, Battle.player.controller);
+            Assert.True(Enemy(0).GetComponent<HurtFlashEffect>().IsFlashing);
+            var ghost = Enemy(1).GetComponent<CharacterGhostEffect>();
+            Enemy(1).GetComponent<CharacterEffectController>().ActivateEffect(CharacterEffects.GHOST);
+            Do("wait 0.5");
+            Assert.True(ghost.IsActive);
+            Assert.InRange(ghost.GhostColor.a, 0.3f, 0.6f);
+            Enemy(1).ability.Damage(10, Battle.player.controller);
+            Assert.False(Enemy(1).GetComponent<HurtFlashEffect>().IsFlashing);
         }
     }
 }

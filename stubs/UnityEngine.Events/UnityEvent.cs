@@ -49,7 +49,8 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => AddDelegate(call);
         public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
-        public void Invoke(T0 a) { foreach (UnityAction<T0> d in Calls) d(a); }
+        /// <summary>A persistent call may take no argument, as the inspector allows.</summary>
+        public void Invoke(T0 a) { foreach (var d in Calls) if (d is UnityAction<T0> c) c(a); else ((UnityAction)d)(); }
     }
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
