@@ -1,5 +1,10 @@
-// The GameScene's dialogue pair (quest begin, wave and finish stories, the first level-up story): built as the Dungeon's.
+// The GameScene's dialogue pair (quest begin, wave and finish stories, the first level-up story): built as the Dungeon's;
+// the tutorial overlay (TutorialScreen) with its mini dialogue box, which the tutorial steps talk through.
+using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Player
 {
