@@ -56,6 +56,23 @@ namespace Player
             upgrader.GetComponent<Button>().onClick.AddPersistent((UnityAction)upgrader.OnSkillButtonClick);
             upgrader.SkillReadyUI = SpReady(hud, "UpgraderReady", upgrader.OnCancel);
 
+            // the two puzzle-skill slots (the skills chosen for the sortie) and the skill's guide panel with its cancel button
+            var sm = pm.skillManager;
+            sm.puzzleSkillSlot1 = PuzzleSkillSlot(hud, "PuzzleSkillSlot1", 300);
+            sm.puzzleSkillSlot2 = PuzzleSkillSlot(hud, "PuzzleSkillSlot2", 420);
+            var guide = Object.FindObjectOfType<GameUIManager>().puzzleSkillPreparePanel;
+            guide.ExplainText = Build.Add<TMPro.TextMeshProUGUI>("ExplainText", guide);
+            Build.Add<Button>("CancelButton", guide).onClick.AddPersistent((UnityAction)guide.OnCancelButtonClick);
+
+            // the toasts that say a skill's cost is short
+            var toasts = Build.Obj("Toasts", hud, ui: true).With<ToastPopupManager>();
+            toasts.InitPosition = Build.Obj("InitPosition", toasts, ui: true).transform;
+            toasts.Popups = Enumerable.Range(0, 3).Select(i => Build.Add<UI_ToastPopup>("Toast" + i, toasts, t =>
+            {
+                t.background = t.gameObject.With<Image>();
+                t.content = Build.Add<TMPro.TextMeshProUGUI>("Text", t);
+            })).ToArray();
+
             // the orb of destruction and its three effects, shown when its gauge is full
             var orb = pm.orbManager;
             orb.Orb.SetActive(false);
@@ -69,6 +86,41 @@ namespace Player
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
                 .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).ToArray();
+        }
+
+        /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer.</summary>
+        static void RegisterPuzzleSkills()
+        {
+            PuzzleSkill<PuzzleSkill_BlockBreaker>(301, s =>
+            {
+                s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_301", new[] { "1" });
+                s.BreakEffect = Build.Obj("BreakEffect", s.transform).AddComponent<ParticleSystem>();
+                s.BreakSFX = Build.Obj("BreakSFX", s.transform).AddComponent<AudioSource>();
+            });
+            PuzzleSkill<PuzzleSkill_Dispel>(302, s => s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_302", new[] { "1" }));
+        }
+
+        static void PuzzleSkill<T>(int id, System.Action<T> init) where T : BasePuzzleSkill
+            => Resources.RegisterPrefab("PuzzleSkills/" + id, () => Build.Obj(typeof(T).Name).With<T>(s =>
+            {
+                s.SkillID = id; s.costType = CostType.SP; s.consumptionAmountByLevel = new float[] { 5, 4, 3 };
+                s.skillIcon = new Sprite { name = "SI_" + id };
+                init(s);
+            }).gameObject);
+
+        static PuzzleSkillItem PuzzleSkillSlot(Canvas hud, string name, float x)
+        {
+            var image = Build.Add<Image>(name, hud);
+            image.transform.localPosition = new Vector3(x, -650, 0);
+            var item = image.gameObject.With<PuzzleSkillItem>(i =>
+            {
+                i.SlotItemImage = image;
+                i.costTypeImage = Build.Add<Image>("CostTypeImage", image);
+                i.consumptionAmountText = Build.Add<Text>("ConsumptionAmountText", image);
+                i.LockImage = Build.Add<Image>("LockImage", image);
+            });
+            image.gameObject.AddComponent<Button>().onClick.AddPersistent((UnityAction)item.OnClick);
+            return item;
         }
 
         static T SpButton<T>(Canvas hud, string name, float x) where T : MonoBehaviour

@@ -14,6 +14,7 @@ namespace Player
             SceneManager.Register("Dungeon", BuildDungeon);
             RegisterGameScene();
             RegisterSkills();
+            RegisterPuzzleSkills();
         }
 
     }

@@ -10,13 +10,14 @@ namespace Tests
     public class PuzzleTests : GameTest
     {
         /// <summary>The program's start (with setScene run once the GameScene is built), then the sortie's stage setting and the GameScene, up to the first puzzle turn.</summary>
-        static void ToPuzzle(System.Action setScene = null, int level = 1, int episode = 1, int order = 2)
+        static void ToPuzzle(System.Action setScene = null, int level = 1, int episode = 1, int order = 2, System.Action sortie = null)
         {
             Commands.Start();
             Do("wait 1");
             CharacterUpgradeDM.Instance.SetCharacterLevel(PlayerDataManager.Instance.GetCurrentPlayCharacterId(), level);
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(episode, order).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            sortie?.Invoke();
             LoadingSceneManager.LoadScene("GameScene");
             for (int i = 0; i < 40 && setScene != null && AttackBlockManager.Instance == null; i++) Do("wait 0.1");
             setScene?.Invoke();
@@ -266,6 +267,31 @@ namespace Tests
             Assert.True(PlayManager.Instance.orbManager.Orb.activeSelf);
             Assert.All(enemies, e => Assert.Equal(CharacterState.DEAD, e.controller.CurrentState));
             Assert.True(PlayerDataManager.Instance.IsStageCleared("ST_3_1"));
+        }
+    
+        /// <summary>The sortie's puzzle skill in slot 1 (learnt at level 1 in the save): too little SP turns the click away, then it breaks a tapped block for its cost.</summary>
+        [Fact]
+        public void APuzzleSkillInItsSlotBreaksATappedBlockForItsCost()
+        {
+            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(301, 1); GameParameter.Instance.puzzleSkillId_1 = 301; });
+            var slot = PlayManager.Instance.skillManager.puzzleSkillSlot1;
+            Assert.Equal(301, slot.puzzleSkill.SkillID);
+            Assert.Equal("5", slot.consumptionAmountText.text);
+            Assert.False(slot.Locked);
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+            Assert.Equal("SP가부족합니다.", ToastPopupManager.Instance.Popups[0].content.text);
+            ToNextPuzzle(() => { });
+            Assert.True(slot.SkillEnabled);
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_SELECT, BlockInterfaceManager.Instance.currentMode);
+            Assert.StartsWith("Block Breaker effect 1", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
+            var cell = Cells.First(c => !c.IsEmptyBlock());
+            Drag(new[] { cell });
+            Assert.Equal(0, cell.BlockLevel);
+            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+            Assert.False(slot.SkillEnabled);
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
         }
     }
 }
