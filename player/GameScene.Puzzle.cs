@@ -80,12 +80,23 @@ namespace Player
             orb.AuraFX = Build.Add<ParticleSystem>("AuraFX", orb.Orb.transform, ui: false);
             orb.DestructionMagicFX = Build.Add<ParticleSystem>("DestructionMagicFX", orb.Orb.transform, ui: false);
 
+            // the enemy skill 403 that turns 2 to 3 random blocks to stone (pooled stone overlays, 7 turns each)
+            var stone = ScriptableObject.CreateInstance<SkillMakeStoneBlock>();
+            stone.StoneBlockPrefab = Engine.BuildAsset(() => Build.Obj("StoneBlock", ui: true).With<StoneBlock>(b =>
+            {
+                b.blockImage = b.gameObject.With<Image>();
+                b.BreakEffect = EffectType.BLOCK_CLEAR;
+                b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
+            })).gameObject;
+            stone.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
+            EnemySkill(sm, 403, stone);
+
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
-                .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).ToArray();
+                .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).Append(PoolItem(stone.StoneBlockPrefab)).ToArray();
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer.</summary>

@@ -293,5 +293,48 @@ namespace Tests
             Assert.False(slot.SkillEnabled);
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
         }
+    
+        [Fact]
+        public void AnEnemysStoneSkillTurnsBlocksToStoneThatBlockTheDragAndBreakAfterSevenTurns()
+        {
+            ToPuzzle();
+            var stones = Stones();
+            Assert.InRange(stones.Count, 2, 3);
+            Assert.All(stones, c => Assert.Equal("7", c.currentBuffer.GetComponent<StoneBlock>().TurnRemainText.text));
+            Assert.All(stones, c => Assert.False(c.IsEmptyBlock()));
+            var path = Path(stones[0], NextBlockManager.Instance.currentNumbers.Count);
+            Drag(path);
+            Assert.All(path, c => Assert.Equal(0, c.BlockLevel));
+            for (int i = 0; i < 7; i++) PlayManager.Instance.OnTurnEndAction();
+            Do("wait 0.5");
+            Assert.All(stones, c => Assert.True(c.IsEmptyBlock()));
+        }
+    
+        static List<HexagonBlock> Stones()
+        {
+            var skill = SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == 403);
+            skill.caster = BattleManager.Instance.enemies[0].controller;
+            skill.ApplySkill(null, 1);
+            Do("wait 0.5");
+            return Cells.Where(c => c.IsBuffExist()).ToList();
+        }
+
+        /// <summary>Dispel in slot 2: a tap on a block without a buffer asks again; on a stone it breaks the stone.</summary>
+        [Fact]
+        public void TheDispelSkillBreaksTheStoneOfATappedBlock()
+        {
+            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(302, 1); GameParameter.Instance.puzzleSkillId_2 = 302; });
+            ToNextPuzzle(() => { });
+            var stones = Stones();
+            Do("click GameUI/PuzzleSkillSlot2");
+            Drag(new[] { Cells.First(c => !c.IsBuffExist()) });
+            Assert.Equal(BlockInterfaceManager.Mode.SELECT_ANYWHERE, BlockInterfaceManager.Instance.currentMode);
+            Assert.Equal(5, BattleManager.Instance.player.ability.currentSP);
+            Drag(new[] { stones[0] });
+            Assert.True(stones[0].IsEmptyBlock());
+            Assert.True(stones[1].IsBuffExist());
+            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
     }
 }
