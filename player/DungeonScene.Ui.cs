@@ -1,5 +1,6 @@
 // The Dungeon scene's common UI: the toast ring, the pooled mini-popup, the asset counters on the main UI and the
-// quest guide's tab colours, as the scene holds them.
+// quest guide's tab colours and the character window's weapon icon that opens the equipment dialog, as the scene
+// holds them.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -48,6 +49,12 @@ namespace Player
                 t.SelectedButtonColor = Color.white;
                 t.UnselectedButtonColor = Color.gray;
             }
+
+            Build.Add<BaseItemViewUI>("WeaponItem", ui.transform.Find("character/Canvas/Window"), v =>
+            {
+                v.ItemImage = v.gameObject.With<Image>();
+                v.ShowingCanCamPairOnClick = ui.transform.Find("equipment").GetComponent<UI_CanvasCameraPair>();
+            });
         }
     }
 }

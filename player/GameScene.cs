@@ -189,6 +189,7 @@ namespace Player
             BuildBattle(pool);
             GameFlow(pm);
             BuildGameMeta(hud, pool, gui);
+            BuildGameUi(gui, pool);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };

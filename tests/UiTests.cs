@@ -267,5 +267,75 @@ namespace Tests
             gage.SetData(1, 3, "1 of 3");
             Assert.Equal("1 of 3", gage.AmountTMText.text);
         }
+    
+
+        [Fact]
+        public void SortieCharacterListSelectsOneAndNextAndPrevWrapPastLockedCharacters()
+        {
+            ToTown();
+            Ui.AddUI("battle_prepare");
+            Do("wait 0.1");
+            const string list = "UI/battle_prepare/Canvas/Window/CharacterSelect/";
+            var radio = Get<RadioGroupController>(list);
+            var items = radio.items;
+            Assert.True(items[0].IsSelected && items[0].ImageSelectedMarker.enabled && !items[1].IsSelected);
+            Assert.False(Get<Button>(list + "Next").interactable);
+            radio.SelectNext();
+            radio.SelectPrev();
+            Assert.True(items[0].IsSelected && !items[1].IsSelected);
+
+            CharacterUpgradeDM.Instance.UnlockCharacter("Astaroth");
+            Ui.CloseUI();
+            Ui.AddUI("battle_prepare");
+            Do("wait 0.1");
+            Assert.True(Get<Button>(list + "Next").interactable);
+            Do("click " + list + "Next");
+            Assert.True(items[1].IsSelected && !items[0].IsSelected && !items[0].ImageSelectedMarker.enabled);
+            Do("click " + list + "Next");
+            Assert.True(items[0].IsSelected);
+            Do("click " + list + "Prev");
+            Assert.Equal("Astaroth", PlayerDataManager.Instance.GetCurrentPlayCharacterId());
+            Assert.Same(items[1], radio.Find("Astaroth"));
+        }
+
+        [Fact]
+        public void WeaponIconShowsItsItemAndAClickOpensTheOwnersEquipmentDialog()
+        {
+            ToTown();
+            Ui.AddUI("character");
+            Do("wait 0.1");
+            var icon = Get<BaseItemViewUI>("UI/character/Canvas/Window/WeaponItem");
+            int closed = 0;
+            icon.OnCanCamClosed = () => closed++;
+            icon.SetData("IT_W001", "Beelzevela");
+            icon.UpdateUI();
+            Assert.Equal(SpriteData.Instance.GetData("Weapon_W001"), icon.ItemImage.sprite);
+            Do("click UI/character/Canvas/Window/WeaponItem");
+            Assert.Equal("equipment", Ui.Peek().PairKey);
+            Assert.Equal("Beelzevela", UI_EquipmentDialog.Instance.WeaponList.currentCharacterId);
+            Ui.CloseUI();
+            Assert.Equal(1, closed);
+        }
+
+        [Fact]
+        public void TargetEnemysPortraitBarAndTheEnemiesDotNumberAP()
+        {
+            Commands.Start();
+            Do("wait 0.2");
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("ST_1_2").ToStageItemData();
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            LoadingSceneManager.LoadScene("GameScene");
+            for (int i = 0; i < 30 && (PlayManager.Instance == null || PlayManager.Instance.currentState != GameState.PUZZLE); i++) Do("wait 0.5");
+            var enemy = BattleManager.Instance.enemies[0];
+            var bar = GameUIManager.Instance.EnemyStatusBar;
+            Assert.Equal(enemy.ability.GetCharacterName(), bar.NameText.text);
+            Assert.Equal("PortraitBG_Normal", bar.PortraitBG.sprite.name);
+            var ap = enemy.statusBar.apNumber;
+            Assert.Equal("DotNumber_" + ap.Number, ap.NumberImage.sprite.name);
+            int told = -1;
+            ap.OnNumberUpdated += n => told = n;
+            ap.SetData(2, 3);
+            Assert.Equal((2, "DotNumber_2"), (told, ap.NumberImage.sprite.name));
+        }
     }
 }
