@@ -336,6 +336,8 @@ namespace Tests
             ap.OnNumberUpdated += n => told = n;
             ap.SetData(2, 3);
             Assert.Equal((2, "DotNumber_2"), (told, ap.NumberImage.sprite.name));
+            ap.Number = 11;
+            Assert.Equal((11, "DotNumber_2"), (ap.Number, ap.NumberImage.sprite.name));
         }
     }
 }
