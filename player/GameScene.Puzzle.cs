@@ -91,12 +91,22 @@ namespace Player
             stone.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
             EnemySkill(sm, 403, stone);
 
+            // the enemy skill 404 that covers the next blocks with smoke for some turns (its table is read by the skill level)
+            var smoke = ScriptableObject.CreateInstance<Skill_Smoke>();
+            smoke.SmokePrefab = Engine.BuildAsset(() => Build.Obj("Smoke", ui: true).With<NextBlockBlinder>(b =>
+            {
+                b.SmokeImage = Build.Add<Image>("SmokeImage", b);
+                b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
+            })).gameObject;
+            smoke.DurationTurnsByLevel = new[] { 1, 2, 3 };
+            EnemySkill(sm, 404, smoke);
+
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
-                .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).Append(PoolItem(stone.StoneBlockPrefab)).ToArray();
+                .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).Append(PoolItem(stone.StoneBlockPrefab)).Append(PoolItem(smoke.SmokePrefab)).ToArray();
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer.</summary>

@@ -312,11 +312,16 @@ namespace Tests
     
         static List<HexagonBlock> Stones()
         {
-            var skill = SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == 403);
+            EnemySkill(403);
+            return Cells.Where(c => c.IsBuffExist()).ToList();
+        }
+
+        static void EnemySkill(int id)
+        {
+            var skill = SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == id);
             skill.caster = BattleManager.Instance.enemies[0].controller;
             skill.ApplySkill(null, 1);
             Do("wait 0.5");
-            return Cells.Where(c => c.IsBuffExist()).ToList();
         }
 
         /// <summary>Dispel in slot 2: a tap on a block without a buffer asks again; on a stone it breaks the stone.</summary>
@@ -335,6 +340,21 @@ namespace Tests
             Assert.True(stones[1].IsBuffExist());
             Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
+    
+        [Fact]
+        public void AnEnemysSmokeCoversTheNextBlocksForItsTurns()
+        {
+            ToPuzzle();
+            EnemySkill(404);
+            var smoke = NextBlockManager.Instance.GetComponentInChildren<NextBlockBlinder>();
+            Assert.True(smoke.gameObject.activeSelf);
+            Assert.Equal(2, smoke.turnRemainCount);
+            PlayManager.Instance.OnTurnEndAction();
+            Assert.Equal("1", smoke.TurnRemainText.text);
+            PlayManager.Instance.OnTurnEndAction();
+            Do("wait 0.1");
+            Assert.False(smoke.gameObject.activeSelf);
         }
     }
 }
