@@ -91,6 +91,17 @@ namespace Player
             stone.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
             EnemySkill(sm, 403, stone);
 
+            // the enemy skill 405 that freezes 2 to 3 placed blocks (pooled ice overlays that a merge breaks)
+            var ice = ScriptableObject.CreateInstance<SkillMakeIceBlock>();
+            ice.IceBlockPrefab = Engine.BuildAsset(() => Build.Obj("IceBlock", ui: true).With<IceBlock>(b =>
+            {
+                b.blockImage = b.gameObject.With<Image>();
+                b.IsBreakable = true;
+                b.BreakEffect = EffectType.BLOCK_CLEAR;
+            })).gameObject;
+            ice.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
+            EnemySkill(sm, 405, ice);
+
             // the enemy skill 404 that covers the next blocks with smoke for some turns (its table is read by the skill level)
             var smoke = ScriptableObject.CreateInstance<Skill_Smoke>();
             smoke.SmokePrefab = Engine.BuildAsset(() => Build.Obj("Smoke", ui: true).With<NextBlockBlinder>(b =>
@@ -106,7 +117,7 @@ namespace Player
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
-                .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).Append(PoolItem(stone.StoneBlockPrefab)).Append(PoolItem(smoke.SmokePrefab)).ToArray();
+                .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).Append(PoolItem(stone.StoneBlockPrefab)).Append(PoolItem(smoke.SmokePrefab)).Append(PoolItem(ice.IceBlockPrefab)).ToArray();
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer.</summary>

@@ -356,5 +356,23 @@ namespace Tests
             Do("wait 0.1");
             Assert.False(smoke.gameObject.activeSelf);
         }
+    
+        /// <summary>An enemy freezes the placed blocks; a merge over them breaks the ice and leaves their level.</summary>
+        [Fact]
+        public void IceOnAMergedBlockBreaksAndTheBlockKeepsItsLevel()
+        {
+            ToPuzzle();
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            around[0].SetBlockLevel(level); around[1].SetBlockLevel(level);
+            EnemySkill(405);
+            Assert.All(around.Take(2), c => Assert.NotNull(c.currentBuffer.GetComponent<IceBlock>()));
+            Assert.Equal(2, Cells.Count(c => c.IsBuffExist()));
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around[0], around[1]));
+            Do("wait 1");
+            Assert.All(around.Take(2), c => Assert.False(c.IsBuffExist()));
+            Assert.All(around.Take(2), c => Assert.Equal(level, c.BlockLevel));
+            Assert.Equal(new List<int> { level }, PuzzleProcessManager.Instance.comboList.Take(1));
+        }
     }
 }
