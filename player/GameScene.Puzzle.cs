@@ -1,5 +1,7 @@
 // The GameScene's puzzle: the current and next block slots, the touch ring, the guide blocks' image, the particle
-// effects in the pool, and the parts of a board block (cover particle, clear effect, the touch target).
+// effects in the pool, the parts of a board block (cover particle, clear effect, the touch target), the SP buttons,
+// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, and the enemy skills
+// that make stone and ice blocks and smoke over the next blocks.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -117,7 +119,7 @@ namespace Player
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
-                .Append(PoolItem(bim.guideBlockManager.guideBlockPrefab)).Append(PoolItem(stone.StoneBlockPrefab)).Append(PoolItem(smoke.SmokePrefab)).Append(PoolItem(ice.IceBlockPrefab)).ToArray();
+                .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab, ice.IceBlockPrefab, smoke.SmokePrefab }.Select(PoolItem)).ToArray();
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer.</summary>
@@ -160,8 +162,7 @@ namespace Player
             var b = Build.Add<Button>(name, hud);
             b.transform.localPosition = new Vector3(x, -650, 0);
             b.gameObject.AddComponent<Image>();
-            var t = b.gameObject.AddComponent<T>();
-            return t;
+            return b.gameObject.AddComponent<T>();
         }
 
         static RectTransform SpReady(Canvas hud, string name, UnityAction onCancel)
