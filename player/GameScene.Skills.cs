@@ -38,6 +38,7 @@ namespace Player
             protect.BuffSheildCountByLevel = new[] { new Vector2Int(1, 2) };
             EnemySkill(sm, 401, guard);
             EnemySkill(sm, 402, protect);
+            EnemySkills(sm, UnityEngine.Object.FindObjectOfType<ObjectPool>(), protect);
 
             // buff list
             var list = Build.Add<UI_BuffListManager>("BuffList", hud);
@@ -60,6 +61,53 @@ namespace Player
             data.ExeSkills = new[] { step };
             Build.Add<Skill>(data.name, sm.EnemySkillsParent, s => { s.skillData = data; s.targets = new System.Collections.Generic.List<HXCharacterController>(); }, ui: false);
         }
+
+        /// <summary>403 mana recovery, 404 melee attack, 405 heal, 406 ice blocks, 407 smoke; their effects, the protector's
+        /// break conditions and orbit, the pooled parts.</summary>
+        static void EnemySkills(SkillManager sm, ObjectPool pool, SkillProtector protect)
+        {
+            var mana = ScriptableObject.CreateInstance<BaseSkillManaRecovery>();
+            mana.RecoveryManaAmountByLevel = new[] { Points(10, false) };
+            var melee = ScriptableObject.CreateInstance<BaseSkillMeleeAttack>();
+            melee.UseFindTarget = true;
+            melee.attackPointByLevel = new[] { Points(2, true) };
+            var heal = ScriptableObject.CreateInstance<BaseSkillTargetHeal>();
+            heal.healType = BaseSkillTargetHeal.HealingAmountType.ByMaxHP;
+            heal.healingAmountByLevel = new[] { Points(0.25f, true) };
+            var ice = ScriptableObject.CreateInstance<SkillMakeIceBlock>();
+            ice.IceBlockPrefab = Engine.BuildAsset(() => Build.Add<IceBlock>("IceBlock", (Transform)null, b => b.blockImage = b.gameObject.AddComponent<Image>()).gameObject);
+            ice.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
+            var smoke = ScriptableObject.CreateInstance<Skill_Smoke>();
+            smoke.DurationTurnsByLevel = new[] { 2, 3, 4 };
+            smoke.SmokePrefab = Engine.BuildAsset(() => Build.Add<NextBlockBlinder>("Smoke", (Transform)null, b =>
+            {
+                b.SmokeImage = Build.Add<Image>("SmokeImage", b);
+                b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
+            }, active: false).gameObject);
+            EnemySkill(sm, 403, mana);
+            EnemySkill(sm, 404, melee);
+            EnemySkill(sm, 405, heal);
+            EnemySkill(sm, 406, ice);
+            EnemySkill(sm, 407, smoke);
+
+            var shield = protect.buffObject.GetComponent<Buff_Protector>();
+            shield.IsCreateBuffCanceller = true;
+            shield.orbit = Build.Add<OrbitController>("Orbit", shield, o => o.chargeBalls = new SwordChargeBall[0], ui: false);
+            var canceller = Engine.BuildAsset(() => Build.Add<BuffCanceller>("BuffCanceller", (Transform)null, c =>
+            {
+                c.ConditionSprites = Enumerable.Range(1, 7).Select(i => new Sprite { name = "Condition" + i }).ToArray();
+                for (int i = 0; i < 4; i++) Build.Add<SpriteRenderer>("Condition" + i, c, ui: false);
+            }, ui: false));
+            var fx = UnityEngine.Object.FindObjectOfType<Effects>();
+            var particles = new[] { EffectType.GENERATE_MANA, EffectType.HEALING, EffectType.SKILL_CHARGE_ATTACK }
+                .Select(t => new Effects.EffectItem { type = t, Prefab = Build.Obj(t.ToString()).With<ParticleSystem>() }).ToArray();
+            fx.EffectList = fx.EffectList.Concat(particles).ToArray();
+            pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => p.Prefab.gameObject)
+                .Concat(new[] { protect.buffObject, canceller.gameObject, ice.IceBlockPrefab, smoke.SmokePrefab }).Select(PoolItem)).ToArray();
+        }
+
+        static PointHandlingType Points(float point, bool percent)
+            => new PointHandlingType { point = point, handleType = percent ? PointHandlingType.HandleType.IncreasedToPercentOfPoint : PointHandlingType.HandleType.AddAbsolute };
 
         static Slot BuffSlot(string name, Transform parent)
         {

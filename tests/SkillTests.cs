@@ -1,9 +1,11 @@
 // Skills and buffs in the GameScene: the buff container, the deck's block and race skills, the player's passives,
-// the special move and the enemy skills. The stage is set as the sortie sets it; the battle turn is not reached
-// through play yet, so the skills are reached through the calls their callers make.
+// the special move and the enemy skills. The stage is set as the sortie sets it; a turn is played by placing the
+// current group of blocks as the player drags it.
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -18,6 +20,43 @@ namespace Tests
             LoadingSceneManager.LoadScene("GameScene");
             Do("wait 8");
             return BattleManager.Instance.player;
+        }
+
+        /// <summary>The program's start and the sortie's stage, played up to the first puzzle turn.</summary>
+        static HXCharacterBehaviour Sortie()
+        {
+            Commands.Start();
+            Do("wait 0.2");
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            LoadingSceneManager.LoadScene("GameScene");
+            Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
+            Do("wait 0.5");
+            return BattleManager.Instance.player;
+        }
+
+        /// <summary>The puzzle move: the current group dragged over a chain of empty cells.</summary>
+        static void Place()
+        {
+            var cells = new List<HexagonBlock> { BlockStageManager.Instance.GetAllBlockList().First(b => b.IsEmptyBlock() && b.neighbors.Count(n => n.block.IsEmptyBlock()) >= 3) };
+            while (cells.Count < NextBlockManager.Instance.currentNumbers.Count)
+                cells.Add(cells.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !cells.Contains(b)));
+            Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.beginDragHandler);
+            foreach (var c in cells.Skip(1)) ExecuteEvents.Execute(c.button.gameObject, data, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.Execute(cells.Last().button.gameObject, data, ExecuteEvents.pointerUpHandler);
+        }
+
+        static void Until(System.Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
+
+        /// <summary>An enemy's skill as the enemy uses it on its turn, to its end.</summary>
+        static void Cast(HXCharacterBehaviour enemy, int id)
+        {
+            bool done = false;
+            SkillManager.Instance.SkillProgressing(() => done = true, enemy.controller, id, 1);
+            Until(() => done);
         }
 
         static Skill EnemySkill(int id) => SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == id);
@@ -104,6 +143,25 @@ namespace Tests
             button.gameObject.SetActive(true);
             Do("click GameUI/GameUIManager/SpecialMoveButton");
             Assert.True(button.gameObject.activeSelf);   // SP is not full
+        }
+
+        [Fact]
+        public void AnEnemyWhoseTurnHasComeCastsItsSkillOnTheCastingEvent()
+        {
+            Sortie();
+            var enemy = BattleManager.Instance.enemies[1];   // the one the summoned monsters' exhaustion leaves alone
+            enemy.skillController.AddSkill(401, 1);
+            enemy.characterAI.skillActivationProbability = 1;
+            enemy.ability.IncreaseAP(10);
+            float hp = BattleManager.Instance.player.ability.CurrentHP;
+            Place();
+            Until(() => GameUIManager.Instance.SkillEffectName.text != "");
+            Assert.Equal("Guard", GameUIManager.Instance.SkillEffectName.text);
+            Assert.False(enemy.skillController.HasBuff(401));   // not before the skill animation's casting event
+            Until(() => enemy.skillController.HasBuff(typeof(Buff_Defender)));
+            Assert.Equal(2, EnemySkill(401).currentProperty.coolDown);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            Assert.Equal(hp, BattleManager.Instance.player.ability.CurrentHP);   // the skill took the enemy's action
         }
     }
 }
