@@ -70,6 +70,7 @@ namespace Player
             mana.RecoveryManaAmountByLevel = new[] { Points(10, false) };
             var melee = ScriptableObject.CreateInstance<BaseSkillMeleeAttack>();
             melee.UseFindTarget = true;
+            melee.Delay = 0.7f;   // the charge starts once the skill animation is over (it would stop the charge)
             melee.attackPointByLevel = new[] { Points(2, true) };
             var heal = ScriptableObject.CreateInstance<BaseSkillTargetHeal>();
             heal.healType = BaseSkillTargetHeal.HealingAmountType.ByMaxHP;

@@ -163,5 +163,73 @@ namespace Tests
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
             Assert.Equal(hp, BattleManager.Instance.player.ability.CurrentHP);   // the skill took the enemy's action
         }
+
+        [Fact]
+        public void TheProtectorDrawsThePlayersAimUntilHitsOfEachConditionsBlockLevelBreakIt()
+        {
+            var player = Sortie();
+            var ai = (HXPlayerCharacterAI)player.characterAI;
+            var (front, back) = (BattleManager.Instance.enemies[0], BattleManager.Instance.enemies[1]);
+            Cast(back, 402);
+            var canceller = back.GetComponentInChildren<BuffCanceller>();
+            Assert.Same(back.controller, ai.GetTarget());
+            ai.OnEnemySelected(front);
+            Assert.Same(back.controller, ai.customTargetEnemy);   // the shielded enemy taunts
+            var levels = canceller.Conditions.Where(c => c.gameObject.activeSelf).Select(c => int.Parse(c.sprite.name.Substring(9))).ToList();
+            Assert.InRange(levels.Count, 1, 2);
+            foreach (var level in levels)
+            {
+                Assert.True(back.skillController.HasBuff(402));
+                var hitter = BattleMonsterManager.Instance.GetMonsterByGrade(level);
+                hitter.ability.status.BlockLevel = level;
+                back.ability.Damage(1, hitter.controller);
+            }
+            Assert.False(back.skillController.HasBuff(typeof(Buff_Protector)));
+            ai.OnEnemySelected(front);
+            Assert.Same(front.controller, ai.customTargetEnemy);
+        }
+
+        [Fact]
+        public void TheEnemysSupportSkillsRecoverManaAndHeal()
+        {
+            Sortie();
+            var enemy = BattleManager.Instance.enemies[1];
+            int mana = ArcanaSystem.Instance.CurrentMana;
+            Cast(enemy, 403);
+            Assert.Equal(mana + 10, ArcanaSystem.Instance.CurrentMana);
+            enemy.ability.AbsoluteDamage(30);
+            Cast(enemy, 405);
+            Assert.Equal(enemy.ability.maxHP - 30 + enemy.ability.maxHP / 4, enemy.ability.CurrentHP);
+        }
+
+        [Fact]
+        public void TheEnemysChargeHitsThePlayerForTwiceItsAttack()
+        {
+            var player = Sortie();
+            var enemy = BattleManager.Instance.enemies[1];
+            Cast(enemy, 404);
+            var p = player.ability;
+            Assert.Equal(p.maxHP - (2 * enemy.ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP, 3);
+        }
+
+        [Fact]
+        public void TheEnemysFreezeCoversBlocksOnTheBoardAndItsSmokeHidesTheNextGroupForTurns()
+        {
+            Sortie();
+            var enemy = BattleManager.Instance.enemies[1];
+            var board = BlockStageManager.Instance.GetAllBlockList().Take(6).ToList();
+            board.ForEach(b => b.SetBlockLevel(1));
+            Cast(enemy, 406);
+            Assert.InRange(board.Count(b => b.IsBuffExist()), 2, 3);
+            Assert.All(board.Where(b => b.IsBuffExist()), b => Assert.NotNull(b.monsterBlock.GetComponentInChildren<IceBlock>()));
+
+            Cast(enemy, 407);
+            var smoke = NextBlockManager.Instance.nextBlocks[0].transform.parent.GetComponentInChildren<NextBlockBlinder>();
+            Assert.Equal(3, smoke.turnRemainCount);   // level 1 reads the second entry of {2, 3, 4}
+            for (int i = 0; i < 3; i++) PlayManager.Instance.OnTurnEndAction();
+            Assert.Equal("0", smoke.TurnRemainText.text);
+            Do("wait 2.1");
+            Assert.False(smoke.gameObject.activeSelf);
+        }
     }
 }

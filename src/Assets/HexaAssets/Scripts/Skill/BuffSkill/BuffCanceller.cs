@@ -39,7 +39,7 @@ public class BuffCanceller : MonoBehaviour
             tempArr[i] = BlockCountChanceList[i];
         }
 
-        int[] randomNumbers = NextBlockManager.Instance.GetRandomNumbers(0, tempArr);
+        int[] randomNumbers = NextBlockManager.Instance.GetRandomNumbers(ConditionSprites.Length, tempArr);
 
         if (target != null)
         {
