@@ -48,6 +48,15 @@ namespace Player
                 bar.BuffIconPrefab = list.SlotPrefab;
             list.MainSkillSlots = Enumerable.Range(0, 3).Select(i => BuffSlot("MainSkill" + i, list.transform)).ToArray();
 
+            // toasts (a skill's cost not met, an enemy that can't be chosen)
+            var toasts = Build.Add<ToastPopupManager>("Toasts", UnityEngine.Object.FindObjectOfType<UIController>());
+            toasts.InitPosition = Build.Obj("InitPosition", toasts, ui: true).transform;
+            toasts.Popups = Enumerable.Range(0, 3).Select(i => Build.Add<UI_ToastPopup>("Toast" + i, toasts, t =>
+            {
+                t.background = t.gameObject.AddComponent<Image>();
+                t.content = Build.Add<TMPro.TextMeshProUGUI>("Text", t);
+            })).ToArray();
+
             // special move
             gui.SpecialMoveButton.gameObject.AddComponent<UI_SpecialMoveButtonController>();
             gui.SpecialMoveButton.onClick.AddPersistent((UnityAction)pm.battleManager.UsePlayerActiveSkill);

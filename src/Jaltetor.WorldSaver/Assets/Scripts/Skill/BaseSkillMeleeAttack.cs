@@ -16,6 +16,7 @@ public class BaseSkillMeleeAttack : BaseSkillAttack
     {
         AttackParameter atkParam = new AttackParameter();
         atkParam.MoveTarget = targets[0];
+        atkParam.MainTarget = targets[0];
         atkParam.HitTargets = targets;
         atkParam.Damage = attackPointByLevel[skill_level - 1].GetAmount(caster.ability.status.GetCalculatedAttackPoint());
         atkParam.StateEndCallback = callback;
