@@ -36,8 +36,8 @@ namespace Player
             var protect = ScriptableObject.CreateInstance<SkillProtector>();
             protect.buffObject = Buff<Buff_Protector>("Protector", 402, BuffType.BUFF).gameObject;
             protect.BuffSheildCountByLevel = new[] { new Vector2Int(1, 2) };
-            EnemySkill(sm, 401, guard);
-            EnemySkill(sm, 402, protect);
+            AssetSkill(sm, 401, guard);
+            AssetSkill(sm, 402, protect);
             EnemySkills(sm, UnityEngine.Object.FindObjectOfType<ObjectPool>(), protect);
 
             // buff list
@@ -47,6 +47,22 @@ namespace Player
             foreach (var bar in UnityEngine.Object.FindObjectOfType<ObjectPool>().Prefabs.Select(p => p.Prefab.GetComponent<CharacterStatusBar>()).Where(b => b != null))
                 bar.BuffIconPrefab = list.SlotPrefab;
             list.MainSkillSlots = Enumerable.Range(0, 3).Select(i => BuffSlot("MainSkill" + i, list.transform)).ToArray();
+
+            // the item skill's slot: 501 heal (mana 30, 3 turns' cooldown)
+            var heal = ScriptableObject.CreateInstance<BaseSkillTargetHeal>();
+            heal.healType = BaseSkillTargetHeal.HealingAmountType.ByMaxHP;
+            heal.healingAmountByLevel = new[] { Points(0.3f, true) };
+            var slot = Build.Add<Slot>("ItemSkill", sm.SkillSlotsParent);
+            var item = Build.Add<SkillItem>("Item", slot, i =>
+            {
+                i.SlotItemImage = i.GetComponent<Image>();
+                i.ImageCoolDown = Build.Add<Image>("CoolDown", i);
+                i.TextCoolDown = Build.Add<Text>("CoolDownText", i);
+            });
+            var skill = AssetSkill(sm, 501, heal, item.transform);
+            skill.skillData.skillProperty = new SkillProperty { skillID = 501, skillName = "Heal", skillTriggerType = SkillTriggerType.IMMEDIATLY, costType = CostType.MANA, costAmount = 30, coolDown = 3 };
+            typeof(SkillItem).GetField("skill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(item, skill);
+            slot.slotItem = item;
 
             // toasts (a skill's cost not met, an enemy that can't be chosen)
             var toasts = Build.Add<ToastPopupManager>("Toasts", UnityEngine.Object.FindObjectOfType<UIController>());
@@ -62,13 +78,13 @@ namespace Player
             gui.SpecialMoveButton.onClick.AddPersistent((UnityAction)pm.battleManager.UsePlayerActiveSkill);
         }
 
-        static void EnemySkill(SkillManager sm, int id, BaseSkill step)
+        static Skill AssetSkill(SkillManager sm, int id, BaseSkill step, Transform parent = null)
         {
             var data = ScriptableObject.CreateInstance<SkillData>();
             data.name = "ES_" + id;
             data.skillProperty = new SkillProperty { skillID = id, skillName = data.name, skillTriggerType = SkillTriggerType.ONATTACK, coolDown = 2 };
             data.ExeSkills = new[] { step };
-            Build.Add<Skill>(data.name, sm.EnemySkillsParent, s => { s.skillData = data; s.targets = new System.Collections.Generic.List<HXCharacterController>(); }, ui: false);
+            return Build.Add<Skill>(data.name, parent ?? sm.EnemySkillsParent, s => { s.skillData = data; s.targets = new System.Collections.Generic.List<HXCharacterController>(); }, ui: false);
         }
 
         /// <summary>403 mana recovery, 404 melee attack, 405 heal, 406 ice blocks, 407 smoke; their effects, the protector's
@@ -94,11 +110,11 @@ namespace Player
                 b.SmokeImage = Build.Add<Image>("SmokeImage", b);
                 b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
             }, active: false).gameObject);
-            EnemySkill(sm, 403, mana);
-            EnemySkill(sm, 404, melee);
-            EnemySkill(sm, 405, heal);
-            EnemySkill(sm, 406, ice);
-            EnemySkill(sm, 407, smoke);
+            AssetSkill(sm, 403, mana);
+            AssetSkill(sm, 404, melee);
+            AssetSkill(sm, 405, heal);
+            AssetSkill(sm, 406, ice);
+            AssetSkill(sm, 407, smoke);
 
             var shield = protect.buffObject.GetComponent<Buff_Protector>();
             shield.IsCreateBuffCanceller = true;

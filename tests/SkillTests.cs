@@ -231,5 +231,28 @@ namespace Tests
             Do("wait 2.1");
             Assert.False(smoke.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void TheItemSkillSlotHealsForManaThenCoolsDownTurnByTurn()
+        {
+            var player = Sortie();
+            var item = (SkillItem)SkillManager.Instance.SkillSlotsParent.GetComponentInChildren<Slot>().slotItem;
+            var p = player.ability;
+            p.AbsoluteDamage(60);
+            int mana = ArcanaSystem.Instance.CurrentMana;
+            Do("click PlayManager/SkillManager/SkillSlotsParent/ItemSkill");
+            Until(() => p.CurrentHP > p.maxHP - 60);
+            Assert.Equal(p.maxHP - 60 + p.maxHP * 0.3f, p.CurrentHP, 3);
+            Assert.Equal(mana - 30, ArcanaSystem.Instance.CurrentMana);
+            Do("wait 1");
+            Do("click PlayManager/SkillManager/SkillSlotsParent/ItemSkill");   // cooling down: nothing but the count shown
+            Assert.Equal("3", item.TextCoolDown.text);
+            Do("wait 3");
+            Assert.Equal(mana - 30, ArcanaSystem.Instance.CurrentMana);
+            for (int i = 0; i < 3; i++) SkillManager.Instance.OnTurnProgress();
+            Assert.Equal(("", 0f), (item.TextCoolDown.text, item.ImageCoolDown.fillAmount));
+            ArcanaSystem.Instance.Use(ArcanaSystem.Instance.CurrentMana - 29);
+            Assert.Equal(Color.gray, item.SlotItemImage.color);   // the cost can't be paid
+        }
     }
 }
