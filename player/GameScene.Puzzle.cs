@@ -36,6 +36,15 @@ namespace Player
             });
             bim.guideBlockManager.guideBlockPrefab.AddComponent<Image>();
 
+            // the attack blocks' level dots and break particle (AttackBlockCountChance is left empty: no targets, the attack stays open)
+            var abm = Object.FindObjectOfType<AttackBlockManager>();
+            foreach (var a in abm.AttackBlocks)
+            {
+                a.dotNumbers = Enumerable.Range(0, 8).Select(i => new Sprite { name = "dot" + i }).ToArray();
+                a.OnBreakParticle = Build.Add<ParticleSystem>("BreakParticle", a, ui: false);
+                Build.Obj("Sub", a.OnBreakParticle.transform).AddComponent<ParticleSystem>();
+            }
+
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
@@ -51,7 +60,7 @@ namespace Player
             return b;
         }
 
-        static ParticleSystem Particle(string name, bool projectile)
+        static ParticleSystem Particle(string name, bool projectile) => Engine.BuildAsset(() =>
         {
             var go = Build.Obj(name);
             var ps = go.AddComponent<ParticleSystem>();
@@ -59,7 +68,7 @@ namespace Player
             go.AddComponent<PoolObjectBehaviour>();
             if (projectile) go.AddComponent<PuzzleSummoningProjectileEffect>();
             return ps;
-        }
+        });
 
         /// <summary>A board block's cover particle, clear effect and touch target (the handler sits on a child of the block).</summary>
         static void PuzzleBlockParts(HexagonBlock b)
