@@ -118,6 +118,7 @@ namespace Player
 
             var shield = protect.buffObject.GetComponent<Buff_Protector>();
             shield.IsCreateBuffCanceller = true;
+            shield.cancelConditions = protect.BuffSheildCountByLevel;
             shield.orbit = Build.Add<OrbitController>("Orbit", shield, o => o.chargeBalls = new SwordChargeBall[0], ui: false);
             var canceller = Engine.BuildAsset(() => Build.Add<BuffCanceller>("BuffCanceller", (Transform)null, c =>
             {

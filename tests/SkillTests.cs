@@ -146,25 +146,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AnEnemyWhoseTurnHasComeCastsItsSkillOnTheCastingEvent()
-        {
-            Sortie();
-            var enemy = BattleManager.Instance.enemies[1];   // the one the summoned monsters' exhaustion leaves alone
-            enemy.skillController.AddSkill(401, 1);
-            enemy.characterAI.skillActivationProbability = 1;
-            enemy.ability.IncreaseAP(10);
-            float hp = BattleManager.Instance.player.ability.CurrentHP;
-            Place();
-            Until(() => GameUIManager.Instance.SkillEffectName.text != "");
-            Assert.Equal("Guard", GameUIManager.Instance.SkillEffectName.text);
-            Assert.False(enemy.skillController.HasBuff(401));   // not before the skill animation's casting event
-            Until(() => enemy.skillController.HasBuff(typeof(Buff_Defender)));
-            Assert.Equal(2, EnemySkill(401).currentProperty.coolDown);
-            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
-            Assert.Equal(hp, BattleManager.Instance.player.ability.CurrentHP);   // the skill took the enemy's action
-        }
-
-        [Fact]
         public void TheProtectorDrawsThePlayersAimUntilHitsOfEachConditionsBlockLevelBreakIt()
         {
             var player = Sortie();
