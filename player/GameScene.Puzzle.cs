@@ -1,7 +1,7 @@
 // The GameScene's puzzle: the current and next block slots, the touch ring, the guide blocks' image, the particle
 // effects in the pool, the parts of a board block (cover particle, clear effect, the touch target), the SP buttons,
-// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, and the enemy skills
-// that make stone and ice blocks and smoke over the next blocks.
+// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, and the enemy skill
+// that makes stone blocks.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -82,7 +82,7 @@ namespace Player
             orb.AuraFX = Build.Add<ParticleSystem>("AuraFX", orb.Orb.transform, ui: false);
             orb.DestructionMagicFX = Build.Add<ParticleSystem>("DestructionMagicFX", orb.Orb.transform, ui: false);
 
-            // the enemy skill 403 that turns 2 to 3 random blocks to stone (pooled stone overlays, 7 turns each)
+            // the enemy skill 408 that turns 2 to 3 random blocks to stone (pooled stone overlays, 7 turns each)
             var stone = ScriptableObject.CreateInstance<SkillMakeStoneBlock>();
             stone.StoneBlockPrefab = Engine.BuildAsset(() => Build.Obj("StoneBlock", ui: true).With<StoneBlock>(b =>
             {
@@ -91,35 +91,14 @@ namespace Player
                 b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
             })).gameObject;
             stone.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
-            EnemySkill(sm, 403, stone);
-
-            // the enemy skill 405 that freezes 2 to 3 placed blocks (pooled ice overlays that a merge breaks)
-            var ice = ScriptableObject.CreateInstance<SkillMakeIceBlock>();
-            ice.IceBlockPrefab = Engine.BuildAsset(() => Build.Obj("IceBlock", ui: true).With<IceBlock>(b =>
-            {
-                b.blockImage = b.gameObject.With<Image>();
-                b.IsBreakable = true;
-                b.BreakEffect = EffectType.BLOCK_CLEAR;
-            })).gameObject;
-            ice.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
-            EnemySkill(sm, 405, ice);
-
-            // the enemy skill 404 that covers the next blocks with smoke for some turns (its table is read by the skill level)
-            var smoke = ScriptableObject.CreateInstance<Skill_Smoke>();
-            smoke.SmokePrefab = Engine.BuildAsset(() => Build.Obj("Smoke", ui: true).With<NextBlockBlinder>(b =>
-            {
-                b.SmokeImage = Build.Add<Image>("SmokeImage", b);
-                b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
-            })).gameObject;
-            smoke.DurationTurnsByLevel = new[] { 1, 2, 3 };
-            EnemySkill(sm, 404, smoke);
+            AssetSkill(sm, 408, stone);
 
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
-                .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab, ice.IceBlockPrefab, smoke.SmokePrefab }.Select(PoolItem)).ToArray();
+                .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab }.Select(PoolItem)).ToArray();
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer.</summary>

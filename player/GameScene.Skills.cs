@@ -36,8 +36,9 @@ namespace Player
             var protect = ScriptableObject.CreateInstance<SkillProtector>();
             protect.buffObject = Buff<Buff_Protector>("Protector", 402, BuffType.BUFF).gameObject;
             protect.BuffSheildCountByLevel = new[] { new Vector2Int(1, 2) };
-            EnemySkill(sm, 401, guard);
-            EnemySkill(sm, 402, protect);
+            AssetSkill(sm, 401, guard);
+            AssetSkill(sm, 402, protect);
+            EnemySkills(sm, UnityEngine.Object.FindObjectOfType<ObjectPool>(), protect);
 
             // buff list
             var list = Build.Add<UI_BuffListManager>("BuffList", hud);
@@ -47,19 +48,93 @@ namespace Player
                 bar.BuffIconPrefab = list.SlotPrefab;
             list.MainSkillSlots = Enumerable.Range(0, 3).Select(i => BuffSlot("MainSkill" + i, list.transform)).ToArray();
 
+            // the item skill's slot: 501 heal (mana 30, 3 turns' cooldown)
+            var heal = ScriptableObject.CreateInstance<BaseSkillTargetHeal>();
+            heal.healType = BaseSkillTargetHeal.HealingAmountType.ByMaxHP;
+            heal.healingAmountByLevel = new[] { Points(0.3f, true) };
+            var slot = Build.Add<Slot>("ItemSkill", sm.SkillSlotsParent);
+            var item = Build.Add<SkillItem>("Item", slot, i =>
+            {
+                i.SlotItemImage = i.GetComponent<Image>();
+                i.ImageCoolDown = Build.Add<Image>("CoolDown", i);
+                i.TextCoolDown = Build.Add<Text>("CoolDownText", i);
+            });
+            var skill = AssetSkill(sm, 501, heal, item.transform);
+            skill.skillData.skillProperty = new SkillProperty { skillID = 501, skillName = "Heal", skillTriggerType = SkillTriggerType.IMMEDIATLY, costType = CostType.MANA, costAmount = 30, coolDown = 3 };
+            typeof(SkillItem).GetField("skill", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(item, skill);
+            slot.slotItem = item;
+
+            // toasts (a skill's cost not met, an enemy that can't be chosen)
+            var toasts = Build.Add<ToastPopupManager>("Toasts", UnityEngine.Object.FindObjectOfType<UIController>());
+            toasts.InitPosition = Build.Obj("InitPosition", toasts, ui: true).transform;
+            toasts.Popups = Enumerable.Range(0, 3).Select(i => Build.Add<UI_ToastPopup>("Toast" + i, toasts, t =>
+            {
+                t.background = t.gameObject.AddComponent<Image>();
+                t.content = Build.Add<TMPro.TextMeshProUGUI>("Text", t);
+            })).ToArray();
+
             // special move
             gui.SpecialMoveButton.gameObject.AddComponent<UI_SpecialMoveButtonController>();
             gui.SpecialMoveButton.onClick.AddPersistent((UnityAction)pm.battleManager.UsePlayerActiveSkill);
         }
 
-        static void EnemySkill(SkillManager sm, int id, BaseSkill step)
+        static Skill AssetSkill(SkillManager sm, int id, BaseSkill step, Transform parent = null)
         {
             var data = ScriptableObject.CreateInstance<SkillData>();
             data.name = "ES_" + id;
             data.skillProperty = new SkillProperty { skillID = id, skillName = data.name, skillTriggerType = SkillTriggerType.ONATTACK, coolDown = 2 };
             data.ExeSkills = new[] { step };
-            Build.Add<Skill>(data.name, sm.EnemySkillsParent, s => { s.skillData = data; s.targets = new System.Collections.Generic.List<HXCharacterController>(); }, ui: false);
+            return Build.Add<Skill>(data.name, parent ?? sm.EnemySkillsParent, s => { s.skillData = data; s.targets = new System.Collections.Generic.List<HXCharacterController>(); }, ui: false);
         }
+
+        /// <summary>403 mana recovery, 404 melee attack, 405 heal, 406 ice blocks, 407 smoke; their effects, the protector's
+        /// break conditions and orbit, the pooled parts.</summary>
+        static void EnemySkills(SkillManager sm, ObjectPool pool, SkillProtector protect)
+        {
+            var mana = ScriptableObject.CreateInstance<BaseSkillManaRecovery>();
+            mana.RecoveryManaAmountByLevel = new[] { Points(10, false) };
+            var melee = ScriptableObject.CreateInstance<BaseSkillMeleeAttack>();
+            melee.UseFindTarget = true;
+            melee.Delay = 0.7f;   // the charge starts once the skill animation is over (it would stop the charge)
+            melee.attackPointByLevel = new[] { Points(2, true) };
+            var heal = ScriptableObject.CreateInstance<BaseSkillTargetHeal>();
+            heal.healType = BaseSkillTargetHeal.HealingAmountType.ByMaxHP;
+            heal.healingAmountByLevel = new[] { Points(0.25f, true) };
+            var ice = ScriptableObject.CreateInstance<SkillMakeIceBlock>();
+            ice.IceBlockPrefab = Engine.BuildAsset(() => Build.Add<IceBlock>("IceBlock", (Transform)null, b => b.blockImage = b.gameObject.AddComponent<Image>()).gameObject);
+            ice.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
+            var smoke = ScriptableObject.CreateInstance<Skill_Smoke>();
+            smoke.DurationTurnsByLevel = new[] { 2, 3, 4 };
+            smoke.SmokePrefab = Engine.BuildAsset(() => Build.Add<NextBlockBlinder>("Smoke", (Transform)null, b =>
+            {
+                b.SmokeImage = Build.Add<Image>("SmokeImage", b);
+                b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
+            }, active: false).gameObject);
+            AssetSkill(sm, 403, mana);
+            AssetSkill(sm, 404, melee);
+            AssetSkill(sm, 405, heal);
+            AssetSkill(sm, 406, ice);
+            AssetSkill(sm, 407, smoke);
+
+            var shield = protect.buffObject.GetComponent<Buff_Protector>();
+            shield.IsCreateBuffCanceller = true;
+            shield.cancelConditions = protect.BuffSheildCountByLevel;
+            shield.orbit = Build.Add<OrbitController>("Orbit", shield, o => o.chargeBalls = new SwordChargeBall[0], ui: false);
+            var canceller = Engine.BuildAsset(() => Build.Add<BuffCanceller>("BuffCanceller", (Transform)null, c =>
+            {
+                c.ConditionSprites = Enumerable.Range(1, 7).Select(i => new Sprite { name = "Condition" + i }).ToArray();
+                for (int i = 0; i < 4; i++) Build.Add<SpriteRenderer>("Condition" + i, c, ui: false);
+            }, ui: false));
+            var fx = UnityEngine.Object.FindObjectOfType<Effects>();
+            var particles = new[] { EffectType.GENERATE_MANA, EffectType.HEALING, EffectType.SKILL_CHARGE_ATTACK }
+                .Select(t => new Effects.EffectItem { type = t, Prefab = Build.Obj(t.ToString()).With<ParticleSystem>() }).ToArray();
+            fx.EffectList = fx.EffectList.Concat(particles).ToArray();
+            pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => p.Prefab.gameObject)
+                .Concat(new[] { protect.buffObject, canceller.gameObject, ice.IceBlockPrefab, smoke.SmokePrefab }).Select(PoolItem)).ToArray();
+        }
+
+        static PointHandlingType Points(float point, bool percent)
+            => new PointHandlingType { point = point, handleType = percent ? PointHandlingType.HandleType.IncreasedToPercentOfPoint : PointHandlingType.HandleType.AddAbsolute };
 
         static Slot BuffSlot(string name, Transform parent)
         {

@@ -312,7 +312,7 @@ namespace Tests
     
         static List<HexagonBlock> Stones()
         {
-            EnemySkill(403);
+            EnemySkill(408);
             return Cells.Where(c => c.IsBuffExist()).ToList();
         }
 
@@ -342,21 +342,6 @@ namespace Tests
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
         }
     
-        [Fact]
-        public void AnEnemysSmokeCoversTheNextBlocksForItsTurns()
-        {
-            ToPuzzle();
-            EnemySkill(404);
-            var smoke = NextBlockManager.Instance.GetComponentInChildren<NextBlockBlinder>();
-            Assert.True(smoke.gameObject.activeSelf);
-            Assert.Equal(2, smoke.turnRemainCount);
-            PlayManager.Instance.OnTurnEndAction();
-            Assert.Equal("1", smoke.TurnRemainText.text);
-            PlayManager.Instance.OnTurnEndAction();
-            Do("wait 0.1");
-            Assert.False(smoke.gameObject.activeSelf);
-        }
-    
         /// <summary>An enemy freezes the placed blocks; a merge over them breaks the ice and leaves their level.</summary>
         [Fact]
         public void IceOnAMergedBlockBreaksAndTheBlockKeepsItsLevel()
@@ -365,7 +350,7 @@ namespace Tests
             var level = NextBlockManager.Instance.currentNumbers.Peek();
             var around = Center.neighbors.Select(x => x.block).ToList();
             around[0].SetBlockLevel(level); around[1].SetBlockLevel(level);
-            EnemySkill(405);
+            EnemySkill(406);
             Assert.All(around.Take(2), c => Assert.NotNull(c.currentBuffer.GetComponent<IceBlock>()));
             Assert.Equal(2, Cells.Count(c => c.IsBuffExist()));
             Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around[0], around[1]));

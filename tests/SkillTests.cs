@@ -1,9 +1,11 @@
 // Skills and buffs in the GameScene: the buff container, the deck's block and race skills, the player's passives,
-// the special move and the enemy skills. The stage is set as the sortie sets it; the battle turn is not reached
-// through play yet, so the skills are reached through the calls their callers make.
+// the special move and the enemy skills. The stage is set as the sortie sets it; a turn is played by placing the
+// current group of blocks as the player drags it.
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -18,6 +20,43 @@ namespace Tests
             LoadingSceneManager.LoadScene("GameScene");
             Do("wait 8");
             return BattleManager.Instance.player;
+        }
+
+        /// <summary>The program's start and the sortie's stage, played up to the first puzzle turn.</summary>
+        static HXCharacterBehaviour Sortie()
+        {
+            Commands.Start();
+            Do("wait 0.2");
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            LoadingSceneManager.LoadScene("GameScene");
+            Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
+            Do("wait 0.5");
+            return BattleManager.Instance.player;
+        }
+
+        /// <summary>The puzzle move: the current group dragged over a chain of empty cells.</summary>
+        static void Place()
+        {
+            var cells = new List<HexagonBlock> { BlockStageManager.Instance.GetAllBlockList().First(b => b.IsEmptyBlock() && b.neighbors.Count(n => n.block.IsEmptyBlock()) >= 3) };
+            while (cells.Count < NextBlockManager.Instance.currentNumbers.Count)
+                cells.Add(cells.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !cells.Contains(b)));
+            Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
+            var data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.beginDragHandler);
+            foreach (var c in cells.Skip(1)) ExecuteEvents.Execute(c.button.gameObject, data, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.Execute(cells.Last().button.gameObject, data, ExecuteEvents.pointerUpHandler);
+        }
+
+        static void Until(System.Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
+
+        /// <summary>An enemy's skill as the enemy uses it on its turn, to its end.</summary>
+        static void Cast(HXCharacterBehaviour enemy, int id)
+        {
+            bool done = false;
+            SkillManager.Instance.SkillProgressing(() => done = true, enemy.controller, id, 1);
+            Until(() => done);
         }
 
         static Skill EnemySkill(int id) => SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == id);
@@ -104,6 +143,97 @@ namespace Tests
             button.gameObject.SetActive(true);
             Do("click GameUI/GameUIManager/SpecialMoveButton");
             Assert.True(button.gameObject.activeSelf);   // SP is not full
+        }
+
+        [Fact]
+        public void TheProtectorDrawsThePlayersAimUntilHitsOfEachConditionsBlockLevelBreakIt()
+        {
+            var player = Sortie();
+            var ai = (HXPlayerCharacterAI)player.characterAI;
+            var (front, back) = (BattleManager.Instance.enemies[0], BattleManager.Instance.enemies[1]);
+            Cast(back, 402);
+            var canceller = back.GetComponentInChildren<BuffCanceller>();
+            Assert.Same(back.controller, ai.GetTarget());
+            ai.OnEnemySelected(front);
+            Assert.Same(back.controller, ai.customTargetEnemy);   // the shielded enemy taunts
+            var levels = canceller.Conditions.Where(c => c.gameObject.activeSelf).Select(c => int.Parse(c.sprite.name.Substring(9))).ToList();
+            Assert.InRange(levels.Count, 1, 2);
+            foreach (var level in levels)
+            {
+                Assert.True(back.skillController.HasBuff(402));
+                var hitter = BattleMonsterManager.Instance.GetMonsterByGrade(level);
+                hitter.ability.status.BlockLevel = level;
+                back.ability.Damage(1, hitter.controller);
+            }
+            Assert.False(back.skillController.HasBuff(typeof(Buff_Protector)));
+            ai.OnEnemySelected(front);
+            Assert.Same(front.controller, ai.customTargetEnemy);
+        }
+
+        [Fact]
+        public void TheEnemysSupportSkillsRecoverManaAndHeal()
+        {
+            Sortie();
+            var enemy = BattleManager.Instance.enemies[1];
+            int mana = ArcanaSystem.Instance.CurrentMana;
+            Cast(enemy, 403);
+            Assert.Equal(mana + 10, ArcanaSystem.Instance.CurrentMana);
+            enemy.ability.AbsoluteDamage(30);
+            Cast(enemy, 405);
+            Assert.Equal(enemy.ability.maxHP - 30 + enemy.ability.maxHP / 4, enemy.ability.CurrentHP);
+        }
+
+        [Fact]
+        public void TheEnemysChargeHitsThePlayerForTwiceItsAttack()
+        {
+            var player = Sortie();
+            var enemy = BattleManager.Instance.enemies[1];
+            Cast(enemy, 404);
+            var p = player.ability;
+            Assert.Equal(p.maxHP - (2 * enemy.ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP, 3);
+        }
+
+        [Fact]
+        public void TheEnemysFreezeCoversBlocksOnTheBoardAndItsSmokeHidesTheNextGroupForTurns()
+        {
+            Sortie();
+            var enemy = BattleManager.Instance.enemies[1];
+            var board = BlockStageManager.Instance.GetAllBlockList().Take(6).ToList();
+            board.ForEach(b => b.SetBlockLevel(1));
+            Cast(enemy, 406);
+            Assert.InRange(board.Count(b => b.IsBuffExist()), 2, 3);
+            Assert.All(board.Where(b => b.IsBuffExist()), b => Assert.NotNull(b.monsterBlock.GetComponentInChildren<IceBlock>()));
+
+            Cast(enemy, 407);
+            var smoke = NextBlockManager.Instance.nextBlocks[0].transform.parent.GetComponentInChildren<NextBlockBlinder>();
+            Assert.Equal(3, smoke.turnRemainCount);   // level 1 reads the second entry of {2, 3, 4}
+            for (int i = 0; i < 3; i++) PlayManager.Instance.OnTurnEndAction();
+            Assert.Equal("0", smoke.TurnRemainText.text);
+            Do("wait 2.1");
+            Assert.False(smoke.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheItemSkillSlotHealsForManaThenCoolsDownTurnByTurn()
+        {
+            var player = Sortie();
+            var item = (SkillItem)SkillManager.Instance.SkillSlotsParent.GetComponentInChildren<Slot>().slotItem;
+            var p = player.ability;
+            p.AbsoluteDamage(60);
+            int mana = ArcanaSystem.Instance.CurrentMana;
+            Do("click PlayManager/SkillManager/SkillSlotsParent/ItemSkill");
+            Until(() => p.CurrentHP > p.maxHP - 60);
+            Assert.Equal(p.maxHP - 60 + p.maxHP * 0.3f, p.CurrentHP, 3);
+            Assert.Equal(mana - 30, ArcanaSystem.Instance.CurrentMana);
+            Do("wait 1");
+            Do("click PlayManager/SkillManager/SkillSlotsParent/ItemSkill");   // cooling down: nothing but the count shown
+            Assert.Equal("3", item.TextCoolDown.text);
+            Do("wait 3");
+            Assert.Equal(mana - 30, ArcanaSystem.Instance.CurrentMana);
+            for (int i = 0; i < 3; i++) SkillManager.Instance.OnTurnProgress();
+            Assert.Equal(("", 0f), (item.TextCoolDown.text, item.ImageCoolDown.fillAmount));
+            ArcanaSystem.Instance.Use(ArcanaSystem.Instance.CurrentMana - 29);
+            Assert.Equal(Color.gray, item.SlotItemImage.color);   // the cost can't be paid
         }
     }
 }
