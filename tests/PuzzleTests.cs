@@ -359,5 +359,29 @@ namespace Tests
             Assert.All(around.Take(2), c => Assert.Equal(level, c.BlockLevel));
             Assert.Equal(new List<int> { level }, PuzzleProcessManager.Instance.comboList.Take(1));
         }
+    
+        /// <summary>A skill not learnt in the save is locked in its slot; a cancelled skill costs nothing and can be run again.</summary>
+        [Fact]
+        public void AnUnlearntPuzzleSkillIsLockedAndACancelledOneCostsNothing()
+        {
+            ToPuzzle(level: 6, sortie: () =>
+            {
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(301, 1);
+                GameParameter.Instance.puzzleSkillId_1 = 301;
+                GameParameter.Instance.puzzleSkillId_2 = 302;
+            });
+            ToNextPuzzle(() => { });
+            var locked = PlayManager.Instance.skillManager.puzzleSkillSlot2;
+            Assert.True(locked.Locked && locked.LockImage.enabled);
+            Do("click GameUI/PuzzleSkillSlot2");
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_SELECT, BlockInterfaceManager.Instance.currentMode);
+            Do("click GameUI/GameUIManager/puzzleSkillPreparePanel/CancelButton");
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+            Assert.Equal(5, BattleManager.Instance.player.ability.currentSP);
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_SELECT, BlockInterfaceManager.Instance.currentMode);
+        }
     }
 }
