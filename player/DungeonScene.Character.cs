@@ -67,6 +67,109 @@ namespace Player
             var list = Build.Add<UI_StageListView>("StageList", Window("stage_select"), l => { l.Content = Build.Obj("Content", l, true).transform; l.ListItemPrefab = stageItem; });
             s_Pooled.Add(new ObjectPoolItem { Prefab = stageItem });
             Script<UI_StageSelectPanel>("stage_select").stageListView = list;
+            BuildCookingAndMonsterWindows(ui, Script<UI_ForgeManager>("forge"));
+        }
+
+        /// <summary>The cafeteria's recipe list, the block-monster chooser, info dialog and submenu, the forge's sockets.</summary>
+        static void BuildCookingAndMonsterWindows(Transform ui, UI_ForgeManager forge)
+        {
+            T Script<T>(string key) where T : Component => ui.Find(key).GetComponent<T>();
+            Transform Window(string key) => ui.Find(key + "/Canvas/Window");
+
+            // the cafeteria: one page holding the recipe list; each recipe's start button cooks
+            var cafeteria = Script<UI_CafeteriaManager>("cafeteria");
+            var page = Build.Obj("RecipePage", Window("cafeteria"), true);
+            cafeteria.Panels = new[] { page };
+            var recipe = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj(nameof(UI_RecipeListItem), (Transform)null, true);
+                var item = Fillable<UI_RecipeListItem>(go);
+                item.CookingStartButton = LabelButton(go.transform, "CookingStartButton", item.OnStartCookingButtonClick);
+                return go;
+            });
+            s_Pooled.Add(new ObjectPoolItem { Prefab = recipe });
+            cafeteria.RecipeListView = Build.Add<UI_RecipeListView>("RecipeListView", page.transform, l => l.ListItemPrefab = recipe);
+            s_ToFill.Add((cafeteria.RecipeListView, null, 1));
+
+            // the block-monster chooser: a list of all monsters by faction, and one of a block level with socket info
+            var blockItem = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj(nameof(BlockUIItem), (Transform)null, true);
+                Dots(Fillable<BlockUIItem>(go).DotNumber);
+                return go;
+            });
+            var group = Engine.BuildAsset(() => Fillable<UI_GroupItemContainer>(Build.Obj("GroupContainer", (Transform)null, true)).gameObject);
+            var chooser = Script<UI_BlockMonsterChooser>("blockmonster_chooser");
+            BlockMonsterListView List(string name, bool grouped)
+            {
+                var parent = Build.Obj(name, Window("blockmonster_chooser"), true);
+                return Build.Add<BlockMonsterListView>("List", parent.transform, l =>
+                {
+                    l.itemPrefab = blockItem.GetComponent<BlockUIItem>();
+                    l.groupContainerPrefab = group.GetComponent<UI_GroupItemContainer>();
+                    l.ListRoot = l.transform;
+                    l.UseGroup = grouped;
+                    l.UseForBlockChoose = true;
+                });
+            }
+            chooser.ShowAllList = List("ShowAll", true);
+            chooser.SocketInfoList = List("SocketInfo", false);
+            chooser.ListViewParents = new[] { chooser.ShowAllList.transform.parent.gameObject, chooser.SocketInfoList.transform.parent.gameObject };
+            chooser.ChooseButton = Button(Window("blockmonster_chooser"), "ChooseButton", chooser.OnChooseButtonClick);
+            chooser.CancelButton = Button(Window("blockmonster_chooser"), "CancelButton", chooser.OnCancelButtonClick);
+
+            // the info dialog: its level-up effects come from the pool
+            var info = Script<UI_BlockMonsterInfoDialog>("dialog_blockdata");
+            var infoWin = Window("dialog_blockdata");
+            info.DotNumber = Fillable<UI_DotNumber>("DotNumber", infoWin);
+            Dots(info.DotNumber);
+            info.UpgradeButton = Button(infoWin, "UpgradeButton", info.LevelUp);
+            info.PrevButton = Button(infoWin, "PrevButton", info.OnPrevClick);
+            info.NextButton = Button(infoWin, "NextButton", info.OnNextClick);
+            info.UpgradeEffectParticlePrefab = Effect("UpgradeEffectParticle", true);
+            info.ImpactParticlePrefab = Effect("ImpactParticle", false);
+            info.MonsterLevelUpEffect = Effect("MonsterLevelUpEffect", false);
+
+            // the monster submenu (its buttons show their state on an image and a label)
+            var sub = Script<UI_MonsterItemSubmenu>("monster_submenu");
+            var subWin = Window("monster_submenu");
+            sub.InfoButton = LabelButton(subWin, "InfoButton", sub.InfoButtonClick);
+            sub.LevelUpButton = LabelButton(subWin, "LevelUpButton", sub.LevelUpButtonClick);
+            sub.AddButton = LabelButton(subWin, "AddButton", sub.AddButtonClick);
+
+            // the forge: its character list and its three weapon sockets
+            forge.selector = CharacterSelect(Window("forge"), null, false);
+            forge.Sockets = Enumerable.Range(1, 3).Select(n =>
+            {
+                var socket = Fillable<UI_WeaponSocket>("Socket" + n, Window("forge"));
+                socket.UnlockLevel = n == 1 ? 0 : n * 3;
+                socket.gameObject.With<Button>().onClick.AddPersistent(socket.OnSocketClick);
+                return socket;
+            }).ToArray();
+        }
+
+        static void Dots(UI_DotNumber dots) => dots.DotNumbers = Enumerable.Range(0, 8).Select(n => new Sprite { name = "Dot" + n }).ToArray();
+
+        /// <summary>A pooled effect: a particle, and for a projectile its flight and its return to the pool.</summary>
+        static GameObject Effect(string name, bool projectile)
+        {
+            var prefab = Engine.BuildAsset(() =>
+            {
+                var go = Build.Obj(name, (Transform)null, true);
+                go.With<ParticleSystem>();
+                go.With<PoolObjectBehaviour>();
+                if (projectile) go.With<PuzzleSummoningProjectileEffect>();
+                return go;
+            });
+            s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
+            return prefab;
+        }
+
+        static Button LabelButton(Transform parent, string name, UnityAction onClick)
+        {
+            var b = Button(parent, name, onClick);
+            Build.Add<TextMeshProUGUI>("Label", b.transform);
+            return b;
         }
 
         /// <summary>A character list: its radio group, navigation buttons and the item prefab.</summary>

@@ -125,5 +125,91 @@ namespace Tests
             Assert.Equal(stockAfter, Object.FindObjectOfType<UI_DragonsLairProductItem>(true).StockData.StockCount);
             Assert.Equal(3 - stockAfter, ItemInventory.Instance.FindItemData("IT_X001")?.Count ?? 0);
         }
+
+        static void Cook(int tools, int ingredients)
+        {
+            Open(null);
+            DataController.Instance.assets[AssetType.KITCHEN_TOOL] = tools;
+            if (ingredients > 0) ItemInventory.Instance.AddItem("IT_F101", ingredients);
+            UIController.Instance.AddUI("cafeteria");
+            Do("wait 1");
+            Click(Items<UI_RecipeListItem>("UI/cafeteria/Canvas/Window/RecipePage")[0].CookingStartButton);
+        }
+
+        [Fact]
+        public void CookingSpendsATool()
+        {
+            Cook(1, 2);
+            Do("wait 4.5");
+            Assert.Equal(0, DataController.Instance.assets[AssetType.KITCHEN_TOOL]);
+            Assert.Null(ItemInventory.Instance.FindItemData("IT_F101"));
+            var scene = Object.FindObjectOfType<UI_CookingScene>();
+            Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
+            Assert.Equal("조리 성공!", scene.CookingResultText.text);
+            Assert.True(Items<UI_RecipeListItem>("UI/cafeteria/Canvas/Window/RecipePage")[1].LockPanel.activeSelf);
+        }
+
+        [Theory]
+        [InlineData(0, 2)]
+        [InlineData(1, 1)]
+        public void CookingNeedsTheToolsAndTheIngredients(int tools, int ingredients)
+        {
+            Cook(tools, ingredients);
+            Do("wait 1");
+            Assert.Equal(tools, DataController.Instance.assets[AssetType.KITCHEN_TOOL]);
+            Assert.Equal(ingredients, ItemInventory.Instance.FindItemData("IT_F101")?.Count ?? 0);
+            Assert.Null(Object.FindObjectOfType<UI_CookingScene>());
+        }
+
+        static UI_BlockMonsterInfoDialog MonsterInfo(int pieces, int gold)
+        {
+            Open(null);
+            BlockMonsterListDM.Instance.AddMonsterBlockPiece(101, pieces);
+            DataController.Instance.assets[AssetType.GOLD] = gold;
+            var info = UI_BlockMonsterInfoDialog.Instance;
+            info.Setup("101");
+            info.Show();
+            Do("wait 1");
+            Do("click UI/dialog_blockdata/Canvas/Window/UpgradeButton");
+            Do("wait 3");
+            return info;
+        }
+
+        [Fact]
+        public void BlockMonsterLevelsUpForPiecesAndGold()
+        {
+            var info = MonsterInfo(2, 80);
+            Assert.Equal(new SD_MonsterInfo(101, 2, 1), BlockMonsterListDM.Instance.GetMonsterSD(101));
+            Assert.Equal(30, DataController.Instance.assets[AssetType.GOLD]);
+            Assert.Equal("2", info.LevelText.text);
+            Assert.Equal("100", info.UpgradeCostText.text);
+        }
+
+        [Theory]
+        [InlineData(0, 80)]
+        [InlineData(1, 49)]
+        public void BlockMonsterLevelUpNeedsThePiecesAndTheGold(int pieces, int gold)
+        {
+            MonsterInfo(pieces, gold);
+            Assert.Equal(1, BlockMonsterListDM.Instance.GetMonsterSD(101).level);
+            Assert.Equal(gold, DataController.Instance.assets[AssetType.GOLD]);
+        }
+
+        [Fact]
+        public void ForgeSocketTakesAMonsterOfItsColourFromTheChooser()
+        {
+            Open("forge");
+            var socket = UI_ForgeManager.Instance.Sockets[0];
+            Click(socket);
+            Assert.Equal("blockmonster_chooser", UIController.Instance.Peek().PairKey);
+            var items = Items<BlockUIItem>("UI/blockmonster_chooser/Canvas/Window/SocketInfo");
+            Assert.All(items, i => Assert.Equal(socket.GetTargetBlockLevel(), i.GetMonsterData().grade));
+            Click(items[0]);
+            Do("click UI/blockmonster_chooser/Canvas/Window/ChooseButton");
+            Do("wait 1");
+            var id = int.Parse(items[0].GetMonsterData().DataID);
+            Assert.Equal(id, socket.GetBlockId());
+            Assert.Equal(id, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Beelzevela").Weapon.socketBlocks[0]);
+        }
     }
 }
