@@ -95,7 +95,9 @@ namespace Player
             var blockItem = Engine.BuildAsset(() =>
             {
                 var go = Build.Obj(nameof(BlockUIItem), (Transform)null, true);
-                Dots(Fillable<BlockUIItem>(go).DotNumber);
+                var item = Fillable<BlockUIItem>(go);
+                Dots(item.DotNumber);
+                go.With<Button>().onClick.AddPersistent((UnityAction)item.Select);
                 return go;
             });
             var group = Engine.BuildAsset(() => Fillable<UI_GroupItemContainer>(Build.Obj("GroupContainer", (Transform)null, true)).gameObject);
@@ -139,11 +141,12 @@ namespace Player
 
             // the forge: its character list and its three weapon sockets
             forge.selector = CharacterSelect(Window("forge"), null, false);
+            forge.GetComponent<UI_CanvasCameraPair>().HideOnOtherPairAdded = false;
             forge.Sockets = Enumerable.Range(1, 3).Select(n =>
             {
                 var socket = Fillable<UI_WeaponSocket>("Socket" + n, Window("forge"));
                 socket.UnlockLevel = n == 1 ? 0 : n * 3;
-                socket.gameObject.With<Button>().onClick.AddPersistent(socket.OnSocketClick);
+                socket.gameObject.With<Button>().onClick.AddPersistent((UnityAction)socket.OnSocketClick);
                 return socket;
             }).ToArray();
         }
