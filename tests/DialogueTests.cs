@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Player;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -128,15 +130,36 @@ namespace Tests
             Assert.Equal((GameMode.STORY_MODE, 3), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex));
         }
 
-        [Fact(Skip = "the GameScene's title card (UI_GameTitlePanel, ImageObjects unset) never calls back, so the begin story is not reached")]
-        public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurn()
+        [Fact]
+        public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurnAndItsFinishStoryBeforeTheResult()
         {
-            Commands.Start();
-            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageListByEpisodeID(1).First(st => st.StageID == "ST_1_1");
-            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
-            Do("load GameScene");
+            ToStage("ST_1_1");
             for (int i = 0; i < 20 && Box.nameText.text != "Beelzevela"; i++) Do("wait 0.5");
+            Do("wait 1.5");
             Assert.Equal("Enemies in the forest.", Box.dialogueText.text);
+            Skip();
+            for (int wave = 0; wave < 2; wave++)
+            {
+                for (int i = 0; i < 40 && PlayManager.Instance.currentState != GameState.PUZZLE; i++) Do("wait 0.5");
+                PlayManager.Instance.battleManager.KillAllEnemy(false);
+                var cells = BlockStageManager.Instance.GetAllBlockList().Where(c => c.IsEmptyBlock()).ToList();
+                var path = new List<HexagonBlock> { cells[0] };
+                while (path.Count < NextBlockManager.Instance.currentNumbers.Count)
+                    path.Add(path.Last().neighbors.Select(x => x.block).First(c => c.IsEmptyBlock() && !path.Contains(c)));
+                Input.mousePosition = Camera.main.WorldToScreenPoint(path.Last().transform.position);
+                Send(path[0], ExecuteEvents.pointerDownHandler);
+                Send(path[0], ExecuteEvents.beginDragHandler);
+                foreach (var c in path.Skip(1)) Send(c, ExecuteEvents.pointerEnterHandler);
+                Send(path.Last(), ExecuteEvents.pointerUpHandler);
+                for (int i = 0; i < 20 && Box.nameText.text == ""; i++) Do("wait 0.5");
+                Do("wait 1");
+                Assert.Equal(wave == 0 ? "There are more!" : "We did it!", Box.dialogueText.text);
+                if (wave == 0) Skip();
+            }
+            Assert.True(UIController.Instance.FindUI("game_result").IsClosed());
+            Skip();
+            Assert.True(GameDatabase<QuestItemData, QuestManager>.Instance.IsQuestCompleted(GameDatabase<QuestItemData, QuestManager>.Instance.GetQuestIdByStageId("ST_1_1")));
+            Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
         }
 
         [Fact]
@@ -150,6 +173,87 @@ namespace Tests
             for (int i = 0; i < 8 && dlg.OkButton.transform.localScale == Vector3.zero; i++) Touch(1);
             Do("wait 1.5");
             Assert.Equal(Vector3.one, dlg.OkButton.transform.localScale);
+        }
+
+        static void Skip()
+        {
+            Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+            Do("wait 6");
+        }
+
+        static void Send<T>(HexagonBlock b, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+            => ExecuteEvents.Execute(b.button.gameObject, new PointerEventData(EventSystem.current), f);
+
+        static void ToStage(string id)
+        {
+            Commands.Start();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageListByEpisodeID(1).First(st => st.StageID == id);
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            Do("load GameScene");
+            Do("wait 0.5");
+        }
+
+        [Fact]
+        public void TheTutorialsMiniDialogueTypesItsLinesOnTouchAndCallsBackAtTheEnd()
+        {
+            ToStage("ST_1_2");
+            var mini = TutorialScreen.Instance.GetMiniDialoguePlayer();
+            bool ended = false;
+            TutorialScreen.Instance.PlayMiniDialogue(2, () => ended = true);
+            Do("wait 1");
+            Assert.True(TutorialScreen.Instance.canvas.gameObject.activeSelf);
+            Assert.Equal(("Beelzevela", "Drag blocks to merge them."), (mini.NameText.text, mini.dialogueText.text));
+            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Do("wait 1");
+            Assert.Equal("Same numbers merge.", mini.dialogueText.text);
+            Assert.False(ended);
+            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Assert.True(ended);
+        }
+
+        [Fact]
+        public void TheStoryTriggerTellsItsInspectorMadeStoryOnceAtItsProgress()
+        {
+            ToTown();
+            Do("click UI/StoryTrigger");
+            Do("wait 1.5");
+            Assert.Equal(("Beelzevela", "The portal is ready."), (Box.nameText.text, Box.dialogueText.text));
+            for (int i = 0; i < 8 && Box.nameText.text != "Astaroth"; i++) Touch();
+            Do("wait 1");
+            Assert.Equal("I'll lead the way.", Box.dialogueText.text);
+            Touch(1);
+            Assert.Null(UIController.Instance.Peek());
+            Assert.Equal(2, TempDialogueController.Instance.StoryModeProgressIndex);
+            Do("click UI/StoryTrigger");
+            Do("wait 1.5");
+            Assert.Null(UIController.Instance.Peek());
+        }
+
+        [Fact]
+        public void TheDebugTriggerPlaysTheStoryTypedInItsField()
+        {
+            ToTown();
+            Object.FindObjectOfType<DialogueTrigger>().inputField.text = "2";
+            Do("click UI/DialogueTrigger");
+            Do("wait 3");
+            Assert.Equal("Drag blocks to merge them.", Box.dialogueText.text);
+        }
+
+        [Fact]
+        public void WithSkipLastTheMiniDialogueEndsByItselfAndAMissingIdCallsBackAtOnce()
+        {
+            ToStage("ST_1_2");
+            int ended = 0;
+            TutorialScreen.Instance.PlayMiniDialogue(999, () => ended++);
+            Assert.Equal(1, ended);
+            TutorialScreen.Instance.SetMiniDialogueSkipLast();
+            TutorialScreen.Instance.SetCloseByDialogueEnd();
+            TutorialScreen.Instance.PlayMiniDialogue(49, () => ended++);
+            Do("wait 1.5");
+            Do("click TutorialScreen/Canvas/MiniDialogue");
+            Do("wait 1.5");
+            Assert.Equal(2, ended);
+            Assert.False(TutorialScreen.Instance.canvas.gameObject.activeSelf);
         }
     }
 }
