@@ -132,9 +132,11 @@ namespace Player
             info.ImpactParticlePrefab = Effect("ImpactParticle", false);
             info.MonsterLevelUpEffect = Effect("MonsterLevelUpEffect", false);
 
-            // the monster submenu (its buttons show their state on an image and a label)
-            var sub = Script<UI_MonsterItemSubmenu>("monster_submenu");
-            var subWin = Window("monster_submenu");
+            // the monster submenu: a popup always there over the windows, shown by scaling (its buttons show their state
+            // on an image and a label)
+            var sub = Build.Add<UI_MonsterItemSubmenu>("MonsterSubmenu", ui, m => m.gr = m.gameObject.With<GraphicRaycaster>());
+            var subWin = sub.transform;
+            sub.InfoDialog = info;
             sub.InfoButton = LabelButton(subWin, "InfoButton", sub.InfoButtonClick);
             sub.LevelUpButton = LabelButton(subWin, "LevelUpButton", sub.LevelUpButtonClick);
             sub.AddButton = LabelButton(subWin, "AddButton", sub.AddButtonClick);

@@ -107,7 +107,6 @@ namespace Player
             Pair<UI_CharacterLevelUp>(ui.transform, "character_levelup");
             Pair<UI_BlockMonsterChooser>(ui.transform, "blockmonster_chooser");
             Pair<UI_BlockMonsterInfoDialog>(ui.transform, "dialog_blockdata");
-            Pair<UI_MonsterItemSubmenu>(ui.transform, "monster_submenu");
             Pair<UI_EquipmentDialog>(ui.transform, "equipment");
             Pair<UI_ContentsUnlockDialog>(ui.transform, "contents_unlock");
             Pair<UI_LevelupDialog>(ui.transform, "levelup");

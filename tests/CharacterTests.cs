@@ -211,5 +211,20 @@ namespace Tests
             Assert.Equal(id, socket.GetBlockId());
             Assert.Equal(id, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Beelzevela").Weapon.socketBlocks[0]);
         }
+
+        [Fact]
+        public void MonsterSubmenuLevelsUpForPiecesAlone()
+        {
+            Open(null);
+            BlockMonsterListDM.Instance.AddMonsterBlockPiece(101, 1);
+            UI_BlockMonsterChooser.Instance.SetViewType(UI_BlockMonsterChooser.ViewType.SHOW_ALL_BY_GROUP);
+            UI_BlockMonsterChooser.Instance.Show(null);
+            Do("wait 1");
+            var item = Items<BlockUIItem>("UI/blockmonster_chooser/Canvas/Window/ShowAll")[0];
+            UI_MonsterItemSubmenu.Instance.SetData(item, true, false, "101").Show();
+            Do("click UI/MonsterSubmenu/LevelUpButton");
+            Assert.Equal(new SD_MonsterInfo(101, 2, 0), BlockMonsterListDM.Instance.GetMonsterSD(101));
+            Assert.Equal("LV 2", item.BMLevelText.text);
+        }
     }
 }
