@@ -67,11 +67,11 @@ namespace Player
             var list = Build.Add<UI_StageListView>("StageList", Window("stage_select"), l => { l.Content = Build.Obj("Content", l, true).transform; l.ListItemPrefab = stageItem; });
             s_Pooled.Add(new ObjectPoolItem { Prefab = stageItem });
             Script<UI_StageSelectPanel>("stage_select").stageListView = list;
-            BuildCookingAndMonsterWindows(ui, Script<UI_ForgeManager>("forge"));
+            BuildCookingAndMonsterWindows(ui);
         }
 
-        /// <summary>The cafeteria's recipe list, the block-monster chooser, info dialog and submenu, the forge's sockets.</summary>
-        static void BuildCookingAndMonsterWindows(Transform ui, UI_ForgeManager forge)
+        /// <summary>The cafeteria's recipe list, the block-monster chooser, info dialog and submenu.</summary>
+        static void BuildCookingAndMonsterWindows(Transform ui)
         {
             T Script<T>(string key) where T : Component => ui.Find(key).GetComponent<T>();
             Transform Window(string key) => ui.Find(key + "/Canvas/Window");
@@ -119,6 +119,7 @@ namespace Player
             chooser.ListViewParents = new[] { chooser.ShowAllList.transform.parent.gameObject, chooser.SocketInfoList.transform.parent.gameObject };
             chooser.ChooseButton = Button(Window("blockmonster_chooser"), "ChooseButton", chooser.OnChooseButtonClick);
             chooser.CancelButton = Button(Window("blockmonster_chooser"), "CancelButton", chooser.OnCancelButtonClick);
+            chooser.GetComponent<UI_CanvasCameraPair>().IsModalDialog = true;   // over the forge, which stays shown
 
             // the info dialog: its level-up effects come from the pool
             var info = Script<UI_BlockMonsterInfoDialog>("dialog_blockdata");
@@ -140,17 +141,13 @@ namespace Player
             sub.InfoButton = LabelButton(subWin, "InfoButton", sub.InfoButtonClick);
             sub.LevelUpButton = LabelButton(subWin, "LevelUpButton", sub.LevelUpButtonClick);
             sub.AddButton = LabelButton(subWin, "AddButton", sub.AddButtonClick);
+        }
 
-            // the forge: its character list and its three weapon sockets
-            forge.selector = CharacterSelect(Window("forge"), null, false);
-            forge.GetComponent<UI_CanvasCameraPair>().HideOnOtherPairAdded = false;
-            forge.Sockets = Enumerable.Range(1, 3).Select(n =>
-            {
-                var socket = Fillable<UI_WeaponSocket>("Socket" + n, Window("forge"));
-                socket.UnlockLevel = n == 1 ? 0 : n * 3;
+        /// <summary>A touch on a forge socket opens the chooser (the forge's sockets stand once the town is built).</summary>
+        static void WireWeaponSockets()
+        {
+            foreach (var socket in Object.FindObjectOfType<UI_ForgeManager>(true).Sockets)
                 socket.gameObject.With<Button>().onClick.AddPersistent((UnityAction)socket.OnSocketClick);
-                return socket;
-            }).ToArray();
         }
 
         static void Dots(UI_DotNumber dots) => dots.DotNumbers = Enumerable.Range(0, 8).Select(n => new Sprite { name = "Dot" + n }).ToArray();

@@ -171,6 +171,7 @@ namespace Player
             BuildDungeonUi(ui, pool);
             BuildSortie(pool);
             BuildTown(town);
+            WireWeaponSockets();
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure
