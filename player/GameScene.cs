@@ -24,7 +24,7 @@ namespace Player
             foreach (var id in new[] { "BG_FOREST", "BG_CAVE", "BG_CASTLE" }.Concat(Enum.GetNames(typeof(BackgroundManager.BackgroundIds))))
                 Resources.RegisterPrefab("Backgrounds/" + id, () => Build.Obj(id).With<BackgroundItem>(b => { b.Id = id; b.StageBGM = BGM.DUNGEON_UNDERGROUND; }).gameObject);
             foreach (var id in new[] { "Arrow", "Fireball" })
-                Resources.RegisterPrefab(Prefixes.ProjectileResourcePath + id, () => Build.Obj(id).With<BaseProjectile>().gameObject);
+                Resources.RegisterPrefab(Prefixes.ProjectileResourcePath + id, () => Build.Obj(id).With<SpriteRenderer>().gameObject.With<BaseProjectile>().gameObject);
         }
 
         /// <summary>Children named after the fields of c, typed as the fields are, set into them.</summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using HEXA;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -22,14 +23,28 @@ namespace Tests
             for (int i = 0; i < 40 && PlayManager.Instance?.currentState != until; i++) Do("wait 0.5");
         }
 
-        /// <summary>The move the puzzle takes when the player lays the next blocks on empty cells.</summary>
-        static void Move()
+        /// <summary>The player's move: the next blocks dragged over a chain of empty neighbouring cells.</summary>
+        internal static void Move()
         {
-            var numbers = NextBlockManager.Instance.currentNumbers;
-            var empty = BlockStageManager.Instance.GetAllEmptyBlock();
-            var cells = empty.OrderBy(b => b.neighbors.Count(n => n.block != null && !n.block.IsEmptyBlock())).Take(numbers.Count).ToList();
-            PuzzleProcessManager.Instance.SetBlocks(cells, numbers, true);
+            int n = NextBlockManager.Instance.currentNumbers.Count;
+            foreach (var start in BlockStageManager.Instance.GetAllEmptyBlock())
+            {
+                var cells = new List<HexagonBlock> { start };
+                for (HexagonBlock next; cells.Count < n && (next = cells.Last().neighbors.Select(x => x.block).FirstOrDefault(b => b != null && b.IsEmptyBlock() && !cells.Contains(b))) != null;)
+                    cells.Add(next);
+                if (cells.Count < n) continue;
+                var touch = cells.Select(c => c.button.gameObject).ToList();
+                Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
+                Send(touch[0], ExecuteEvents.pointerDownHandler);
+                Send(touch[0], ExecuteEvents.beginDragHandler);
+                foreach (var t in touch.Skip(1)) Send(t, ExecuteEvents.pointerEnterHandler);
+                Send(touch.Last(), ExecuteEvents.pointerUpHandler);
+                return;
+            }
         }
+
+        static void Send<T>(GameObject go, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+            => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), f);
 
         /// <summary>Plays moves until the match ends; gives the states the loop went through.</summary>
         static List<GameState> PlayToTheEnd()
@@ -47,7 +62,7 @@ namespace Tests
 
         static string Scene() => SceneManager.GetActiveScene().name;
 
-        [Fact(Skip = "a battle stalls in BATTLE once a summoned monster hits an enemy (the enemy stays in DAMAGE): the battle's")]
+        [Fact]
         public void StagePlayedToItsWaveClearSavesRewardsAndItsResultLeadsBackToTown()
         {
             ToStage("ST_1_2");
@@ -60,7 +75,8 @@ namespace Tests
             // a dark star for each requirement (9999, 5, 3 turns) met; the first-clear pack's gold into the wallet, its item into the inventory
             int turns = PlayManager.Instance.turnCount;
             Assert.Equal(new[] { 9999, 5, 3 }.Count(t => turns <= t), PlayDataController.Instance.DarkStarCount);
-            Assert.Equal(150, DataController.Instance.assets[AssetType.GOLD]);
+            Assert.True(PlayDataController.Instance.GoldWallet > 150); // the pack's 150 and the enemies' gold
+            Assert.Equal(PlayDataController.Instance.GetGoldWalletResult(), DataController.Instance.assets[AssetType.GOLD]);
             Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_X001").Count);
             Assert.True(PlayerDataManager.Instance.GetStageClearData("ST_1_2").IsCleared);
             Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
@@ -122,7 +138,7 @@ namespace Tests
             return prep;
         }
 
-        [Fact(Skip = "the sortie's character list (UI_CharacterSelectManager) comes with the character window")]
+        [Fact]
         public void SortieSpendsTheStagesArcanaEnergyAndLoadsTheGameScene()
         {
             var prep = ToSortie("ST_1_2");
