@@ -46,16 +46,22 @@ namespace Tests
         static void Send<T>(GameObject go, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
             => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), f);
 
-        /// <summary>Plays moves until the match ends; gives the states the loop went through.</summary>
-        static List<GameState> PlayToTheEnd()
+        /// <summary>Plays moves until the match ends (skipping stories; with kill, the enemies fall before each move); gives the
+        /// states the loop went through, and what the HUD showed on the way.</summary>
+        static List<GameState> PlayToTheEnd(HashSet<string> hud = null, bool kill = false)
         {
             var seen = new List<GameState>();
+            var gui = GameUIManager.Instance;
             for (int i = 0; i < 600 && PlayManager.Instance.currentState < GameState.END; i++)
             {
                 Do("wait 0.2");
                 var pm = PlayManager.Instance;
                 if (seen.LastOrDefault() != pm.currentState) seen.Add(pm.currentState);
-                if (pm.currentState == GameState.PUZZLE && pm.puzzleManager.State == PuzzleState.WAITING) Move();
+                hud?.UnionWith(new[] { gui.BattleWaveNumberText.text, gui.Text_ComboCount.text, "damage " + gui.DamageText.text, "progress " + gui.PuzzleProgressPanelRoot.activeSelf });
+                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                if (pm.currentState != GameState.PUZZLE || pm.puzzleManager.State != PuzzleState.WAITING) continue;
+                if (kill) foreach (var e in pm.battleManager.enemies) e.ability.AbsoluteDamage(e.ability.CurrentHP);
+                Move();
             }
             return seen;
         }
@@ -63,14 +69,19 @@ namespace Tests
         static string Scene() => SceneManager.GetActiveScene().name;
 
         [Fact]
-        public void StagePlayedToItsWaveClearSavesRewardsAndItsResultLeadsBackToTown()
+        public void StagePlayedToItsWaveClearShowsItOnTheHudSavesRewardsAndItsRetryReplaysIt()
         {
             ToStage("ST_1_2");
-            var seen = PlayToTheEnd();
+            var hud = new HashSet<string>();
+            var seen = PlayToTheEnd(hud);
             Assert.Equal(new[] { GameState.PUZZLE, GameState.BATTLE }, seen.Take(2));
             Assert.Contains(GameState.TURN_START, seen);
             Assert.True(seen.Count(s => s == GameState.PUZZLE) > 1);
             Assert.Equal(GameEndCondition.WIN, PlayManager.Instance.gameEndState);
+            // the HUD: the wave banner, the summons' total damage, the battle's progress panel, the clear text
+            Assert.Superset(new HashSet<string> { "BATTLE 1", "BATTLE 2", "progress True", "progress False" }, hud);
+            Assert.Contains(hud, h => h.StartsWith("damage ") && h != "damage ");
+            Assert.True(GameUIManager.Instance.StageClearText.gameObject.activeSelf);
             Do("wait 12");
             // a dark star for each requirement (9999, 5, 3 turns) met; the first-clear pack's gold into the wallet, its item into the inventory
             int turns = PlayManager.Instance.turnCount;
@@ -82,10 +93,10 @@ namespace Tests
             Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
             Assert.Contains("RewardItem(Clone) [UI_ItemInfoItem]", Do("tree UIController/GameResult/Canvas/Panel/RewardItemListRoot"));
             Assert.False(UI_GameResultDialog.Instance.NextStageButton.interactable); // the last stage of its part
-            Do("click UIController/GameResult/Canvas/Panel/ToDungeonButton");
+            Do("click UIController/GameResult/Canvas/Panel/RetryButton");
             Assert.Equal("LoadingScene", Scene());
-            Do("wait 6");
-            Assert.Equal("Dungeon", Scene());
+            Do("wait 4");
+            Assert.Equal(("GameScene", "ST_1_2", GameState.TURN_START), (Scene(), GameParameter.Instance.stageItemData.StageID, PlayManager.Instance.currentState));
         }
 
         [Fact]
@@ -105,15 +116,27 @@ namespace Tests
         }
 
         [Fact]
-        public void QuestTitleCardShowsTheQuestAndATouchSkipsIt()
+        public void TheFirstStageOpensWithItsTitleCardAndStoryAndItsNextStageButtonLoadsTheSecond()
         {
-            ToStage("ST_2_1", GameState.TURN_START);
+            ToStage("ST_1_1", GameState.TURN_START);
             for (int i = 0; i < 20 && UIController.Instance.Peek()?.PairKey != "game_title"; i++) Do("wait 0.2");
             Do("wait 1");
-            Assert.Equal(QuestManager.Instance.GetQuestItemByStage("ST_2_1").GetTitleText(), UI_GameTitlePanel.Instance.TitleText.text);
+            Assert.Equal(QuestManager.Instance.GetQuestItemByStage("ST_1_1").GetTitleText(), UI_GameTitlePanel.Instance.TitleText.text);
             Do("click UIController/GameTitle/Canvas/Panel");
-            Do("wait 1");
-            Assert.NotEqual("game_title", UIController.Instance.Peek()?.PairKey);
+            Do("wait 1.5");
+            Assert.Equal("dialogue", UIController.Instance.Peek()?.PairKey); // the quest's opening story
+            Assert.Equal(GameState.TURN_START, PlayManager.Instance.currentState);
+            PlayToTheEnd(kill: true);
+            Assert.Equal(GameEndCondition.WIN, PlayManager.Instance.gameEndState);
+            for (int i = 0; i < 40 && !UI_GameResultDialog.Instance.NextStageButton.gameObject.activeInHierarchy; i++)
+            {
+                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                Do("wait 0.5");
+            }
+            Assert.True(QuestManager.Instance.IsQuestCompleted("Q_1_1"));
+            Do("click UIController/GameResult/Canvas/Panel/NextStageButton");
+            Do("wait 6");
+            Assert.Equal(("GameScene", "ST_1_2"), (Scene(), GameParameter.Instance.stageItemData.StageID));
         }
 
         [Fact]
