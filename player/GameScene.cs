@@ -188,6 +188,7 @@ namespace Player
             BuildSkills(pm, gui, hud.transform);
             BuildBattle(pool);
             GameFlow(pm);
+            BuildGameMeta(hud, pool, gui);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
