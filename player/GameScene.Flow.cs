@@ -1,7 +1,10 @@
-// The GameScene's stage flow: the title card's content, the result dialog's reward item and dark star texts, and
-// the battle's pooled effects that the turn loop's hits and kills use.
+// The GameScene's stage flow: the title card's content, the result dialog's reward item and dark star texts, the HUD's looted item, the
+// battle's pooled effects that the turn loop's hits and kills use, the camera's zoom per mode
+// with its test buttons, and the two-position camera toggle.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -26,6 +29,9 @@ namespace Player
                 req.textData = new TranslateTextData("UI_TXT_DARK_STAR_TURNS", new[] { "" });
             }
 
+            // the HUD's looted item: its icon and count
+            Object.FindObjectOfType<GameUIManager>().lootedItemInfo.Kids("ItemImage", "ItemCountText", "ItemNameText");
+
             // the hit effect in the pool
             var pool = Object.FindObjectOfType<ObjectPool>();
             pool.Prefabs = pool.Prefabs.Append(PoolItem(Engine.BuildAsset(() => Build.Obj("damageEffect").With<ParticleSystem>().gameObject))).ToArray();
@@ -36,6 +42,18 @@ namespace Player
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Engine.BuildAsset(() => Build.Obj(t.ToString()).With<ParticleSystem>()) }).ToArray();
             fx.EffectList = fx.EffectList.Concat(battleFx).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(battleFx.Select(e => PoolItem(e.Prefab.gameObject))).ToArray();
+
+            // the camera: closer in on the characters, the test buttons for three modes, the toggle between two points
+            var cc = Object.FindObjectOfType<CameraController>();
+            var zoom = new[] { 0f, 0f, -1f, -1f, -0.5f, -0.5f, 0f };
+            for (int i = 0; i < zoom.Length; i++) { cc.zoomItem[i].Mode = (CameraControlMode)i; cc.zoomItem[i].ZoomLevel = zoom[i]; }
+            var ct = Build.Add<CameraControlTest>("CameraControlTest", Object.FindObjectOfType<GameUIManager>().transform);
+            Build.Add<Button>("WaitMode", ct).onClick.AddPersistent((UnityAction)ct.CtrlWaitMode);
+            Build.Add<Button>("MovingMode", ct).onClick.AddPersistent((UnityAction)ct.CtrlMovingMode);
+            Build.Add<Button>("AttackReady", ct).onClick.AddPersistent((UnityAction)ct.CtrlAttackReady);
+            var mover = Build.Add<CameraMover>("CameraMover", (Transform)null, m => { m.Upper = Build.Obj("Upper").transform; m.Lower = Build.Obj("Lower").transform; }, ui: false);
+            mover.Lower.position = new Vector3(0, -5, 0);
+            Build.Add<Button>("CameraMoveButton", ct).onClick.AddPersistent((UnityAction)mover.OnClick);
         }
     }
 }

@@ -101,7 +101,7 @@ namespace Player
             {
                 PoolItem(StatusBarPrefab()),
                 PoolItem(Build.Obj("RaisingText", ui: true).With<RaisingText>().Kids("text", "IconImage").gameObject),
-                PoolItem(Build.Obj("DropItem").With<DropItem>().gameObject),
+                PoolItem(Engine.BuildAsset(() => Build.Obj("DropItem").With<DropItem>().Kids("itemSprite", "dropEffect").gameObject)),
             };
 
             // HUD

@@ -147,6 +147,56 @@ namespace Tests
             Assert.Equal("pause_panel", UIController.Instance.Peek().PairKey);
         }
 
+        [Fact]
+        public void ADroppedItemFadesAwayIntoTheLootedItemPanel()
+        {
+            ToStage("ST_1_2");
+            var item = ItemDatabase.Instance.GetObject("IT_M101");
+            PlayManager.Instance.DropItem(item, new Vector3(5, 0, 0)); // as a killed enemy's drop check gives it
+            Do("wait 1");
+            var drop = UnityEngine.Object.FindObjectsOfType<DropItem>().Single(d => d.gameObject.activeInHierarchy);
+            Assert.Equal((5f, 1f), (drop.transform.position.x, drop.itemSprite.color.a));
+            Do("wait 3.5");
+            var gui = GameUIManager.Instance;
+            Assert.False(drop.gameObject.activeSelf);
+            Assert.True(gui.LootedItemInfoPanel.activeSelf);
+            Assert.Equal(TranslateTextDataManager.Instance.GetText("UI_TEXT_DROP_ITEM_LOOTED", TranslateTextDataManager.Instance.GetNonParamText(item.NameTextId)), gui.LootedItemPanelText.text);
+            Do("wait 3.5");
+            Assert.False(gui.LootedItemInfoPanel.activeSelf);
+        }
+
+        [Fact]
+        public void TheCameraFollowsEachModesTargetsZoomsAndCallsBackAndTheMoverTogglesItsTwoPoints()
+        {
+            ToStage("ST_1_2");
+            var cc = CameraController.Instance;
+            var pro = cc.GameViewCamera;
+            var cam = pro.GetComponent<Camera>();
+            var player = PlayManager.Instance.battleManager.player.transform;
+            Do("click GameUI/GameUIManager/CameraControlTest/WaitMode");
+            Do("wait 1");
+            float size = cam.orthographicSize;
+            Do("click GameUI/GameUIManager/CameraControlTest/AttackReady");
+            Do("wait 1");
+            Assert.Equal(new[] { player }.Concat(cc.EnemyCharacterList), pro.CameraTargets.Select(t => t.TargetTransform));
+            Assert.Equal(size - 0.5f, cam.orthographicSize, 3);
+            Do("click GameUI/GameUIManager/CameraControlTest/MovingMode");
+            Assert.Equal(new[] { player }, pro.CameraTargets.Select(t => t.TargetTransform));
+            Do("click GameUI/GameUIManager/CameraControlTest/WaitMode");
+            Assert.Equal(new[] { cc.transform }, pro.CameraTargets.Select(t => t.TargetTransform));
+            bool called = false;
+            cc.CameraModeChange(CameraControlMode.MODE_LOOK_PLAYER, () => called = true);
+            Do("wait 1");
+            Assert.True(called);
+            Assert.Equal(size - 1f, cam.orthographicSize, 3);
+
+            var mover = UnityEngine.Object.FindObjectOfType<CameraMover>();
+            Do("click GameUI/GameUIManager/CameraControlTest/CameraMoveButton");
+            Assert.Equal(mover.Lower.position, mover.transform.position);
+            Do("click GameUI/GameUIManager/CameraControlTest/CameraMoveButton");
+            Assert.Equal(mover.Upper.position, mover.transform.position);
+        }
+
         /// <summary>From the title to the town, where the stage list opens the sortie window for a stage.</summary>
         static UI_BattlePrepare ToSortie(string stageId)
         {
