@@ -1,4 +1,5 @@
-// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool and its start button.
+// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool and its start button; the
+// mode select's story button.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -20,6 +21,12 @@ namespace Player
             });
             pool.Prefabs = pool.Prefabs.Concat(new[] { prep.InfoItemPrefab, prep.FoodItemPrefab }.Select(p => new ObjectPoolItem { Prefab = p })).ToArray();
             prep.gameStartButton.onClick.AddPersistent((UnityAction)prep.StartGame);
+
+            var modes = Object.FindObjectOfType<UI_GameModeSelect>(true);
+            modes.prepareScreen = prep;
+            var story = Build.Add<UnityEngine.UI.Button>("StoryButton", modes.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0));
+            story.gameObject.AddComponent<UI_ButtonAnimation>();
+            story.onClick.AddPersistent((UnityAction)modes.OnStoryModeSelect);
         }
     }
 }

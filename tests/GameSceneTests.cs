@@ -24,7 +24,7 @@ namespace Tests
         }
 
         /// <summary>The player's move: the next blocks dragged over a chain of empty neighbouring cells.</summary>
-        internal static void Move()
+        static void Move()
         {
             int n = NextBlockManager.Instance.currentNumbers.Count;
             foreach (var start in BlockStageManager.Instance.GetAllEmptyBlock())
@@ -219,6 +219,27 @@ namespace Tests
             Assert.Equal(45, DataController.Instance.assets[AssetType.ARCANA_ENERGY]);
             Do("wait 8");
             Assert.Equal("GameScene", Scene());
+        }
+
+        [Fact]
+        public void TheMenusSortieOpensTheModeSelectWhoseStoryButtonSetsTheModeAndOpensTheStoryMap()
+        {
+            Commands.Start();
+            Do("wait 1");
+            Do("load Dungeon");
+            Do("wait 2");
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 2");
+            Assert.Equal("mode_select", UIController.Instance.Peek().PairKey);
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie"); // already there: nothing
+            Do("wait 2");
+            Assert.Equal(1, UIController.Instance.GetActiveUICount());
+            GameParameter.Instance.selectedMode = GameMode.BOSS_MODE;
+            Do("click UI/mode_select/Canvas/Window/StoryButton");
+            Assert.NotEqual(Vector3.one, UnityEngine.Object.FindObjectOfType<UI_ButtonAnimation>(true).transform.localScale); // the button's punch
+            Do("wait 0.5");
+            Assert.Equal(GameMode.STORY_MODE, GameParameter.Instance.selectedMode);
+            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
         }
 
         [Fact]
