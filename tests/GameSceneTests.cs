@@ -4,6 +4,7 @@ using System.Linq;
 using HEXA;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -22,54 +23,80 @@ namespace Tests
             for (int i = 0; i < 40 && PlayManager.Instance?.currentState != until; i++) Do("wait 0.5");
         }
 
-        /// <summary>The move the puzzle takes when the player lays the next blocks on empty cells.</summary>
+        /// <summary>The player's move: the next blocks dragged over a chain of empty neighbouring cells.</summary>
         static void Move()
         {
-            var numbers = NextBlockManager.Instance.currentNumbers;
-            var empty = BlockStageManager.Instance.GetAllEmptyBlock();
-            var cells = empty.OrderBy(b => b.neighbors.Count(n => n.block != null && !n.block.IsEmptyBlock())).Take(numbers.Count).ToList();
-            PuzzleProcessManager.Instance.SetBlocks(cells, numbers, true);
+            int n = NextBlockManager.Instance.currentNumbers.Count;
+            foreach (var start in BlockStageManager.Instance.GetAllEmptyBlock())
+            {
+                var cells = new List<HexagonBlock> { start };
+                for (HexagonBlock next; cells.Count < n && (next = cells.Last().neighbors.Select(x => x.block).FirstOrDefault(b => b != null && b.IsEmptyBlock() && !cells.Contains(b))) != null;)
+                    cells.Add(next);
+                if (cells.Count < n) continue;
+                var touch = cells.Select(c => c.button.gameObject).ToList();
+                Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
+                Send(touch[0], ExecuteEvents.pointerDownHandler);
+                Send(touch[0], ExecuteEvents.beginDragHandler);
+                foreach (var t in touch.Skip(1)) Send(t, ExecuteEvents.pointerEnterHandler);
+                Send(touch.Last(), ExecuteEvents.pointerUpHandler);
+                return;
+            }
         }
 
-        /// <summary>Plays moves until the match ends; gives the states the loop went through.</summary>
-        static List<GameState> PlayToTheEnd()
+        static void Send<T>(GameObject go, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+            => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), f);
+
+        /// <summary>Plays moves until the match ends (skipping stories; with kill, the enemies fall before each move); gives the
+        /// states the loop went through, and what the HUD showed on the way.</summary>
+        static List<GameState> PlayToTheEnd(HashSet<string> hud = null, bool kill = false)
         {
             var seen = new List<GameState>();
+            var gui = GameUIManager.Instance;
             for (int i = 0; i < 600 && PlayManager.Instance.currentState < GameState.END; i++)
             {
                 Do("wait 0.2");
                 var pm = PlayManager.Instance;
                 if (seen.LastOrDefault() != pm.currentState) seen.Add(pm.currentState);
-                if (pm.currentState == GameState.PUZZLE && pm.puzzleManager.State == PuzzleState.WAITING) Move();
+                hud?.UnionWith(new[] { gui.BattleWaveNumberText.text, gui.Text_ComboCount.text, "damage " + gui.DamageText.text, "progress " + gui.PuzzleProgressPanelRoot.activeSelf });
+                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                if (pm.currentState != GameState.PUZZLE || pm.puzzleManager.State != PuzzleState.WAITING) continue;
+                if (kill) foreach (var e in pm.battleManager.enemies) e.ability.AbsoluteDamage(e.ability.CurrentHP);
+                Move();
             }
             return seen;
         }
 
         static string Scene() => SceneManager.GetActiveScene().name;
 
-        [Fact(Skip = "a battle stalls in BATTLE once a summoned monster hits an enemy (the enemy stays in DAMAGE): the battle's")]
-        public void StagePlayedToItsWaveClearSavesRewardsAndItsResultLeadsBackToTown()
+        [Fact]
+        public void StagePlayedToItsWaveClearShowsItOnTheHudSavesRewardsAndItsRetryReplaysIt()
         {
             ToStage("ST_1_2");
-            var seen = PlayToTheEnd();
+            var hud = new HashSet<string>();
+            var seen = PlayToTheEnd(hud);
             Assert.Equal(new[] { GameState.PUZZLE, GameState.BATTLE }, seen.Take(2));
             Assert.Contains(GameState.TURN_START, seen);
             Assert.True(seen.Count(s => s == GameState.PUZZLE) > 1);
             Assert.Equal(GameEndCondition.WIN, PlayManager.Instance.gameEndState);
+            // the HUD: the wave banner, the summons' total damage, the battle's progress panel, the clear text
+            Assert.Superset(new HashSet<string> { "BATTLE 1", "BATTLE 2", "progress True", "progress False" }, hud);
+            Assert.Contains(hud, h => h.StartsWith("damage ") && h != "damage ");
+            Assert.True(GameUIManager.Instance.StageClearText.gameObject.activeSelf);
             Do("wait 12");
             // a dark star for each requirement (9999, 5, 3 turns) met; the first-clear pack's gold into the wallet, its item into the inventory
             int turns = PlayManager.Instance.turnCount;
             Assert.Equal(new[] { 9999, 5, 3 }.Count(t => turns <= t), PlayDataController.Instance.DarkStarCount);
-            Assert.Equal(150, DataController.Instance.assets[AssetType.GOLD]);
+            Assert.True(PlayDataController.Instance.GoldWallet > 150); // the pack's 150 and the enemies' gold
+            Assert.Equal(PlayDataController.Instance.GetGoldWalletResult(), DataController.Instance.assets[AssetType.GOLD]);
             Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_X001").Count);
             Assert.True(PlayerDataManager.Instance.GetStageClearData("ST_1_2").IsCleared);
             Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
             Assert.Contains("RewardItem(Clone) [UI_ItemInfoItem]", Do("tree UIController/GameResult/Canvas/Panel/RewardItemListRoot"));
             Assert.False(UI_GameResultDialog.Instance.NextStageButton.interactable); // the last stage of its part
-            Do("click UIController/GameResult/Canvas/Panel/ToDungeonButton");
+            Do("click UIController/GameResult/Canvas/Panel/RetryButton");
             Assert.Equal("LoadingScene", Scene());
-            Do("wait 6");
-            Assert.Equal("Dungeon", Scene());
+            Do("wait 4");
+            Assert.Equal(("GameScene", "ST_1_2", GameState.TURN_START), (Scene(), GameParameter.Instance.stageItemData.StageID, PlayManager.Instance.currentState));
         }
 
         [Fact]
@@ -89,15 +116,27 @@ namespace Tests
         }
 
         [Fact]
-        public void QuestTitleCardShowsTheQuestAndATouchSkipsIt()
+        public void TheFirstStageOpensWithItsTitleCardAndStoryAndItsNextStageButtonLoadsTheSecond()
         {
-            ToStage("ST_2_1", GameState.TURN_START);
+            ToStage("ST_1_1", GameState.TURN_START);
             for (int i = 0; i < 20 && UIController.Instance.Peek()?.PairKey != "game_title"; i++) Do("wait 0.2");
             Do("wait 1");
-            Assert.Equal(QuestManager.Instance.GetQuestItemByStage("ST_2_1").GetTitleText(), UI_GameTitlePanel.Instance.TitleText.text);
+            Assert.Equal(QuestManager.Instance.GetQuestItemByStage("ST_1_1").GetTitleText(), UI_GameTitlePanel.Instance.TitleText.text);
             Do("click UIController/GameTitle/Canvas/Panel");
-            Do("wait 1");
-            Assert.NotEqual("game_title", UIController.Instance.Peek()?.PairKey);
+            Do("wait 1.5");
+            Assert.Equal("dialogue", UIController.Instance.Peek()?.PairKey); // the quest's opening story
+            Assert.Equal(GameState.TURN_START, PlayManager.Instance.currentState);
+            PlayToTheEnd(kill: true);
+            Assert.Equal(GameEndCondition.WIN, PlayManager.Instance.gameEndState);
+            for (int i = 0; i < 40 && !UI_GameResultDialog.Instance.NextStageButton.gameObject.activeInHierarchy; i++)
+            {
+                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                Do("wait 0.5");
+            }
+            Assert.True(QuestManager.Instance.IsQuestCompleted("Q_1_1"));
+            Do("click UIController/GameResult/Canvas/Panel/NextStageButton");
+            Do("wait 6");
+            Assert.Equal(("GameScene", "ST_1_2"), (Scene(), GameParameter.Instance.stageItemData.StageID));
         }
 
         [Fact]
@@ -106,6 +145,56 @@ namespace Tests
             ToStage("ST_1_2");
             Do("key Escape");
             Assert.Equal("pause_panel", UIController.Instance.Peek().PairKey);
+        }
+
+        [Fact]
+        public void ADroppedItemFadesAwayIntoTheLootedItemPanel()
+        {
+            ToStage("ST_1_2");
+            var item = ItemDatabase.Instance.GetObject("IT_M101");
+            PlayManager.Instance.DropItem(item, new Vector3(5, 0, 0)); // as a killed enemy's drop check gives it
+            Do("wait 1");
+            var drop = UnityEngine.Object.FindObjectsOfType<DropItem>().Single(d => d.gameObject.activeInHierarchy);
+            Assert.Equal((5f, 1f), (drop.transform.position.x, drop.itemSprite.color.a));
+            Do("wait 3.5");
+            var gui = GameUIManager.Instance;
+            Assert.False(drop.gameObject.activeSelf);
+            Assert.True(gui.LootedItemInfoPanel.activeSelf);
+            Assert.Equal(TranslateTextDataManager.Instance.GetText("UI_TEXT_DROP_ITEM_LOOTED", TranslateTextDataManager.Instance.GetNonParamText(item.NameTextId)), gui.LootedItemPanelText.text);
+            Do("wait 3.5");
+            Assert.False(gui.LootedItemInfoPanel.activeSelf);
+        }
+
+        [Fact]
+        public void TheCameraFollowsEachModesTargetsZoomsAndCallsBackAndTheMoverTogglesItsTwoPoints()
+        {
+            ToStage("ST_1_2");
+            var cc = CameraController.Instance;
+            var pro = cc.GameViewCamera;
+            var cam = pro.GetComponent<Camera>();
+            var player = PlayManager.Instance.battleManager.player.transform;
+            Do("click GameUI/GameUIManager/CameraControlTest/WaitMode");
+            Do("wait 1");
+            float size = cam.orthographicSize;
+            Do("click GameUI/GameUIManager/CameraControlTest/AttackReady");
+            Do("wait 1");
+            Assert.Equal(new[] { player }.Concat(cc.EnemyCharacterList), pro.CameraTargets.Select(t => t.TargetTransform));
+            Assert.Equal(size - 0.5f, cam.orthographicSize, 3);
+            Do("click GameUI/GameUIManager/CameraControlTest/MovingMode");
+            Assert.Equal(new[] { player }, pro.CameraTargets.Select(t => t.TargetTransform));
+            Do("click GameUI/GameUIManager/CameraControlTest/WaitMode");
+            Assert.Equal(new[] { cc.transform }, pro.CameraTargets.Select(t => t.TargetTransform));
+            bool called = false;
+            cc.CameraModeChange(CameraControlMode.MODE_LOOK_PLAYER, () => called = true);
+            Do("wait 1");
+            Assert.True(called);
+            Assert.Equal(size - 1f, cam.orthographicSize, 3);
+
+            var mover = UnityEngine.Object.FindObjectOfType<CameraMover>();
+            Do("click GameUI/GameUIManager/CameraControlTest/CameraMoveButton");
+            Assert.Equal(mover.Lower.position, mover.transform.position);
+            Do("click GameUI/GameUIManager/CameraControlTest/CameraMoveButton");
+            Assert.Equal(mover.Upper.position, mover.transform.position);
         }
 
         /// <summary>From the title to the town, where the stage list opens the sortie window for a stage.</summary>
@@ -122,7 +211,7 @@ namespace Tests
             return prep;
         }
 
-        [Fact(Skip = "the sortie's character list (UI_CharacterSelectManager) comes with the character window")]
+        [Fact]
         public void SortieSpendsTheStagesArcanaEnergyAndLoadsTheGameScene()
         {
             var prep = ToSortie("ST_1_2");
@@ -130,6 +219,27 @@ namespace Tests
             Assert.Equal(45, DataController.Instance.assets[AssetType.ARCANA_ENERGY]);
             Do("wait 8");
             Assert.Equal("GameScene", Scene());
+        }
+
+        [Fact]
+        public void TheMenusSortieOpensTheModeSelectWhoseStoryButtonSetsTheModeAndOpensTheStoryMap()
+        {
+            Commands.Start();
+            Do("wait 1");
+            Do("load Dungeon");
+            Do("wait 2");
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 2");
+            Assert.Equal("mode_select", UIController.Instance.Peek().PairKey);
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie"); // already there: nothing
+            Do("wait 2");
+            Assert.Equal(1, UIController.Instance.GetActiveUICount());
+            GameParameter.Instance.selectedMode = GameMode.BOSS_MODE;
+            Do("click UI/mode_select/Canvas/Window/StoryButton");
+            Assert.NotEqual(Vector3.one, UnityEngine.Object.FindObjectOfType<UI_ButtonAnimation>(true).transform.localScale); // the button's punch
+            Do("wait 0.5");
+            Assert.Equal(GameMode.STORY_MODE, GameParameter.Instance.selectedMode);
+            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
         }
 
         [Fact]
