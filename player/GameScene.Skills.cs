@@ -16,6 +16,16 @@ namespace Player
             Block<BlockSkillBuffCreator>(1003, b => b.BuffPrefab = Buff<Buff_DragonFruit>("DragonFruit", 1003, BuffType.BUFF).gameObject);
             Block<RS_WildStrength>(2001);
             Block<RS_GoldPouch>(2002);
+            Block<BS_ComboStarter>(1004);
+            Block<BS_Evocation>(1005);
+            Block<BS_HitCombo>(1006);
+            Block<BS_OverPower>(1007);
+            Block<BS_PlayerHeal>(1008);
+            Block<BS_Shockwave>(1009);
+            Block<BS_Spur>(1010);
+            Block<RS_Breeze>(2003);
+            Block<RS_CunningTrick>(2004);
+            Block<RS_EerieAura>(2005);
         }
 
         static void Block<T>(int id, System.Action<T> init = null) where T : BaseBlockSkill

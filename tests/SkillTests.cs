@@ -12,9 +12,10 @@ namespace Tests
 {
     public class SkillTests : GameTest
     {
-        static HXCharacterBehaviour Stage()
+        static HXCharacterBehaviour Stage(params int[] deck)
         {
             Commands.Start();
+            for (int i = 0; i < deck.Length; i++) BlockMonsterListDM.Instance.GetPlayerMonsterDeck()[i] = deck[i];
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 1).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
@@ -234,6 +235,43 @@ namespace Tests
             Assert.Equal(("", 0f), (item.TextCoolDown.text, item.ImageCoolDown.fillAmount));
             ArcanaSystem.Instance.Use(ArcanaSystem.Instance.CurrentMana - 29);
             Assert.Equal(Color.gray, item.SlotItemImage.color);   // the cost can't be paid
+        }
+
+        [Fact]
+        public void AnotherDecksBlockSkillsFireOnTheirGradesAttackAndItsBreezeGivesManaAtTurnEnd()
+        {
+            var player = Stage(111, 112, 113, 114, 115, 116, 117);
+            var parent = SkillManager.Instance.BlockSkillsParent;
+            Assert.Equal(new[] { 2003, 1004, 1005, 1006, 1007, 1008, 1009, 1010 },
+                Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).GetComponent<BaseBlockSkill>().skill_id).ToArray());
+            HXCharacterController Grade(int g) => BattleMonsterManager.Instance.GetMonsterByGrade(g).controller;
+            Assert.True(Grade(6).ability.IsSplashAttack);   // shockwave
+            var enemy = Grade(1);
+            enemy.ability.IncreaseAP(3);
+            var p = player.ability;
+            int ap = enemy.ability.currentAP;
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(2), enemy);   // evocation: SP +3 (SP is locked: nothing unlocks it), the mana effect
+            Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), e => e.name.StartsWith("GENERATE_MANA") && e.isPlaying && e.transform.position == player.transform.position + Vector3.up * 0.1f);
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(7), enemy);   // spur: the target's AP +1
+            Assert.Equal(ap + 1, enemy.ability.currentAP);
+            p.AbsoluteDamage(50);
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(5), enemy);   // no power-up: no heal
+            Assert.Equal(p.maxHP - 50, p.CurrentHP);
+            Grade(5).ability.PowerUpLevel = 1;
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(5), enemy);
+            Assert.Equal(p.maxHP - 50 + Grade(5).ability.status.GetCalculatedAttackPoint() * 0.1f, p.CurrentHP, 3);
+            p.currentAP = 0;
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(4), enemy);   // overpower: the player's AP is not above the target's
+            Assert.Equal(ap, enemy.ability.currentAP);
+
+            var puzzle = PuzzleProcessManager.Instance;
+            puzzle.comboList.AddRange(new[] { 1, 3, 2 });
+            puzzle.OnPuzzleEnd();   // a combo of three started by grade 1
+            Assert.Equal(2f, BattleManager.Instance.SummoningAttackPowerAmplifier);
+
+            int mana = ArcanaSystem.Instance.CurrentMana;
+            PlayManager.Instance.OnTurnEndAction();
+            Assert.Equal(mana + 2, ArcanaSystem.Instance.CurrentMana);
         }
     }
 }
