@@ -49,6 +49,7 @@ namespace Player
             AssetSkill(sm, 401, guard);
             AssetSkill(sm, 402, protect);
             EnemySkills(sm, UnityEngine.Object.FindObjectOfType<ObjectPool>(), protect);
+            BuffSkills(sm);
 
             // buff list
             var list = Build.Add<UI_BuffListManager>("BuffList", hud);
@@ -141,6 +142,30 @@ namespace Player
             fx.EffectList = fx.EffectList.Concat(particles).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => p.Prefab.gameObject)
                 .Concat(new[] { protect.buffObject, canceller.gameObject, ice.IceBlockPrefab, smoke.SmokePrefab }).Select(PoolItem)).ToArray();
+        }
+
+        /// <summary>408-414: a buff or debuff given to the caster (waffle, extract, decrease attack, silence, combo rate up,
+        /// block attack up for grades 1 and 2, poison).</summary>
+        static void BuffSkills(SkillManager sm)
+        {
+            HXBaseBuff[] buffs =
+            {
+                Buff<Buff_HoneyWaffle>("HoneyWaffle", 408, BuffType.BUFF),
+                Buff<Buff_Extract>("Extract", 409, BuffType.BUFF),
+                Buff<Debuff_DecreaseAttack>("DecreaseAttack", 410, BuffType.DEBUFF),
+                Buff<Debuff_Silence>("Silence", 411, BuffType.DEBUFF),
+                Buff<Buff_ComboDamageIncreaseRateUp>("ComboRateUp", 412, BuffType.BUFF, 1),
+                Buff<Buff_MonsterBlockAttackPointIncrease>("BlockAttackUp", 413, BuffType.BUFF, 1),
+                Buff<Debuff_Poison>("Poison", 414, BuffType.DEBUFF),
+            };
+            ((Buff_Extract)buffs[1]).atkIncreaseRate = 0.5f;
+            ((Buff_MonsterBlockAttackPointIncrease)buffs[5]).TargetBlockLevels = new[] { 1, 2 };
+            foreach (var b in buffs)
+            {
+                var step = ScriptableObject.CreateInstance<BaseSkillCreateBuff>();
+                step.TargetBuff = b;
+                AssetSkill(sm, b.skill_id, step);
+            }
         }
 
         static PointHandlingType Points(float point, bool percent)

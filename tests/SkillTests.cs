@@ -273,5 +273,36 @@ namespace Tests
             PlayManager.Instance.OnTurnEndAction();
             Assert.Equal(mana + 2, ArcanaSystem.Instance.CurrentMana);
         }
+
+        [Fact]
+        public void BuffsAndDebuffsChangeTheNextCalculationTheBattleAndTheSummonedAttacks()
+        {
+            var player = Stage();
+            var c = player.skillController;
+            void Give(int id) { var s = EnemySkill(id); s.caster = player.controller; s.ApplySkill(null, 1); }
+            player.characterAI.skillActivationProbability = 0.3f;
+            foreach (int id in new[] { 408, 409, 410, 411, 412, 413, 414 }) Give(id);
+            Assert.Equal(0f, player.characterAI.skillActivationProbability);   // silenced
+            Assert.Equal(2, BattleManager.Instance.ComboBonusDamageCoefficient);
+
+            var ability = player.ability;
+            ability.ResetStatus();
+            float atk = ability.status.GetCalculatedAttackPoint(), hurt = ability.status.CalculateDamage(100);
+            c.ApplyBuff(ref ability);
+            Assert.Equal(atk * 1.5f * 1.25f, ability.status.GetCalculatedAttackPoint(), 2);   // extract +50%, then "decrease" attack +25%
+            Assert.Equal(hurt - 25, ability.status.CalculateDamage(100), 3);   // honey waffle: defend rate +25%
+            Assert.Equal(0.3f, player.characterAI.skillActivationProbability);
+            Assert.Equal(new[] { 412, 413, 414 }, c.buffs.Where(b => b.skill_id > 400).Select(b => b.skill_id).ToArray());
+
+            var grade1 = BattleMonsterManager.Instance.GetMonsterByGrade(1).controller;
+            var enemy = BattleMonsterManager.Instance.GetMonsterByGrade(5).controller;
+            Assert.Equal(BattleManager.Instance.GetSummoningAttackPower(grade1, 0f) * 0.25f, BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade1, enemy), 3);
+            float hp = player.ability.CurrentHP;
+            BattleManager.Instance.OnBattleEndAction();   // poison
+            Assert.True(player.ability.CurrentHP < hp);
+            PlayManager.Instance.OnTurnStartEvent();
+            Assert.Equal(1, BattleManager.Instance.ComboBonusDamageCoefficient);
+            Assert.Equal(0f, BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade1, enemy));
+        }
     }
 }

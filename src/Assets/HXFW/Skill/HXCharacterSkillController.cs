@@ -26,9 +26,9 @@ public class HXBaseCharacterSkillController : MonoBehaviour
 
     public virtual void ApplyBuff(ref CharacterAbility ability)
     {
-        for (int i = 0; i < buffs.Count; ++i)
+        foreach (var buff in buffs.ToArray())
         {
-            buffs[i].Calculate(ref ability);
+            buff.Calculate(ref ability);
         }
     }
 
@@ -72,6 +72,7 @@ public class HXBaseCharacterSkillController : MonoBehaviour
             buff.transform.SetParent(this.transform, false);
             buff.transform.localPosition = Vector3.zero;
             buff.OnCreate(GetComponent<HXCharacterBehaviour>(), skill_id, skill_level);
+            buff.InitializeSkill();
             
             buffs.Add(buff);
 
