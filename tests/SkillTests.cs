@@ -304,5 +304,22 @@ namespace Tests
             Assert.Equal(1, BattleManager.Instance.ComboBonusDamageCoefficient);
             Assert.Equal(0f, BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade1, enemy));
         }
+
+        [Fact]
+        public void OnlyTheFirstRaceToReachFourMembersStartsItsSkillAndTheEerieAuraTakesAPByChance()
+        {
+            Stage(118, 112, 113, 114, 115, 116, 117);   // races 2005, 2005, 2003, 2005, 2003, 2005, 2003
+            var parent = SkillManager.Instance.BlockSkillsParent;
+            Assert.Equal(2005, parent.GetChild(0).GetComponent<BaseBlockSkill>().skill_id);
+            Assert.DoesNotContain(Enumerable.Range(0, parent.childCount), i => parent.GetChild(i).GetComponent<BaseBlockSkill>().skill_id == 2003);
+            var grade3 = BattleMonsterManager.Instance.GetMonsterByGrade(3).controller;
+            var enemy = BattleMonsterManager.Instance.GetMonsterByGrade(5).controller;
+            enemy.ability.IncreaseAP(3);
+            int ap = enemy.ability.currentAP, tries = 0;
+            for (; tries < 50 && enemy.ability.currentAP == ap; tries++)
+                BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade3, enemy);
+            Assert.Equal(ap - 1, enemy.ability.currentAP);
+            Assert.InRange(tries, 1, 20);
+        }
     }
 }
