@@ -82,7 +82,7 @@ namespace Player
             orb.AuraFX = Build.Add<ParticleSystem>("AuraFX", orb.Orb.transform, ui: false);
             orb.DestructionMagicFX = Build.Add<ParticleSystem>("DestructionMagicFX", orb.Orb.transform, ui: false);
 
-            // the enemy skill 408 that turns 2 to 3 random blocks to stone (pooled stone overlays, 7 turns each)
+            // the enemy skill 415 that turns 2 to 3 random blocks to stone (pooled stone overlays, 7 turns each)
             var stone = ScriptableObject.CreateInstance<SkillMakeStoneBlock>();
             stone.StoneBlockPrefab = Engine.BuildAsset(() => Build.Obj("StoneBlock", ui: true).With<StoneBlock>(b =>
             {
@@ -91,7 +91,7 @@ namespace Player
                 b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
             })).gameObject;
             stone.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
-            AssetSkill(sm, 408, stone);
+            AssetSkill(sm, 415, stone);
 
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();

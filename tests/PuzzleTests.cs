@@ -312,7 +312,7 @@ namespace Tests
     
         static List<HexagonBlock> Stones()
         {
-            EnemySkill(408);
+            EnemySkill(415);
             return Cells.Where(c => c.IsBuffExist()).ToList();
         }
 

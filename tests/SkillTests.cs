@@ -12,9 +12,10 @@ namespace Tests
 {
     public class SkillTests : GameTest
     {
-        static HXCharacterBehaviour Stage()
+        static HXCharacterBehaviour Stage(params int[] deck)
         {
             Commands.Start();
+            for (int i = 0; i < deck.Length; i++) BlockMonsterListDM.Instance.GetPlayerMonsterDeck()[i] = deck[i];
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 1).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
@@ -234,6 +235,91 @@ namespace Tests
             Assert.Equal(("", 0f), (item.TextCoolDown.text, item.ImageCoolDown.fillAmount));
             ArcanaSystem.Instance.Use(ArcanaSystem.Instance.CurrentMana - 29);
             Assert.Equal(Color.gray, item.SlotItemImage.color);   // the cost can't be paid
+        }
+
+        [Fact]
+        public void AnotherDecksBlockSkillsFireOnTheirGradesAttackAndItsBreezeGivesManaAtTurnEnd()
+        {
+            var player = Stage(111, 112, 113, 114, 115, 116, 117);
+            var parent = SkillManager.Instance.BlockSkillsParent;
+            Assert.Equal(new[] { 2003, 1004, 1005, 1006, 1007, 1008, 1009, 1010 },
+                Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).GetComponent<BaseBlockSkill>().skill_id).ToArray());
+            HXCharacterController Grade(int g) => BattleMonsterManager.Instance.GetMonsterByGrade(g).controller;
+            Assert.True(Grade(6).ability.IsSplashAttack);   // shockwave
+            var enemy = Grade(1);
+            enemy.ability.IncreaseAP(3);
+            var p = player.ability;
+            int ap = enemy.ability.currentAP;
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(2), enemy);   // evocation: SP +3 (SP is locked: nothing unlocks it), the mana effect
+            Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), e => e.name.StartsWith("GENERATE_MANA") && e.isPlaying && e.transform.position == player.transform.position + Vector3.up * 0.1f);
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(7), enemy);   // spur: the target's AP +1
+            Assert.Equal(ap + 1, enemy.ability.currentAP);
+            p.AbsoluteDamage(50);
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(5), enemy);   // no power-up: no heal
+            Assert.Equal(p.maxHP - 50, p.CurrentHP);
+            Grade(5).ability.PowerUpLevel = 1;
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(5), enemy);
+            Assert.Equal(p.maxHP - 50 + Grade(5).ability.status.GetCalculatedAttackPoint() * 0.1f, p.CurrentHP, 3);
+            p.currentAP = 0;
+            BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(Grade(4), enemy);   // overpower: the player's AP is not above the target's
+            Assert.Equal(ap, enemy.ability.currentAP);
+
+            var puzzle = PuzzleProcessManager.Instance;
+            puzzle.comboList.AddRange(new[] { 1, 3, 2 });
+            puzzle.OnPuzzleEnd();   // a combo of three started by grade 1
+            Assert.Equal(2f, BattleManager.Instance.SummoningAttackPowerAmplifier);
+
+            int mana = ArcanaSystem.Instance.CurrentMana;
+            PlayManager.Instance.OnTurnEndAction();
+            Assert.Equal(mana + 2, ArcanaSystem.Instance.CurrentMana);
+        }
+
+        [Fact]
+        public void BuffsAndDebuffsChangeTheNextCalculationTheBattleAndTheSummonedAttacks()
+        {
+            var player = Stage();
+            var c = player.skillController;
+            void Give(int id) { var s = EnemySkill(id); s.caster = player.controller; s.ApplySkill(null, 1); }
+            player.characterAI.skillActivationProbability = 0.3f;
+            foreach (int id in new[] { 408, 409, 410, 411, 412, 413, 414 }) Give(id);
+            Assert.Equal(0f, player.characterAI.skillActivationProbability);   // silenced
+            Assert.Equal(2, BattleManager.Instance.ComboBonusDamageCoefficient);
+
+            var ability = player.ability;
+            ability.ResetStatus();
+            float atk = ability.status.GetCalculatedAttackPoint(), hurt = ability.status.CalculateDamage(100);
+            c.ApplyBuff(ref ability);
+            Assert.Equal(atk * 1.5f * 1.25f, ability.status.GetCalculatedAttackPoint(), 2);   // extract +50%, then "decrease" attack +25%
+            Assert.Equal(hurt - 25, ability.status.CalculateDamage(100), 3);   // honey waffle: defend rate +25%
+            Assert.Equal(0.3f, player.characterAI.skillActivationProbability);
+            Assert.Equal(new[] { 412, 413, 414 }, c.buffs.Where(b => b.skill_id > 400).Select(b => b.skill_id).ToArray());
+
+            var grade1 = BattleMonsterManager.Instance.GetMonsterByGrade(1).controller;
+            var enemy = BattleMonsterManager.Instance.GetMonsterByGrade(5).controller;
+            Assert.Equal(BattleManager.Instance.GetSummoningAttackPower(grade1, 0f) * 0.25f, BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade1, enemy), 3);
+            float hp = player.ability.CurrentHP;
+            BattleManager.Instance.OnBattleEndAction();   // poison
+            Assert.True(player.ability.CurrentHP < hp);
+            PlayManager.Instance.OnTurnStartEvent();
+            Assert.Equal(1, BattleManager.Instance.ComboBonusDamageCoefficient);
+            Assert.Equal(0f, BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade1, enemy));
+        }
+
+        [Fact]
+        public void OnlyTheFirstRaceToReachFourMembersStartsItsSkillAndTheEerieAuraTakesAPByChance()
+        {
+            Stage(118, 112, 113, 114, 115, 116, 117);   // races 2005, 2005, 2003, 2005, 2003, 2005, 2003
+            var parent = SkillManager.Instance.BlockSkillsParent;
+            Assert.Equal(2005, parent.GetChild(0).GetComponent<BaseBlockSkill>().skill_id);
+            Assert.DoesNotContain(Enumerable.Range(0, parent.childCount), i => parent.GetChild(i).GetComponent<BaseBlockSkill>().skill_id == 2003);
+            var grade3 = BattleMonsterManager.Instance.GetMonsterByGrade(3).controller;
+            var enemy = BattleMonsterManager.Instance.GetMonsterByGrade(5).controller;
+            enemy.ability.IncreaseAP(3);
+            int ap = enemy.ability.currentAP, tries = 0;
+            for (; tries < 50 && enemy.ability.currentAP == ap; tries++)
+                BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade3, enemy);
+            Assert.Equal(ap - 1, enemy.ability.currentAP);
+            Assert.InRange(tries, 1, 20);
         }
     }
 }
