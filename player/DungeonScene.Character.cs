@@ -68,6 +68,11 @@ namespace Player
             s_Pooled.Add(new ObjectPoolItem { Prefab = stageItem });
             Script<UI_StageSelectPanel>("stage_select").stageListView = list;
             BuildCookingAndMonsterWindows(ui);
+
+            // the player info: its texts are set when it is enabled, so it stands inside the canvas that the pair shows
+            s_ToFill.RemoveAll(x => x.c is UI_PlayerInfoDialog);
+            Object.DestroyImmediate(Script<UI_PlayerInfoDialog>("player_info"));
+            Fillable<UI_PlayerInfoDialog>("PlayerInfo", Window("player_info"));
         }
 
         /// <summary>The cafeteria's recipe list, the block-monster chooser, info dialog and submenu.</summary>

@@ -226,5 +226,67 @@ namespace Tests
             Assert.Equal(new SD_MonsterInfo(101, 2, 0), BlockMonsterListDM.Instance.GetMonsterSD(101));
             Assert.Equal("LV 2", item.BMLevelText.text);
         }
+    
+        [Fact]
+        public void MonsterSubmenuOpensTheInfoDialogAndAddsTheMonsterToTheDeck()
+        {
+            Open(null);
+            UI_BlockMonsterChooser.Instance.SetViewType(UI_BlockMonsterChooser.ViewType.SHOW_ALL_BY_GROUP);
+            UI_BlockMonsterChooser.Instance.Show(null);
+            Do("wait 1");
+            var item = Items<BlockUIItem>("UI/blockmonster_chooser/Canvas/Window/ShowAll")[1];
+            UI_MonsterItemSubmenu.Instance.SetData(item, false, true, "902").Show();
+            Do("wait 0.4");
+            Do("click UI/MonsterSubmenu/AddButton");
+            Assert.Equal(902, ES3.Load<System.Collections.Generic.List<int>>(BlockMonsterListDM.DeckSaveKey)[2]);
+            UI_MonsterItemSubmenu.Instance.Show();
+            Do("wait 0.4");
+            Do("click UI/MonsterSubmenu/InfoButton");
+            Do("wait 0.5");
+            Assert.Equal("dialog_blockdata", UIController.Instance.Peek().PairKey);
+            Assert.Equal(0f, UI_MonsterItemSubmenu.Instance.transform.localScale.y);
+        }
+
+        [Fact]
+        public void InfoDialogStepsThroughTheObtainableMonsters()
+        {
+            Open(null);
+            var info = UI_BlockMonsterInfoDialog.Instance;
+            info.Setup("101");
+            info.Show();
+            Do("wait 0.5");
+            Assert.False(info.PrevButton.interactable);
+            Do("click UI/dialog_blockdata/Canvas/Window/NextButton");
+            Assert.Equal(BlockMonsterDataManager.Instance.GetObject("102").GetTranslatedNameText(), info.MonsterNameText.text);
+            Do("click UI/dialog_blockdata/Canvas/Window/PrevButton");
+            Assert.Equal("1", info.LevelText.text);
+            Assert.False(info.PrevButton.interactable);
+        }
+
+        [Fact]
+        public void PlayerInfoDialogShowsTheLevelAndItsBonuses()
+        {
+            Open(null);
+            PlayerDataManager.Instance.playerData.Level = 2;
+            UIController.Instance.AddUI("player_info");
+            Do("wait 0.5");
+            var dlg = Object.FindObjectOfType<UI_PlayerInfoDialog>();
+            Assert.Equal(new[] { "2", "5", "20", "4" }, new[] { dlg.PlayerLevelText.text, dlg.RequireExpText.text, dlg.HPAccText.text, dlg.AtkAccText.text });
+        }
+
+        [Fact]
+        public void LevelUpScreenComparesTheStatsAndWaitsBeforeItsButton()
+        {
+            Open(null);
+            CharacterUpgradeDM.Instance.CharacterLevelUp("Beelzevela", 1);
+            var screen = UI_CharacterLevelUp.Instance.SetupCharacter("Beelzevela");
+            screen.Show();
+            Do("wait 1");
+            Assert.Equal(new[] { "2", "13", "16", "120", "140" }, new[] { screen.NextLevelText.text, screen.AtkIncBeforeText.text, screen.AtkIncResultText.text, screen.HPIncBeforeText.text, screen.HPIncResultText.text });
+            Assert.Equal("character_levelup", UIController.Instance.Peek().PairKey);
+            Assert.False(screen.LevelUpCheckButton.gameObject.activeSelf);
+            Do("wait 1.1");
+            Assert.True(screen.LevelUpCheckButton.gameObject.activeSelf);
+        }
     }
 }
