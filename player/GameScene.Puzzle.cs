@@ -101,7 +101,8 @@ namespace Player
                 .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab }.Select(PoolItem)).ToArray();
         }
 
-        /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer.</summary>
+        /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer,
+        /// 303/304 raise/lower a chosen block one level, 305 clears three random blocks.</summary>
         static void RegisterPuzzleSkills()
         {
             PuzzleSkill<PuzzleSkill_BlockBreaker>(301, s =>
@@ -111,6 +112,9 @@ namespace Player
                 s.BreakSFX = Build.Obj("BreakSFX", s.transform).AddComponent<AudioSource>();
             });
             PuzzleSkill<PuzzleSkill_Dispel>(302, s => s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_302", new[] { "1" }));
+            PuzzleSkill<PuzzleSkill_Upgrader>(303, s => s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_303", new[] { "1" }));
+            PuzzleSkill<PuzzleSkill_Downgrader>(304, s => s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_304", new[] { "1" }));
+            PuzzleSkill<PuzzleSkill_Fury>(305, s => { });
         }
 
         static void PuzzleSkill<T>(int id, System.Action<T> init) where T : BasePuzzleSkill

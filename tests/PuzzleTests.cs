@@ -294,6 +294,47 @@ namespace Tests
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
         }
     
+        /// <summary>Upgrader in slot 1, downgrader in slot 2: each raises or lowers a tapped block one level for its cost; a level-1 block asks the downgrader again.</summary>
+        [Fact]
+        public void TheUpgraderAndDowngraderMoveATappedBlockOneLevel()
+        {
+            ToPuzzle(level: 6, sortie: () =>
+            {
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(303, 1);
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(304, 1);
+                GameParameter.Instance.puzzleSkillId_1 = 303;
+                GameParameter.Instance.puzzleSkillId_2 = 304;
+            });
+            ToNextPuzzle(() => { });
+            BattleManager.Instance.player.ability.currentSP = 10;
+            var cell = Cells.First(c => c.IsEmptyBlock() && c.neighbors.All(n => n.block == null || n.block.IsEmptyBlock()));
+            cell.SetBlockLevel(3);
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.StartsWith("Upgrader effect 1", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
+            Drag(new[] { cell });
+            Do("wait 1");
+            Assert.Equal(4, cell.BlockLevel);
+            Assert.Equal(5, BattleManager.Instance.player.ability.currentSP);
+            Do("click GameUI/PuzzleSkillSlot2");
+            Drag(new[] { cell });
+            Do("wait 1");
+            Assert.Equal(3, cell.BlockLevel);
+            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+        }
+
+        /// <summary>Fury needs no tap: it clears three random blocks for its cost.</summary>
+        [Fact]
+        public void FuryClearsThreeRandomBlocks()
+        {
+            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(305, 1); GameParameter.Instance.puzzleSkillId_1 = 305; });
+            ToNextPuzzle(() => { });
+            Fill();
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.Equal(Cells.Count - 3, Cells.Count(c => !c.IsEmptyBlock()));
+            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+        }
+
         [Fact]
         public void AnEnemysStoneSkillTurnsBlocksToStoneThatBlockTheDragAndBreakAfterSevenTurns()
         {
