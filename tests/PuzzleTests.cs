@@ -294,7 +294,7 @@ namespace Tests
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
         }
     
-        /// <summary>Upgrader in slot 1, downgrader in slot 2: each raises or lowers a tapped block one level for its cost; a level-1 block asks the downgrader again.</summary>
+        /// <summary>Upgrader in slot 1, downgrader in slot 2: each raises or lowers a tapped block one level for its cost, and the changed block is resolved as a placement (the turn goes on to battle).</summary>
         [Fact]
         public void TheUpgraderAndDowngraderMoveATappedBlockOneLevel()
         {
@@ -315,12 +315,13 @@ namespace Tests
             Do("wait 1");
             Assert.Equal(4, cell.BlockLevel);
             Assert.Equal(5, BattleManager.Instance.player.ability.currentSP);
+            WaitFor(GameState.PUZZLE);
+            float sp = BattleManager.Instance.player.ability.currentSP;
             Do("click GameUI/PuzzleSkillSlot2");
             Drag(new[] { cell });
             Do("wait 1");
             Assert.Equal(3, cell.BlockLevel);
-            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
-            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+            Assert.Equal(sp - 5, BattleManager.Instance.player.ability.currentSP);
         }
 
         /// <summary>Fury needs no tap: it clears three random blocks for its cost.</summary>
