@@ -102,7 +102,8 @@ namespace Player
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer,
-        /// 303/304 raise/lower a chosen block one level, 305 clears three random blocks.</summary>
+        /// 303/304 raise/lower a chosen block one level, 305 clears three random blocks,
+        /// 306 rerolls the current group, 307 makes the next group a copy of it, 308 cuts one block off it.</summary>
         static void RegisterPuzzleSkills()
         {
             PuzzleSkill<PuzzleSkill_BlockBreaker>(301, s =>
@@ -115,6 +116,9 @@ namespace Player
             PuzzleSkill<PuzzleSkill_Upgrader>(303, s => s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_303", new[] { "1" }));
             PuzzleSkill<PuzzleSkill_Downgrader>(304, s => s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_304", new[] { "1" }));
             PuzzleSkill<PuzzleSkill_Fury>(305, s => { });
+            PuzzleSkill<PuzzleSkill_BlockChanger>(306, s => { });
+            PuzzleSkill<PuzzleSkill_BlockCopy>(307, s => { });
+            PuzzleSkill<PuzzleSkill_BlockCutter>(308, s => { });
         }
 
         static void PuzzleSkill<T>(int id, System.Action<T> init) where T : BasePuzzleSkill

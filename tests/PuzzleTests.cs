@@ -324,6 +324,29 @@ namespace Tests
             Assert.Equal(sp - 5, BattleManager.Instance.player.ability.currentSP);
         }
 
+        /// <summary>Block cutter in slot 1, block copy in slot 2: the cutter takes one block off the current group and the drag's limit; the copy makes the next group the current one.</summary>
+        [Fact]
+        public void TheCutterShortensTheCurrentGroupAndTheCopyRepeatsItAsTheNext()
+        {
+            ToPuzzle(level: 6, sortie: () =>
+            {
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(308, 1);
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(307, 1);
+                GameParameter.Instance.puzzleSkillId_1 = 308;
+                GameParameter.Instance.puzzleSkillId_2 = 307;
+            });
+            ToNextPuzzle(() => { });
+            BattleManager.Instance.player.ability.currentSP = 10;
+            var nbm = NextBlockManager.Instance;
+            nbm.ChangeCurrentNumbers(new[] { 2, 3, 4 });
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.Equal(new[] { 3, 4 }, nbm.currentNumbers);
+            Assert.Equal(2, BlockInterfaceManager.Instance.DragLengthLimit);
+            Do("click GameUI/PuzzleSkillSlot2");
+            Assert.Equal(new[] { 3, 4 }, nbm.blockQueue.Peek());
+            Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+        }
+
         /// <summary>Fury needs no tap: it clears three random blocks for its cost.</summary>
         [Fact]
         public void FuryClearsThreeRandomBlocks()
