@@ -103,7 +103,7 @@ namespace Player
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer,
         /// 303/304 raise/lower a chosen block one level, 305 clears three random blocks,
-        /// 306 rerolls the current group, 307 makes the next group a copy of it, 308 cuts one block off it.</summary>
+        /// 306 rerolls the current group, 307 makes the next group a copy of it, 308 cuts one block off it, 309 fills a third of the mana.</summary>
         static void RegisterPuzzleSkills()
         {
             PuzzleSkill<PuzzleSkill_BlockBreaker>(301, s =>
@@ -119,6 +119,7 @@ namespace Player
             PuzzleSkill<PuzzleSkill_BlockChanger>(306, s => { });
             PuzzleSkill<PuzzleSkill_BlockCopy>(307, s => { });
             PuzzleSkill<PuzzleSkill_BlockCutter>(308, s => { });
+            PuzzleSkill<PuzzleSkill_ManaPotion>(309, s => { });
         }
 
         static void PuzzleSkill<T>(int id, System.Action<T> init) where T : BasePuzzleSkill

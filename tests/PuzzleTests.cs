@@ -347,15 +347,25 @@ namespace Tests
             Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
         }
 
-        /// <summary>Fury needs no tap: it clears three random blocks for its cost.</summary>
+        /// <summary>Fury in slot 1 and the mana potion in slot 2 need no tap: fury clears three random blocks, the potion adds a third of the mana, each for its cost.</summary>
         [Fact]
-        public void FuryClearsThreeRandomBlocks()
+        public void FuryClearsThreeRandomBlocksAndTheManaPotionFillsMana()
         {
-            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(305, 1); GameParameter.Instance.puzzleSkillId_1 = 305; });
+            ToPuzzle(level: 6, sortie: () =>
+            {
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(305, 1);
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(309, 1);
+                GameParameter.Instance.puzzleSkillId_1 = 305;
+                GameParameter.Instance.puzzleSkillId_2 = 309;
+            });
             ToNextPuzzle(() => { });
+            BattleManager.Instance.player.ability.currentSP = 10;
             Fill();
             Do("click GameUI/PuzzleSkillSlot1");
             Assert.Equal(Cells.Count - 3, Cells.Count(c => !c.IsEmptyBlock()));
+            int mana = ArcanaSystem.Instance.CurrentMana;
+            Do("click GameUI/PuzzleSkillSlot2");
+            Assert.Equal(System.Math.Min(100, mana + 33), ArcanaSystem.Instance.CurrentMana);
             Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
         }
 
