@@ -324,6 +324,26 @@ namespace Tests
             Assert.Equal(sp - 5, BattleManager.Instance.player.ability.currentSP);
         }
 
+        /// <summary>An upgrade that sets off a chain of two merges is resolved like a placement: the chain's combo pays its SP when the puzzle ends.</summary>
+        [Fact]
+        public void AnUpgradeThatChainsTwoMergesEarnsTheComboSP()
+        {
+            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(303, 1); GameParameter.Instance.puzzleSkillId_1 = 303; });
+            ToNextPuzzle(() => { });
+            foreach (var c in Cells) c.SetBlockLevel(0);
+            var ring = Center.neighbors.Select(n => n.block).ToList();
+            Center.SetBlockLevel(3);
+            ring[0].SetBlockLevel(4); ring[1].SetBlockLevel(4);
+            ring[3].SetBlockLevel(5); ring[4].SetBlockLevel(5);
+            BattleManager.Instance.player.ability.currentSP = 5;
+            Do("click GameUI/PuzzleSkillSlot1");
+            Drag(new[] { Center });
+            for (int i = 0; i < 40 && PuzzleProcessManager.Instance.State != PuzzleState.END; i++) Do("wait 0.1");
+            Assert.Equal(6, Center.BlockLevel);
+            Assert.True(ring.All(b => b.IsEmptyBlock()));
+            Assert.Equal(2, BattleManager.Instance.player.ability.currentSP);
+        }
+
         /// <summary>Block cutter in slot 1, block copy in slot 2: the cutter takes one block off the current group and the drag's limit; the copy makes the next group the current one.</summary>
         [Fact]
         public void TheCutterShortensTheCurrentGroupAndTheCopyRepeatsItAsTheNext()
