@@ -187,21 +187,37 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (obj.m_Destroyed) return;
-            if (obj is GameObject go)
-            {
-                foreach (var child in go.transform.m_Children.ToArray()) DestroyNow(child.gameObject);
-                bool active = go.activeInHierarchy;
-                foreach (var c in go.m_Components.ToArray()) DestroyComponent(c, active);
-                if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
-                s_Roots.Remove(go);
-                go.m_Destroyed = true;
-            }
+            if (obj is GameObject go) DestroyTrees(new List<GameObject> { go });
             else if (obj is Component c && !(c is Transform))
             {
                 DestroyComponent(c, c.gameObject.activeInHierarchy);
                 c.gameObject.m_Components.Remove(c);
             }
             else if (!(obj is Component)) obj.m_Destroyed = true;
+        }
+        /// <summary>Destroys whole trees as Unity does: every behaviour in them is disabled first, then each gets
+        /// OnDestroy, so that none meets an object already gone.</summary>
+        static void DestroyTrees(List<GameObject> roots)
+        {
+            var all = roots.Where(r => !r.m_Destroyed).SelectMany(r => r.transform.SelfAndDescendants(true)).Select(t => t.gameObject).ToList();
+            foreach (var g in all)
+                foreach (var c in g.m_Components.ToArray())
+                    if (c is Behaviour b && !b.m_Destroyed)
+                    {
+                        if (g.activeInHierarchy) Deactivate(b);
+                        else if (b is MonoBehaviour mb) mb.StopAllCoroutines();
+                    }
+            foreach (var g in all)
+                foreach (var c in g.m_Components.ToArray())
+                    if (c is Behaviour b && b.m_Awoken && !b.m_Destroyed) Message(b, "OnDestroy");
+            foreach (var g in all)
+            {
+                foreach (var c in g.m_Components) c.m_Destroyed = true;
+                g.m_Destroyed = true;
+                s_Roots.Remove(g);
+            }
+            foreach (var r in roots)
+                if (r.transform.m_Parent != null) r.transform.m_Parent.m_Children.Remove(r.transform);
         }
         static void DestroyComponent(Component c, bool active)
         {
@@ -216,7 +232,7 @@ namespace UnityEngine
         /// <summary>Destroys every object of the scenes (for a scene change, or between tests with all set).</summary>
         public static void Unload(bool all)
         {
-            foreach (var r in Roots.Where(r => all || !r.m_DontDestroy).ToList()) DestroyNow(r);
+            DestroyTrees(Roots.Where(r => all || !r.m_DontDestroy).ToList());
             s_ToDestroy.RemoveAll(d => !d.obj);
             if (all) Application.QuitRequested = false;
         }
