@@ -24,13 +24,13 @@ namespace Tests
         }
 
         /// <summary>The player's move: the next blocks dragged over a chain of empty neighbouring cells.</summary>
-        static void Move()
+        static void Move(HexagonBlock from = null, params HexagonBlock[] skip)
         {
             int n = NextBlockManager.Instance.currentNumbers.Count;
-            foreach (var start in BlockStageManager.Instance.GetAllEmptyBlock())
+            foreach (var start in from != null ? new List<HexagonBlock> { from } : BlockStageManager.Instance.GetAllEmptyBlock())
             {
                 var cells = new List<HexagonBlock> { start };
-                for (HexagonBlock next; cells.Count < n && (next = cells.Last().neighbors.Select(x => x.block).FirstOrDefault(b => b != null && b.IsEmptyBlock() && !cells.Contains(b))) != null;)
+                for (HexagonBlock next; cells.Count < n && (next = cells.Last().neighbors.Select(x => x.block).FirstOrDefault(b => b != null && b.IsEmptyBlock() && !cells.Contains(b) && !skip.Contains(b))) != null;)
                     cells.Add(next);
                 if (cells.Count < n) continue;
                 var touch = cells.Select(c => c.button.gameObject).ToList();
@@ -253,6 +253,24 @@ namespace Tests
             Assert.Contains(ToastPopupManager.Instance.Popups, p => p.content.text == TranslateTextDataManager.Instance.GetNonParamText("UI_TXT_NOT_ENOUGH_ARCANA_ENERGY"));
             Do("wait 2");
             Assert.Equal("Dungeon", Scene());
+        }
+
+        [Fact]
+        public void AChainOfTwoMergesShowsItsComboCountOnTheHudThenItsPraise()
+        {
+            ToStage("ST_1_2");
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var center = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+            var around = center.neighbors.Select(x => x.block).ToList();
+            around[0].SetBlockLevel(level); around[1].SetBlockLevel(level);
+            around[3].SetBlockLevel(level + 1); around[4].SetBlockLevel(level + 1);
+            Move(center, around[2]);
+            var text = GameUIManager.Instance.Text_ComboCount;
+            for (int i = 0; i < 20 && text.text != "2COMBO!"; i++) Do("wait 0.1");
+            Assert.Equal("2COMBO!", text.text);
+            Assert.Equal(1f, text.color.a);
+            Do("wait 2");
+            Assert.Equal("GOOD!\n<size=5>" + BattleManager.Instance.GetComboBonusDamageRate(1) + "% Bonus Damage</size>", text.text);
         }
     }
 }
