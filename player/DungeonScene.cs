@@ -161,7 +161,7 @@ namespace Player
             Menu("Settings", config.pair);
             modeSelect.script.StoryModeUI = story.pair;
             story.script.StageSelectorPair = stageSelect.pair;
-            cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = camTarget; });
+            cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = Build.Obj("EpisodeZoomTarget").transform; });
 
             s_Pooled.Clear();
             BuildCharacterWindows(ui.transform);
