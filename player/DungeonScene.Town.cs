@@ -55,6 +55,20 @@ namespace Player
                 return v;
             });
             BuildTownWindows(town);
+            BuildDefenseMode();
+        }
+
+        /// <summary>The mode select's defence button opens the defence-mode screen, whose map holds an area to select.</summary>
+        static void BuildDefenseMode()
+        {
+            var modes = Object.FindObjectOfType<UI_GameModeSelect>(true);
+            var defense = Object.FindObjectOfType<UI_DefenseModeManager>(true);
+            modes.DefenseModeUI = defense.GetComponent<UI_CanvasCameraPair>();
+            modes.TranslateTextID_DEFENCE = "";
+            Click(Build.Add<Button>("DefenceButton", modes.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0)), modes.OnDefenceModeSelect);
+            Build.Add<MenuUIItem>("Modes", modes.menuController.transform, m => { m.menuController = modes.menuController; m.Default = true; });
+            var area = Build.Add<WorldAreaItem>("Area", defense.map.transform);
+            area.SelectedObject = Build.Obj("Selected", area.transform, ui: true);
         }
 
         static void Click(Button b, UnityAction a) => b.onClick.AddPersistent(a);

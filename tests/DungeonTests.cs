@@ -358,5 +358,27 @@ namespace Tests
             Assert.Equal("튜토리얼 스테이지", UI_ModalDialog.Instance.TitleText.text);
             Assert.Equal("modal", UIController.Instance.Peek().PairKey);
         }
+
+        [Fact]
+        public void DefenceModeOpensItsScreenAndTheModeSelectsNavigationBarClosesOnBack()
+        {
+            ToTown();
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 1");
+            var nav = Object.FindObjectOfType<UI_GameModeSelect>().menuController;
+            Assert.Equal(1, nav.Count());
+            Do("click UI/mode_select/Canvas/Window/DefenceButton");
+            Do("wait 1");
+            Assert.Equal((GameMode.DEFENCE_MODE, "defense_mode"), (GameParameter.Instance.selectedMode, UIController.Instance.Peek().PairKey));
+            var selected = Object.FindObjectOfType<WorldAreaItem>().SelectedObject;
+            selected.SetActive(true);
+            Do("key Escape");
+            Do("wait 1");
+            Assert.False(selected.activeSelf);
+            Assert.Equal("mode_select", UIController.Instance.Peek().PairKey);
+            Do("key Escape");
+            Do("wait 1");
+            Assert.Null(UIController.Instance.Peek());
+        }
     }
 }
