@@ -288,5 +288,26 @@ namespace Tests
             Do("wait 1.1");
             Assert.True(screen.LevelUpCheckButton.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void EquipmentDialogListsTheWeaponsWithDurabilityAndTheRepairFilterHidesWholeOnes()
+        {
+            Open(null);
+            foreach (var id in new[] { "IT_W001", "IT_W002" })
+            {
+                ItemInventory.Instance.AddItem(id);
+                WeaponStateManager.Instance.CreateWeaponStateData(id);
+            }
+            WeaponStateManager.Instance.ReduceDurability("IT_W002", 30);
+            UI_EquipmentDialog.Instance.SetData("Beelzevela");
+            UIController.Instance.AddUI("equipment");
+            Do("wait 1");
+            var list = UI_EquipmentDialog.Instance.WeaponList;
+            var items = list.GetComponentsInChildren<WeaponStateListItem>();
+            Assert.Equal(new[] { "100 / 100", "50 / 80" }, items.Select(x => x.DurabilityText.text).ToArray());
+            list.UseFixableFilter = true;
+            list.Refresh();
+            Assert.Equal(new[] { "IT_W002" }, list.GetComponentsInChildren<WeaponStateListItem>().Select(x => x.ItemId).ToArray());
+        }
     }
 }
