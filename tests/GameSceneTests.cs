@@ -81,8 +81,8 @@ namespace Tests
             // the HUD: the wave banner, the summons' total damage, the battle's progress panel, the clear text
             Assert.Superset(new HashSet<string> { "BATTLE 1", "BATTLE 2", "progress True", "progress False" }, hud);
             Assert.Contains(hud, h => h.StartsWith("damage ") && h != "damage ");
-            Assert.True(GameUIManager.Instance.StageClearText.gameObject.activeSelf);
             Do("wait 12");
+            Assert.True(GameUIManager.Instance.StageClearText.gameObject.activeSelf);
             // a dark star for each requirement (9999, 5, 3 turns) met; the first-clear pack's gold into the wallet, its item into the inventory
             int turns = PlayManager.Instance.turnCount;
             Assert.Equal(new[] { 9999, 5, 3 }.Count(t => turns <= t), PlayDataController.Instance.DarkStarCount);

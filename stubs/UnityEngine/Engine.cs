@@ -234,7 +234,7 @@ namespace UnityEngine
         {
             DestroyTrees(Roots.Where(r => all || !r.m_DontDestroy).ToList());
             s_ToDestroy.RemoveAll(d => !d.obj);
-            if (all) Application.QuitRequested = false;
+            if (all) { Application.QuitRequested = false; Input.Clear(); Time.timeScale = 1f; }
         }
 
         // ---- Instantiate ----

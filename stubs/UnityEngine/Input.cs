@@ -27,6 +27,8 @@ namespace UnityEngine
         /// <summary>Feeds a key press and release.</summary>
         public static void Key(KeyCode key) => s_Queue.Enqueue((false, key, default, null));
 
+        /// <summary>Drops fed input not yet seen (a fresh world starts with none).</summary>
+        internal static void Clear() { s_Queue.Clear(); s_Down = s_Held = s_Up = s_Release = false; s_KeysDown.Clear(); s_KeysHeld.Clear(); s_KeysUp.Clear(); }
         internal static void BeginFrame()
         {
             s_Down = s_Up = false; s_KeysDown.Clear();
