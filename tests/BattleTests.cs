@@ -35,16 +35,10 @@ namespace Tests
             var cells = new List<HexagonBlock> { centre };
             while (cells.Count < levels.Count)
                 cells.Add(cells.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !cells.Contains(b) && !pair.Contains(b)));
-            Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
-            var data = new PointerEventData(EventSystem.current);
-            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.beginDragHandler);
-            foreach (var c in cells.Skip(1)) ExecuteEvents.Execute(c.button.gameObject, data, ExecuteEvents.pointerEnterHandler);
-            ExecuteEvents.Execute(cells.Last().button.gameObject, data, ExecuteEvents.pointerUpHandler);
+            Drag(cells);
         }
 
         static HXCharacterBehaviour Enemy(int i) => Battle.enemies[i];
-        static void Until(System.Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
 
         [Fact]
         public void TheWavesEnemiesWalkInToTheirPlaces()

@@ -146,11 +146,7 @@ namespace Tests
                 var path = new List<HexagonBlock> { cells[0] };
                 while (path.Count < NextBlockManager.Instance.currentNumbers.Count)
                     path.Add(path.Last().neighbors.Select(x => x.block).First(c => c.IsEmptyBlock() && !path.Contains(c)));
-                Input.mousePosition = Camera.main.WorldToScreenPoint(path.Last().transform.position);
-                Send(path[0], ExecuteEvents.pointerDownHandler);
-                Send(path[0], ExecuteEvents.beginDragHandler);
-                foreach (var c in path.Skip(1)) Send(c, ExecuteEvents.pointerEnterHandler);
-                Send(path.Last(), ExecuteEvents.pointerUpHandler);
+                Drag(path);
                 for (int i = 0; i < 20 && Box.nameText.text == ""; i++) Do("wait 0.5");
                 Do("wait 1");
                 Assert.Equal(wave == 0 ? "There are more!" : "We did it!", Box.dialogueText.text);
@@ -180,9 +176,6 @@ namespace Tests
             Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
             Do("wait 6");
         }
-
-        static void Send<T>(HexagonBlock b, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
-            => ExecuteEvents.Execute(b.button.gameObject, new PointerEventData(EventSystem.current), f);
 
         static void ToStage(string id)
         {

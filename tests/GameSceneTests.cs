@@ -33,18 +33,10 @@ namespace Tests
                 for (HexagonBlock next; cells.Count < n && (next = cells.Last().neighbors.Select(x => x.block).FirstOrDefault(b => b != null && b.IsEmptyBlock() && !cells.Contains(b) && !skip.Contains(b))) != null;)
                     cells.Add(next);
                 if (cells.Count < n) continue;
-                var touch = cells.Select(c => c.button.gameObject).ToList();
-                Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
-                Send(touch[0], ExecuteEvents.pointerDownHandler);
-                Send(touch[0], ExecuteEvents.beginDragHandler);
-                foreach (var t in touch.Skip(1)) Send(t, ExecuteEvents.pointerEnterHandler);
-                Send(touch.Last(), ExecuteEvents.pointerUpHandler);
+                Drag(cells);
                 return;
             }
         }
-
-        static void Send<T>(GameObject go, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
-            => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), f);
 
         /// <summary>Plays moves until the match ends (skipping stories; with kill, the enemies fall before each move); gives the
         /// states the loop went through, and what the HUD showed on the way.</summary>

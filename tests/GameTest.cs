@@ -1,9 +1,12 @@
 // The tests' common start: each test gets a fresh world (no objects, its own saved-data folder, a seeded Random)
 // and drives it as the player does. The engine stand-in is one static world, so tests run one at a time.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Player;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -31,6 +34,22 @@ namespace Tests
             Commands.Run(line, w);
             return w.ToString();
         }
+
+        /// <summary>A puzzle move as the event system sends a drag: down and drag start on the first cell's touch target,
+        /// enter on the others, up with the pointer over the last cell (or at releaseAt).</summary>
+        protected static void Drag(IList<HexagonBlock> cells, Vector3? releaseAt = null)
+        {
+            var data = new PointerEventData(EventSystem.current);
+            var touch = cells.Select(c => c.button.gameObject).ToList();
+            Input.mousePosition = Camera.main.WorldToScreenPoint(releaseAt ?? cells.Last().transform.position);
+            ExecuteEvents.Execute(touch[0], data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(touch[0], data, ExecuteEvents.beginDragHandler);
+            foreach (var t in touch.Skip(1)) ExecuteEvents.Execute(t, data, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.Execute(touch.Last(), data, ExecuteEvents.pointerUpHandler);
+        }
+
+        /// <summary>Runs frames until done, or at most frames of them.</summary>
+        protected static void Until(Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
 
         public void Dispose()
         {

@@ -25,20 +25,6 @@ namespace Tests
             Do("wait 0.5");
         }
 
-        static void Send<T>(GameObject go, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
-            => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), f);
-
-        /// <summary>A drag as the event system sends it: down and drag start on the first cell, enter on the others, up at the pointer.</summary>
-        static void Drag(IList<HexagonBlock> cells, Vector3? releaseAt = null)
-        {
-            var touch = cells.Select(c => c.button.gameObject).ToList();
-            Input.mousePosition = Camera.main.WorldToScreenPoint(releaseAt ?? cells.Last().transform.position);
-            Send(touch[0], ExecuteEvents.pointerDownHandler);
-            Send(touch[0], ExecuteEvents.beginDragHandler);
-            foreach (var t in touch.Skip(1)) Send(t, ExecuteEvents.pointerEnterHandler);
-            Send(touch.Last(), ExecuteEvents.pointerUpHandler);
-        }
-
         /// <summary>A chain of n empty neighbouring cells from start, avoiding the cells in skip.</summary>
         static List<HexagonBlock> Path(HexagonBlock start, int n, params HexagonBlock[] skip)
         {

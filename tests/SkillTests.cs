@@ -42,15 +42,8 @@ namespace Tests
             var cells = new List<HexagonBlock> { BlockStageManager.Instance.GetAllBlockList().First(b => b.IsEmptyBlock() && b.neighbors.Count(n => n.block.IsEmptyBlock()) >= 3) };
             while (cells.Count < NextBlockManager.Instance.currentNumbers.Count)
                 cells.Add(cells.Last().neighbors.Select(x => x.block).First(b => b.IsEmptyBlock() && !cells.Contains(b)));
-            Input.mousePosition = Camera.main.WorldToScreenPoint(cells.Last().transform.position);
-            var data = new PointerEventData(EventSystem.current);
-            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.Execute(cells[0].button.gameObject, data, ExecuteEvents.beginDragHandler);
-            foreach (var c in cells.Skip(1)) ExecuteEvents.Execute(c.button.gameObject, data, ExecuteEvents.pointerEnterHandler);
-            ExecuteEvents.Execute(cells.Last().button.gameObject, data, ExecuteEvents.pointerUpHandler);
+            Drag(cells);
         }
-
-        static void Until(System.Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
 
         /// <summary>An enemy's skill as the enemy uses it on its turn, to its end.</summary>
         static void Cast(HXCharacterBehaviour enemy, int id)
