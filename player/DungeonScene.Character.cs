@@ -89,7 +89,7 @@ namespace Player
             {
                 var go = Build.Obj(nameof(UI_RecipeListItem), (Transform)null, true);
                 var item = Fillable<UI_RecipeListItem>(go);
-                item.CookingStartButton = LabelButton(go.transform, "CookingStartButton", item.OnStartCookingButtonClick);
+                item.CookingStartButton = MetaButton("CookingStartButton", go.transform, item.OnStartCookingButtonClick);
                 return go;
             });
             s_Pooled.Add(new ObjectPoolItem { Prefab = recipe });
@@ -143,9 +143,9 @@ namespace Player
             var sub = Build.Add<UI_MonsterItemSubmenu>("MonsterSubmenu", ui, m => m.gr = m.gameObject.With<GraphicRaycaster>());
             var subWin = sub.transform;
             sub.InfoDialog = info;
-            sub.InfoButton = LabelButton(subWin, "InfoButton", sub.InfoButtonClick);
-            sub.LevelUpButton = LabelButton(subWin, "LevelUpButton", sub.LevelUpButtonClick);
-            sub.AddButton = LabelButton(subWin, "AddButton", sub.AddButtonClick);
+            sub.InfoButton = MetaButton("InfoButton", subWin, sub.InfoButtonClick);
+            sub.LevelUpButton = MetaButton("LevelUpButton", subWin, sub.LevelUpButtonClick);
+            sub.AddButton = MetaButton("AddButton", subWin, sub.AddButtonClick);
         }
 
         /// <summary>A touch on a forge socket opens the chooser (the forge's sockets stand once the town is built).</summary>
@@ -170,13 +170,6 @@ namespace Player
             });
             s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
             return prefab;
-        }
-
-        static Button LabelButton(Transform parent, string name, UnityAction onClick)
-        {
-            var b = Button(parent, name, onClick);
-            Build.Add<TextMeshProUGUI>("Label", b.transform);
-            return b;
         }
 
         /// <summary>A character list: its radio group, navigation buttons and the item prefab.</summary>
