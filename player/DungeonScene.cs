@@ -161,7 +161,6 @@ namespace Player
             Menu("Settings", config.pair);
             modeSelect.script.StoryModeUI = story.pair;
             story.script.StageSelectorPair = stageSelect.pair;
-            cam.With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = pc; c.ZoomTarget = Build.Obj("EpisodeZoomTarget").transform; });
 
             s_Pooled.Clear();
             BuildCharacterWindows(ui.transform);
@@ -172,6 +171,7 @@ namespace Player
             BuildSortie(pool);
             BuildTown(town);
             WireWeaponSockets();
+            BuildLobbyCamera(lobby, main.pair, story.script);
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure

@@ -1,0 +1,42 @@
+// The Dungeon scene's camera pieces: the story map's camera focus, the sanctum menu that changes the lobby's place
+// (UI_GameMenu), the old main-UI menus following the camera's height (LobbyMainUI).
+using Com.LuisPedroFonseca.ProCamera2D;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void BuildLobbyCamera(LobbyManager lobby, UI_CanvasCameraPair main, UI_StoryModeSelectManager story)
+        {
+            // UIController.Start closes every window, and the forge's, gold mine's and portal's close handlers then reset
+            // the camera's targets: the focus lives in the main UI, which the scene keeps off until the camera arrives
+            var win = main.PairCanvas.transform.GetChild(0);
+            story.worldMap.transform.position = new Vector3(0, 40, 0);
+            Build.Obj("StoryMapFocus", win, ui: true).With<CameraFocusTarget>(c => { c.pair = story.pair; c.MainCamera = lobby.MainCamera; c.ZoomTarget = story.CameraTarget; });
+            main.PairCanvas.gameObject.SetActive(false);
+
+            // the sanctum's main menu: to the dungeon below, to the sanctum above
+            var dungeonSpot = Build.Obj("DungeonSpot").transform;
+            var sanctumSpot = Build.Obj("SanctumSpot").transform;
+            sanctumSpot.position = new Vector3(0, 12, 0);
+            var menu = Pair<UI_GameMenu>(lobby.uiController.transform, "main_sanctum");
+            Click(Build.Add<Button>("ToDungeon", menu.window), () => menu.script.ToDungeon(dungeonSpot));
+            Click(Build.Add<Button>("ToSanctum", menu.window), () => menu.script.ToSanctum(sanctumSpot));
+            var bar = lobby.uiController.MenuBar.transform;
+            var open = Build.Add<Button>("Sanctum", bar).gameObject.With<UI_GameMenu>();
+            Click(open.GetComponent<Button>(), () => open.MoveMenuByTransition(menu.pair));
+
+            // the old main UI: the top menu above the slide line, the bottom one below; its buttons slide the camera
+            var old = main.GetComponent<LobbyMainUI>();
+            old.TopPosition = sanctumSpot;
+            old.BottomPosition = dungeonSpot;
+            old.SubMenuButtons = new Button[0];
+            Click(old.SlideUpButton, old.MoveToTop);
+            Click(old.SlideDownButton, old.MoveToBottom);
+            FillAll();
+        }
+    }
+}

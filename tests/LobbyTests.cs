@@ -1,0 +1,75 @@
+using System.Linq;
+using Com.LuisPedroFonseca.ProCamera2D;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class LobbyTests : GameTest
+    {
+        static void Town()
+        {
+            Commands.Start();
+            Do("load Dungeon");
+            Do("wait 2");   // the camera's arrival at the dungeon brings the main UI back
+        }
+
+        static Vector3 CameraAt => Camera.main.transform.position;
+
+        [Fact]
+        public void StoryMapFocusesTheCameraOnItsEpisodeAndItsCloseBringsItBack()
+        {
+            Town();
+            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
+            Do("wait 2");
+            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
+            Assert.Equal(40f, CameraAt.y, 2);
+            Assert.Equal(2f, Camera.main.GetComponent<ProCamera2DPixelPerfect>().Zoom);
+            Do("key Escape");
+            Do("wait 1");
+            Assert.Null(UIController.Instance.Peek());
+            Assert.Equal(0f, CameraAt.y, 2);
+        }
+
+        [Fact]
+        public void SanctumMenuMovesTheLobbyBetweenDungeonAndSanctum()
+        {
+            Town();
+            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
+            Do("wait 2");
+            Assert.Equal("main_sanctum", UIController.Instance.Peek().PairKey);
+            Do("click UI/main_sanctum/Canvas/Window/ToSanctum");
+            Do("wait 3");
+            Assert.Equal((LobbyManager.LobbyPlace.SANCTUM, 12f), (LobbyManager.Instance.CurrentLobbyPlace, CameraAt.y));
+            Assert.Null(UIController.Instance.Peek());
+            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
+            Do("wait 2");
+            Do("click UI/main_sanctum/Canvas/Window/ToSanctum");   // already there: the menu stays
+            Do("wait 2");
+            Assert.Equal("main_sanctum", UIController.Instance.Peek().PairKey);
+            Do("click UI/main_sanctum/Canvas/Window/ToDungeon");
+            Do("wait 3");
+            Assert.Equal((LobbyManager.LobbyPlace.DUNGEON, 0f), (LobbyManager.Instance.CurrentLobbyPlace, CameraAt.y));
+        }
+
+        [Fact]
+        public void OldMainUiFollowsTheCameraHeightWithItsMenusAndMusic()
+        {
+            Town();
+            var ui = LobbyMainUI.Instance;
+            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
+            Do("wait 2");
+            Do("click UI/main_sanctum/Canvas/Window/ToSanctum");
+            Do("wait 3");
+            Assert.Equal(ui.SlideDownButton.transform.parent.childCount - 1, ui.SlideDownButton.transform.GetSiblingIndex());
+            Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_VILLAGE));
+            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
+            Do("wait 2");
+            Do("click UI/main_sanctum/Canvas/Window/ToDungeon");
+            Do("wait 3");
+            Assert.Equal(ui.SlideUpButton.transform.parent.childCount - 1, ui.SlideUpButton.transform.GetSiblingIndex());
+            Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
+        }
+    }
+}
