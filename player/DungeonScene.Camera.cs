@@ -1,5 +1,5 @@
 // The Dungeon scene's camera pieces: the story map's camera focus, the sanctum menu that changes the lobby's place
-// (UI_GameMenu), the old main-UI menus following the camera's height (LobbyMainUI).
+// (UI_GameMenu), the old main-UI menus following the camera's height (LobbyMainUI), the lobby tutorial's start.
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using UnityEngine.Events;
@@ -37,6 +37,20 @@ namespace Player
             Click(old.SlideUpButton, old.MoveToTop);
             Click(old.SlideDownButton, old.MoveToBottom);
             FillAll();
+
+            // the lobby tutorial (progress 1's): it sets the town to the dungeon, then talks until the finish button
+            BuildTutorialScreen();
+            var tm = Build.Obj("TutorialManager").With<TutorialManager>();
+            var lobbyTutorial = Build.Add<TutorialProgressItem>("LOBBY_TUTORIAL", tm, t => t.TutorialId = "LOBBY_TUTORIAL", ui: false);
+            var setting = Build.Add<TutorialStartSettingOnLobby>("StartSetting", lobbyTutorial, s => s.SetDungeon = true, ui: false);
+            lobbyTutorial.ChildTutorialItems = new BaseTutorialItem[] { Build.Add<TutorialPointAndTouchListener>("Finish", lobbyTutorial, s =>
+            {
+                s.finishCondition = TutorialItemFinishCondition.PRESS_FINISH_BUTTON;
+                s.UseMiniDialogue = true;
+                s.MiniDialogueId = 2;
+                s.FunctionItems = new BaseTutorialItem[] { setting };
+            }, ui: false) };
+            tm.TutorialItems = new[] { lobbyTutorial };
         }
     }
 }

@@ -35,13 +35,15 @@ namespace Player
             pc.AddCameraTarget(camTarget);
             ProCamera2DCinematics Cine(string n) => Build.Add<ProCamera2DCinematics>(n, cam.transform, null, ui: false);
 
-            var ui = Build.Obj("UI").With<UIController>();
+            var uiRoot = Build.Obj("UI");
             var lobby = Build.Obj("LobbyManager").With<LobbyManager>(l =>
             {
-                l.uiController = ui; l.MainCamera = pc; l.WorldShaker = shake; l.CameraMainTarget = camTarget;
+                l.MainCamera = pc; l.WorldShaker = shake; l.CameraMainTarget = camTarget;
                 l.GameStartTransitionsFX = fx;
                 l.cnFromSky = Cine("cnFromSky"); l.cnToSky = Cine("cnToSky"); l.cnToDungeon = Cine("cnToDungeon"); l.cnFromDungeon = Cine("cnFromDungeon");
             });
+            // the controller starts after the lobby: its Start closes the windows, whose close handlers zoom by the lobby's camera size
+            var ui = lobby.uiController = uiRoot.With<UIController>();
             // the main UI and the menu bar come back when the camera has arrived at a place
             foreach (var cn in new[] { lobby.cnToDungeon, lobby.cnFromDungeon, lobby.cnFromSky })
             {

@@ -25,17 +25,7 @@ namespace Player
             pool.Prefabs = pool.Prefabs.Append(new ObjectPoolItem { Prefab = slot, defaultBufferAmount = 30 }).ToArray();
             Build.Add<UI_InGameItemInventory>("ItemInventory", hud, i => i.itemTypeFilter = ItemTypeFilter.SCROLLS).Kids("MiscItemListParent");
 
-            // the tutorial overlay: its own camera and canvas, the dim, the buttons, the pointer and the talk box
-            var screen = Build.Obj("TutorialScreen").With<TutorialScreen>();
-            screen.camera = Build.Add<Camera>("Camera", screen, ui: false);
-            screen.canvas = Build.Add<Canvas>("Canvas", screen);
-            screen.KidsIn(screen.canvas.transform, "DimImage", "DelegateButton", "FinishButton", "TargetPointer", "MiniDialogueBox");
-            screen.DelegateButton.gameObject.With<Image>();
-            screen.FinishButton.gameObject.With<Image>();
-            var box = screen.GetMiniDialoguePlayer().Kids("CharacterImage", "NameText", "dialogueText", "DialogueStateIcon");
-            box.gameObject.With<Image>();
-            box.gameObject.With<Button>().onClick.AddPersistent((UnityAction)box.OnTouchScreen);
-            screen.MiniDialogueBoxPosition = Enumerable.Range(0, 5).Select(i => Build.Obj("DialoguePosition" + i, screen.canvas, true).transform).ToArray();
+            BuildTutorialScreen();
 
             // the battle tutorial
             var tm = Build.Obj("TutorialManager").With<TutorialManager>();
@@ -53,6 +43,21 @@ namespace Player
             wave.ChildTutorialItems = new BaseTutorialItem[] { talk };
             battle.ChildTutorialItems = new BaseTutorialItem[] { queue, wave };
             tm.TutorialItems = new[] { battle };
+        }
+
+        /// <summary>The tutorial overlay: its own camera and canvas, the dim, the buttons, the pointer and the talk box.</summary>
+        static void BuildTutorialScreen()
+        {
+            var screen = Build.Obj("TutorialScreen").With<TutorialScreen>();
+            screen.camera = Build.Add<Camera>("Camera", screen, ui: false);
+            screen.canvas = Build.Add<Canvas>("Canvas", screen);
+            screen.KidsIn(screen.canvas.transform, "DimImage", "DelegateButton", "FinishButton", "TargetPointer", "MiniDialogueBox");
+            screen.DelegateButton.gameObject.With<Image>();
+            screen.FinishButton.gameObject.With<Image>();
+            var box = screen.GetMiniDialoguePlayer().Kids("CharacterImage", "NameText", "dialogueText", "DialogueStateIcon");
+            box.gameObject.With<Image>();
+            box.gameObject.With<Button>().onClick.AddPersistent((UnityAction)box.OnTouchScreen);
+            screen.MiniDialogueBoxPosition = Enumerable.Range(0, 5).Select(i => Build.Obj("DialoguePosition" + i, screen.canvas, true).transform).ToArray();
         }
     }
 }

@@ -71,5 +71,22 @@ namespace Tests
             Assert.Equal(ui.SlideUpButton.transform.parent.childCount - 1, ui.SlideUpButton.transform.GetSiblingIndex());
             Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
         }
+
+        [Fact]
+        public void LobbyTutorialSetsTheTownToTheDungeonAndItsEndStartsTheTown()
+        {
+            Commands.Start();
+            GameProgressManager.Instance.SetTutorialProgress(1);
+            GameParameter.Instance.BattleTutorial = true;
+            Do("load Dungeon");
+            Do("wait 2");
+            Assert.True(TutorialManager.Instance.IsRunning());
+            Assert.Equal((LobbyManager.LobbyPlace.DUNGEON, 5f), (LobbyManager.Instance.CurrentLobbyPlace, Camera.main.orthographicSize));
+            Assert.False(LobbyManager.Instance.InitGameProgress);
+            Do("click TutorialScreen/Canvas/FinishButton");
+            Do("wait 1");
+            Assert.Equal(2, DataController.Instance.TutorialProgress);
+            Assert.True(LobbyManager.Instance.InitGameProgress);
+        }
     }
 }
