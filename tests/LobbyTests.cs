@@ -1,4 +1,3 @@
-using System.Linq;
 using Com.LuisPedroFonseca.ProCamera2D;
 using Player;
 using UnityEngine;
@@ -32,21 +31,25 @@ namespace Tests
             Assert.Equal(0f, CameraAt.y, 2);
         }
 
+        /// <summary>Opens the sanctum menu from the menu bar and takes one of its places.</summary>
+        static void GoTo(string place)
+        {
+            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
+            Do("wait 2");
+            Do("click UI/main_sanctum/Canvas/Window/" + place);
+            Do("wait 3");
+        }
+
+        static bool Last(Component c) => c.transform.GetSiblingIndex() == c.transform.parent.childCount - 1;
+
         [Fact]
         public void SanctumMenuMovesTheLobbyBetweenDungeonAndSanctum()
         {
             Town();
-            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
-            Do("wait 2");
-            Assert.Equal("main_sanctum", UIController.Instance.Peek().PairKey);
-            Do("click UI/main_sanctum/Canvas/Window/ToSanctum");
-            Do("wait 3");
+            GoTo("ToSanctum");
             Assert.Equal((LobbyManager.LobbyPlace.SANCTUM, 12f), (LobbyManager.Instance.CurrentLobbyPlace, CameraAt.y));
             Assert.Null(UIController.Instance.Peek());
-            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
-            Do("wait 2");
-            Do("click UI/main_sanctum/Canvas/Window/ToSanctum");   // already there: the menu stays
-            Do("wait 2");
+            GoTo("ToSanctum");   // already there: the menu stays
             Assert.Equal("main_sanctum", UIController.Instance.Peek().PairKey);
             Do("click UI/main_sanctum/Canvas/Window/ToDungeon");
             Do("wait 3");
@@ -58,18 +61,10 @@ namespace Tests
         {
             Town();
             var ui = LobbyMainUI.Instance;
-            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
-            Do("wait 2");
-            Do("click UI/main_sanctum/Canvas/Window/ToSanctum");
-            Do("wait 3");
-            Assert.Equal(ui.SlideDownButton.transform.parent.childCount - 1, ui.SlideDownButton.transform.GetSiblingIndex());
-            Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_VILLAGE));
-            Do("click UI/main/Canvas/Window/MenuBar/Sanctum");
-            Do("wait 2");
-            Do("click UI/main_sanctum/Canvas/Window/ToDungeon");
-            Do("wait 3");
-            Assert.Equal(ui.SlideUpButton.transform.parent.childCount - 1, ui.SlideUpButton.transform.GetSiblingIndex());
-            Assert.True(AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
+            GoTo("ToSanctum");
+            Assert.True(Last(ui.SlideDownButton) && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_VILLAGE));
+            GoTo("ToDungeon");
+            Assert.True(Last(ui.SlideUpButton) && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
         }
 
         [Fact]
@@ -82,7 +77,7 @@ namespace Tests
             Do("wait 2");
             Assert.True(TutorialManager.Instance.IsRunning());
             Assert.Equal((LobbyManager.LobbyPlace.DUNGEON, 5f), (LobbyManager.Instance.CurrentLobbyPlace, Camera.main.orthographicSize));
-            Assert.False(LobbyManager.Instance.InitGameProgress);
+            Assert.True(UIController.Instance.MainGameUI.activeSelf && !LobbyManager.Instance.InitGameProgress);
             Do("click TutorialScreen/Canvas/FinishButton");
             Do("wait 1");
             Assert.Equal(2, DataController.Instance.TutorialProgress);
