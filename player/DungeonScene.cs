@@ -170,6 +170,7 @@ namespace Player
             pool.Prefabs = s_Pooled.ToArray();
             BuildDungeonUi(ui, pool);
             BuildSortie(pool);
+            BuildDeck();
             BuildTown(town);
             WireWeaponSockets();
         }
