@@ -1,7 +1,9 @@
 // The Dungeon scene's party deck in the sortie window: the seven deck slots with the race- and block-skill icons, and
 // the monster setting panel's grouped monster list that adds to the deck.
 using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -21,8 +23,13 @@ namespace Player
                     return slot;
                 }).ToArray();
                 d.BuffListRoot = Build.Obj("BuffList", d, true).transform;
-                d.BlockSkillIconPrefab = Engine.BuildAsset(() => Fillable<UI_BlockSkillIconListItem>(Build.Obj("BlockSkillIcon", (Transform)null, true)).gameObject)
-                    .GetComponent<UI_BlockSkillIconListItem>();
+                d.BlockSkillIconPrefab = Engine.BuildAsset(() =>
+                {
+                    var icon = Build.Obj("BlockSkillIcon", (Transform)null, true).With<UI_BlockSkillIconListItem>();
+                    icon.SkillIconImage = Build.Add<Image>("SkillIconImage", icon);
+                    icon.SkillLevelText = Build.Add<TextMeshProUGUI>("SkillLevelText", icon);
+                    return icon.gameObject;
+                }).GetComponent<UI_BlockSkillIconListItem>();
             });
             deck.listView = Build.Add<BlockMonsterListView>("List", prep.MonsterSettingPanel.transform, l =>
             {

@@ -31,6 +31,12 @@ namespace Tests
             // race 2002 is shared by four deck monsters; block skills sum their factors over the deck
             Assert.Equal(new[] { "2002:" + Desc(2002, BlockSkillFactorTable.Instance.GetFactorData(2002, 1)), "1001:" + Desc(1001, 15), "1002:" + Desc(1002, 20), "1003:" + Desc(1003, 6) }, Icons(deck));
             Assert.Equal(4, deck.BuffListRoot.childCount);
+            // a touch on an icon shows its name and description in the mini popup
+            var icon = deck.BlockSkillList[1];
+            ExecuteEvents.Execute(icon.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+            Do("wait 0.7");
+            var popup = icon.DisplayParent.GetComponentInChildren<UI_MiniPopup>();
+            Assert.Equal((icon.data.SkillName, Desc(1001, 15)), (popup.TitleText.text, popup.ContentText.text));
         }
 
         [Fact]
