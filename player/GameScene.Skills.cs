@@ -194,21 +194,51 @@ namespace Player
                 passives[i].buffType = BuffType.PASSIVE;
                 passives[i].caster = ch;
             }
-            var a = skills.ActiveSkill;
+            SpecialMoveParts(skills.ActiveSkill, ch);
+        }
+
+        /// <summary>A special move that no character's prefab carries (sword tempest, meteor strike) put on the character
+        /// as its prefab would carry it, in place of its own.</summary>
+        public static T SpecialMove<T>(HXCharacterBehaviour ch, int id) where T : HXBaseActiveSkill
+        {
+            var skills = (HXPlayerCharacterSkill)ch.skillController;
+            UnityEngine.Object.DestroyImmediate(skills.ActiveSkill.gameObject);
+            var a = Build.Obj(typeof(T).Name, ch.transform).With<T>(k => { k.skill_id = id; k.IsActive = true; });
+            skills.ActiveSkill = a;
+            SpecialMoveParts(a, ch);
+            return a;
+        }
+
+        static void SpecialMoveParts(HXBaseActiveSkill a, HXCharacterBehaviour ch)
+        {
             a.caster = ch;
             a.buffType = BuffType.CHARACTER_SKILL;
             a.SkillNameTextID = "SKILL_NAME_" + a.skill_id;
+            ParticleSystem Particle(string name) => Build.Add<ParticleSystem>(name, a, ui: false);
             if (a is SkillShadowStrike s)
             {
-                s.ChargeParticle = Build.Add<ParticleSystem>("Charge", a, ui: false);
-                s.ExplosionParticle = Build.Add<ParticleSystem>("Explosion", a, ui: false);
-                s.ImpactAS = a.gameObject.AddComponent<AudioSource>();
+                (s.ChargeParticle, s.ExplosionParticle, s.ImpactAS) = (Particle("Charge"), Particle("Explosion"), a.gameObject.AddComponent<AudioSource>());
                 s.DamageArr = new[] { 1f, 1.5f, 2f };
+            }
+            if (a is SkillSwordTempest t)
+            {
+                (t.ChargeParticle, t.ExplosionParticle, t.ImpactAS) = (Particle("Charge"), Particle("Explosion"), a.gameObject.AddComponent<AudioSource>());
+                t.DamageArr = new[] { 1.5f, 2f, 2.5f };
+                t.skillCriticalHit = ch.GetComponentInChildren<SkillCriticalHit>(true);
+            }
+            if (a is SkillMeteorStrike m)
+            {
+                (m.MeteorParticle, m.ExplosionParticle, m.ImpactAS) = (Particle("Meteor"), Particle("Explosion"), a.gameObject.AddComponent<AudioSource>());
+                m.MeteorStartPoint = Build.Obj("MeteorStart", a.transform).transform;
+                m.MeteorStartPoint.localPosition = new Vector3(4, 6, 0);
+                m.MeteorDestinationPoint = Build.Obj("MeteorDestination", a.transform).transform;
+                m.MeteorDestinationPoint.localPosition = new Vector3(7, 0, 0);
+                m.MeteorDamage = new[] { 2f, 2.5f, 3f };
             }
             if (a is SkillBloodlust b)
             {
-                b.AuraEffect = Build.Add<ParticleSystem>("Aura", a, ui: false);
-                b.SlashEffect = Build.Add<ParticleSystem>("Slash", a, ui: false);
+                b.AuraEffect = Particle("Aura");
+                b.SlashEffect = Particle("Slash");
             }
         }
     }

@@ -24,10 +24,11 @@ namespace Tests
         }
 
         /// <summary>The program's start and the sortie's stage, played up to the first puzzle turn.</summary>
-        static HXCharacterBehaviour Sortie()
+        static HXCharacterBehaviour Sortie(string character = null)
         {
             Commands.Start();
             Do("wait 0.2");
+            if (character != null) PlayerDataManager.Instance.SetPlayCharacterId(character);
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
@@ -51,6 +52,18 @@ namespace Tests
             bool done = false;
             SkillManager.Instance.SkillProgressing(() => done = true, enemy.controller, id, 1);
             Until(() => done);
+        }
+
+        /// <summary>The special move button clicked at full SP (unlocked as at level 6), played to its end; each enemy's HP lost.</summary>
+        static float[] SpecialMove(HXCharacterBehaviour player)
+        {
+            var hp = BattleManager.Instance.enemies.Select(e => e.ability.CurrentHP).ToArray();
+            player.ability.SetSPLockState(false);
+            player.ability.IncreaseSP(player.ability.maxSP);
+            Do("click GameUI/GameUIManager/SpecialMoveButton");
+            Until(() => player.ability.currentSP == 0, 900);
+            Assert.False(GameUIManager.Instance.SpecialSkillBG.gameObject.activeSelf);
+            return BattleManager.Instance.enemies.Select((e, i) => hp[i] - e.ability.CurrentHP).ToArray();
         }
 
         static Skill EnemySkill(int id) => SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == id);
@@ -313,6 +326,33 @@ namespace Tests
                 BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade3, enemy);
             Assert.Equal(ap - 1, enemy.ability.currentAP);
             Assert.InRange(tries, 1, 20);
+        }
+
+        [Fact]
+        public void TheShadowStrikeAndTheMeteorStrikeShareTheirDamageOutAmongAllEnemies()
+        {
+            var player = Sortie("Astaroth");
+            Assert.IsType<SkillShadowStrike>(player.skillController.ActiveSkill);
+            var enemies = BattleManager.Instance.enemies;
+            float atk = player.ability.status.GetCalculatedAttackPoint();
+            Assert.Equal(enemies.Select(e => e.ability.status.CalculateDamage(atk * (1 + 2 * 0.5f) / 2)), SpecialMove(player));
+            var meteor = Scenes.SpecialMove<SkillMeteorStrike>(player, 115);
+            Assert.Equal(enemies.Select(e => e.ability.status.CalculateDamage(atk * (2 + 2 * 0.5f) / 2)), SpecialMove(player));
+            Assert.Equal(meteor.MeteorDestinationPoint.position, meteor.MeteorParticle.transform.position);
+        }
+
+        [Fact]
+        public void TheSwordTempestHitsTheTargetWithAPAndCriticalAndTheOthersForHalf()
+        {
+            var player = Sortie();
+            Scenes.SpecialMove<SkillSwordTempest>(player, 105);
+            var (target, other) = (BattleManager.Instance.enemies[0], BattleManager.Instance.enemies[1]);
+            Assert.Same(target.controller, player.characterAI.GetTarget());
+            float hit = player.ability.status.GetCalculatedAttackPoint() * (1.5f + player.ability.currentAP * 0.2f);
+            var lost = SpecialMove(player);
+            float critical = lost[0] == target.ability.status.CalculateDamage(hit) ? 1 : 2;
+            Assert.Equal(target.ability.status.CalculateDamage(hit * critical), lost[0], 3);
+            Assert.Equal(other.ability.status.CalculateDamage(hit * critical / 2), lost[1], 3);
         }
     }
 }
