@@ -12,10 +12,14 @@ namespace Tests
 {
     public class SkillTests : GameTest
     {
-        static HXCharacterBehaviour Stage(params int[] deck)
+        static HXCharacterBehaviour Stage(params int[] deck) => Stage(null, deck);
+
+        /// <summary>The program's start, the deck's first monsters, the sortie's settings, stage 1-1 loaded.</summary>
+        static HXCharacterBehaviour Stage(System.Action sortie, params int[] deck)
         {
             Commands.Start();
             for (int i = 0; i < deck.Length; i++) BlockMonsterListDM.Instance.GetPlayerMonsterDeck()[i] = deck[i];
+            sortie?.Invoke();
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 1).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
@@ -353,6 +357,22 @@ namespace Tests
             float critical = lost[0] == target.ability.status.CalculateDamage(hit) ? 1 : 2;
             Assert.Equal(target.ability.status.CalculateDamage(hit * critical), lost[0], 3);
             Assert.Equal(other.ability.status.CalculateDamage(hit * critical / 2), lost[1], 3);
+        }
+
+        [Fact]
+        public void FourMonstersOfTheCunningRaceCutTheCostOfThePuzzleSkillsThatCanBePaidAtTheStart()
+        {
+            Stage(() =>
+            {
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(301, 1);
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(302, 1);
+                (GameParameter.Instance.puzzleSkillId_1, GameParameter.Instance.puzzleSkillId_2) = (301, 302);
+                Resources.Load<BasePuzzleSkill>("PuzzleSkills/302").costType = CostType.MANA;   // for mana, as the race skill's note has it: paid from the starting mana
+            }, 121, 122, 123, 124);
+            Assert.Equal(2004, SkillManager.Instance.BlockSkillsParent.GetChild(0).GetComponent<BaseBlockSkill>().skill_id);
+            Assert.Equal("SI_2004", UI_BuffListManager.Instance.slotList[0].slotItem.SlotItemImage.sprite.name);
+            var (sp, mana) = (SkillManager.Instance.puzzleSkillSlot1, SkillManager.Instance.puzzleSkillSlot2);
+            Assert.Equal(("5", "0"), (sp.consumptionAmountText.text, mana.consumptionAmountText.text));   // SP is 0 at the start: that slot is not enabled
         }
     }
 }
