@@ -380,5 +380,19 @@ namespace Tests
             Do("wait 1");
             Assert.Null(UIController.Instance.Peek());
         }
+
+        [Fact]
+        public void AStatusBarIsPinnedAboveItsCharacterAndFollowsIt()
+        {
+            ToTown();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("ST_1_2").ToStageItemData();
+            LoadingSceneManager.LoadScene("GameScene");
+            Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
+            var enemy = BattleManager.Instance.enemies[0];
+            enemy.transform.position += new Vector3(1, 2, 0);
+            Do("wait 0.1");
+            var at = enemy.transform.position + enemy.StatusBarOffset;
+            Assert.Equal((at.x, at.y), (enemy.statusBar.transform.position.x, enemy.statusBar.transform.position.y));
+        }
     }
 }
