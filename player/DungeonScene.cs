@@ -171,6 +171,7 @@ namespace Player
             pool.Prefabs = s_Pooled.ToArray();
             BuildDungeonUi(ui, pool);
             BuildSortie(pool);
+            BuildDeck();
             BuildTown(town);
             WireWeaponSockets();
             BuildLobbyCamera(lobby, main.pair, story.script);
