@@ -1,8 +1,6 @@
 // The Dungeon scene's camera pieces: the story map's camera focus, the sanctum menu that changes the lobby's place
 // (UI_GameMenu), the old main-UI menus following the camera's height (LobbyMainUI), the lobby tutorial's start.
-using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player
