@@ -218,6 +218,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ALevelSevenMergeInAStageCountsForItsDailyQuest()
+        {
+            ToStage(false);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            var center = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+            var near = center.neighbors[0].block;
+            near.SetBlockLevel(7);
+            near.neighbors.Select(x => x.block).First(c => c.coordnates == near.coordnates * 2).SetBlockLevel(7);
+            NextBlockManager.Instance.SetCurrentNumber(7);
+            Drag(new[] { center });
+            Until(() => DailyQuestManager.Instance.data.TodayLevel7MonsterSummonCount > 0);
+            Assert.Equal(1, ES3.Load<DailyQuestData>(DailyQuestData.SaveKey).TodayLevel7MonsterSummonCount);
+        }
+
+        [Fact]
         public void TheBattleTutorialSetsTheBlockQueueTalksOnWaveOneAndAdvancesTheProgress()
         {
             ToStage(true);
