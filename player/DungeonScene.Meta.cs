@@ -113,6 +113,9 @@ namespace Player
             Slider S(string name) => Build.Add<Slider>(name, W(P("config")), s => s.onValueChanged.AddPersistent((UnityAction<float>)(_ => config.OnVolumeChange(s))));
             config.BGMSlider = S("BGMSlider");
             config.SFXSlider = S("SFXSlider");
+            config.currentLanguageText = Build.Add<TextMeshProUGUI>("CurrentLanguage", W(P("config")));
+            foreach (var lang in new[] { "korean", "japanese", "english" })
+                MetaButton(lang + "Button", W(P("config")), () => config.ChangeLanguage(lang));
             // buying with in-game currency: the payment dialog's buttons, the scroll on sale in the sortie window
             var payPair = P("item_payment");
             var pay = payPair.GetComponent<UI_ItemPaymentInfoDialog>();

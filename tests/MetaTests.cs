@@ -4,6 +4,7 @@ using System.Linq;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -173,6 +174,23 @@ namespace Tests
             config.SFXSlider.value = -20f;
             Assert.Equal(-10f, AudioManager.Instance.mixer.GetBGMLevel());
             Assert.Equal(-80f, AudioManager.Instance.mixer.GetSFXLevel());
+        }
+
+        [Fact]
+        public void AChosenLanguageTranslatesTheReloadedTownAndTheNextLaunchTakesTheInspectorOne()
+        {
+            ToTown();
+            Open("config");
+            Do("click UI/config/Canvas/Window/koreanButton");
+            Do("wait 3");
+            Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+            Assert.Equal("봉인된 건물", LobbyManager.Instance.StructureNameTags[1].LabelText.text);
+            Open("config");
+            Assert.Equal("current language = Korean", Object.FindObjectOfType<UI_ConfigDialog>().currentLanguageText.text);
+            Engine.Unload(true);
+            PlayerPrefs.Reload();
+            Commands.Start();
+            Assert.Equal(SystemLanguage.English, TranslateLanguage.GetSystemLanguageSetting());
         }
 
         [Fact]

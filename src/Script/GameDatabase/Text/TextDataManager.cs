@@ -53,7 +53,7 @@ public class TranslateTextDataManager : GameDatabase<TextData, TranslateTextData
 		if(database.ContainsKey(t_string))
 		{
 			var text_data = database[t_string];
-            return TranslateTextData.ReplaceParam( text_data.GetData(sl), data.Params );
+            return TranslateTextData.ReplaceParam( text_data.GetData(), data.Params );
         }
 
 		if (data.StringID != string.Empty)
@@ -69,7 +69,7 @@ public class TranslateTextDataManager : GameDatabase<TextData, TranslateTextData
 		if(database.ContainsKey(id))
 		{
 			var text_data = database[id];
-			return TranslateTextData.ReplaceParam( text_data.GetData(sl), null );
+			return TranslateTextData.ReplaceParam( text_data.GetData(), null );
 		}
 
 		if (id != string.Empty)
