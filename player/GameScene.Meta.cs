@@ -25,6 +25,14 @@ namespace Player
             pool.Prefabs = pool.Prefabs.Append(new ObjectPoolItem { Prefab = slot, defaultBufferAmount = 30 }).ToArray();
             Build.Add<UI_InGameItemInventory>("ItemInventory", hud, i => i.itemTypeFilter = ItemTypeFilter.SCROLLS).Kids("MiscItemListParent");
 
+            // the dark-star HUD: a star per requirement (lit by its child) and a turn gauge each
+            Build.Add<UI_DarkStarChecker>("DarkStarChecker", hud, d =>
+            {
+                d.DarkStars = Enumerable.Range(0, 3).Select(i => Build.Obj("DarkStar" + i, d, true)).ToArray();
+                foreach (var star in d.DarkStars) Build.Obj("Lit", star.transform, true);
+                d.GageBar = Enumerable.Range(0, 3).Select(i => Build.Add<Image>("Gage" + i, d)).ToArray();
+            });
+
             // the tutorial overlay: its own camera and canvas, the dim, the buttons, the pointer and the talk box
             var screen = Build.Obj("TutorialScreen").With<TutorialScreen>();
             screen.camera = Build.Add<Camera>("Camera", screen, ui: false);

@@ -251,6 +251,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDarkStarHudLightsTheStarsStillInReachAndDrainsTheTurnGauge()
+        {
+            ToStage(false);
+            var hud = Object.FindObjectOfType<UI_DarkStarChecker>();
+            bool[] Lit() => hud.DarkStars.Select(s => s.transform.GetChild(0).gameObject.activeSelf).ToArray();
+            Assert.Equal(new[] { true, true, true }, Lit());
+            Assert.Equal(2 / 3f, hud.GageBar[0].fillAmount, 3);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            PlayManager.Instance.turnCount = 4;
+            var center = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+            Drag(new[] { center }.Concat(center.neighbors.Select(x => x.block)).Take(NextBlockManager.Instance.currentNumbers.Count).ToList());
+            Until(() => PlayManager.Instance.turnCount > 4);
+            Engine.Step();
+            Assert.Equal(new[] { true, true, false }, Lit());
+            Assert.Equal(0f, hud.GageBar[0].fillAmount);
+        }
+
+        [Fact]
         public void TheBattleTutorialSetsTheBlockQueueTalksOnWaveOneAndAdvancesTheProgress()
         {
             ToStage(true);
