@@ -33,6 +33,22 @@ namespace Player
                 d.GageBar = Enumerable.Range(0, 3).Select(i => Build.Add<Image>("Gage" + i, d)).ToArray();
             });
 
+            // the developer console: the FPS runner on the HUD and its panel, off until a developer opens it, on the board's builder
+            var runner = Build.Add<DeveloperConsoleRunner>("DeveloperConsole", hud);
+            var dev = Build.Add<DeveloperConsolePanel>("Panel", runner, p =>
+            {
+                p.runner = runner;
+                p.blockBuilder = gui.BlockStageRoot.GetComponentInChildren<BlockBuilder>();
+                p.ToggleFPS = Build.Add<Toggle>("ToggleFPS", p, t => t.onValueChanged.AddPersistent((UnityAction<bool>)(_ => p.UseFPS(t))));
+                p.BlockCreatedCountText = Build.Add<Text>("BlockCreatedCountText", p);
+            }, active: false);
+            runner.consoleSettingDataPanel = dev;
+            MetaButton("ShowBlockCreatedCount", dev.transform, dev.ShowBlockCreatedCount);
+            MetaButton("BuildToLegacy", dev.transform, dev.BuildToLegacy);
+            MetaButton("BuildToPlusVer", dev.transform, dev.BuildToPlusVer);
+            MetaButton("GameWin", dev.transform, dev.GameWin);
+            MetaButton("GameLose", dev.transform, dev.GameLose);
+
             // the tutorial overlay: its own camera and canvas, the dim, the buttons, the pointer and the talk box
             var screen = Build.Obj("TutorialScreen").With<TutorialScreen>();
             screen.camera = Build.Add<Camera>("Camera", screen, ui: false);

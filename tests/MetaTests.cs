@@ -223,7 +223,7 @@ namespace Tests
             Assert.Equal("Product_GEM_Click", seen);
         }
 
-        static void ToStage(bool tutorial)
+        static void ToStage(bool tutorial, Action atLoad = null)
         {
             if (GameParameter.Instance == null) Commands.Start();
             Do("wait 1");
@@ -231,6 +231,7 @@ namespace Tests
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             LoadingSceneManager.LoadScene("GameScene");
+            atLoad?.Invoke();
             for (int i = 0; i < 40 && (BattleManager.Instance == null || BattleManager.Instance.WaveIndex < 1); i++) Do("wait 0.5");
             Do("wait 1");
         }
@@ -266,6 +267,24 @@ namespace Tests
             Engine.Step();
             Assert.Equal(new[] { true, true, false }, Lit());
             Assert.Equal(0f, hud.GageBar[0].fillAmount);
+        }
+
+        static void OpenConsole()
+        {
+            Until(() => GameObject.Find("GameUI/DeveloperConsole") != null);
+            GameObject.Find("GameUI/DeveloperConsole").transform.Find("Panel").gameObject.SetActive(true);
+        }
+
+        [Fact]
+        public void TheDeveloperConsoleBuildsTheBoardFromTheSavedShapeAndItsLegacyCommandReloadsTheStageOnTheSmallOne()
+        {
+            ToStage(false, OpenConsole);
+            Assert.Equal(24, BlockStageManager.Instance.GetAllBlockList().Count);
+            Do("click GameUI/DeveloperConsole/Panel/BuildToLegacy");
+            Until(() => PlayManager.Instance == null);
+            OpenConsole();
+            Until(() => PlayManager.Instance != null && PlayManager.Instance.currentState == GameState.PUZZLE);
+            Assert.Equal(19, BlockStageManager.Instance.GetAllBlockList().Count);
         }
 
         [Fact]
