@@ -241,12 +241,11 @@ namespace Tests
         {
             ToStage(false);
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
-            var center = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
-            var near = center.neighbors[0].block;
+            var near = Center.neighbors[0].block;
             near.SetBlockLevel(7);
             near.neighbors.Select(x => x.block).First(c => c.coordnates == near.coordnates * 2).SetBlockLevel(7);
             NextBlockManager.Instance.SetCurrentNumber(7);
-            Drag(new[] { center });
+            Drag(new[] { Center });
             Until(() => DailyQuestManager.Instance.data.TodayLevel7MonsterSummonCount > 0);
             Assert.Equal(1, ES3.Load<DailyQuestData>(DailyQuestData.SaveKey).TodayLevel7MonsterSummonCount);
         }
@@ -261,13 +260,14 @@ namespace Tests
             Assert.Equal(2 / 3f, hud.GageBar[0].fillAmount, 3);
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
             PlayManager.Instance.turnCount = 4;
-            var center = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
-            Drag(new[] { center }.Concat(center.neighbors.Select(x => x.block)).Take(NextBlockManager.Instance.currentNumbers.Count).ToList());
+            Drag(new[] { Center }.Concat(Center.neighbors.Select(x => x.block)).Take(NextBlockManager.Instance.currentNumbers.Count).ToList());
             Until(() => PlayManager.Instance.turnCount > 4);
             Engine.Step();
             Assert.Equal(new[] { true, true, false }, Lit());
             Assert.Equal(0f, hud.GageBar[0].fillAmount);
         }
+
+        static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
 
         static void OpenConsole()
         {
