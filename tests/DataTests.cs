@@ -104,7 +104,7 @@ namespace Tests
             Assert.Equal((AttackType.RANGE, TranslateTextDataManager.Instance.GetNonParamText("CHAR_NAME_ASTAROTH")), (hero.attackType, hero.NameText));
             var obtainable = new[] { "101", "102", "103", "104", "105", "106", "107" };
             Assert.Equal(obtainable, BlockMonsterDataManager.Instance.GetAllMonsterIDList(true));
-            Assert.Equal(17, BlockMonsterDataManager.Instance.GetAllMonsterIDList().Count);   // 111-118 carry the other block and race skills
+            Assert.Equal(21, BlockMonsterDataManager.Instance.GetAllMonsterIDList().Count);   // 111-118 and 121-124 carry the other block and race skills
             Assert.Equal(obtainable, BlockMonsterDataManager.Instance.GetMonsterListByFaction(Factions.DEMONS));
             var monster = BlockMonsterDataManager.Instance.GetObject("105");
             Assert.Equal(CharacterEffects.GHOST, monster.effect);
