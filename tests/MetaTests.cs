@@ -4,6 +4,7 @@ using System.Linq;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -176,6 +177,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AChosenLanguageTranslatesTheReloadedTownAndTheNextLaunchTakesTheInspectorOne()
+        {
+            ToTown();
+            Open("config");
+            Do("click UI/config/Canvas/Window/koreanButton");
+            Do("wait 3");
+            Assert.Equal("Dungeon", SceneManager.GetActiveScene().name);
+            Assert.Equal("봉인된 건물", LobbyManager.Instance.StructureNameTags[1].LabelText.text);
+            Open("config");
+            Assert.Equal("current language = Korean", Object.FindObjectOfType<UI_ConfigDialog>().currentLanguageText.text);
+            Engine.Unload(true);
+            PlayerPrefs.Reload();
+            Commands.Start();
+            Assert.Equal(SystemLanguage.English, TranslateLanguage.GetSystemLanguageSetting());
+        }
+
+        [Fact]
         public void ARealMoneyPurchaseAnswersUnpaidAndGrantsNothing()
         {
             ToTown();
@@ -205,7 +223,7 @@ namespace Tests
             Assert.Equal("Product_GEM_Click", seen);
         }
 
-        static void ToStage(bool tutorial)
+        static void ToStage(bool tutorial, Action atLoad = null)
         {
             if (GameParameter.Instance == null) Commands.Start();
             Do("wait 1");
@@ -213,8 +231,60 @@ namespace Tests
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             LoadingSceneManager.LoadScene("GameScene");
+            atLoad?.Invoke();
             for (int i = 0; i < 40 && (BattleManager.Instance == null || BattleManager.Instance.WaveIndex < 1); i++) Do("wait 0.5");
             Do("wait 1");
+        }
+
+        [Fact]
+        public void ALevelSevenMergeInAStageCountsForItsDailyQuest()
+        {
+            ToStage(false);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            var near = Center.neighbors[0].block;
+            near.SetBlockLevel(7);
+            near.neighbors.Select(x => x.block).First(c => c.coordnates == near.coordnates * 2).SetBlockLevel(7);
+            NextBlockManager.Instance.SetCurrentNumber(7);
+            Drag(new[] { Center });
+            Until(() => DailyQuestManager.Instance.data.TodayLevel7MonsterSummonCount > 0);
+            Assert.Equal(1, ES3.Load<DailyQuestData>(DailyQuestData.SaveKey).TodayLevel7MonsterSummonCount);
+        }
+
+        [Fact]
+        public void TheDarkStarHudLightsTheStarsStillInReachAndDrainsTheTurnGauge()
+        {
+            ToStage(false);
+            var hud = Object.FindObjectOfType<UI_DarkStarChecker>();
+            bool[] Lit() => hud.DarkStars.Select(s => s.transform.GetChild(0).gameObject.activeSelf).ToArray();
+            Assert.Equal(new[] { true, true, true }, Lit());
+            Assert.Equal(2 / 3f, hud.GageBar[0].fillAmount, 3);
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
+            PlayManager.Instance.turnCount = 4;
+            Drag(new[] { Center }.Concat(Center.neighbors.Select(x => x.block)).Take(NextBlockManager.Instance.currentNumbers.Count).ToList());
+            Until(() => PlayManager.Instance.turnCount > 4);
+            Engine.Step();
+            Assert.Equal(new[] { true, true, false }, Lit());
+            Assert.Equal(0f, hud.GageBar[0].fillAmount);
+        }
+
+        static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+
+        static void OpenConsole()
+        {
+            Until(() => GameObject.Find("GameUI/DeveloperConsole") != null);
+            GameObject.Find("GameUI/DeveloperConsole").transform.Find("Panel").gameObject.SetActive(true);
+        }
+
+        [Fact]
+        public void TheDeveloperConsoleBuildsTheBoardFromTheSavedShapeAndItsLegacyCommandReloadsTheStageOnTheSmallOne()
+        {
+            ToStage(false, OpenConsole);
+            Assert.Equal(24, BlockStageManager.Instance.GetAllBlockList().Count);
+            Do("click GameUI/DeveloperConsole/Panel/BuildToLegacy");
+            Until(() => PlayManager.Instance == null);
+            OpenConsole();
+            Until(() => PlayManager.Instance != null && PlayManager.Instance.currentState == GameState.PUZZLE);
+            Assert.Equal(19, BlockStageManager.Instance.GetAllBlockList().Count);
         }
 
         [Fact]
