@@ -1,5 +1,6 @@
 // The Dungeon scene's camera pieces: the story map's camera focus, the sanctum menu that changes the lobby's place
-// (UI_GameMenu), the old main-UI menus following the camera's height (LobbyMainUI), the lobby tutorial's start.
+// (UI_GameMenu), the old main UI following the camera's height (LobbyMainUI) and menu stack (MenuNavigationBarController),
+// the lobby tutorial's start.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,6 +36,14 @@ namespace Player
             Click(old.SlideUpButton, old.MoveToTop);
             Click(old.SlideDownButton, old.MoveToBottom);
             FillAll();
+
+            // the mode select's menu stack: the mode list, and the boss page it opens; the bar's back and close buttons
+            var nav = Object.FindObjectOfType<UI_GameModeSelect>(true).menuController;
+            var modes = nav.GetComponentInChildren<MenuUIItem>(true);
+            var boss = Build.Add<MenuUIItem>("BossPage", nav.transform, m => m.menuController = nav);
+            Click(Build.Add<Button>("BossPageButton", modes.transform), () => nav.AddUI(boss));
+            Click(nav.backButton, nav.Back);
+            Click(nav.closeButton, nav.Close);
 
             // the lobby tutorial (progress 1's): it sets the town to the dungeon, then talks until the finish button
             BuildTutorialScreen();

@@ -68,6 +68,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ModeSelectMenuStackOpensAPageAndBackKeyPopsItThenClosesTheWindow()
+        {
+            Town();
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 1");
+            var nav = Object.FindObjectOfType<UI_GameModeSelect>().menuController;
+            var (modes, boss) = (nav.transform.Find("Modes").gameObject, nav.transform.Find("BossPage").gameObject);
+            Do("click UI/mode_select/Canvas/Window/menuController/Modes/BossPageButton");
+            Assert.Equal((2, false, true, true), (nav.Count(), modes.activeSelf, boss.activeSelf, nav.backButton.gameObject.activeSelf));
+            Do("key Escape");
+            Do("wait 1");
+            Assert.Equal((1, true, false, false), (nav.Count(), modes.activeSelf, boss.activeSelf, nav.backButton.gameObject.activeSelf));
+            Do("key Escape");
+            Do("wait 1");
+            Assert.Null(UIController.Instance.Peek());
+        }
+
+        [Fact]
         public void LobbyTutorialSetsTheTownToTheDungeonAndItsEndStartsTheTown()
         {
             Commands.Start();
