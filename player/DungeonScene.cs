@@ -136,7 +136,6 @@ namespace Player
             structures[2].OnClickRunPair = workshop.pair;
             structures[3].OnClickRunPair = goldmine.pair;
             structures[4].OnClickRunPair = cafeteria.pair;
-            structures[1].OnClickRunPair = quests.pair;
             structures[5].OnClickRunPair = treasure.pair;
             portalUi.script.DarkPotalWorldTransform = portal.transform;
             goldmine.script.GoldMineStructure = gm;
@@ -166,6 +165,7 @@ namespace Player
             s_Pooled.Clear();
             BuildCharacterWindows(ui.transform);
             BuildMeta(ui.transform);
+            BuildSkills(ui.transform, structures[1]);
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
             BuildDungeonUi(ui, pool);
