@@ -11,9 +11,10 @@ namespace Tests
         const string Research = "UI/skill_manager/Canvas/Window/";
 
         /// <summary>Starts the program with the library built and the given skill levels saved, and comes to the town.</summary>
-        static void ToTown(params PuzzleSkillUpgradeData[] levels)
+        static void ToTown(params PuzzleSkillUpgradeData[] levels) => ToTown(1, levels);
+        static void ToTown(int library, params PuzzleSkillUpgradeData[] levels)
         {
-            ES3.Save("ds_library", new DungeonStructureStateData { currentState = StructureState.UPGRADE_MAX, Level = 1 });
+            if (library > 0) ES3.Save("ds_library", new DungeonStructureStateData { currentState = StructureState.UPGRADE_MAX, Level = library });
             ES3.Save(PlayerDataManager.PuzzleSkillUpgradeKey, new List<PuzzleSkillUpgradeData>(levels));
             Commands.Start();
             Do("wait 1");
@@ -24,9 +25,9 @@ namespace Tests
         static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
 
         /// <summary>The library opens the research screen; a magic type's tab lists its skills.</summary>
-        static void OpenResearch(int gold)
+        static void OpenResearch(int gold, params PuzzleSkillUpgradeData[] levels)
         {
-            ToTown();
+            ToTown(levels);
             DataController.Instance.assets[AssetType.GOLD] = gold;
             Do("click Town/ds_library/Button");
             Do("wait 1");
@@ -53,9 +54,11 @@ namespace Tests
         }
 
         [Fact]
-        public void AnUpgradeShortOfGoldToastsAndChangesNothing()
+        public void AnUpgradeShortOfGoldToastsAndChangesNothingAndAMaxLevelSkillHasNoUpgrade()
         {
-            OpenResearch(999);
+            OpenResearch(999, new PuzzleSkillUpgradeData(302, 3));
+            Assert.Equal("MAX LV", Text(Research + "Skill1/SkillLevelText"));
+            Assert.False(GameObject.Find(Research + "Skill1/CostButton").GetComponent<UnityEngine.UI.Button>().interactable);
             Do("click " + Research + "Skill0/CostButton");
             Do("wait 1");
             Assert.Equal("skill_manager", UIController.Instance.Peek().PairKey);
@@ -64,17 +67,26 @@ namespace Tests
             Assert.Equal(0, PlayerDataManager.Instance.GetPuzzleSkillLevel(301));
         }
 
-        [Fact]
-        public void TheSortiesSlotChoosesAResearchedPuzzleSkillAndSavesIt()
+        const string Chooser = "UI/puzzle_skill_choose/Canvas/Window/";
+
+        /// <summary>The sortie window for the first stage, and its first puzzle-skill slot's chooser.</summary>
+        static UI_BattlePrepare OpenChooser(int library, params PuzzleSkillUpgradeData[] levels)
         {
-            ToTown(new PuzzleSkillUpgradeData(301, 1), new PuzzleSkillUpgradeData(303, 2));
+            ToTown(library, levels);
             var prep = UI_BattlePrepare.Instance;
             prep.SetStageData(StageDataManager.Instance.GetObject("ST_1_1").ToStageItemData());
             prep.Show();
             Do("wait 1");
             Do("click UI/battle_prepare/Canvas/Window/PuzzleSkillSlot1");
             Do("wait 1");
-            const string Chooser = "UI/puzzle_skill_choose/Canvas/Window/";
+            return prep;
+        }
+
+        [Fact]
+        public void TheSortiesSlotChoosesAResearchedPuzzleSkillAndSavesIt()
+        {
+            var prep = OpenChooser(1, new PuzzleSkillUpgradeData(301, 1), new PuzzleSkillUpgradeData(303, 2));
+            Assert.Null(GameObject.Find(Chooser + "Skill301/LockPanel"));
             Assert.Equal("puzzle_skill_choose", UIController.Instance.Peek().PairKey);
             Assert.Equal("Research needed", Text(Chooser + "Skill302/MaxLevelText"));
             Do("click " + Chooser + "Skill302/CostButton");
@@ -95,6 +107,14 @@ namespace Tests
             Do("click " + Chooser + "Skill303/CostButton");
             Do("wait 1");
             Assert.Equal(303, GameParameter.Instance.puzzleSkillId_2);
+        }
+
+        [Fact]
+        public void TheChoosersSkillsAreLockedUntilTheLibraryIsBuilt()
+        {
+            OpenChooser(0);
+            Assert.True(GameObject.Find(Chooser + "Skill301/LockPanel").activeSelf);
+            Assert.Equal("Needs library level 1", Text(Chooser + "Skill301/LockPanel/RequirementText"));
         }
     }
 }
