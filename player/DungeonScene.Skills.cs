@@ -31,8 +31,7 @@ namespace Player
             }
             library.OnClickRunPair = research.pair;
 
-            var upgraded = Pair<UI_SkillUpgradeEventDialog>(ui, "skill_upgrade_event");
-            upgraded.pair.IsModalDialog = true;
+            Pair<UI_SkillUpgradeEventDialog>(ui, "skill_upgrade_event").pair.IsModalDialog = true;
 
             // the sortie's chooser: an item per puzzle skill; the sortie's two slot icons open it
             var choose = Pair<UI_PuzzleSkillChooseDialog>(ui, "puzzle_skill_choose");
@@ -40,8 +39,9 @@ namespace Player
                 SkillItem("Skill" + id, choose.window, UI_SkillItem.UseType.CHOOSE, id);
             var prep = ui.Find("battle_prepare").GetComponent<UI_BattlePrepare>();
             prep.puzzleSkillChooseDialog = choose.script;
-            prep.PuzzleSkillIcon1 = Button(prep.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0), "PuzzleSkillSlot1", () => prep.ChangePuzzleSkill(1)).GetComponent<Image>();
-            prep.PuzzleSkillIcon2 = Button(prep.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0), "PuzzleSkillSlot2", () => prep.ChangePuzzleSkill(2)).GetComponent<Image>();
+            var slots = prep.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0);
+            prep.PuzzleSkillIcon1 = Button(slots, "PuzzleSkillSlot1", () => prep.ChangePuzzleSkill(1)).GetComponent<Image>();
+            prep.PuzzleSkillIcon2 = Button(slots, "PuzzleSkillSlot2", () => prep.ChangePuzzleSkill(2)).GetComponent<Image>();
         }
 
         /// <summary>A skill item as the windows hold it: locked below library level 1, its button upgrading or choosing.</summary>
