@@ -12,10 +12,14 @@ namespace Tests
 {
     public class SkillTests : GameTest
     {
-        static HXCharacterBehaviour Stage(params int[] deck)
+        static HXCharacterBehaviour Stage(params int[] deck) => Stage(null, deck);
+
+        /// <summary>The program's start, the deck's first monsters, the sortie's settings, stage 1-1 loaded.</summary>
+        static HXCharacterBehaviour Stage(System.Action sortie, params int[] deck)
         {
             Commands.Start();
             for (int i = 0; i < deck.Length; i++) BlockMonsterListDM.Instance.GetPlayerMonsterDeck()[i] = deck[i];
+            sortie?.Invoke();
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 1).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
@@ -24,10 +28,11 @@ namespace Tests
         }
 
         /// <summary>The program's start and the sortie's stage, played up to the first puzzle turn.</summary>
-        static HXCharacterBehaviour Sortie()
+        static HXCharacterBehaviour Sortie(string character = null)
         {
             Commands.Start();
             Do("wait 0.2");
+            if (character != null) PlayerDataManager.Instance.SetPlayCharacterId(character);
             GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
@@ -51,6 +56,18 @@ namespace Tests
             bool done = false;
             SkillManager.Instance.SkillProgressing(() => done = true, enemy.controller, id, 1);
             Until(() => done);
+        }
+
+        /// <summary>The special move button clicked at full SP (unlocked as at level 6), played to its end; each enemy's HP lost.</summary>
+        static float[] SpecialMove(HXCharacterBehaviour player)
+        {
+            var hp = BattleManager.Instance.enemies.Select(e => e.ability.CurrentHP).ToArray();
+            player.ability.SetSPLockState(false);
+            player.ability.IncreaseSP(player.ability.maxSP);
+            Do("click GameUI/GameUIManager/SpecialMoveButton");
+            Until(() => player.ability.currentSP == 0, 900);
+            Assert.False(GameUIManager.Instance.SpecialSkillBG.gameObject.activeSelf);
+            return BattleManager.Instance.enemies.Select((e, i) => hp[i] - e.ability.CurrentHP).ToArray();
         }
 
         static Skill EnemySkill(int id) => SkillManager.Instance.PreLoadedSkills.First(s => s.SkillID == id);
@@ -313,6 +330,49 @@ namespace Tests
                 BattleManager.Instance.BeforeCalculateSummoningMonsterAttack(grade3, enemy);
             Assert.Equal(ap - 1, enemy.ability.currentAP);
             Assert.InRange(tries, 1, 20);
+        }
+
+        [Fact]
+        public void TheShadowStrikeAndTheMeteorStrikeShareTheirDamageOutAmongAllEnemies()
+        {
+            var player = Sortie("Astaroth");
+            Assert.IsType<SkillShadowStrike>(player.skillController.ActiveSkill);
+            var enemies = BattleManager.Instance.enemies;
+            float atk = player.ability.status.GetCalculatedAttackPoint();
+            Assert.Equal(enemies.Select(e => e.ability.status.CalculateDamage(atk * (1 + 2 * 0.5f) / 2)), SpecialMove(player));
+            var meteor = Scenes.SpecialMove<SkillMeteorStrike>(player, 115);
+            Assert.Equal(enemies.Select(e => e.ability.status.CalculateDamage(atk * (2 + 2 * 0.5f) / 2)), SpecialMove(player));
+            Assert.Equal(meteor.MeteorDestinationPoint.position, meteor.MeteorParticle.transform.position);
+        }
+
+        [Fact]
+        public void TheSwordTempestHitsTheTargetWithAPAndCriticalAndTheOthersForHalf()
+        {
+            var player = Sortie();
+            Scenes.SpecialMove<SkillSwordTempest>(player, 105);
+            var (target, other) = (BattleManager.Instance.enemies[0], BattleManager.Instance.enemies[1]);
+            Assert.Same(target.controller, player.characterAI.GetTarget());
+            float hit = player.ability.status.GetCalculatedAttackPoint() * (1.5f + player.ability.currentAP * 0.2f);
+            var lost = SpecialMove(player);
+            float critical = lost[0] == target.ability.status.CalculateDamage(hit) ? 1 : 2;
+            Assert.Equal(target.ability.status.CalculateDamage(hit * critical), lost[0], 3);
+            Assert.Equal(other.ability.status.CalculateDamage(hit * critical / 2), lost[1], 3);
+        }
+
+        [Fact]
+        public void FourMonstersOfTheCunningRaceCutTheCostOfThePuzzleSkillsThatCanBePaidAtTheStart()
+        {
+            Stage(() =>
+            {
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(301, 1);
+                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(302, 1);
+                (GameParameter.Instance.puzzleSkillId_1, GameParameter.Instance.puzzleSkillId_2) = (301, 302);
+                Resources.Load<BasePuzzleSkill>("PuzzleSkills/302").costType = CostType.MANA;   // for mana, as the race skill's note has it: paid from the starting mana
+            }, 121, 122, 123, 124);
+            Assert.Equal(2004, SkillManager.Instance.BlockSkillsParent.GetChild(0).GetComponent<BaseBlockSkill>().skill_id);
+            Assert.Equal("SI_2004", UI_BuffListManager.Instance.slotList[0].slotItem.SlotItemImage.sprite.name);
+            var (sp, mana) = (SkillManager.Instance.puzzleSkillSlot1, SkillManager.Instance.puzzleSkillSlot2);
+            Assert.Equal(("5", "0"), (sp.consumptionAmountText.text, mana.consumptionAmountText.text));   // SP is 0 at the start: that slot is not enabled
         }
     }
 }
