@@ -98,12 +98,13 @@ namespace Player
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
-                .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab }.Select(PoolItem)).ToArray();
+                .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab, Resources.Load<PuzzleSkill_Extract>("PuzzleSkills/310").atkIncreaseBuffPrefab.gameObject }.Select(PoolItem)).ToArray();
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer,
         /// 303/304 raise/lower a chosen block one level, 305 clears three random blocks,
-        /// 306 rerolls the current group, 307 makes the next group a copy of it, 308 cuts one block off it, 309 fills a third of the mana.</summary>
+        /// 306 rerolls the current group, 307 makes the next group a copy of it, 308 cuts one block off it, 309 fills a third of the mana,
+        /// 310 clears a chosen block and its neighbours for an attack buff (the pooled Extract buff) that grows with each block.</summary>
         static void RegisterPuzzleSkills()
         {
             PuzzleSkill<PuzzleSkill_BlockBreaker>(301, s =>
@@ -120,6 +121,12 @@ namespace Player
             PuzzleSkill<PuzzleSkill_BlockCopy>(307, s => { });
             PuzzleSkill<PuzzleSkill_BlockCutter>(308, s => { });
             PuzzleSkill<PuzzleSkill_ManaPotion>(309, s => { });
+            PuzzleSkill<PuzzleSkill_Extract>(310, s =>
+            {
+                s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_310", new[] { "1" });
+                s.addDamageByLevel = new[] { 0.1f, 0.2f, 0.3f };
+                s.atkIncreaseBuffPrefab = Buff<Buff_Extract>("ExtractBuff", 409, BuffType.BUFF);
+            });
         }
 
         static void PuzzleSkill<T>(int id, System.Action<T> init) where T : BasePuzzleSkill

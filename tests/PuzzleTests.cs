@@ -375,6 +375,29 @@ namespace Tests
             Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
         }
 
+        /// <summary>Extract in slot 1: a tapped block and its filled neighbours are cleared, and the player's next attack gets a buff of 0.1 a block.</summary>
+        [Fact]
+        public void ExtractClearsATappedBlockWithItsNeighboursForAnAttackBuffThatTheNextAttackSpends()
+        {
+            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(310, 1); GameParameter.Instance.puzzleSkillId_1 = 310; });
+            ToNextPuzzle(() => { });
+            foreach (var c in Cells) c.SetBlockLevel(0);
+            var ring = Center.neighbors.Select(n => n.block).ToList();
+            Center.SetBlockLevel(3); ring[0].SetBlockLevel(2); ring[3].SetBlockLevel(5); Out(ring[0]).SetBlockLevel(4);
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.StartsWith("Extract effect 1", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
+            Drag(new[] { Center });
+            var player = BattleManager.Instance.player;
+            Assert.True(ring.Append(Center).All(b => b.IsEmptyBlock()));
+            Assert.Equal(4, Out(ring[0]).BlockLevel);
+            Assert.Equal(0.3f, player.skillController.buffs.OfType<Buff_Extract>().Single().atkIncreaseRate, 3);
+            Assert.Equal(0, player.ability.currentSP);
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
+            WaitFor(GameState.TURN_END);
+            Assert.Empty(player.skillController.buffs.OfType<Buff_Extract>());
+        }
+
         [Fact]
         public void AnEnemysStoneSkillTurnsBlocksToStoneThatBlockTheDragAndBreakAfterSevenTurns()
         {
