@@ -255,6 +255,30 @@ namespace Tests
             Assert.True(PlayerDataManager.Instance.IsStageCleared("ST_3_1"));
         }
     
+        /// <summary>A story stage won with a chain up to level L+3 raises the highest level the blocks are drawn from to L+3; the clear saves it
+        /// and the board, and the next story stage starts from both.</summary>
+        [Fact]
+        public void AClearedStoryStageSavesItsBoardAndTopLevelAndTheNextStageStartsFromThem()
+        {
+            ToPuzzle(episode: 3, order: 1);
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            around[0].SetBlockLevel(level); around[1].SetBlockLevel(level);
+            around[3].SetBlockLevel(level + 1); around[4].SetBlockLevel(level + 1);
+            around[2].SetBlockLevel(level + 2); Out(around[2]).SetBlockLevel(level + 2);
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around.ToArray()[..5]));
+            Assert.Equal(level + 3, Center.BlockLevel);
+            Until(() => PlayManager.Instance.currentState == GameState.RESULT, 900);
+            var board = Cells.ToDictionary(c => c.coordnates, c => c.BlockLevel);
+            Assert.Equal(level + 4, NextBlockManager.Instance.GetNumberLimit());
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
+            LoadingSceneManager.LoadScene("GameScene");
+            Do("wait 1");
+            Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
+            Assert.Equal(board, Cells.ToDictionary(c => c.coordnates, c => c.BlockLevel));
+            Assert.Equal(level + 4, NextBlockManager.Instance.GetNumberLimit());
+        }
+
         /// <summary>The sortie's puzzle skill in slot 1 (learnt at level 1 in the save): too little SP turns the click away, then it breaks a tapped block for its cost.</summary>
         [Fact]
         public void APuzzleSkillInItsSlotBreaksATappedBlockForItsCost()

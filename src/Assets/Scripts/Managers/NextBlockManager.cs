@@ -324,7 +324,7 @@ public class NextBlockManager : Singleton<NextBlockManager>
   const string KeyNumberLimit = "HXD_NUMBER_LIMIT";
   public void SaveNumberLimit()
   {
-    ES3.Save<int>(KeyNumberLimit, NumberLimit);   // 나올 수 있는 최대 등급
+    ES3.Save<int>(KeyNumberLimit, NumberLimit - 1);   // 나올 수 있는 최대 등급
   }
 
   public int LoadNumberLimit()
