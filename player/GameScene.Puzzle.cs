@@ -1,7 +1,7 @@
 // The GameScene's puzzle: the current and next block slots, the touch ring, the guide blocks' image, the particle
 // effects in the pool, the parts of a board block (cover particle, clear effect, the touch target), the SP buttons,
-// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, and the enemy skill
-// that makes stone blocks.
+// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, the enemy skill
+// that makes stone blocks, and the board's blur pulse.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -62,7 +62,8 @@ namespace Player
             var sm = pm.skillManager;
             sm.puzzleSkillSlot1 = PuzzleSkillSlot(hud, "PuzzleSkillSlot1", 300);
             sm.puzzleSkillSlot2 = PuzzleSkillSlot(hud, "PuzzleSkillSlot2", 420);
-            var guide = Object.FindObjectOfType<GameUIManager>().puzzleSkillPreparePanel;
+            var gui = Object.FindObjectOfType<GameUIManager>();
+            var guide = gui.puzzleSkillPreparePanel;
             guide.ExplainText = Build.Add<TMPro.TextMeshProUGUI>("ExplainText", guide);
             Build.Add<Button>("CancelButton", guide).onClick.AddPersistent((UnityAction)guide.OnCancelButtonClick);
 
@@ -92,6 +93,11 @@ namespace Player
             })).gameObject;
             stone.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
             AssetSkill(sm, 415, stone);
+
+            // the board's backdrop, blurred now and then (a visual pulse that no job reads)
+            var backdrop = Build.Add<Image>("BoardBackdrop", gui.BlockStageRoot);
+            backdrop.transform.SetAsFirstSibling();
+            backdrop.gameObject.With<_2dxFX_Blur>().gameObject.AddComponent<BlurRepeatController>();
 
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
