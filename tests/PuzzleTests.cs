@@ -170,18 +170,18 @@ namespace Tests
             ToPuzzle(() => AttackBlockManager.Instance.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 }));
             var abm = AttackBlockManager.Instance;
             var targets = abm.AttackBlocks.Where(a => a.gameObject.activeSelf).Select(a => a.Level).ToList();
-            var level = NextBlockManager.Instance.currentNumbers.Peek();
             Assert.NotEmpty(targets);
             Assert.False(abm.CanPlayerAttack());
-            Assert.InRange(targets.Min() - level, 0, 2);
-            Assert.InRange(targets.Max() - level, 0, 2);
+            Assert.InRange(targets.Max(), 1, 3);
+            var group = NextBlockManager.Instance.currentNumbers.ToArray();
+            NextBlockManager.Instance.ChangeCurrentNumbers(new[] { 1 }.Concat(group.Where(l => l != 1)).Take(group.Length).ToArray());
             var around = Center.neighbors.Select(x => x.block).ToList();
-            for (int l = level; l <= targets.Max(); l++)
+            for (int l = 1; l <= targets.Max(); l++)
             {
-                around[l - level].SetBlockLevel(l);
-                Out(around[l - level]).SetBlockLevel(l);
+                around[l - 1].SetBlockLevel(l);
+                Out(around[l - 1]).SetBlockLevel(l);
             }
-            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around[0], around[1], around[2], around[3], around[5]));
+            Drag(Path(Center, group.Length, around[0], around[1], around[2], around[3], around[5]));
             WaitFor(GameState.BATTLE);
             Assert.All(abm.AttackBlocks, a => Assert.False(a.gameObject.activeSelf));
             Assert.True(abm.CanPlayerAttack());
