@@ -256,7 +256,7 @@ namespace Tests
         }
     
         /// <summary>A story stage won with a chain up to level L+3 raises the highest level the blocks are drawn from to L+3; the clear saves it
-        /// and the board, and the next story stage starts from both.</summary>
+        /// and the board, and the next story stage starts from both; a stage of another mode starts afresh.</summary>
         [Fact]
         public void AClearedStoryStageSavesItsBoardAndTopLevelAndTheNextStageStartsFromThem()
         {
@@ -277,6 +277,12 @@ namespace Tests
             Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
             Assert.Equal(board, Cells.ToDictionary(c => c.coordnates, c => c.BlockLevel));
             Assert.Equal(level + 4, NextBlockManager.Instance.GetNumberLimit());
+            GameParameter.Instance.selectedMode = GameMode.EXPLORATION_MODE;
+            LoadingSceneManager.LoadScene("GameScene");
+            Do("wait 1");
+            Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
+            Assert.All(Cells, c => Assert.Equal(0, c.BlockLevel));
+            Assert.Equal(4, NextBlockManager.Instance.GetNumberLimit());
         }
 
         /// <summary>The sortie's puzzle skill in slot 1 (learnt at level 1 in the save): too little SP turns the click away, then it breaks a tapped block for its cost.</summary>
