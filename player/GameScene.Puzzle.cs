@@ -1,7 +1,7 @@
 // The GameScene's puzzle: the current and next block slots, the touch ring, the guide blocks' image, the particle
 // effects in the pool, the parts of a board block (cover particle, clear effect, the touch target), the SP buttons,
-// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, and the enemy skill
-// that makes stone blocks.
+// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, the enemy skill
+// that makes stone blocks, and the board's blur pulse.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -62,7 +62,8 @@ namespace Player
             var sm = pm.skillManager;
             sm.puzzleSkillSlot1 = PuzzleSkillSlot(hud, "PuzzleSkillSlot1", 300);
             sm.puzzleSkillSlot2 = PuzzleSkillSlot(hud, "PuzzleSkillSlot2", 420);
-            var guide = Object.FindObjectOfType<GameUIManager>().puzzleSkillPreparePanel;
+            var gui = Object.FindObjectOfType<GameUIManager>();
+            var guide = gui.puzzleSkillPreparePanel;
             guide.ExplainText = Build.Add<TMPro.TextMeshProUGUI>("ExplainText", guide);
             Build.Add<Button>("CancelButton", guide).onClick.AddPersistent((UnityAction)guide.OnCancelButtonClick);
 
@@ -93,17 +94,23 @@ namespace Player
             stone.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
             AssetSkill(sm, 415, stone);
 
+            // the board's backdrop, blurred now and then (a visual pulse that no job reads)
+            var backdrop = Build.Add<Image>("BoardBackdrop", gui.BlockStageRoot);
+            backdrop.transform.SetAsFirstSibling();
+            backdrop.gameObject.With<_2dxFX_Blur>().gameObject.AddComponent<BlurRepeatController>();
+
             // particle effects, pooled
             var fx = Object.FindObjectOfType<Effects>();
             fx.EffectList = new[] { EffectType.BLOCK_CLEAR, EffectType.PUZZLE_SUMMONING_PROJECTILE, EffectType.PUZZLE_SUMMONING_IMPACT }
                 .Select(t => new Effects.EffectItem { type = t, Prefab = Particle(t.ToString(), t == EffectType.PUZZLE_SUMMONING_PROJECTILE) }).ToArray();
             pool.Prefabs = pool.Prefabs.Concat(fx.EffectList.Select(e => PoolItem(e.Prefab.gameObject)))
-                .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab }.Select(PoolItem)).ToArray();
+                .Concat(new[] { bim.guideBlockManager.guideBlockPrefab, stone.StoneBlockPrefab, Resources.Load<PuzzleSkill_Extract>("PuzzleSkills/310").atkIncreaseBuffPrefab.gameObject }.Select(PoolItem)).ToArray();
         }
 
         /// <summary>The puzzle skills the SkillManager loads from PuzzleSkills/: 301 breaks a chosen block, 302 dispels a chosen block's buffer,
         /// 303/304 raise/lower a chosen block one level, 305 clears three random blocks,
-        /// 306 rerolls the current group, 307 makes the next group a copy of it, 308 cuts one block off it, 309 fills a third of the mana.</summary>
+        /// 306 rerolls the current group, 307 makes the next group a copy of it, 308 cuts one block off it, 309 fills a third of the mana,
+        /// 310 clears a chosen block and its neighbours for an attack buff (the pooled Extract buff) that grows with each block.</summary>
         static void RegisterPuzzleSkills()
         {
             PuzzleSkill<PuzzleSkill_BlockBreaker>(301, s =>
@@ -120,6 +127,12 @@ namespace Player
             PuzzleSkill<PuzzleSkill_BlockCopy>(307, s => { });
             PuzzleSkill<PuzzleSkill_BlockCutter>(308, s => { });
             PuzzleSkill<PuzzleSkill_ManaPotion>(309, s => { });
+            PuzzleSkill<PuzzleSkill_Extract>(310, s =>
+            {
+                s.SkillGuideTextData = new TranslateTextData("SKILL_DESC_310", new[] { "1" });
+                s.addDamageByLevel = new[] { 0.1f, 0.2f, 0.3f };
+                s.atkIncreaseBuffPrefab = Buff<Buff_Extract>("ExtractBuff", 409, BuffType.BUFF);
+            });
         }
 
         static void PuzzleSkill<T>(int id, System.Action<T> init) where T : BasePuzzleSkill

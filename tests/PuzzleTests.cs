@@ -170,18 +170,18 @@ namespace Tests
             ToPuzzle(() => AttackBlockManager.Instance.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 }));
             var abm = AttackBlockManager.Instance;
             var targets = abm.AttackBlocks.Where(a => a.gameObject.activeSelf).Select(a => a.Level).ToList();
-            var level = NextBlockManager.Instance.currentNumbers.Peek();
             Assert.NotEmpty(targets);
             Assert.False(abm.CanPlayerAttack());
-            Assert.InRange(targets.Min() - level, 0, 2);
-            Assert.InRange(targets.Max() - level, 0, 2);
+            Assert.InRange(targets.Max(), 1, 3);
+            var group = NextBlockManager.Instance.currentNumbers.ToArray();
+            NextBlockManager.Instance.ChangeCurrentNumbers(new[] { 1 }.Concat(group.Where(l => l != 1)).Take(group.Length).ToArray());
             var around = Center.neighbors.Select(x => x.block).ToList();
-            for (int l = level; l <= targets.Max(); l++)
+            for (int l = 1; l <= targets.Max(); l++)
             {
-                around[l - level].SetBlockLevel(l);
-                Out(around[l - level]).SetBlockLevel(l);
+                around[l - 1].SetBlockLevel(l);
+                Out(around[l - 1]).SetBlockLevel(l);
             }
-            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around[0], around[1], around[2], around[3], around[5]));
+            Drag(Path(Center, group.Length, around[0], around[1], around[2], around[3], around[5]));
             WaitFor(GameState.BATTLE);
             Assert.All(abm.AttackBlocks, a => Assert.False(a.gameObject.activeSelf));
             Assert.True(abm.CanPlayerAttack());
@@ -255,6 +255,36 @@ namespace Tests
             Assert.True(PlayerDataManager.Instance.IsStageCleared("ST_3_1"));
         }
     
+        /// <summary>A story stage won with a chain up to level L+3 raises the highest level the blocks are drawn from to L+3; the clear saves it
+        /// and the board, and the next story stage starts from both; a stage of another mode starts afresh.</summary>
+        [Fact]
+        public void AClearedStoryStageSavesItsBoardAndTopLevelAndTheNextStageStartsFromThem()
+        {
+            ToPuzzle(episode: 3, order: 1);
+            var level = NextBlockManager.Instance.currentNumbers.Peek();
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            around[0].SetBlockLevel(level); around[1].SetBlockLevel(level);
+            around[3].SetBlockLevel(level + 1); around[4].SetBlockLevel(level + 1);
+            around[2].SetBlockLevel(level + 2); Out(around[2]).SetBlockLevel(level + 2);
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count, around.ToArray()[..5]));
+            Assert.Equal(level + 3, Center.BlockLevel);
+            Until(() => PlayManager.Instance.currentState == GameState.RESULT, 900);
+            var board = Cells.ToDictionary(c => c.coordnates, c => c.BlockLevel);
+            Assert.Equal(level + 4, NextBlockManager.Instance.GetNumberLimit());
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetStageData(1, 2).ToStageItemData();
+            LoadingSceneManager.LoadScene("GameScene");
+            Do("wait 1");
+            Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
+            Assert.Equal(board, Cells.ToDictionary(c => c.coordnates, c => c.BlockLevel));
+            Assert.Equal(level + 4, NextBlockManager.Instance.GetNumberLimit());
+            GameParameter.Instance.selectedMode = GameMode.EXPLORATION_MODE;
+            LoadingSceneManager.LoadScene("GameScene");
+            Do("wait 1");
+            Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
+            Assert.All(Cells, c => Assert.Equal(0, c.BlockLevel));
+            Assert.Equal(4, NextBlockManager.Instance.GetNumberLimit());
+        }
+
         /// <summary>The sortie's puzzle skill in slot 1 (learnt at level 1 in the save): too little SP turns the click away, then it breaks a tapped block for its cost.</summary>
         [Fact]
         public void APuzzleSkillInItsSlotBreaksATappedBlockForItsCost()
@@ -373,6 +403,29 @@ namespace Tests
             Do("click GameUI/PuzzleSkillSlot2");
             Assert.Equal(System.Math.Min(100, mana + 33), ArcanaSystem.Instance.CurrentMana);
             Assert.Equal(0, BattleManager.Instance.player.ability.currentSP);
+        }
+
+        /// <summary>Extract in slot 1: a tapped block and its filled neighbours are cleared, and the player's next attack gets a buff of 0.1 a block.</summary>
+        [Fact]
+        public void ExtractClearsATappedBlockWithItsNeighboursForAnAttackBuffThatTheNextAttackSpends()
+        {
+            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(310, 1); GameParameter.Instance.puzzleSkillId_1 = 310; });
+            ToNextPuzzle(() => { });
+            foreach (var c in Cells) c.SetBlockLevel(0);
+            var ring = Center.neighbors.Select(n => n.block).ToList();
+            Center.SetBlockLevel(3); ring[0].SetBlockLevel(2); ring[3].SetBlockLevel(5); Out(ring[0]).SetBlockLevel(4);
+            Do("click GameUI/PuzzleSkillSlot1");
+            Assert.StartsWith("Extract effect 1", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
+            Drag(new[] { Center });
+            var player = BattleManager.Instance.player;
+            Assert.True(ring.Append(Center).All(b => b.IsEmptyBlock()));
+            Assert.Equal(4, Out(ring[0]).BlockLevel);
+            Assert.Equal(0.3f, player.skillController.buffs.OfType<Buff_Extract>().Single().atkIncreaseRate, 3);
+            Assert.Equal(0, player.ability.currentSP);
+            Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+            Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
+            WaitFor(GameState.TURN_END);
+            Assert.Empty(player.skillController.buffs.OfType<Buff_Extract>());
         }
 
         [Fact]
