@@ -171,6 +171,7 @@ namespace Player
             BuildDungeonUi(ui, pool);
             BuildSortie(pool);
             BuildTown(town);
+            BuildTempBuilding(town);
             WireWeaponSockets();
         }
 

@@ -394,5 +394,28 @@ namespace Tests
             var at = enemy.transform.position + enemy.StatusBarOffset;
             Assert.Equal((at.x, at.y), (enemy.statusBar.transform.position.x, enemy.statusBar.transform.position.y));
         }
+
+        [Fact]
+        public void ThePrototypeBuildingBreaksItsSealOnATapThenBuildsAndItsLabelFollowsIt()
+        {
+            Commands.Start();
+            Do("load Dungeon");
+            Do("wait 1");
+            var b = Object.FindObjectOfType<TempDungeonBuilding>();
+            bool broken = false;
+            b.AfterBreakSeal.AddListener(() => broken = true);
+            Assert.True(b.BlockSeal.gameObject.activeSelf && !b.BuildIcon.activeSelf && !b.BuildingObject.activeSelf);
+            Do("click Town/TempDungeonBuilding/BlockSeal");
+            Assert.True(b.GetheringParticle.isPlaying);
+            Do("wait 3");
+            Assert.Equal((TempDungeonBuilding.State.REMAINS, false, true, true), (b.currentState, b.BlockSeal.gameObject.activeSelf, b.BuildIcon.activeSelf, broken));
+            Do("click Town/TempDungeonBuilding/BuildIcon");
+            Assert.Equal((TempDungeonBuilding.State.BUILDING, false, true), (b.currentState, b.BuildIcon.activeSelf, b.BuildingObject.activeSelf));
+            var label = Object.FindObjectOfType<UI_PinText>();
+            b.transform.position += new Vector3(1, 2, 0);
+            Do("wait 0.1");
+            var at = b.transform.position + label.correction;
+            Assert.Equal((at.x, at.y), (label.transform.position.x, label.transform.position.y));
+        }
     }
 }
