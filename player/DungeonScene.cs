@@ -172,6 +172,7 @@ namespace Player
             BuildSortie(pool);
             BuildDeck();
             BuildTown(town);
+            BuildTempBuilding(town);
             WireWeaponSockets();
         }
 
