@@ -138,7 +138,6 @@ namespace Player
             structures[2].OnClickRunPair = workshop.pair;
             structures[3].OnClickRunPair = goldmine.pair;
             structures[4].OnClickRunPair = cafeteria.pair;
-            structures[1].OnClickRunPair = quests.pair;
             structures[5].OnClickRunPair = treasure.pair;
             portalUi.script.DarkPotalWorldTransform = portal.transform;
             goldmine.script.GoldMineStructure = gm;
@@ -167,12 +166,14 @@ namespace Player
             s_Pooled.Clear();
             BuildCharacterWindows(ui.transform);
             BuildMeta(ui.transform);
+            BuildSkills(ui.transform, structures[1]);
             FillAll();
             pool.Prefabs = s_Pooled.ToArray();
             BuildDungeonUi(ui, pool);
             BuildSortie(pool);
             BuildDeck();
             BuildTown(town);
+            BuildTempBuilding(town);
             WireWeaponSockets();
             BuildLobbyCamera(lobby, main.pair, story.script);
         }
