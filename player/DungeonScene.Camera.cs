@@ -1,6 +1,7 @@
 // The Dungeon scene's camera pieces: the story map's camera focus, the sanctum menu that changes the lobby's place
 // (UI_GameMenu), the old main UI following the camera's height (LobbyMainUI) and menu stack (MenuNavigationBarController),
 // the lobby tutorial's start.
+using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,6 +9,15 @@ namespace Player
 {
     public static partial class Scenes
     {
+        /// <summary>The old main UI's own camera: pan and zoom, no target to follow, so its slide stays where it ends.</summary>
+        static void MainUICamera(LobbyMainUI ui)
+        {
+            var cam = Build.Obj("MainUICamera");
+            ui.mainUICamera = cam.With<Camera>(c => c.orthographic = true);
+            cam.With<ProCamera2D>();
+            ui.panAndZoom = cam.With<ProCamera2DPanAndZoom>();
+        }
+
         static void BuildLobbyCamera(LobbyManager lobby, UI_CanvasCameraPair main, UI_StoryModeSelectManager story)
         {
             // UIController.Start closes every window, and the forge's, gold mine's and portal's close handlers then reset
@@ -28,7 +38,7 @@ namespace Player
             var open = Build.Add<Button>("Sanctum", bar).gameObject.With<UI_GameMenu>();
             Click(open.GetComponent<Button>(), () => open.MoveMenuByTransition(menu.pair));
 
-            // the old main UI: the top menu above the slide line, the bottom one below; its buttons slide the camera
+            // the old main UI: the top menu above the slide line, the bottom one below; its buttons slide its camera
             var old = main.GetComponent<LobbyMainUI>();
             old.TopPosition = sanctumSpot;
             old.BottomPosition = dungeonSpot;

@@ -79,7 +79,7 @@ namespace Player
 
             // the main UI: the default pair with the menu bar, name tags and the player bar
             var main = Pair<UI_MainMenuController>(ui.transform, "main", true);
-            s_ToFill.Add((main.pair.gameObject.With<LobbyMainUI>(l => { l.mainUICamera = cam.GetComponent<Camera>(); l.panAndZoom = cam.GetComponent<ProCamera2DPanAndZoom>(); l.shaker = shake; }), main.pair, 0));
+            s_ToFill.Add((main.pair.gameObject.With<LobbyMainUI>(l => { MainUICamera(l); l.shaker = shake; }), main.pair, 0));
             var menuRoot = Build.Obj("MenuBar", main.window, ui: true);
             main.script.MenuRoot = menuRoot;
             ui.MainGameUI = main.pair.PairCanvas.gameObject;

@@ -57,14 +57,18 @@ namespace Tests
         }
 
         [Fact]
-        public void OldMainUiFollowsTheCameraHeightWithItsMenusAndMusic()
+        public void OldMainUiSlideButtonsMoveItsCameraAndSwitchItsMenusAndMusic()
         {
             Town();
             var ui = LobbyMainUI.Instance;
-            GoTo("ToSanctum");
-            Assert.True(Last(ui.SlideDownButton) && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_VILLAGE));
-            GoTo("ToDungeon");
-            Assert.True(Last(ui.SlideUpButton) && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
+            Do("click UI/main/Canvas/Window/SlideUpButton");
+            Do("wait 2");
+            Assert.True(Last(ui.SlideDownButton) && ui.panAndZoom.enabled && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_VILLAGE));
+            Assert.Equal((12f, 0f), (ui.mainUICamera.transform.position.y, CameraAt.y));
+            Do("click UI/main/Canvas/Window/SlideDownButton");
+            Do("wait 3");
+            Assert.True(Last(ui.SlideUpButton) && ui.panAndZoom.enabled && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
+            Assert.Equal(0f, ui.mainUICamera.transform.position.y);
         }
 
         [Fact]
