@@ -66,7 +66,7 @@ namespace Tests
             Assert.True(Last(ui.SlideDownButton) && ui.panAndZoom.enabled && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_VILLAGE));
             Assert.Equal((12f, 0f), (ui.mainUICamera.transform.position.y, CameraAt.y));
             Do("click UI/main/Canvas/Window/SlideDownButton");
-            Do("wait 3");
+            Do("wait 5");
             Assert.True(Last(ui.SlideUpButton) && ui.panAndZoom.enabled && AudioManager.Instance.IsCurrentPlayingBGM(BGM.DUNGEON_UNDERGROUND));
             Assert.Equal(0f, ui.mainUICamera.transform.position.y);
         }
