@@ -190,7 +190,6 @@ namespace Player
             GameFlow(pm);
             BuildGameMeta(hud, pool, gui);
             BuildGameUi(gui, pool);
-            BuildGameTown(pool);
         }
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
