@@ -26,6 +26,15 @@ namespace Player
         public static T Add<T>(string name, Component parent, Action<T> init = null, bool ui = true, bool active = true) where T : Component
             => Add(name, parent.transform, init, ui, active);
 
+        /// <summary>The scene's main camera (tagged for Camera.main), with its Camera set by init.</summary>
+        public static GameObject MainCamera(Action<Camera> init = null)
+        {
+            var cam = Obj("Main Camera");
+            cam.tag = "MainCamera";
+            cam.With(init);
+            return cam;
+        }
+
         /// <summary>A component of type T added to go, with its fields set by init.</summary>
         public static T With<T>(this GameObject go, Action<T> init = null) where T : Component
         {

@@ -32,11 +32,9 @@ namespace Player
             var sanctumSpot = Build.Obj("SanctumSpot").transform;
             sanctumSpot.position = new Vector3(0, 12, 0);
             var menu = Pair<UI_GameMenu>(lobby.uiController.transform, "main_sanctum");
-            Click(Build.Add<Button>("ToDungeon", menu.window), () => menu.script.ToDungeon(dungeonSpot));
-            Click(Build.Add<Button>("ToSanctum", menu.window), () => menu.script.ToSanctum(sanctumSpot));
-            var bar = lobby.uiController.MenuBar.transform;
-            var open = Build.Add<Button>("Sanctum", bar).gameObject.With<UI_GameMenu>();
-            Click(open.GetComponent<Button>(), () => open.MoveMenuByTransition(menu.pair));
+            Button(menu.window, "ToDungeon", () => menu.script.ToDungeon(dungeonSpot));
+            Button(menu.window, "ToSanctum", () => menu.script.ToSanctum(sanctumSpot));
+            MenuEntry(lobby.uiController.MenuBar.transform, "Sanctum", menu.pair);
 
             // the old main UI: the top menu above the slide line, the bottom one below; its buttons slide its camera
             var old = main.GetComponent<LobbyMainUI>();
@@ -51,7 +49,7 @@ namespace Player
             var nav = Object.FindObjectOfType<UI_GameModeSelect>(true).menuController;
             var modes = nav.GetComponentInChildren<MenuUIItem>(true);
             var boss = Build.Add<MenuUIItem>("BossPage", nav.transform, m => m.menuController = nav);
-            Click(Build.Add<Button>("BossPageButton", modes.transform), () => nav.AddUI(boss));
+            Button(modes.transform, "BossPageButton", () => nav.AddUI(boss));
             Click(nav.backButton, nav.Back);
             Click(nav.closeButton, nav.Close);
 

@@ -203,7 +203,7 @@ namespace Player
         static Button Button(Transform parent, string name, UnityAction onClick)
         {
             var b = Build.Add<Button>(name, parent, x => x.gameObject.With<Image>());
-            b.onClick.AddPersistent(onClick);
+            if (onClick != null) b.onClick.AddPersistent(onClick);
             return b;
         }
 

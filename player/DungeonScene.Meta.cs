@@ -167,9 +167,8 @@ namespace Player
 
         static Button MetaButton(string name, Transform parent, UnityAction onClick)
         {
-            var b = Build.Add<Button>(name, parent, x => x.gameObject.AddComponent<Image>());
+            var b = Button(parent, name, onClick);
             Build.Add<TextMeshProUGUI>("Text", b);
-            if (onClick != null) b.onClick.AddPersistent(onClick);
             return b;
         }
 

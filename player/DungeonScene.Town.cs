@@ -65,7 +65,7 @@ namespace Player
             var defense = Object.FindObjectOfType<UI_DefenseModeManager>(true);
             modes.DefenseModeUI = defense.GetComponent<UI_CanvasCameraPair>();
             modes.TranslateTextID_DEFENCE = "";
-            Click(Build.Add<Button>("DefenceButton", modes.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0)), modes.OnDefenceModeSelect);
+            Button(modes.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0), "DefenceButton", modes.OnDefenceModeSelect);
             Build.Add<MenuUIItem>("Modes", modes.menuController.transform, m => { m.menuController = modes.menuController; m.Default = true; });
             var area = Build.Add<WorldAreaItem>("Area", defense.map.transform);
             area.SelectedObject = Build.Obj("Selected", area.transform, ui: true);
@@ -113,7 +113,7 @@ namespace Player
             forge.Sockets = Enumerable.Range(0, 3).Select(i => Build.Add<UI_WeaponSocket>("Socket" + i, fwin, x => { x.UnlockLevel = i * 5; Fill(x, forgePair, 1); })).ToArray();
             forge.UpgradeRequirements = Enumerable.Range(1, 2).Select(i => Build.Add<UI_ItemInfoItem>("Requirement" + i, fwin, x => Fill(x, forgePair, 1))).ToArray();
             Click(forge.UpgradeButton, forge.OnUpgradeButtonClick);
-            Click(Build.Add<Button>("ChangeSocketButton", fwin), forge.OnChangeSocketColors);
+            Button(fwin, "ChangeSocketButton", forge.OnChangeSocketColors);
             var smith = Build.Obj("Blacksmith", forge.ForgeTransform);
             smith.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
             smith.With<SkeletonAnimation>(a =>
@@ -141,8 +141,8 @@ namespace Player
             // the main screen's dungeon button opens the contents menu (the sanctum); its close button goes back
             var contents = Object.FindObjectOfType<UI_MainContentsMenus>(true);
             var mainWin = Object.FindObjectOfType<UIController>(true).MainGameUI.transform.GetChild(0);
-            Click(Build.Add<Button>("DungeonButton", mainWin), () => UIController.Instance.AddUI("contents_menu"));
-            Click(Build.Add<Button>("CloseButton", contents.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0)), contents.CloseButtonClick);
+            Button(mainWin, "DungeonButton", () => UIController.Instance.AddUI("contents_menu"));
+            Button(contents.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0), "CloseButton", contents.CloseButtonClick);
 
             // the story map: per episode a start point, two stage areas and an end point on the world map
             var story = Object.FindObjectOfType<UI_StoryModeSelectManager>(true);

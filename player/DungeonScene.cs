@@ -23,9 +23,7 @@ namespace Player
             Build.Obj("EventSystem").With<EventSystem>();
 
             // camera and its extensions
-            var cam = Build.Obj("Main Camera");
-            cam.tag = "MainCamera";
-            cam.With<Camera>(c => { c.orthographic = true; c.orthographicSize = 5f; });
+            var cam = Build.MainCamera(c => { c.orthographic = true; c.orthographicSize = 5f; });
             cam.With<AudioListener>();
             var pc = cam.With<ProCamera2D>();
             var shake = cam.With<ProCamera2DShake>();
@@ -144,13 +142,7 @@ namespace Player
             workshop.script.workshopStructure = (DS_Workshop)structures[2];
 
             // the menu bar's buttons
-            void Menu(string name, UI_CanvasCameraPair p)
-            {
-                var b = Build.Add<Button>(name, menuRoot.transform, null);
-                b.gameObject.With<Image>();
-                var gmenu = b.gameObject.With<UI_GameMenu>();
-                b.onClick.AddPersistent((UnityEngine.Events.UnityAction)(() => gmenu.MoveMenuByTransition(p)));
-            }
+            void Menu(string name, UI_CanvasCameraPair p) => MenuEntry(menuRoot.transform, name, p);
             Menu("Sortie", modeSelect.pair);
             Menu("Character", character.pair);
             Menu("StoryMap", story.pair);
@@ -176,6 +168,13 @@ namespace Player
             BuildTempBuilding(town);
             WireWeaponSockets();
             BuildLobbyCamera(lobby, main.pair, story.script);
+        }
+
+        /// <summary>A menu-bar button that opens its window by the menu's transition.</summary>
+        static void MenuEntry(Transform bar, string name, UI_CanvasCameraPair p)
+        {
+            UI_GameMenu gmenu = null;
+            gmenu = Button(bar, name, () => gmenu.MoveMenuByTransition(p)).gameObject.With<UI_GameMenu>();
         }
 
         static T Structure<T>(GameObject town, string id, int levels) where T : BaseDungeonStructure

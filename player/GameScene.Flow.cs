@@ -48,12 +48,12 @@ namespace Player
             var zoom = new[] { 0f, 0f, -1f, -1f, -0.5f, -0.5f, 0f };
             for (int i = 0; i < zoom.Length; i++) { cc.zoomItem[i].Mode = (CameraControlMode)i; cc.zoomItem[i].ZoomLevel = zoom[i]; }
             var ct = Build.Add<CameraControlTest>("CameraControlTest", Object.FindObjectOfType<GameUIManager>().transform);
-            Build.Add<Button>("WaitMode", ct).onClick.AddPersistent((UnityAction)ct.CtrlWaitMode);
-            Build.Add<Button>("MovingMode", ct).onClick.AddPersistent((UnityAction)ct.CtrlMovingMode);
-            Build.Add<Button>("AttackReady", ct).onClick.AddPersistent((UnityAction)ct.CtrlAttackReady);
+            Button(ct.transform, "WaitMode", ct.CtrlWaitMode);
+            Button(ct.transform, "MovingMode", ct.CtrlMovingMode);
+            Button(ct.transform, "AttackReady", ct.CtrlAttackReady);
             var mover = Build.Add<CameraMover>("CameraMover", (Transform)null, m => { m.Upper = Build.Obj("Upper").transform; m.Lower = Build.Obj("Lower").transform; }, ui: false);
             mover.Lower.position = new Vector3(0, -5, 0);
-            Build.Add<Button>("CameraMoveButton", ct).onClick.AddPersistent((UnityAction)mover.OnClick);
+            Button(ct.transform, "CameraMoveButton", mover.OnClick);
         }
     }
 }

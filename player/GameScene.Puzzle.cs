@@ -65,7 +65,7 @@ namespace Player
             var gui = Object.FindObjectOfType<GameUIManager>();
             var guide = gui.puzzleSkillPreparePanel;
             guide.ExplainText = Build.Add<TMPro.TextMeshProUGUI>("ExplainText", guide);
-            Build.Add<Button>("CancelButton", guide).onClick.AddPersistent((UnityAction)guide.OnCancelButtonClick);
+            Button(guide.transform, "CancelButton", guide.OnCancelButtonClick);
 
             // the toasts that say a skill's cost is short
             var toasts = Build.Obj("Toasts", hud, ui: true).With<ToastPopupManager>();
@@ -169,7 +169,7 @@ namespace Player
         static RectTransform SpReady(Canvas hud, string name, UnityAction onCancel)
         {
             var panel = Build.Obj(name, hud.transform, true, false);
-            Build.Add<Button>("CancelButton", panel.transform).onClick.AddPersistent(onCancel);
+            Button(panel.transform, "CancelButton", onCancel);
             return (RectTransform)panel.transform;
         }
 

@@ -74,9 +74,7 @@ namespace Player
         static void BuildGameScene()
         {
             // camera
-            var cam = Build.Obj("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
+            var cam = Build.MainCamera();
             var pro = cam.With<ProCamera2D>();
             cam.AddComponent<ProCamera2DShake>();
             cam.AddComponent<ProCamera2DPixelPerfect>();

@@ -12,9 +12,7 @@ namespace Player
     {
         static void BuildLoadingScene()
         {
-            var cam = Build.Obj("Main Camera");
-            cam.tag = "MainCamera";
-            cam.With<Camera>();
+            var cam = Build.MainCamera();
             var canvas = Build.Obj("Canvas", ui: true).transform;
             canvas.gameObject.With<Canvas>();
             var bar = Build.Add<Image>("ProgressBar", canvas, i => i.type = Image.Type.Filled);

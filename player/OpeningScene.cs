@@ -9,9 +9,7 @@ namespace Player
     {
         static void BuildOpening()
         {
-            var cam = Build.Obj("Main Camera");
-            cam.tag = "MainCamera";
-            cam.With<Camera>();
+            var cam = Build.MainCamera();
             var kerberos = Build.Add<SkeletonAnimation>("Kerberos", cam.transform, null, ui: false);
             var novice = Build.Add<SkeletonAnimation>("Novice", cam.transform, null, ui: false);
             SpineTimelineAniData At(float time, SkeletonAnimation target, string name, bool loop)

@@ -14,9 +14,7 @@ namespace Player
         static void BuildTitle()
         {
             BuildSystem();
-            var cam = Build.Obj("Main Camera");
-            cam.tag = "MainCamera";
-            cam.With<Camera>();
+            var cam = Build.MainCamera();
             var fx = cam.With<ProCamera2DTransitionsFX>();
             Build.Obj("EventSystem").With<EventSystem>();
 
