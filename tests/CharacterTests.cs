@@ -11,9 +11,7 @@ namespace Tests
 
         static void Open(string key)
         {
-            Commands.Start();
-            Do("load Dungeon");
-            Do("wait 2");
+            LoadTown();
             if (key == null) return;
             UIController.Instance.AddUI(key);
             Do("wait 1");
@@ -27,12 +25,6 @@ namespace Tests
         }
 
         static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
-
-        static void Click(Component c)
-        {
-            UnityEngine.EventSystems.EventSystem.Click(c.gameObject);
-            Do("wait 0.1");
-        }
 
         static T[] Items<T>(string path) where T : Component => GameObject.Find(path).GetComponentsInChildren<T>();
 

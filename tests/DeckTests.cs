@@ -10,9 +10,7 @@ namespace Tests
     {
         static SelectedBlockListManager OpenSortie()
         {
-            Commands.Start();
-            Do("load Dungeon");
-            Do("wait 2");
+            LoadTown();
             UIController.Instance.AddUI("battle_prepare");
             Do("wait 1");
             return Object.FindObjectOfType<SelectedBlockListManager>();

@@ -13,13 +13,6 @@ namespace Tests
     {
         static DialogueSystem Box => DialogueSystem.Instance;
 
-        static void ToTown()
-        {
-            Commands.Start();
-            Do("load Dungeon");
-            Do("wait 2");   // the camera's arrival at the dungeon brings the main UI back
-        }
-
         static void Touch(float wait = 0.5f)
         {
             Do("click UI/dialogue/Canvas/Window/TouchArea");
@@ -31,7 +24,7 @@ namespace Tests
         [Fact]
         public void StoryPlaysFullScreenBlockByBlockOnTouchAndCallsBackWhenClosed()
         {
-            ToTown();
+            LoadTown();
             bool ended = false;
             DialoguePlayer.Instance.PlayStory(1, true, () => ended = true);
             Do("wait 2");
@@ -59,7 +52,7 @@ namespace Tests
         [Fact]
         public void SkipRunsTheStoryToItsEndWithoutTouches()
         {
-            ToTown();
+            LoadTown();
             bool ended = false;
             DialoguePlayer.Instance.PlayStory(10, true, () => ended = true);
             Do("wait 1.5");
@@ -72,7 +65,7 @@ namespace Tests
         [Fact]
         public void AMissingStoryCallsBackAtOnce()
         {
-            ToTown();
+            LoadTown();
             bool ended = false;
             DialoguePlayer.Instance.PlayStory(999, true, () => ended = true);
             Assert.True(ended);
@@ -82,7 +75,7 @@ namespace Tests
         [Fact]
         public void TextsComeByIdWithParametersAndLabelsTranslateThemselves()
         {
-            ToTown();
+            LoadTown();
             var texts = TranslateTextDataManager.Instance;
             Assert.Equal("Got Gold!", texts.GetText("UI_TEXT_DROP_ITEM_LOOTED", "Gold"));
             Assert.Equal("NO_SUCH_TEXT", texts.GetText(" NO_SUCH_TEXT ", new string[0]));
@@ -101,7 +94,7 @@ namespace Tests
         [Fact]
         public void ScriptCommandsActOnTheDialogueTheUiAndTheCharacters()
         {
-            ToTown();
+            LoadTown();
             DialoguePlayer.Instance.PlayStory(2, false, () => { }, false);
             Do("wait 1");
             var run = Box.scriptInterpreter;
@@ -161,7 +154,7 @@ namespace Tests
         [Fact]
         public void LevelTwoPlaysStory49OverTheLevelUpDialogThenShowsOk()
         {
-            ToTown();
+            LoadTown();
             var dlg = Object.FindObjectOfType<UI_LevelupDialog>(true).Setup(2);
             dlg.Show();
             Do("wait 1");
@@ -207,7 +200,7 @@ namespace Tests
         [Fact]
         public void TheStoryTriggerTellsItsInspectorMadeStoryOnceAtItsProgress()
         {
-            ToTown();
+            LoadTown();
             Do("click UI/StoryTrigger");
             Do("wait 1.5");
             Assert.Equal(("Beelzevela", "The portal is ready."), (Box.nameText.text, Box.dialogueText.text));
@@ -225,7 +218,7 @@ namespace Tests
         [Fact]
         public void TheDebugTriggerPlaysTheStoryTypedInItsField()
         {
-            ToTown();
+            LoadTown();
             Object.FindObjectOfType<DialogueTrigger>().inputField.text = "2";
             Do("click UI/DialogueTrigger");
             Do("wait 3");

@@ -398,9 +398,7 @@ namespace Tests
         [Fact]
         public void ThePrototypeBuildingBreaksItsSealOnATapThenBuildsAndItsLabelFollowsIt()
         {
-            Commands.Start();
-            Do("load Dungeon");
-            Do("wait 1");
+            LoadTown(1);
             var b = Object.FindObjectOfType<TempDungeonBuilding>();
             bool broken = false;
             b.AfterBreakSeal.AddListener(() => broken = true);

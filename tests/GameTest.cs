@@ -48,6 +48,24 @@ namespace Tests
             ExecuteEvents.Execute(touch.Last(), data, ExecuteEvents.pointerUpHandler);
         }
 
+        /// <summary>The program's start, then the town loaded and wait seconds run (2: the camera's arrival brings the main UI back).</summary>
+        protected static void LoadTown(float wait = 2)
+        {
+            Commands.Start();
+            Do("load Dungeon");
+            Do("wait " + wait);
+        }
+
+        /// <summary>A touch on c, then wait seconds run.</summary>
+        protected static void Click(Component c, float wait = 0.1f)
+        {
+            EventSystem.Click(c.gameObject);
+            Do("wait " + wait);
+        }
+
+        /// <summary>The board's centre cell.</summary>
+        protected static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
+
         /// <summary>Runs frames until done, or at most frames of them.</summary>
         protected static void Until(Func<bool> done, int frames = 600) { for (int i = 0; i < frames && !done(); i++) Engine.Step(); }
 

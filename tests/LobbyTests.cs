@@ -7,19 +7,12 @@ namespace Tests
 {
     public class LobbyTests : GameTest
     {
-        static void Town()
-        {
-            Commands.Start();
-            Do("load Dungeon");
-            Do("wait 2");   // the camera's arrival at the dungeon brings the main UI back
-        }
-
         static Vector3 CameraAt => Camera.main.transform.position;
 
         [Fact]
         public void StoryMapFocusesTheCameraOnItsEpisodeAndItsCloseBringsItBack()
         {
-            Town();
+            LoadTown();
             Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
             Do("wait 2");
             Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
@@ -45,7 +38,7 @@ namespace Tests
         [Fact]
         public void SanctumMenuMovesTheLobbyBetweenDungeonAndSanctum()
         {
-            Town();
+            LoadTown();
             GoTo("ToSanctum");
             Assert.Equal((LobbyManager.LobbyPlace.SANCTUM, 12f), (LobbyManager.Instance.CurrentLobbyPlace, CameraAt.y));
             Assert.Null(UIController.Instance.Peek());
@@ -59,7 +52,7 @@ namespace Tests
         [Fact]
         public void OldMainUiSlideButtonsMoveItsCameraAndSwitchItsMenusAndMusic()
         {
-            Town();
+            LoadTown();
             var ui = LobbyMainUI.Instance;
             Do("click UI/main/Canvas/Window/SlideUpButton");
             Do("wait 2");
@@ -74,7 +67,7 @@ namespace Tests
         [Fact]
         public void ModeSelectMenuStackOpensAPageAndBackKeyPopsItThenClosesTheWindow()
         {
-            Town();
+            LoadTown();
             Do("click UI/main/Canvas/Window/MenuBar/Sortie");
             Do("wait 1");
             var nav = Object.FindObjectOfType<UI_GameModeSelect>().menuController;

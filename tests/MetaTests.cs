@@ -13,13 +13,6 @@ namespace Tests
     {
         const string Slots = "UI/treasure_room/Canvas/Window/Slots/";
 
-        static void ToTown()
-        {
-            Commands.Start();
-            Do("load Dungeon");
-            Do("wait 1");
-        }
-
         static void ShowMain()
         {
             Do("key Escape");
@@ -32,12 +25,6 @@ namespace Tests
             Do("wait 1");
         }
 
-        static void Click(Component c)
-        {
-            EventSystem.Click(c.gameObject);
-            Do("wait 1");
-        }
-
         static void Yes() => Do("click UI/modal/Canvas/Window/OKButton");
 
         static UI_TreasureBoxSlot InsertBox()
@@ -45,7 +32,7 @@ namespace Tests
             ItemInventory.Instance.AddItem("IT_B001", 1);
             Open("treasure_room");
             Do("click " + Slots + "Slot0/SlotButton");
-            Click(Object.FindObjectOfType<SelectableListItem>());
+            Click(Object.FindObjectOfType<SelectableListItem>(), 1);
             Yes();
             Do("wait 1");
             return GameObject.Find(Slots + "Slot0").GetComponent<UI_TreasureBoxSlot>();
@@ -54,7 +41,7 @@ namespace Tests
         [Fact]
         public void ABoxPutInASlotTakesTheBoxAndCountsDownOnServerTime()
         {
-            ToTown();
+            LoadTown(1);
             var slot = InsertBox();
             Assert.Equal(WorkSlotState.BOX_INSERTED, slot.slotState);
             Assert.Null(ItemInventory.Instance.FindItemData("IT_B001"));
@@ -67,7 +54,7 @@ namespace Tests
         [Fact]
         public void AFinishedBoxOpensWithItsRewardsAndCutScene()
         {
-            ToTown();
+            LoadTown(1);
             var slot = InsertBox();
             TreasureBoxManager.Instance.Find(0).ForceUnlock();
             Do("wait 1.5");
@@ -84,7 +71,7 @@ namespace Tests
         [Fact]
         public void ASlotForSaleIsBoughtForGemsOnlyWhenThePlayerHasThem()
         {
-            ToTown();
+            LoadTown(1);
             Open("treasure_room");
             var slot = GameObject.Find(Slots + "Slot1").GetComponent<UI_TreasureBoxSlot>();
             Assert.Equal(WorkSlotState.SLOT_PURCHASABLE, slot.slotState);
@@ -103,14 +90,14 @@ namespace Tests
         [Fact]
         public void AMainQuestIsFinishedByItsStageAndItsRewardClaimedOnce()
         {
-            ToTown();
+            LoadTown(1);
             Open("quests");
             var row = Object.FindObjectOfType<UI_MainQuestListItem>();
             Assert.True(row.MoveAndRewardButton.interactable);
             QuestManager.Instance.SetRewardReceived("Q_1_1");
             Assert.False(QuestManager.Instance.IsRewardReceived("Q_1_1"));
             QuestManager.Instance.FinishQuest(QuestManager.Instance.GetQuestIdByStageId("ST_1_1"));
-            Click(row.MoveAndRewardButton);
+            Click(row.MoveAndRewardButton, 1);
             Assert.True(QuestManager.Instance.IsRewardReceived("Q_1_1"));
             Assert.Equal(5, DataController.Instance.assets[AssetType.GEM]);
             Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
@@ -120,25 +107,25 @@ namespace Tests
         [Fact]
         public void ADailyQuestCountsAFreeRecallAndItsRewardIsClaimedOnce()
         {
-            ToTown();
+            LoadTown(1);
             UI_DarkPortalManager.Instance.OnRecall(true);
             Open("quest_guide");
             Do("click UI/quest_guide/Canvas/Window/Tabs/DailyTab/TabButton");
             var items = Object.FindObjectsOfType<UI_DailyQuestListItem>();
             var recall = items.First(q => q.name == "DQ_FREE_RECALL");
             Assert.Equal("1 / 1", recall.ProgressBar.AmountTMText.text);
-            Click(recall.MoveAndReceiveButton);
+            Click(recall.MoveAndReceiveButton, 1);
             Assert.True(recall.QuestChecker.IsRewardReceived());
             Assert.Equal(5, DataController.Instance.assets[AssetType.GEM]);
             Assert.True(recall.CompletedPanel.activeSelf);
-            Click(items.First(q => q.name == "DQ_STAGE_CLEAR").MoveAndReceiveButton);
+            Click(items.First(q => q.name == "DQ_STAGE_CLEAR").MoveAndReceiveButton, 1);
             Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
         }
 
         [Fact]
         public void TheDailyResetComesOnceTheServerDayHasPassedTheResetHour()
         {
-            ToTown();
+            LoadTown(1);
             var dq = DailyQuestManager.Instance;
             Assert.False(dq.CheckResetTime());
             dq.TestSetLastDayToYesterday();
@@ -149,7 +136,7 @@ namespace Tests
         public void AttendanceGivesTheDaysItemOnceAServerDayAndWrapsAfterDay28()
         {
             ES3.Save(UI_AttendanceCheckManager.AttendanceKey, new AttendanceCheckData { bLastcheck = DateTime.UtcNow.AddDays(-1).ToBinary(), AttendanceProccessDay = 1 });
-            ToTown();
+            LoadTown(1);
             Open("attendance");
             Assert.Equal(10, DataController.Instance.assets[AssetType.GEM]);
             Assert.Equal(2, ES3.Load<AttendanceCheckData>(UI_AttendanceCheckManager.AttendanceKey).AttendanceProccessDay);
@@ -167,7 +154,7 @@ namespace Tests
         [Fact]
         public void TheSettingsSlidersSetTheMixerAndTheLowestMutes()
         {
-            ToTown();
+            LoadTown(1);
             Open("config");
             var config = Object.FindObjectOfType<UI_ConfigDialog>();
             config.BGMSlider.value = -10f;
@@ -179,7 +166,7 @@ namespace Tests
         [Fact]
         public void AChosenLanguageTranslatesTheReloadedTownAndTheNextLaunchTakesTheInspectorOne()
         {
-            ToTown();
+            LoadTown(1);
             Open("config");
             Do("click UI/config/Canvas/Window/koreanButton");
             Do("wait 3");
@@ -196,7 +183,7 @@ namespace Tests
         [Fact]
         public void ARealMoneyPurchaseAnswersUnpaidAndGrantsNothing()
         {
-            ToTown();
+            LoadTown(1);
             bool? paid = null;
             InAppPurchaser.Instance.BuyProductID("gem_pack_100", r => paid = r);
             Assert.False(paid);
@@ -206,7 +193,7 @@ namespace Tests
         [Fact]
         public void APurchaseCompletedByTheTestIsProcessedYetGrantsNothing()
         {
-            ToTown();
+            LoadTown(1);
             var result = UnityEngine.Purchasing.UnityPurchasing.CompletePurchaseForTest(new UnityEngine.Purchasing.Product("gem_pack_100"));
             Assert.Equal(UnityEngine.Purchasing.PurchaseProcessingResult.Complete, result);
             Assert.Equal(0, DataController.Instance.assets[AssetType.GEM]);
@@ -215,7 +202,7 @@ namespace Tests
         [Fact]
         public void PlatformSignInIsNeverSignedInAndAnalyticsRelaysEvents()
         {
-            ToTown();
+            LoadTown(1);
             Assert.False(Social.localUser.authenticated);
             string seen = null;
             AnalyticsManager.Instance.OnAppEventReported = e => seen = e;
@@ -267,7 +254,6 @@ namespace Tests
             Assert.Equal(0f, hud.GageBar[0].fillAmount);
         }
 
-        static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
 
         static void OpenConsole()
         {
@@ -324,7 +310,7 @@ namespace Tests
             var slots = Object.FindObjectOfType<UI_InGameItemInventory>().InventoryItemList;
             Assert.Equal(30, slots.Count);
             Assert.Equal(1, slots.Count(s => !s.IsEmpty()));
-            Click(slots[0]);
+            Click(slots[0], 1);
             Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_S001").Count);
             Assert.Equal(1, PlayManager.Instance.itemUseCount);
             Assert.Equal("1", slots[0].ItemCountText.text);
@@ -333,7 +319,7 @@ namespace Tests
         [Fact]
         public void AScrollIsBoughtForGemsInTheChosenAmountAndShownInTheInventoryGrid()
         {
-            ToTown();
+            LoadTown(1);
             DataController.Instance.assets.Add(AssetType.GEM, 25);
             Open("battle_prepare");
             Do("click UI/battle_prepare/Canvas/Window/Scroll/BuyButton");
@@ -357,7 +343,7 @@ namespace Tests
         [Fact]
         public void TheTreasureRoomButtonOpensOnceItsStatueIsBuilt()
         {
-            ToTown();
+            LoadTown(1);
             ShowMain();
             var button = GameObject.Find("UI/main/Canvas/Window/MenuBar/TreasureRoom");
             Assert.False(button.GetComponent<UnityEngine.UI.Button>().interactable);
@@ -371,10 +357,10 @@ namespace Tests
         [Fact]
         public void ARewardedAdGivesItsGemsOnlyWhenItFinished()
         {
-            ToTown();
+            LoadTown(1);
             ShowMain();
             var ad = Object.FindObjectOfType<RewardAdButton>();
-            Click(ad);
+            Click(ad, 1);
             Assert.False(ad.GetComponent<UnityEngine.UI.Button>().interactable);
             ad.OnADResult(ShowResult.Skipped);
             Assert.Equal(("modal", 0), (UIController.Instance.Peek().PairKey, DataController.Instance.assets[AssetType.GEM]));
@@ -386,7 +372,7 @@ namespace Tests
         [Fact]
         public void TheDeveloperToolsAddAssetsItemsAndBlockPieces()
         {
-            ToTown();
+            LoadTown(1);
             Open("config");
             const string Dev = "UI/config/Canvas/Window/DevTools/";
             Do("click " + Dev + "AddAssets");

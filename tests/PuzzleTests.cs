@@ -25,6 +25,14 @@ namespace Tests
             Do("wait 0.5");
         }
 
+        /// <summary>A level-6 stage with these puzzle skills learnt and put in slots 1 and 2 (0 leaves a slot as it is).</summary>
+        static void ToPuzzleWithSkills(int slot1, int slot2 = 0) => ToPuzzle(level: 6, sortie: () =>
+        {
+            foreach (var id in new[] { slot1, slot2 }.Where(id => id > 0)) PlayerDataManager.Instance.UpdatePuzzleSkillLevel(id, 1);
+            if (slot1 > 0) GameParameter.Instance.puzzleSkillId_1 = slot1;
+            if (slot2 > 0) GameParameter.Instance.puzzleSkillId_2 = slot2;
+        });
+
         /// <summary>A chain of n empty neighbouring cells from start, avoiding the cells in skip.</summary>
         static List<HexagonBlock> Path(HexagonBlock start, int n, params HexagonBlock[] skip)
         {
@@ -64,7 +72,6 @@ namespace Tests
         /// <summary>The cell beyond a neighbour of the centre, in the same direction.</summary>
         static HexagonBlock Out(HexagonBlock b) => b.neighbors.Select(x => x.block).First(c => c.coordnates == b.coordnates * 2);
 
-        static HexagonBlock Center => BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
 
         [Fact]
         public void TheCurrentAndNextGroupsAreShownOnTheirSlots()
@@ -289,7 +296,7 @@ namespace Tests
         [Fact]
         public void APuzzleSkillInItsSlotBreaksATappedBlockForItsCost()
         {
-            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(301, 1); GameParameter.Instance.puzzleSkillId_1 = 301; });
+            ToPuzzleWithSkills(301);
             var slot = PlayManager.Instance.skillManager.puzzleSkillSlot1;
             Assert.Equal(301, slot.puzzleSkill.SkillID);
             Assert.Equal("5", slot.consumptionAmountText.text);
@@ -314,13 +321,7 @@ namespace Tests
         [Fact]
         public void TheUpgraderAndDowngraderMoveATappedBlockOneLevel()
         {
-            ToPuzzle(level: 6, sortie: () =>
-            {
-                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(303, 1);
-                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(304, 1);
-                GameParameter.Instance.puzzleSkillId_1 = 303;
-                GameParameter.Instance.puzzleSkillId_2 = 304;
-            });
+            ToPuzzleWithSkills(303, 304);
             ToNextPuzzle(() => { });
             BattleManager.Instance.player.ability.currentSP = 10;
             var cell = Cells.First(c => c.IsEmptyBlock() && c.neighbors.All(n => n.block == null || n.block.IsEmptyBlock()));
@@ -344,7 +345,7 @@ namespace Tests
         [Fact]
         public void AnUpgradeThatChainsTwoMergesEarnsTheComboSP()
         {
-            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(303, 1); GameParameter.Instance.puzzleSkillId_1 = 303; });
+            ToPuzzleWithSkills(303);
             ToNextPuzzle(() => { });
             foreach (var c in Cells) c.SetBlockLevel(0);
             var ring = Center.neighbors.Select(n => n.block).ToList();
@@ -364,13 +365,7 @@ namespace Tests
         [Fact]
         public void TheCutterShortensTheCurrentGroupAndTheCopyRepeatsItAsTheNext()
         {
-            ToPuzzle(level: 6, sortie: () =>
-            {
-                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(308, 1);
-                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(307, 1);
-                GameParameter.Instance.puzzleSkillId_1 = 308;
-                GameParameter.Instance.puzzleSkillId_2 = 307;
-            });
+            ToPuzzleWithSkills(308, 307);
             ToNextPuzzle(() => { });
             BattleManager.Instance.player.ability.currentSP = 10;
             var nbm = NextBlockManager.Instance;
@@ -387,13 +382,7 @@ namespace Tests
         [Fact]
         public void FuryClearsThreeRandomBlocksAndTheManaPotionFillsMana()
         {
-            ToPuzzle(level: 6, sortie: () =>
-            {
-                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(305, 1);
-                PlayerDataManager.Instance.UpdatePuzzleSkillLevel(309, 1);
-                GameParameter.Instance.puzzleSkillId_1 = 305;
-                GameParameter.Instance.puzzleSkillId_2 = 309;
-            });
+            ToPuzzleWithSkills(305, 309);
             ToNextPuzzle(() => { });
             BattleManager.Instance.player.ability.currentSP = 10;
             Fill();
@@ -409,7 +398,7 @@ namespace Tests
         [Fact]
         public void ExtractClearsATappedBlockWithItsNeighboursForAnAttackBuffThatTheNextAttackSpends()
         {
-            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(310, 1); GameParameter.Instance.puzzleSkillId_1 = 310; });
+            ToPuzzleWithSkills(310);
             ToNextPuzzle(() => { });
             foreach (var c in Cells) c.SetBlockLevel(0);
             var ring = Center.neighbors.Select(n => n.block).ToList();
@@ -462,7 +451,7 @@ namespace Tests
         [Fact]
         public void TheDispelSkillBreaksTheStoneOfATappedBlock()
         {
-            ToPuzzle(level: 6, sortie: () => { PlayerDataManager.Instance.UpdatePuzzleSkillLevel(302, 1); GameParameter.Instance.puzzleSkillId_2 = 302; });
+            ToPuzzleWithSkills(0, 302);
             ToNextPuzzle(() => { });
             var stones = Stones();
             Do("click GameUI/PuzzleSkillSlot2");
