@@ -219,7 +219,7 @@ namespace Tests
         public void TheDebugTriggerPlaysTheStoryTypedInItsField()
         {
             LoadTown();
-            Object.FindObjectOfType<DialogueTrigger>().inputField.text = "2";
+            Do("set UI/DialogueTrigger/InputField 2");
             Do("click UI/DialogueTrigger");
             Do("wait 3");
             Assert.Equal("Drag blocks to merge them.", Box.dialogueText.text);

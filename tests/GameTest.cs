@@ -35,18 +35,9 @@ namespace Tests
             return w.ToString();
         }
 
-        /// <summary>A puzzle move as the event system sends a drag: down and drag start on the first cell's touch target,
-        /// enter on the others, up with the pointer over the last cell (or at releaseAt).</summary>
-        protected static void Drag(IList<HexagonBlock> cells, Vector3? releaseAt = null)
-        {
-            var data = new PointerEventData(EventSystem.current);
-            var touch = cells.Select(c => c.button.gameObject).ToList();
-            Input.mousePosition = Camera.main.WorldToScreenPoint(releaseAt ?? cells.Last().transform.position);
-            ExecuteEvents.Execute(touch[0], data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.Execute(touch[0], data, ExecuteEvents.beginDragHandler);
-            foreach (var t in touch.Skip(1)) ExecuteEvents.Execute(t, data, ExecuteEvents.pointerEnterHandler);
-            ExecuteEvents.Execute(touch.Last(), data, ExecuteEvents.pointerUpHandler);
-        }
+        /// <summary>A puzzle move as the player's drag: through the cells' touch targets in order, released over the last.</summary>
+        protected static void Drag(IEnumerable<HexagonBlock> cells) => Do("drag " + string.Join(" ", cells.Select(c => PathOf(c.button.transform))));
+        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
         /// <summary>The program's start, then the town loaded and wait seconds run (2: the camera's arrival brings the main UI back).</summary>
         protected static void LoadTown(float wait = 2)

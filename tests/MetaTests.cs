@@ -156,9 +156,8 @@ namespace Tests
         {
             LoadTown(1);
             Open("config");
-            var config = Object.FindObjectOfType<UI_ConfigDialog>();
-            config.BGMSlider.value = -10f;
-            config.SFXSlider.value = -20f;
+            Do("set UI/config/Canvas/Window/BGMSlider -10");
+            Do("set UI/config/Canvas/Window/SFXSlider -20");
             Assert.Equal(-10f, AudioManager.Instance.mixer.GetBGMLevel());
             Assert.Equal(-80f, AudioManager.Instance.mixer.GetSFXLevel());
         }
@@ -377,8 +376,8 @@ namespace Tests
             const string Dev = "UI/config/Canvas/Window/DevTools/";
             Do("click " + Dev + "AddAssets");
             Assert.Equal(10000, DataController.Instance.assets[AssetType.GOLD]);
-            GameObject.Find(Dev + "ItemId").GetComponent<UnityEngine.UI.InputField>().text = "IT_S001";
-            GameObject.Find(Dev + "ItemCount").GetComponent<UnityEngine.UI.InputField>().text = "3";
+            Do("set " + Dev + "ItemId IT_S001");
+            Do("set " + Dev + "ItemCount 3");
             Do("click " + Dev + "CreateItem");
             Assert.Equal(3, ItemInventory.Instance.FindItemData("IT_S001").Count);
             int pieces = BlockMonsterListDM.Instance.GetMonsterSD(101).count;

@@ -1,3 +1,4 @@
+using CodeStage.AntiCheat.ObscuredTypes;
 using Player;
 using Xunit;
 
@@ -12,6 +13,27 @@ namespace Tests
             Assert.Equal("Title\n", Do("scene").Replace("\r", ""));
             Assert.Contains("unknown command", Do("jump"));
             Assert.False(Commands.Run("quit", System.IO.TextWriter.Null));
+        }
+
+        [Fact]
+        public void SetMovesASliderAsADragDoesAndAPathStepPicksTheNthOfSameNamedObjects()
+        {
+            LoadTown();
+            Assert.Contains("not a number", Do("wait abc"));
+            Assert.Contains("not a number", Do("wait"));
+            Do("click UI/main/Canvas/Window/MenuBar/Settings");
+            Do("wait 1");
+            Do("set UI/config/Canvas/Window/BGMSlider -10");
+            Assert.Equal(-10f, ObscuredPrefs.GetFloat(AudioManager.BGMVolumeName));
+            Assert.Contains("no slider", Do("set UI/config/Canvas/Window/BGMSlider loud"));
+            Do("key Escape");
+            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
+            Do("wait 3");
+            Do("click Town/WorldMap/Ep1/Area1");
+            Do("wait 1");
+            const string Rows = "UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem";
+            Assert.Contains("STAGE 2", Do("tree " + Rows + "[2]"));
+            Assert.Contains("no active object", Do("tree " + Rows + "[3]"));
         }
     }
 }

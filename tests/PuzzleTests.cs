@@ -106,7 +106,7 @@ namespace Tests
             ToPuzzle();
             var levels = NextBlockManager.Instance.currentNumbers.ToArray();
             var cells = Path(Center, levels.Length);
-            Drag(cells, cells.Last().transform.position + Vector3.right * 3);
+            Drag(cells.Append(NextBlockManager.Instance.nextBlocks[0].hexagonBlock)); // released away, over the next group's slot
             if (levels.Length > 1) Drag(cells.Take(levels.Length - 1).ToList());
             Do("wait 1");
             Assert.All(cells, c => Assert.Equal(0, c.BlockLevel));
