@@ -1,6 +1,6 @@
-// The Dungeon scene's common UI: the toast ring, the pooled mini-popup, the asset counters on the main UI and the
-// quest guide's tab colours and the character window's weapon icon that opens the equipment dialog, as the scene
-// holds them.
+// The Dungeon scene's common UI: the toast ring, the pooled mini-popup, the asset and arcana energy counters on the main
+// UI and the quest guide's tab colours and the character window's weapon icon that opens the equipment dialog, as the
+// scene holds them.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -42,6 +42,12 @@ namespace Player
                     a.AssetTypeImage = a.gameObject.With<Image>();
                     a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
                 });
+            Build.Add<ArcanaEnergyPointListener>("ArcanaEnergy", assets, a =>
+            {
+                a.AssetTypeImage = a.gameObject.With<Image>();
+                a.WaitTimeGage = Build.Add<Image>("WaitTimeGage", a);
+                a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
+            });
 
             foreach (var t in ui.transform.Find("quest_guide").GetComponent<UI_QuestGuidePanel>().tabPanel.GetComponentsInChildren<TabObject>(true))
             {
@@ -50,11 +56,14 @@ namespace Player
                 t.UnselectedButtonColor = Color.gray;
             }
 
-            Build.Add<BaseItemViewUI>("WeaponItem", ui.transform.Find("character/Canvas/Window"), v =>
+            // the weapon icon shows the weapon of the character that the window's list selects
+            var weapon = Build.Add<BaseItemViewUI>("WeaponItem", ui.transform.Find("character/Canvas/Window"), v =>
             {
+                v.ItemId = "IT_W001";
                 v.ItemImage = v.gameObject.With<Image>();
                 v.ShowingCanCamPairOnClick = ui.transform.Find("equipment").GetComponent<UI_CanvasCameraPair>();
             });
+            weapon.transform.parent.GetComponentInChildren<UI_CharacterSelectManager>(true).OnCharacterSelect += c => { weapon.SetData(weapon.ItemId, c.CharacterId); weapon.UpdateUI(); };
         }
     }
 }

@@ -302,17 +302,16 @@ namespace Tests
         public void WeaponIconShowsItsItemAndAClickOpensTheOwnersEquipmentDialog()
         {
             ToTown();
-            Ui.AddUI("character");
-            Do("wait 0.1");
+            ShowMain();
+            Do("click UI/main/Canvas/Window/MenuBar/Character");
+            Do("wait 1");
             var icon = Get<BaseItemViewUI>("UI/character/Canvas/Window/WeaponItem");
             int closed = 0;
             icon.OnCanCamClosed = () => closed++;
-            icon.SetData("IT_W001", "Beelzevela");
-            icon.UpdateUI();
             Assert.Equal(SpriteData.Instance.GetData("Weapon_W001"), icon.ItemImage.sprite);
             Do("click UI/character/Canvas/Window/WeaponItem");
             Assert.Equal("equipment", Ui.Peek().PairKey);
-            Assert.Equal("Beelzevela", UI_EquipmentDialog.Instance.WeaponList.currentCharacterId);
+            Assert.Equal(PlayerDataManager.Instance.GetCurrentPlayCharacterId(), UI_EquipmentDialog.Instance.WeaponList.currentCharacterId);
             Ui.CloseUI();
             Assert.Equal(1, closed);
         }
