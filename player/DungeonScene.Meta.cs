@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -140,8 +141,9 @@ namespace Player
             // the treasure room opens only once its statue stands; a rewarded ad for gems on the main UI
             var menu = ui.Find("main/Canvas/Window/MenuBar/TreasureRoom");
             menu.gameObject.With<FunctionAvailableChecker>(f => { f.NeedStructure = true; f.targetStructureId = "ds_statue"; f.NeedBuildPanel = Build.Obj("NeedBuildPanel", menu, ui: true); });
-            MetaButton("RewardAdButton", W(ui.Find("main").GetComponent<UI_CanvasCameraPair>()), null).gameObject
+            var ad = MetaButton("RewardAdButton", W(ui.Find("main").GetComponent<UI_CanvasCameraPair>()), null).gameObject
                 .With<RewardAdButton>(r => r.AssetRewardItems = new[] { new AssetRewardItem { RewardAssetType = AssetType.GEM, RewardAmount = 10 } });
+            ad.GetComponent<Button>().onClick.AddPersistent((UnityAction)(() => Advertisement.Show(ad.rewardAdType.ToString(), new ShowOptions { resultCallback = ad.OnADResult })));
             Build.Obj("IOSGameCenterManager", ui.parent).With<IOSGameCenterManager>();
 
             // the tutorial guide's one guide
@@ -159,6 +161,18 @@ namespace Player
             MetaButton("AddAssets", devRoot, dev.AddAssets);
             MetaButton("CreateItem", devRoot, dev.CreateItem);
             MetaButton("SetTutorialProgress", devRoot, dev.SetTutorialProgress);
+            MetaButton("BuildAllStructure", devRoot, dev.BuildAllStructure);
+            MetaButton("UnsealAll", devRoot, dev.UnsealAll);
+            MetaButton("EpisodeClear", devRoot, () => dev.EpisodeClear(1));
+            MetaButton("UnlockAllCharacter", devRoot, dev.UnlockAllCharacter);
+            MetaButton("CreateIngredients", devRoot, () => dev.CreateIngredients(10));
+            MetaButton("GetAllMonsterBlock", devRoot, () => dev.GetAllMonsterBlock(10));
+            MetaButton("RemoveAllAssets", devRoot, dev.RemoveAllAssets);
+            MetaButton("DeletePlayDataAndReset", devRoot, dev.DeletePlayDataAndReset);
+            MetaButton("ConsumArcana", devRoot, () => dev.ConsumArcana(10));
+            MetaButton("FulfillArcana", devRoot, dev.FulfillArcana);
+            MetaButton("CharacterLevelInit", devRoot, () => dev.CharacterLevelInit("Beelzevela"));
+            MetaButton("CharacterLevelUp", devRoot, () => dev.CharacterLevelUp("Beelzevela"));
             var getItem = devRoot.gameObject.With<TestItemGet>(t => { t.item_id = "IT_0016"; t.count = 100; t.panel = P("get_item").GetComponent<UI_GetItemEventPanel>(); });
             MetaButton("TestItemGet", devRoot, getItem.OnClick);
             var testBox = devRoot.gameObject.With<TestTreasureBox>(t => { t.TargetMonsterId = 101; t.PieceCount = 5; });

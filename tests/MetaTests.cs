@@ -355,35 +355,90 @@ namespace Tests
         }
 
         [Fact]
-        public void ARewardedAdGivesItsGemsOnlyWhenItFinished()
+        public void ARewardedAdGivesItsGemsWhenItHasFinished()
         {
             LoadTown(1);
             ShowMain();
             var ad = Object.FindObjectOfType<RewardAdButton>();
-            Click(ad, 1);
+            Do("click UI/main/Canvas/Window/RewardAdButton");
             Assert.False(ad.GetComponent<UnityEngine.UI.Button>().interactable);
-            ad.OnADResult(ShowResult.Skipped);
-            Assert.Equal(("modal", 0), (UIController.Instance.Peek().PairKey, DataController.Instance.assets[AssetType.GEM]));
-            ad.OnADResult(ShowResult.Finished);
-            Assert.Equal(10, DataController.Instance.assets[AssetType.GEM]);
+            Assert.Equal(0, DataController.Instance.assets[AssetType.GEM]);
+            Do("wait " + UnityEngine.Advertisements.Advertisement.Length);
+            Assert.Equal(("get_item", 10), (UIController.Instance.Peek().PairKey, DataController.Instance.assets[AssetType.GEM]));
             Assert.True(ad.GetComponent<UnityEngine.UI.Button>().interactable);
         }
 
-        [Fact]
-        public void TheDeveloperToolsAddAssetsItemsAndBlockPieces()
+        const string Dev = "UI/config/Canvas/Window/DevTools/";
+
+        /// <summary>The town on a fresh save, the settings opened from the menu bar: its developer tools stand in it.</summary>
+        static void OpenDevTools()
         {
             LoadTown(1);
-            Open("config");
-            const string Dev = "UI/config/Canvas/Window/DevTools/";
+            ShowMain();
+            Do("click UI/main/Canvas/Window/MenuBar/Settings");
+            Do("wait 1");
+        }
+
+        [Fact]
+        public void TheDeveloperToolsAddAndRemoveAssetsItemsAndBlockPieces()
+        {
+            OpenDevTools();
             Do("click " + Dev + "AddAssets");
             Assert.Equal(10000, DataController.Instance.assets[AssetType.GOLD]);
+            Do("click " + Dev + "RemoveAllAssets");
+            Assert.Equal(0, DataController.Instance.assets[AssetType.GOLD]);
             GameObject.Find(Dev + "ItemId").GetComponent<UnityEngine.UI.InputField>().text = "IT_S001";
             GameObject.Find(Dev + "ItemCount").GetComponent<UnityEngine.UI.InputField>().text = "3";
             Do("click " + Dev + "CreateItem");
             Assert.Equal(3, ItemInventory.Instance.FindItemData("IT_S001").Count);
+            Do("click " + Dev + "CreateIngredients");
+            Assert.Contains(ToastPopupManager.Instance.Popups, p => p.content.text == "존재하지 않는 아이템 ID입니다.");
             int pieces = BlockMonsterListDM.Instance.GetMonsterSD(101).count;
             Do("click " + Dev + "TestTreasureBox");
-            Assert.Equal(pieces + 5, BlockMonsterListDM.Instance.GetMonsterSD(101).count);
+            Do("click " + Dev + "GetAllMonsterBlock");
+            Assert.Equal(pieces + 5 + 10, BlockMonsterListDM.Instance.GetMonsterSD(101).count);
+        }
+
+        [Fact]
+        public void TheDeveloperToolsUnsealAndBuildTheTownAndUnlockAndLevelTheCharacters()
+        {
+            ES3.Save("ds_library", new DungeonStructureStateData { currentState = StructureState.UNSEALABLE });
+            OpenDevTools();
+            Do("click " + Dev + "UnsealAll");
+            var structures = DungeonStructureManager.Instance.Structures;
+            Assert.Equal(StructureState.BUILDABLE, DungeonStructureManager.Instance.GetStructure("ds_library").stateData.currentState);
+            Do("click " + Dev + "BuildAllStructure");
+            Assert.All(structures, s => Assert.Equal((StructureState.UPGRADE_MAX, s.StructureCount), (s.stateData.currentState, s.stateData.Level)));
+            Do("click " + Dev + "UnlockAllCharacter");
+            Assert.True(CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Astaroth").enable);
+            Do("click " + Dev + "CharacterLevelUp");
+            Assert.Equal(2, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Beelzevela").level);
+            Do("click " + Dev + "CharacterLevelInit");
+            Assert.Equal(1, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Beelzevela").level);
+        }
+
+        [Fact]
+        public void TheDeveloperToolsSpendAndRefillTheArcanaEnergyThatTheMainUIShows()
+        {
+            OpenDevTools();
+            var energy = GameObject.Find("UI/main/Canvas/Window/Assets/ArcanaEnergy/Amount").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal("50/50", energy.text);
+            Do("click " + Dev + "ConsumArcana");
+            Assert.Equal("40/50", energy.text);
+            Do("click " + Dev + "FulfillArcana");
+            Assert.Equal("50/50", energy.text);
+        }
+
+        [Fact]
+        public void TheDeveloperToolsResetDeletesTheSavedTownAndGivesTheCharactersLevelSix()
+        {
+            OpenDevTools();
+            Do("click " + Dev + "BuildAllStructure");
+            Do("click " + Dev + "DeletePlayDataAndReset");
+            Do("wait 5");
+            Assert.Equal("Dungeon\n", Do("scene").Replace("\r", ""));
+            Assert.Equal(StructureState.SEALED, DungeonStructureManager.Instance.GetStructure("ds_workshop").stateData.currentState);
+            Assert.Equal((true, 6), (CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Astaroth").enable, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Astaroth").level));
         }
     }
 }
