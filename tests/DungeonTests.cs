@@ -382,6 +382,36 @@ namespace Tests
         }
 
         [Fact]
+        public void ExplorationSetsItsStageAndOpensTheSortieAndTheBossButtonSetsTheBossMode()
+        {
+            ToTown();
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 1");
+            Do("click UI/mode_select/Canvas/Window/ExplorationButton");
+            Do("wait 1");
+            var modes = Object.FindObjectOfType<UI_GameModeSelect>(true);
+            Assert.Equal((GameMode.EXPLORATION_MODE, "battle_prepare"), (GameParameter.Instance.selectedMode, UIController.Instance.Peek().PairKey));
+            Assert.Same(modes.ExplorationModeData, GameParameter.Instance.stageItemData);
+            Do("key Escape");
+            Do("wait 1");
+            Do("click UI/mode_select/Canvas/Window/BossButton");
+            Assert.Equal(GameMode.BOSS_MODE, GameParameter.Instance.selectedMode);
+        }
+
+        [Fact]
+        public void TheSortiesClearButtonDeletesTheSavedScenarioBoard()
+        {
+            ES3.Save(BlockStageManager.ScenarioModeBlocksSaveKey, 1);
+            ToTown();
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 1");
+            Do("click UI/mode_select/Canvas/Window/ExplorationButton");
+            Do("wait 1");
+            Do("click UI/battle_prepare/Canvas/Window/ClearPuzzleStageButton");
+            Assert.False(ES3.KeyExists(BlockStageManager.ScenarioModeBlocksSaveKey));
+        }
+
+        [Fact]
         public void AStatusBarIsPinnedAboveItsCharacterAndFollowsIt()
         {
             ToTown();
