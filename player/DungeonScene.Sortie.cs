@@ -1,5 +1,5 @@
-// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool, its start button and its
-// board-clearing button; the mode select's story, exploration and boss buttons.
+// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool and its start button; the
+// mode select's story button.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

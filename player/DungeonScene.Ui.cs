@@ -1,6 +1,6 @@
-// The Dungeon scene's common UI: the toast ring, the pooled mini-popup, the asset and arcana energy counters on the main
-// UI and the quest guide's tab colours and the character window's weapon icon that opens the equipment dialog, as the
-// scene holds them.
+// The Dungeon scene's common UI: the toast ring, the pooled mini-popup, the asset counters on the main UI and the
+// quest guide's tab colours and the character window's weapon icon that opens the equipment dialog, as the scene
+// holds them.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -42,6 +42,7 @@ namespace Player
                     a.AssetTypeImage = a.gameObject.With<Image>();
                     a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
                 });
+            // the arcana energy beside them: "n/max" and the gauge of the next refill
             Build.Add<ArcanaEnergyPointListener>("ArcanaEnergy", assets, a =>
             {
                 a.AssetTypeImage = a.gameObject.With<Image>();
@@ -56,7 +57,7 @@ namespace Player
                 t.UnselectedButtonColor = Color.gray;
             }
 
-            // the weapon icon shows the weapon of the character that the window's list selects
+            // the weapon icon (its item set in the scene) is handed the character that the window's list selects
             var weapon = Build.Add<BaseItemViewUI>("WeaponItem", ui.transform.Find("character/Canvas/Window"), v =>
             {
                 v.ItemId = "IT_W001";
