@@ -42,6 +42,13 @@ namespace Player
                     a.AssetTypeImage = a.gameObject.With<Image>();
                     a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
                 });
+            // the arcana energy beside them: "n/max" and the gauge of the next refill
+            Build.Add<ArcanaEnergyPointListener>("ArcanaEnergy", assets, a =>
+            {
+                a.AssetTypeImage = a.gameObject.With<Image>();
+                a.WaitTimeGage = Build.Add<Image>("WaitTimeGage", a);
+                a.amountText = Build.Add<TextMeshProUGUI>("Amount", a);
+            });
 
             foreach (var t in ui.transform.Find("quest_guide").GetComponent<UI_QuestGuidePanel>().tabPanel.GetComponentsInChildren<TabObject>(true))
             {
@@ -50,11 +57,14 @@ namespace Player
                 t.UnselectedButtonColor = Color.gray;
             }
 
-            Build.Add<BaseItemViewUI>("WeaponItem", ui.transform.Find("character/Canvas/Window"), v =>
+            // the weapon icon (its item set in the scene) is handed the character that the window's list selects
+            var weapon = Build.Add<BaseItemViewUI>("WeaponItem", ui.transform.Find("character/Canvas/Window"), v =>
             {
+                v.ItemId = "IT_W001";
                 v.ItemImage = v.gameObject.With<Image>();
                 v.ShowingCanCamPairOnClick = ui.transform.Find("equipment").GetComponent<UI_CanvasCameraPair>();
             });
+            weapon.transform.parent.GetComponentInChildren<UI_CharacterSelectManager>(true).OnCharacterSelect += c => { weapon.SetData(weapon.ItemId, c.CharacterId); weapon.UpdateUI(); };
         }
     }
 }
