@@ -65,7 +65,7 @@ namespace Tests
             Assert.Equal(0, BlockSkillFactorTable.Instance.GetFactorData(1002, 13));
             var weapon = CharacterWeaponUpgradeTable.Instance.GetObject("Beelzevela").GetUpgradeItemByLevel(3);
             Assert.Equal((StatusType.ATK, 6, "IT_X002", 1), (weapon.AddStatus1, weapon.AddStatus1_Value, weapon.ItemId_2, weapon.ItemId_2_count));
-            Assert.Equal(new[] { "IT_0016", "IT_0017", "IT_B001" }, ItemDropPackTable.Instance.GetObject("DP_1_3").ItemList.Select(i => i.ItemId));
+            Assert.Equal(new[] { "IT_0016", "IT_0017", "IT_B001", "IT_M902" }, ItemDropPackTable.Instance.GetObject("DP_1_3").ItemList.Select(i => i.ItemId));
             Assert.Equal(ItemType.WEAPON, ItemDatabase.Instance.GetObject("IT_W001").ItemType);
             Assert.Null(ItemDatabase.Instance.GetObject("IT_NONE"));
         }
@@ -102,7 +102,7 @@ namespace Tests
             Launch();
             var hero = PlayerCharacterRawDM.Instance.GetObject("Astaroth").ToCharacterStatus();
             Assert.Equal((AttackType.RANGE, TranslateTextDataManager.Instance.GetNonParamText("CHAR_NAME_ASTAROTH")), (hero.attackType, hero.NameText));
-            var obtainable = new[] { "101", "102", "103", "104", "105", "106", "107" };
+            var obtainable = new[] { "101", "102", "103", "104", "105", "106", "107", "902" };
             Assert.Equal(obtainable, BlockMonsterDataManager.Instance.GetAllMonsterIDList(true));
             Assert.Equal(21, BlockMonsterDataManager.Instance.GetAllMonsterIDList().Count);   // 111-118 and 121-124 carry the other block and race skills
             Assert.Equal(obtainable, BlockMonsterDataManager.Instance.GetMonsterListByFaction(Factions.DEMONS));
@@ -148,14 +148,14 @@ namespace Tests
             var added = new List<string>();
             inv.OnItemAdded += i => added.Add(i.ItemId + ":" + i.Count);
             int gold = DataController.Instance.assets[AssetType.GOLD];
-            inv.AddItemRange(ItemDropPackTable.Instance.GetObject("DP_1_1").ItemList.ToArray());  // 100 gold, 2 pieces of 101
+            inv.AddItemRange(ItemDropPackTable.Instance.GetObject("DP_1_1").ItemList.ToArray());  // 100 gold, 2 pieces of 101, the library key
             inv.AddItem("IT_W001");
             inv.AddItem("IT_X001", 3);
             inv.ReduceItem("IT_X001", 1);
             inv.AddItem("IT_NONE");
             Assert.Equal(gold + 100, DataController.Instance.assets[AssetType.GOLD]);
             Assert.Null(inv.FindItemData("IT_0016"));
-            Assert.Equal(new[] { "IT_M101:2", "IT_W001:1", "IT_X001:3" }, added);
+            Assert.Equal(new[] { "IT_M101:2", "IT_T001:1", "IT_W001:1", "IT_X001:3" }, added);
             Assert.True(inv.IsItemEnough("IT_X001", 2));
             Assert.False(inv.IsItemEnough("IT_X001", 3));
             Assert.False(inv.IsItemEnough("IT_NONE", 1));
@@ -165,7 +165,7 @@ namespace Tests
             Assert.Equal(gold + 100, DataController.Instance.assets[AssetType.GOLD]);
             Assert.Equal(3, BlockMonsterListDM.Instance.GetMonsterSD(101).count);
             Assert.NotNull(WeaponStateManager.Instance.Find("IT_W001"));
-            Assert.Equal(new[] { "IT_M101", "IT_W001", "IT_X001" }, inv.GetInventory().Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "IT_M101", "IT_T001", "IT_W001", "IT_X001" }, inv.GetInventory().Keys.OrderBy(k => k));
             Assert.Equal(2, inv.FindItemData("IT_X001").Count);
             inv.ReduceItem("IT_X001", 5);
             Assert.Null(inv.FindItemData("IT_X001"));
@@ -290,6 +290,56 @@ namespace Tests
             Assert.Equal((2, 1, 2), (DataController.Instance.TutorialProgress, gp.PlayableEpisodeLimit, gp.PlayableSubStageLimit));
             gp.SetTutorialProgress(7);
             Assert.Equal(2, gp.PlayableEpisodeLimit);
+        }
+
+        /// <summary>In the GameScene that the sortie loads, plays as a quick player (past the title card, stories and level-up; the enemies
+        /// fall before each move, which drags the next blocks over a chain of empty cells) to the result dialog, then back to town.</summary>
+        internal static void WinStageAndGoToTown()
+        {
+            for (int i = 0; i < 300 && UI_GameResultDialog.Instance?.ToDungeonButton.gameObject.activeInHierarchy != true; i++)
+            {
+                if (UIController.Instance?.Peek()?.PairKey == "game_title") Do("click UIController/GameTitle/Canvas/Panel");
+                Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                if (UIController.Instance?.Peek()?.PairKey == "dialog_levelup") Do("key Escape");
+                Do("wait 0.2");
+                var pm = PlayManager.Instance;
+                if (pm?.currentState != GameState.PUZZLE || pm.puzzleManager.State != PuzzleState.WAITING) continue;
+                foreach (var e in pm.battleManager.enemies) e.ability.AbsoluteDamage(e.ability.CurrentHP);
+                foreach (var start in BlockStageManager.Instance.GetAllEmptyBlock())
+                {
+                    var cells = new List<HexagonBlock> { start };
+                    for (HexagonBlock next; cells.Count < NextBlockManager.Instance.currentNumbers.Count
+                        && (next = cells.Last().neighbors.Select(x => x.block).FirstOrDefault(b => b != null && b.IsEmptyBlock() && !cells.Contains(b))) != null;) cells.Add(next);
+                    if (cells.Count == NextBlockManager.Instance.currentNumbers.Count) { Drag(cells); break; }
+                }
+            }
+            Do("click UIController/GameResult/Canvas/Panel/ToDungeonButton");
+            Do("wait 8");
+        }
+
+        [Fact]
+        public void TheFirstStagesFirstClearGivesTheLibraryKeyWhichUnsealsTheLibraryAndEveryScreenFindsItsArt()
+        {
+            var missing = new List<string>();
+            System.Action<LogType, string> log = (t, m) => { if (m.StartsWith("No Image")) missing.Add(m); };
+            Debug.Logged += log;
+            LoadTown();
+            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
+            Do("wait 3");
+            Do("click Area1");
+            Do("wait 2");
+            Do("click UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem");
+            Do("wait 2");
+            Do("click UI/battle_prepare/Canvas/Window/gameStartButton");
+            WinStageAndGoToTown();
+            Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_T001").Count);
+            Do("click Town/ds_library/Button");
+            Do("wait 1");
+            Do("click UI/structure_info/Canvas/Window/BuildButton");
+            Do("wait 12");
+            Assert.Equal(StructureState.UPGRADE_MAX, DungeonStructureManager.Instance.GetStructure("ds_library").stateData.currentState);
+            Debug.Logged -= log;
+            Assert.Empty(missing);
         }
 
         [Fact]

@@ -60,6 +60,29 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBossStagesFirstClearGivesOgrePiecesAndTheSettingListPutsTheOgreInTheDeck()
+        {
+            Commands.Start();
+            Do("wait 1");
+            GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("ST_1_3").ToStageItemData();
+            LoadingSceneManager.LoadScene("GameScene");
+            DataTests.WinStageAndGoToTown();
+            Assert.Equal(2, BlockMonsterListDM.Instance.GetMonsterSD(902).count);
+            UIController.Instance.AddUI("battle_prepare");
+            Do("wait 1");
+            var deck = Object.FindObjectOfType<SelectedBlockListManager>();
+            Do("click UI/battle_prepare/Canvas/Window/MonsterSettingButton");
+            Do("wait 0.5");
+            var ogre = deck.listView.groups[0].layoutGroup.GetComponentsInChildren<BlockUIItem>().Single(i => i.GetMonsterData().DataID == "902");
+            Click(ogre, 0.4f);
+            Do("click UI/MonsterSubmenu/AddButton");
+            Do("wait 0.5");
+            Assert.Equal("902", deck.PlayerMonsterDeck[2].GetMonsterData().DataID);
+            Assert.Equal(902, ES3.Load<System.Collections.Generic.List<int>>(BlockMonsterListDM.DeckSaveKey)[2]);
+        }
+
+        [Fact]
         public void MonsterSettingListGroupsTheObtainableMonstersByFaction()
         {
             var deck = OpenSortie();
@@ -68,8 +91,8 @@ namespace Tests
             Do("click UI/battle_prepare/Canvas/Window/MonsterSettingButton");
             Do("wait 0.5");
             var group = Assert.Single(deck.listView.groups);
-            Assert.Equal(("DEMONS", TranslateTextDataManager.Instance.GetNonParamText("TXT_FACTION_NAME_DEMONS"), 7), (group.GroupID, group.GroupName, group.ItemCount()));
-            Assert.Equal(new[] { "101", "102", "103", "104", "105", "106", "107" }, group.layoutGroup.GetComponentsInChildren<BlockUIItem>().Select(i => i.GetMonsterData().DataID));
+            Assert.Equal(("DEMONS", TranslateTextDataManager.Instance.GetNonParamText("TXT_FACTION_NAME_DEMONS"), 8), (group.GroupID, group.GroupName, group.ItemCount()));
+            Assert.Equal(new[] { "101", "102", "103", "104", "105", "106", "107", "902" }, group.layoutGroup.GetComponentsInChildren<BlockUIItem>().Select(i => i.GetMonsterData().DataID));
             Assert.Equal(group.transform, deck.listView.ListRoot.GetChild(0));
             Do("click UI/battle_prepare/Canvas/Window/MonsterSettingButton");
             Assert.False(panel.activeSelf);
