@@ -51,6 +51,11 @@ namespace Tests
             Assert.Equal("Block Breaker LV 1", Text("UI/skill_upgrade_event/Canvas/Window/LevelText"));
             Assert.Equal("LEVEL 1", Text(Research + "Skill0/SkillLevelText"));
             Assert.Equal("10,000", Text(Research + "Skill0/CostText"));
+            // the next magic type's first skill, not researched, shows its own level's description
+            Do("key Escape");
+            Do("wait 1");
+            Do("click " + Research + "NextButton");
+            Assert.Equal(("LEVEL 0", TranslateTextDataManager.Instance.GetNonParamText("SKILL_DESC_306")), (Text(Research + "Skill0/SkillLevelText"), Text(Research + "Skill0/SkillDescText")));
         }
 
         [Fact]

@@ -90,6 +90,7 @@ public class UI_SkillItem
             SkillNameText.text = skillData.SkillName;
         }
 
+        UpdateUI();
         if (SkillDescText != null)
         {
             SkillDescText.text = GetDescriptionText();
@@ -97,7 +98,6 @@ public class UI_SkillItem
 
         LockImage.enabled = false;
         UnlockLevelText.enabled = false;
-        UpdateUI();
     }
 
     public void SetItemState(State state)
