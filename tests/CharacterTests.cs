@@ -46,6 +46,21 @@ namespace Tests
         }
     
         [Fact]
+        public void InspectorShowsTheSavedWeaponsLevelAndItsStats()
+        {
+            var saved = new System.Collections.Generic.Dictionary<string, SD_CharacterUpgradeInfo> { ["Beelzevela"] = new SD_CharacterUpgradeInfo("Beelzevela", 1, true), ["Astaroth"] = new SD_CharacterUpgradeInfo("Astaroth", 1, false) };
+            saved["Beelzevela"].Weapon.level = 3;
+            ES3.Save(CharacterUpgradeDM.SaveKey, saved);
+            Open(null);
+            Do("click UI/main/Canvas/Window/MenuBar/Character");
+            Do("wait 2");
+            var inspector = Object.FindObjectOfType<UI_CharacterInspector>();
+            Assert.EndsWith("\nLV 3", inspector.WeaponDataText.text);
+            // level 1's ATK 13 and HP 120, with weapon level 3's 15% ATK, +6 ATK and +30 HP
+            Assert.Equal(("20", "150"), (inspector.StatusAtkText.text, inspector.StatusHpText.text));
+        }
+
+        [Fact]
         public void TrainingLevelsTheCharacterUpForGoldAndSoulCrystalAndSavesIt()
         {
             Open("character");

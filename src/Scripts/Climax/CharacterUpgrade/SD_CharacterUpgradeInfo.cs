@@ -25,6 +25,7 @@ public class SD_CharacterUpgradeInfo : System.ICloneable
     public object Clone()
     {
         SD_CharacterUpgradeInfo temp = new SD_CharacterUpgradeInfo(CharacterId, level, enable);
+        temp.Weapon = Weapon;
         return temp;
     }
 
