@@ -1,6 +1,6 @@
 // The dialogue as a scene holds it: the "dialogue" pair's box (background, portraits left and right, name box, text,
 // state icon, skip button, a touch area for DialoguePlayer), its script interpreter, the lobby's story-progress keeper
-// (TempDialogueController, read by the gamestart_storymode command) and the story library kept across scenes.
+// (TempDialogueController, read by the gamestart_storymode command).
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -36,7 +36,6 @@ namespace Player
             ds.SkipButton.image = ds.SkipButton.gameObject.With<Image>();
             ds.SkipButton.onClick.AddPersistent((UnityAction)ds.SkipDialogue);
             if (lobby) BuildStoryChain(window.root);
-            BuildDialogueData();
         }
 
         /// <summary>The prototype's inspector-made stories under TempDialogueController (story 1, told after the welcome
@@ -63,18 +62,6 @@ namespace Player
             var debug = Build.Add<Button>("DialogueTrigger", ui).gameObject.With<DialogueTrigger>();
             debug.inputField = Build.Add<InputField>("InputField", debug);
             debug.GetComponent<Button>().onClick.AddPersistent((UnityAction)debug.PlayDialogue);
-        }
-
-        /// <summary>The story library: one root object kept across scenes, reading the system's two dialogue tables.</summary>
-        static void BuildDialogueData()
-        {
-            if (GameObject.Find("DialogueDataController") != null) return;
-            Build.Obj("DialogueDataController").With<DialogueDataController>(d =>
-            {
-                d.UseDontDestroyOnLoad = true;
-                d.importer = UnityEngine.Object.FindObjectOfType<DialogueDataImporter>();
-                d.conversations = UnityEngine.Object.FindObjectOfType<DialogueConversationDatabase>();
-            });
         }
     }
 }

@@ -48,6 +48,11 @@ namespace Player
             Table<QuestManager>("QuestData");
             Table<DialogueDataImporter>("DialogueData");
             Table<DialogueConversationDatabase>("DialogueConversationData");
+            Build.Add<DialogueDataController>("DialogueDataController", t, d =>
+            {
+                d.importer = t.GetComponentInChildren<DialogueDataImporter>();
+                d.conversations = t.GetComponentInChildren<DialogueConversationDatabase>();
+            }, ui: false);
             Table<GameProgressManager>("GameProgressData");
             Build.Add<ServerTimeUtils>("ServerTimeUtils", t, null, ui: false);
             Table<PlayerDataManager>("PlayerLevelData");

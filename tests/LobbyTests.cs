@@ -93,6 +93,7 @@ namespace Tests
             Assert.True(TutorialManager.Instance.IsRunning());
             Assert.Equal((LobbyManager.LobbyPlace.DUNGEON, 5f), (LobbyManager.Instance.CurrentLobbyPlace, Camera.main.orthographicSize));
             Assert.True(UIController.Instance.MainGameUI.activeSelf && !LobbyManager.Instance.InitGameProgress);
+            Assert.Contains("Drag blocks to merge them.", Do("tree TutorialScreen/Canvas/MiniDialogueBox"));
             Do("click TutorialScreen/Canvas/FinishButton");
             Do("wait 1");
             Assert.Equal(2, DataController.Instance.TutorialProgress);
