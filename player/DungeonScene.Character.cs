@@ -88,8 +88,9 @@ namespace Player
             var recipe = Engine.BuildAsset(() =>
             {
                 var go = Build.Obj(nameof(UI_RecipeListItem), (Transform)null, true);
-                var item = Fillable<UI_RecipeListItem>(go);
+                var item = go.With<UI_RecipeListItem>();
                 item.CookingStartButton = MetaButton("CookingStartButton", go.transform, item.OnStartCookingButtonClick);
+                Fill(item, null, 1);
                 return go;
             });
             s_Pooled.Add(new ObjectPoolItem { Prefab = recipe });

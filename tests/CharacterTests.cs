@@ -120,12 +120,14 @@ namespace Tests
 
         static void Cook(int tools, int ingredients)
         {
+            ES3.Save("ds_cafeteria", new DungeonStructureStateData { currentState = StructureState.UPGRADE_MAX, Level = 1 });
             Open(null);
             DataController.Instance.assets[AssetType.KITCHEN_TOOL] = tools;
             if (ingredients > 0) ItemInventory.Instance.AddItem("IT_F101", ingredients);
-            UIController.Instance.AddUI("cafeteria");
+            Do("click Town/ds_cafeteria/Button");
             Do("wait 1");
-            Click(Items<UI_RecipeListItem>("UI/cafeteria/Canvas/Window/RecipePage")[0].CookingStartButton);
+            Do("click UI/cafeteria/Canvas/Window/RecipePage/RecipeListView/Content/UI_RecipeListItem/CookingStartButton");
+            Do("wait 0.1");
         }
 
         [Fact]
