@@ -40,15 +40,12 @@ namespace Player
             var prepare = Script<UI_BattlePrepare>("battle_prepare");
             prepare.characterSelect = CharacterSelect(Window("battle_prepare"), null, true);
             prepare.InfoItemPrefab = Pooled<UI_ItemInfoItem>("ItemInfoItem");
-            prepare.FoodItemPrefab = Pooled<SelectableListItem>("FoodItem");
 
             // the dragon's lair: a product on sale, bought through the payment dialog
             var product = Fillable<UI_DragonsLairProductItem>("Product", Window("dragons_lair"));
             product.ItemId = "IT_X001";
             product.StockData = new SD_StockData { itemData = new InventoryItemData("IT_X001", 3), StockCount = 3, paymentType = AssetType.GOLD, Price = 100 };
             product.PurchaseButton = Button(product.transform, "PurchaseButton", product.OnPurchaseButtonClick);
-            var payment = Script<UI_ItemPaymentInfoDialog>("item_payment");
-            Button(Window("item_payment"), "PurchaseButton", payment.OnPurchaseButtonClick);
 
             // the story map's stage list
             Script<UI_StoryModeSelectManager>("story_mode").StageSelector = Script<UI_StageSelectPanel>("stage_select");

@@ -49,7 +49,7 @@ namespace Player
                 a.CheckTargetSlots = room.SlotRoot.GetComponentsInChildren<UI_TreasureBoxSlot>().ToList();
             });
             box.thisPairCamera = boxPair.PairCamera;
-            box.itemPrefab = MetaItemPrefab("ItemInfoItem");
+            box.itemPrefab = ui.Find("battle_prepare").GetComponent<UI_BattlePrepare>().InfoItemPrefab;
             box.CloseButton = MetaButton("CloseButton", W(boxPair), () => boxPair.GetComponent<UI_WindowTweener>().Close());
             box.WorldObjectRoot = Build.Obj("WorldObjectRoot", boxPair.transform);
             box.boxRenderer = Build.Add<SpriteRenderer>("Box", box.WorldObjectRoot.transform, b => box.BoxAnimator = b.gameObject.AddComponent<Animator>(), ui: false);
@@ -179,13 +179,6 @@ namespace Player
             item.ItemCountText = Build.Add<TextMeshProUGUI>("Count", item);
             item.ItemNameText = Build.Add<TextMeshProUGUI>("Name", item);
             return item;
-        }
-
-        static GameObject MetaItemPrefab(string name)
-        {
-            var prefab = Engine.BuildAsset(() => MetaItem(name, null).gameObject);
-            s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
-            return prefab;
         }
 
         static T MetaDaily<T>(Transform parent, string questId, int count, UI_CanvasCameraPair area) where T : BaseQuestChecker

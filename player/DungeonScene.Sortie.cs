@@ -1,4 +1,4 @@
-// The Dungeon scene's sortie window (UI_BattlePrepare): its item and food prefabs in the pool and its start button; the
+// The Dungeon scene's sortie window (UI_BattlePrepare): its food prefab in the pool and its start button; the
 // mode select's story button.
 using System.Linq;
 using UnityEngine;
@@ -12,14 +12,13 @@ namespace Player
         {
             var prep = Object.FindObjectOfType<UI_BattlePrepare>(true);
             var pair = prep.GetComponent<UI_CanvasCameraPair>();
-            prep.InfoItemPrefab = Engine.BuildAsset(() => Build.Obj("InfoItem", (Transform)null, true).With<UI_ItemInfoItem>().Kids("ItemImage", "ItemCountText", "ItemNameText").gameObject);
             prep.FoodItemPrefab = Engine.BuildAsset(() =>
             {
                 var food = Build.Obj("FoodItem", (Transform)null, true).With<SelectableListItem>();
                 Fill(food, pair, 1);
                 return food.gameObject;
             });
-            pool.Prefabs = pool.Prefabs.Concat(new[] { prep.InfoItemPrefab, prep.FoodItemPrefab }.Select(p => new ObjectPoolItem { Prefab = p })).ToArray();
+            pool.Prefabs = pool.Prefabs.Append(new ObjectPoolItem { Prefab = prep.FoodItemPrefab }).ToArray();
             prep.gameStartButton.onClick.AddPersistent((UnityAction)prep.StartGame);
 
             var modes = Object.FindObjectOfType<UI_GameModeSelect>(true);
