@@ -21,6 +21,12 @@ namespace Player
             info.StructureImage = Build.Add<Image>("StructureImage", info.BuildButton.transform.parent);
             foreach (var s in town.GetComponentsInChildren<BaseDungeonStructure>(true))
                 s.unsealEvent.EventTimes = new[] { 1.5f };
+            // each building's window links back to the building's info dialog, where it is built and upgraded
+            foreach (var s in town.GetComponentsInChildren<BaseDungeonStructure>(true).Where(s => s.OnClickRunPair != null))
+            {
+                var link = Button(s.OnClickRunPair.PairCanvas.transform.GetChild(0), "StructureInfoButton", null);
+                Click(link, link.gameObject.With<UI_DungeonStructureInfoLinker>(l => l.TargetStructure = s).OnLinkTargetStructureInfo);
+            }
             foreach (var w in town.GetComponentsInChildren<SpineGoldMineWorker>(true))
             {
                 w.spineAni = w.GetComponent<SkeletonAnimation>();

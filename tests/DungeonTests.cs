@@ -79,6 +79,12 @@ namespace Tests
             Do("click UI/structure_info/Canvas/Window/BuildButton");
             Do("wait 6");
             Assert.Equal(0, forge.stateData.Level);
+            Do("key Escape");
+            Do("wait 1");
+            Do("click Town/ds_forge/Button");
+            Do("wait 1");
+            Do("click UI/forge/Canvas/Window/StructureInfoButton");
+            Do("wait 1");
             DataController.Instance.assets[AssetType.GOLD] = 100;
             Do("click UI/structure_info/Canvas/Window/BuildButton");
             Do("wait 6");
