@@ -66,10 +66,12 @@ namespace Player
             Script<UI_StageSelectPanel>("stage_select").stageListView = list;
             BuildCookingAndMonsterWindows(ui);
 
-            // the player info: its texts are set when it is enabled, so it stands inside the canvas that the pair shows
+            // the player info: its texts are set when it is enabled, so it stands inside the canvas that the pair shows; the
+            // player info bar's button opens it
             s_ToFill.RemoveAll(x => x.c is UI_PlayerInfoDialog);
             Object.DestroyImmediate(Script<UI_PlayerInfoDialog>("player_info"));
             Fillable<UI_PlayerInfoDialog>("PlayerInfo", Window("player_info"));
+            Button(ui.Find("main/Canvas/Window/PlayerInfoBar"), "PlayerInfoButton", () => UIController.Instance.AddUI("player_info")).gameObject.With<UI_PlayerInfoButton>();
         }
 
         /// <summary>The cafeteria's recipe list, the block-monster chooser, info dialog and submenu.</summary>

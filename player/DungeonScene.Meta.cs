@@ -76,10 +76,11 @@ namespace Player
                 return g;
             });
 
-            // the quest guide: a tab per quest type, the daily quests on the third
+            // the quest guide, opened by its button on the main UI: a tab per quest type, the daily quests on the third
             var guidePair = P("quest_guide");
             var tabs = Build.Add<TabPanel>("Tabs", W(guidePair));
             guidePair.GetComponent<UI_QuestGuidePanel>().tabPanel = tabs;
+            MetaButton("QuestGuideButton", W(P("main")), guidePair.GetComponent<UI_QuestGuidePanel>().Show);
             var daily = new BaseQuestChecker[5];
             foreach (var (name, i) in new[] { "Main", "Sub", "Daily", "Event" }.Select((n, i) => (n, i)))
             {

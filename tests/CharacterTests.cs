@@ -262,7 +262,7 @@ namespace Tests
         {
             Open(null);
             PlayerDataManager.Instance.playerData.Level = 2;
-            UIController.Instance.AddUI("player_info");
+            Do("click UI/main/Canvas/Window/PlayerInfoBar/PlayerInfoButton");
             Do("wait 0.5");
             var dlg = Object.FindObjectOfType<UI_PlayerInfoDialog>();
             Assert.Equal(new[] { "2", "5", "20", "4" }, new[] { dlg.PlayerLevelText.text, dlg.RequireExpText.text, dlg.HPAccText.text, dlg.AtkAccText.text });

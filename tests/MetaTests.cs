@@ -107,9 +107,10 @@ namespace Tests
         [Fact]
         public void ADailyQuestCountsAFreeRecallAndItsRewardIsClaimedOnce()
         {
-            LoadTown(1);
+            LoadTown();
             UI_DarkPortalManager.Instance.OnRecall(true);
-            Open("quest_guide");
+            Do("click UI/main/Canvas/Window/QuestGuideButton");
+            Do("wait 1");
             Do("click UI/quest_guide/Canvas/Window/Tabs/DailyTab/TabButton");
             var items = Object.FindObjectsOfType<UI_DailyQuestListItem>();
             var recall = items.First(q => q.name == "DQ_FREE_RECALL");
@@ -334,8 +335,9 @@ namespace Tests
             Assert.Equal(5, DataController.Instance.assets[AssetType.GEM]);
             Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
             Assert.Equal("2", GameObject.Find("UI/battle_prepare/Canvas/Window/Scroll").GetComponent<UI_ItemInfoItem>().ItemCountText.text);
-            UIController.Instance.CloseUI();
-            Open("player_info");
+            ShowMain();
+            Do("click UI/main/Canvas/Window/PlayerInfoBar/PlayerInfoButton");
+            Do("wait 1");
             var grid = Object.FindObjectOfType<UI_ItemInventory>().InventoryItemList;
             Assert.Equal(("IT_S001", 29), (grid[0].GetItemData().DataID, grid.Count(x => x.IsEmpty())));
         }
