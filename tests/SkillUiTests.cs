@@ -49,6 +49,7 @@ namespace Tests
             Assert.Equal(1, ES3.Load<List<PuzzleSkillUpgradeData>>(PlayerDataManager.PuzzleSkillUpgradeKey).Find(d => d.skill_id == 301).level);
             Assert.Equal("skill_upgrade_event", UIController.Instance.Peek().PairKey);
             Assert.Equal("Block Breaker LV 1", Text("UI/skill_upgrade_event/Canvas/Window/LevelText"));
+            Assert.Equal("Breaks a chosen block. Costs 5 SP.", Text("UI/skill_upgrade_event/Canvas/Window/DescriptionText"));
             Assert.Equal("LEVEL 1", Text(Research + "Skill0/SkillLevelText"));
             Assert.Equal("10,000", Text(Research + "Skill0/CostText"));
         }
