@@ -21,16 +21,23 @@ namespace Tests
 
         static DialogueCharacterImage Portrait(bool left) => Box.imageManager.GetCharacter(left);
 
+        /// <summary>Types the story's id in the town's dialogue trigger field and presses the trigger.</summary>
+        static void Play(int id)
+        {
+            Do("set UI/DialogueTrigger/InputField " + id);
+            Do("click UI/DialogueTrigger");
+        }
+
         [Fact]
-        public void StoryPlaysFullScreenBlockByBlockOnTouchAndCallsBackWhenClosed()
+        public void TheTriggersStoryPlaysFullScreenBlockByBlockOnTouchWithItsPausesThenShowsTheTutorial()
         {
             LoadTown();
-            bool ended = false;
-            DialoguePlayer.Instance.PlayStory(1, true, () => ended = true);
-            Do("wait 2");
+            Play(1);
+            Do("wait 3");
             Assert.Equal("dialogue", UIController.Instance.Peek().PairKey);
             Assert.False(UIController.Instance.MainGameUI.activeSelf);
-            Assert.Equal(Color.black, Box.background.color);
+            Assert.Equal((Color.black, ""), (Box.background.color, Box.dialogueText.text));
+            Do("wait 2");
             Touch();
             Assert.Equal("Deep underground lies the demon's dungeon.", Box.dialogueText.text);
             Touch(3);
@@ -41,11 +48,17 @@ namespace Tests
             Assert.Equal(("Beelzevela", "Astaroth"), (Portrait(true).GetComponent<Image>().sprite.name, Portrait(false).GetComponent<Image>().sprite.name));
             Assert.Equal(Portrait(true).transform, Box.imageManager.transform.GetChild(1));
             Assert.Equal(Color.gray, Portrait(false).GetComponent<Image>().color);
+            Touch(1);
+            Touch(1);
+            Assert.True(Box.background.color.a < 0.1f && Box.dialogueText.color.a < 0.1f);
+            Assert.Equal("This is our new dungeon.", Box.dialogueText.text);
+            Do("wait 2");
+            Assert.True(Box.dialogueText.color.a > 0.9f);
             for (int i = 0; i < 8 && Box.nameText.text != "Astaroth"; i++) Touch();
             Assert.Equal(Portrait(false).transform, Box.imageManager.transform.GetChild(1));
-            for (int i = 0; i < 8 && !ended; i++) Touch(1.5f);
-            Assert.True(ended);
-            Assert.Null(UIController.Instance.Peek());
+            for (int i = 0; i < 8 && UIController.Instance.Peek().PairKey == "dialogue"; i++) Touch(1.5f);
+            Assert.Equal("tutorial_guide", UIController.Instance.Peek().PairKey);
+            Assert.True(GameObject.Find("UI/tutorial_guide/Canvas/Window/TouchAndAction").activeSelf);
             Assert.True(UIController.Instance.MainGameUI.activeSelf);
         }
 
@@ -92,35 +105,30 @@ namespace Tests
         }
 
         [Fact]
-        public void ScriptCommandsActOnTheDialogueTheUiAndTheCharacters()
+        public void AStoryOpensATownWindowOverItselfAndAnotherStartsTheChosenStageInStoryModeWhenClosed()
         {
             LoadTown();
-            DialoguePlayer.Instance.PlayStory(2, false, () => { }, false);
+            Play(21);
+            for (int i = 0; i < 8 && UIController.Instance.Peek().PairKey == "dialogue"; i++) Touch();
+            Assert.Equal("story_mode", UIController.Instance.Peek().PairKey);
+            Do("wait 2");
+            Do("click Town/WorldMap/Ep1/Area1");
             Do("wait 1");
-            var run = Box.scriptInterpreter;
-            bool done = false;
-            run.Analyze("([hide_dialogue]);([set_character_count])1;");
-            run.RunInterpretedCommand(() => done = true);
+            Do("click UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem");
             Do("wait 1");
-            Assert.True(Portrait(true).GetComponent<Image>().enabled);
-            Assert.False(Portrait(false).GetComponent<Image>().enabled);
-            Assert.True(Box.dialogueText.color.a < 0.1f);
-            Assert.False(done);
-            Do("wait 2.5");
-            Assert.True(done);
-            run.Analyze("([show_tutorial])0;([show_ui_dialog])forge;([show_dialogue]);");
-            run.RunInterpretedCommand(() => { });
-            Do("wait 0.5");
-            Assert.True(Box.dialogueText.color.a > 0.9f);
-            Assert.Equal("forge", UIController.Instance.Peek().PairKey);
-            Assert.True(UIController.Instance.FindUI("tutorial_guide").IsClosed());
-            Box.CloseDialogue(true);
-            Assert.Equal("tutorial_guide", UIController.Instance.Peek().PairKey);
-            run.Analyze("([gamestart_storymode])3;");
-            run.RunInterpretedCommand(() => { });
-            Box.CloseDialogue(false);
-            Do("wait 0.5");
-            Assert.Equal((GameMode.STORY_MODE, 3), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex));
+            for (int i = 0; i < 3; i++)
+            {
+                Do("key Escape");
+                Do("wait 1");
+            }
+            Assert.Equal(("dialogue", "Next, the catacombs."), (UIController.Instance.Peek().PairKey, Box.dialogueText.text));
+            Touch(1.5f);
+            Assert.Null(UIController.Instance.Peek());
+            Play(2);
+            for (int i = 0; i < 12 && Do("scene").Trim() == "Dungeon"; i++) Touch();
+            Do("wait 2");
+            Assert.Equal("GameScene", Do("scene").Trim());
+            Assert.Equal((GameMode.STORY_MODE, 1, "ST_1_1"), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex, GameParameter.Instance.stageItemData.StageID));
         }
 
         [Fact]
@@ -152,13 +160,18 @@ namespace Tests
         }
 
         [Fact]
-        public void LevelTwoPlaysStory49OverTheLevelUpDialogThenShowsOk()
+        public void LevelTwoPlaysStory49OverTheLevelUpDialogHidingTheUiForItsFirstLineThenShowsOk()
         {
             LoadTown();
             var dlg = Object.FindObjectOfType<UI_LevelupDialog>(true).Setup(2);
             dlg.Show();
             Do("wait 1");
             Assert.Equal("Beelzevela", Box.nameText.text);
+            Assert.False(UIController.Instance.MenuBar.activeInHierarchy);
+            Touch(1);
+            Touch(2);
+            Assert.Equal("Let's try the new power.", Box.dialogueText.text);
+            Assert.True(UIController.Instance.MenuBar.activeInHierarchy && dlg.GetComponent<UI_CanvasCameraPair>().PairCanvas.gameObject.activeSelf);
             for (int i = 0; i < 8 && dlg.OkButton.transform.localScale == Vector3.zero; i++) Touch(1);
             Do("wait 1.5");
             Assert.Equal(Vector3.one, dlg.OkButton.transform.localScale);
@@ -213,16 +226,6 @@ namespace Tests
             Do("click UI/StoryTrigger");
             Do("wait 1.5");
             Assert.Null(UIController.Instance.Peek());
-        }
-
-        [Fact]
-        public void TheDebugTriggerPlaysTheStoryTypedInItsField()
-        {
-            LoadTown();
-            Object.FindObjectOfType<DialogueTrigger>().inputField.text = "2";
-            Do("click UI/DialogueTrigger");
-            Do("wait 3");
-            Assert.Equal("Drag blocks to merge them.", Box.dialogueText.text);
         }
 
         [Fact]
