@@ -1,6 +1,5 @@
-// The GameScene's battle parts: the characters' Spine animation names, shadow, muzzle and click, the hit, coin and soul
-// crystal particles in the object pool and the Effects list, the aim marker, gold and soul crystals by level, the
-// projectiles, the dropped item and the looted-item panel.
+// The GameScene's battle parts: the characters' Spine animation names, shadow, muzzle and click, the summoning impact's
+// rings, the aim marker, gold and soul crystals by level, and the projectiles.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -25,7 +24,6 @@ namespace Player
             var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
             click.callback.AddPersistent((UnityAction)go.GetComponent<HXCharacterBehaviour>().CharacterClick);
             go.With<EventTrigger>().triggers.Add(click);
-            if (go.transform.Find("Muzzle") == null) Build.Obj("Muzzle", go.transform).transform.localPosition = new Vector3(0.3f, 0.3f, 0);
         }
 
         /// <summary>A projectile: its sprite (shown in flight, hidden on impact) and its hit particle.</summary>
@@ -37,21 +35,14 @@ namespace Player
             return go;
         }
 
-        static void BuildBattle(ObjectPool pool)
+        static void BuildBattle()
         {
-            var particles = new[] { "damageEffect", "CoinPop", "SoulCrystalPop" }.Select(n => Build.Obj(n).With<ParticleSystem>()).ToArray();
-            pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => PoolItem(p.gameObject))).ToArray();
-            var effects = Object.FindObjectOfType<Effects>();
-            effects.EffectList = effects.EffectList.Concat(new[] { EffectType.COIN_POP, EffectType.SOUL_CRYSTAL_POP }
-                .Select((t, i) => new Effects.EffectItem { type = t, Prefab = particles[i + 1] })).ToArray();
-            var impact = effects.EffectList.First(e => e.type == EffectType.PUZZLE_SUMMONING_IMPACT).Prefab.transform;
+            var impact = Object.FindObjectOfType<Effects>().EffectList.First(e => e.type == EffectType.PUZZLE_SUMMONING_IMPACT).Prefab.transform;
             while (impact.childCount < 2) Build.Add<ParticleSystem>("Ring", impact, ui: false);     // the summoning and returning nodes colour two rings
             var aim = Build.Add<AimMarker>("AimMarker", Object.FindObjectOfType<WorldUIManager>(), ui: false, active: false);
             aim.LightingMarker = Build.Obj("LightingMarker", aim).transform;
             aim.TouchParticle = Build.Add<ParticleSystem>("TouchParticle", aim, ui: false);
             aim.GetComponentInParent<WorldUIManager>().aimMarker = aim;
-            pool.Prefabs[2].Prefab.GetComponent<DropItem>().Kids("itemSprite", "dropEffect");
-            Object.FindObjectOfType<GameUIManager>().lootedItemInfo.Kids("ItemImage", "ItemCountText", "ItemNameText");
             var play = Object.FindObjectOfType<PlayDataController>();
             for (int i = 0; i < play.GoldCreateMinMaxByLevel.Length; i++)
             {

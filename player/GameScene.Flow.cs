@@ -1,4 +1,4 @@
-// The GameScene's stage flow: the title card's content, the result dialog's reward item and dark star texts, the HUD's looted item, the
+// The GameScene's stage flow: the title card's content, the result dialog's dark star texts, the HUD's looted item, the
 // battle's pooled effects that the turn loop's hits and kills use, the camera's zoom per mode
 // with its test buttons, and the two-position camera toggle.
 using System.Linq;
@@ -17,12 +17,8 @@ namespace Player
             title.TitleText.transform.SetParent(title.contentParent, false);
             title.SubTitleText.transform.SetParent(title.contentParent, false);
 
-            // the reward item: a prefab with its icon and count
-            var result = Object.FindObjectOfType<UI_GameResultDialog>();
-            Object.DestroyImmediate(result.RewardItemPrefab.gameObject);
-            result.RewardItemPrefab = Engine.BuildAsset(() => Build.Obj("RewardItem", ui: true).With<UI_ItemInfoItem>().Kids("ItemImage", "ItemCountText", "ItemNameText"));
-
             // the result dialog's dark star requirements: self-translating texts
+            var result = Object.FindObjectOfType<UI_GameResultDialog>();
             foreach (var req in result.starRequirements)
             {
                 req.TargetUIText = req.GetComponent<TMPro.TextMeshProUGUI>();

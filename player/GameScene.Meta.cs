@@ -33,7 +33,7 @@ namespace Player
                 d.GageBar = Enumerable.Range(0, 3).Select(i => Build.Add<Image>("Gage" + i, d)).ToArray();
             });
 
-            // the developer console: the FPS runner on the HUD and its panel, off until a developer opens it, on the board's builder
+            // the developer console: the FPS runner on the HUD and its panel, off until a developer opens it with its button, on the board's builder
             var runner = Build.Add<DeveloperConsoleRunner>("DeveloperConsole", hud);
             var dev = Build.Add<DeveloperConsolePanel>("Panel", runner, p =>
             {
@@ -43,6 +43,8 @@ namespace Player
                 p.BlockCreatedCountText = Build.Add<Text>("BlockCreatedCountText", p);
             }, active: false);
             runner.consoleSettingDataPanel = dev;
+            var open = Button(runner.transform, "OpenButton", () => dev.gameObject.SetActive(true));
+            open.onClick.AddPersistent((UnityAction)gui.BlockStageRoot.GetComponentInChildren<BlockStageManager>().Initialize);   // the board takes in the blocks that the console rebuilt
             MetaButton("ShowBlockCreatedCount", dev.transform, dev.ShowBlockCreatedCount);
             MetaButton("BuildToLegacy", dev.transform, dev.BuildToLegacy);
             MetaButton("BuildToPlusVer", dev.transform, dev.BuildToPlusVer);

@@ -1,6 +1,6 @@
 // The GameScene's puzzle: the current and next block slots, the touch ring, the guide blocks' image, the particle
 // effects in the pool, the parts of a board block (cover particle, clear effect, the touch target), the SP buttons,
-// the puzzle-skill slots, guide panel, toasts and PuzzleSkills/ prefabs, the orb's effects, the enemy skill
+// the puzzle-skill slots, guide panel and PuzzleSkills/ prefabs, the orb's effects, the enemy skill
 // that makes stone blocks, and the board's blur pulse.
 using System.Linq;
 using UnityEngine;
@@ -19,7 +19,7 @@ namespace Player
             // the group to place and the following group
             var nbm = pm.nextBlockManager;
             nbm.BlockCreateCountRate = new float[] { 0, 3, 4, 3 };
-            var prefab = HexagonBlockPrefab();
+            var prefab = Object.FindObjectOfType<BlockBuilder>().hexagonBlockPrefab;
             for (int i = 0; i < 3; i++)
             {
                 var slot = Build.Add<Animator>("CurrentBlock" + i, nbm).transform;
@@ -39,8 +39,9 @@ namespace Player
             });
             bim.guideBlockManager.guideBlockPrefab.AddComponent<Image>();
 
-            // the attack blocks' level dots and break particle (AttackBlockCountChance is left empty: no targets, the attack stays open)
+            // the attack blocks' level dots and break particle; the chances of 0 to 3 target levels (one slot each)
             var abm = Object.FindObjectOfType<AttackBlockManager>();
+            abm.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 });
             foreach (var a in abm.AttackBlocks)
             {
                 a.dotNumbers = Enumerable.Range(0, 8).Select(i => new Sprite { name = "dot" + i }).ToArray();
@@ -66,15 +67,6 @@ namespace Player
             var guide = gui.puzzleSkillPreparePanel;
             guide.ExplainText = Build.Add<TMPro.TextMeshProUGUI>("ExplainText", guide);
             Button(guide.transform, "CancelButton", guide.OnCancelButtonClick);
-
-            // the toasts that say a skill's cost is short
-            var toasts = Build.Obj("Toasts", hud, ui: true).With<ToastPopupManager>();
-            toasts.InitPosition = Build.Obj("InitPosition", toasts, ui: true).transform;
-            toasts.Popups = Enumerable.Range(0, 3).Select(i => Build.Add<UI_ToastPopup>("Toast" + i, toasts, t =>
-            {
-                t.background = t.gameObject.With<Image>();
-                t.content = Build.Add<TMPro.TextMeshProUGUI>("Text", t);
-            })).ToArray();
 
             // the orb of destruction and its three effects, shown when its gauge is full
             var orb = pm.orbManager;

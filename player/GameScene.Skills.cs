@@ -37,8 +37,6 @@ namespace Player
         static void BuildSkills(PlayManager pm, GameUIManager gui, Transform hud)
         {
             var sm = pm.skillManager;
-            UnityEngine.Object.DestroyImmediate(sm.SkillItemPrefab.gameObject);
-            sm.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());
 
             // enemy skills: 401 guard (a defender buff on the caster), 402 protector (a shield with block-level break conditions)
             var guard = ScriptableObject.CreateInstance<BaseSkillCreateBuff>();
@@ -98,7 +96,7 @@ namespace Player
             return Build.Add<Skill>(data.name, parent ?? sm.EnemySkillsParent, s => { s.skillData = data; s.targets = new System.Collections.Generic.List<HXCharacterController>(); }, ui: false);
         }
 
-        /// <summary>403 mana recovery, 404 melee attack, 405 heal, 406 ice blocks, 407 smoke; their effects, the protector's
+        /// <summary>403 mana recovery, 404 melee attack, 405 heal, 406 ice blocks, 407 smoke; the protector's
         /// break conditions and orbit, the pooled parts.</summary>
         static void EnemySkills(SkillManager sm, ObjectPool pool, SkillProtector protect)
         {
@@ -136,12 +134,7 @@ namespace Player
                 c.ConditionSprites = Enumerable.Range(1, 7).Select(i => new Sprite { name = "Condition" + i }).ToArray();
                 for (int i = 0; i < 4; i++) Build.Add<SpriteRenderer>("Condition" + i, c, ui: false);
             }, ui: false));
-            var fx = UnityEngine.Object.FindObjectOfType<Effects>();
-            var particles = new[] { EffectType.GENERATE_MANA, EffectType.HEALING, EffectType.SKILL_CHARGE_ATTACK }
-                .Select(t => new Effects.EffectItem { type = t, Prefab = Build.Obj(t.ToString()).With<ParticleSystem>() }).ToArray();
-            fx.EffectList = fx.EffectList.Concat(particles).ToArray();
-            pool.Prefabs = pool.Prefabs.Concat(particles.Select(p => p.Prefab.gameObject)
-                .Concat(new[] { protect.buffObject, canceller.gameObject, ice.IceBlockPrefab, smoke.SmokePrefab }).Select(PoolItem)).ToArray();
+            pool.Prefabs = pool.Prefabs.Concat(new[] { protect.buffObject, canceller.gameObject, ice.IceBlockPrefab, smoke.SmokePrefab }.Select(PoolItem)).ToArray();
         }
 
         /// <summary>408-414: a buff or debuff given to the caster (waffle, extract, decrease attack, silence, combo rate up,

@@ -1,5 +1,5 @@
 // The GameScene: a stage's match (PlayManager and its managers, the hexagon board, the battle, the HUD, the camera,
-// the background, the title card and the result, game-over and pause dialogs) and the prefabs it loads by path.
+// the background, the title card and the result, game-over, pause and modal dialogs) and the prefabs it loads by path.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -88,7 +88,7 @@ namespace Player
             Build.Add<EventSystem>("EventSystem", (Transform)null, ui: false);
             Build.Add<BackgroundManager>("BackgroundManager", (Transform)null, ui: false);
             Build.Add<Effects>("Effects", (Transform)null, ui: false);
-            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false).Kids("aimMarker").aimMarker.Kids("LightingMarker", "TouchParticle");
+            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false);
             Build.Add<PlayDataController>("PlayDataController", (Transform)null, ui: false);
             Build.Add<HXCommandQueue>("HXCommandQueue", (Transform)null, ui: false);
             Build.Add<NumberGenerator>("NumberGenerator", (Transform)null, ui: false, init: n => n.numberChance = new float[] { 0, 10, 10, 8, 6, 4, 2, 1 });
@@ -142,7 +142,7 @@ namespace Player
             pm.blockMonsterManager = Build.Add<BlockMonsterManager>("BlockMonsterManager", pm, ui: false);
             pm.blockSkillManager = Build.Add<BlockSkillManager>("BlockSkillManager", pm, ui: false);
             pm.skillManager = Build.Add<SkillManager>("SkillManager", pm, ui: false).Kids("SkillSlotsParent", "EnemySkillsParent", "BlockSkillsParent", "PuzzleSkillParent", "ItemSkilParent");
-            pm.skillManager.SkillItemPrefab = Build.Obj("Skill").With<Skill>();
+            pm.skillManager.SkillItemPrefab = Engine.BuildAsset(() => Build.Obj("Skill").With<Skill>());
             pm.nextBlockManager = Build.Add<NextBlockManager>("NextBlockManager", gui.BlockStageRoot);
             pm.orbManager = Build.Add<OrbOfDestructionManager>("OrbOfDestructionManager", pm, ui: false).Kids("Orb");
             pm.DroppedItemPrefab = pool.Prefabs[2].Prefab.GetComponent<DropItem>();
@@ -159,7 +159,14 @@ namespace Player
             var title = Pair<UI_GameTitlePanel>(ui.transform, "game_title", "GameTitle", "TitleText", "SubTitleText", "dimBG", "contentParent");
             var over = Pair<UI_GameOver>(ui.transform, "dialog_gameover", "GameOver", "GaafImage", "TextBallonImage", "BallonText", "LoseText",
                 "ChracterUpgradePanel", "MonsterBlockUpgradePanel", "WeaponUpgradePanel", "ToDungeonButton");
-            Pair<UI_PausePanel>(ui.transform, "pause_panel", "PausePanel");
+            var pause = Pair<UI_PausePanel>(ui.transform, "pause_panel", "PausePanel").GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0);
+            var modal = Pair<UI_ModalDialog>(ui.transform, "modal", "ModalDialog", "ContentsImageRoot", "TitleText", "ContentText", "OKButton", "CancelButton");
+            modal.KidsIn(modal.ContentsImageRoot.transform, "ContentsImage").KidsIn(modal.OKButton.transform, "OKText").KidsIn(modal.CancelButton.transform, "NoText");
+            modal.canCamPair = modal.GetComponent<UI_CanvasCameraPair>();
+            modal.canCamPair.IsModalDialog = true;
+            modal.canCamPair.HideOnOtherPairAdded = false;
+            modal.OKButton.onClick.AddPersistent((UnityAction)modal.OnYesClick);
+            modal.CancelButton.onClick.AddPersistent((UnityAction)modal.OnNoClick);
             var result = Pair<UI_GameResultDialog>(ui.transform, "game_result", "GameResult", "popupPanel", "dim", "StageNameText", "StageClearUIText",
                 "TurnCountText", "ScoreText", "PlayerLevelText", "ExpGage", "GameResultPanel", "RewardCalculatePanel", "RewardItemListRoot",
                 "NoItemText", "ToDungeonButton", "RetryButton", "NextStageButton");
@@ -177,14 +184,16 @@ namespace Player
                 Build.Obj("Shine", result.stars[i].transform, true); Build.Add<Image>("Glow", result.stars[i].transform);
                 result.starRequirements[i] = Build.Add<TranslateUITextMeshPro>("StarRequirement" + i, result.GameResultPanel.transform);
             }
-            result.RewardItemPrefab = Build.Obj("RewardItem", ui: true).With<UI_ItemInfoItem>();
+            result.RewardItemPrefab = Engine.BuildAsset(() => Build.Obj("RewardItem", ui: true).With<UI_ItemInfoItem>().Kids("ItemImage", "ItemCountText", "ItemNameText"));
             result.RetryButton.onClick.AddPersistent((UnityAction)pm.RestartGame);
             result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            Button(pause, "RetryButton", pm.RestartGame);
+            Button(pause, "ToDungeonButton", pm.QuitGame);
             BuildPuzzle(hud, pm, pool);
             BuildSkills(pm, gui, hud.transform);
-            BuildBattle(pool);
+            BuildBattle();
             GameFlow(pm);
             BuildGameMeta(hud, pool, gui);
             BuildGameUi(gui, pool);
@@ -194,7 +203,7 @@ namespace Player
 
         static GameObject StatusBarPrefab() => Build.Obj("CharacterStatusBar", ui: true).With<CharacterStatusBar>().StatusBar().gameObject;
 
-        static GameObject HexagonBlockPrefab()
+        static GameObject HexagonBlockPrefab() => Engine.BuildAsset(() =>
         {
             var go = Build.Obj("HexagonBlock", ui: true);
             ((RectTransform)go.transform).sizeDelta = new Vector2(130, 150);
@@ -204,7 +213,7 @@ namespace Player
             b.monsterBlock.Kids("LevelText", "LevelTextDot", "MonsterImage", "edgeImage", "LevelEdgeImage", "UpgradeEdgeImage", "AttackBlockIconImage");
             PuzzleBlockParts(b);
             return go;
-        }
+        });
 
         /// <summary>A battle character: Spine body, ability, controller with its state nodes, skills and AI.</summary>
         static GameObject Character(string name, string skeleton, bool player, bool melee)
@@ -214,8 +223,7 @@ namespace Player
             go.With<MeshRenderer>(r => r.materials = new[] { new Material(Shader.Find("Spine/Skeleton")) });
             go.With<SkeletonAnimation>(s => s.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(skeleton) ?? ScriptableObject.CreateInstance<SkeletonDataAsset>());
             go.AddComponent<CharacterAbility>();
-            go.With<HXCharacterController>(c => { c.IsPlayerCharacter = player; c.shadow = Build.Obj("Shadow", go.transform).AddComponent<SpriteRenderer>();
-                c.spineAnimationNames = new[] { "idle", "walk", "attack", "damage", "death", "victory", "magic", "skill", "run", "jump", "idle_battle", "idle_wait" }; });
+            go.With<HXCharacterController>(c => c.IsPlayerCharacter = player);
             var states = Build.Obj("States", go.transform);
             states.AddComponent<MoveStateNode>();
             states.AddComponent<SummoningStateNode>();

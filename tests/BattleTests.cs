@@ -40,6 +40,9 @@ namespace Tests
 
         static HXCharacterBehaviour Enemy(int i) => Battle.enemies[i];
 
+        /// <summary>The attack blocks' target levels broken, as merges of those levels break them: the player's attack is open.</summary>
+        internal static void OpenAttack() => AttackBlockManager.Instance.AttackBlockCheck(AttackBlockManager.Instance.AttackBlocks.Select(a => a.Level).ToList());
+
         [Fact]
         public void TheWavesEnemiesWalkInToTheirPlaces()
         {
@@ -54,12 +57,14 @@ namespace Tests
             }
             Assert.Same(Enemy(0).controller, ((HXPlayerCharacterAI)Battle.player.characterAI).customTargetEnemy);
             Assert.True(WorldUIManager.Instance.aimMarker.gameObject.activeSelf);
+            Assert.Single(Object.FindObjectsOfType<AimMarker>());
         }
 
         [Fact]
         public void TheSummonedMonsterThenThePlayerAttackAfterThePuzzleMove()
         {
             Sortie("ST_1_2");
+            OpenAttack();
             int level = NextBlockManager.Instance.currentNumbers.Peek();
             Move(true);
             var monster = Battle.GetBattleMonsterController(level);

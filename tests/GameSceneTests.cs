@@ -66,7 +66,8 @@ namespace Tests
             ToStage("ST_1_2");
             var hud = new HashSet<string>();
             var seen = PlayToTheEnd(hud);
-            Assert.Equal(new[] { GameState.PUZZLE, GameState.BATTLE }, seen.Take(2));
+            Assert.Equal(GameState.PUZZLE, seen[0]);
+            Assert.Contains(GameState.BATTLE, seen);
             Assert.Contains(GameState.TURN_START, seen);
             Assert.True(seen.Count(s => s == GameState.PUZZLE) > 1);
             Assert.Equal(GameEndCondition.WIN, PlayManager.Instance.gameEndState);
@@ -132,11 +133,18 @@ namespace Tests
         }
 
         [Fact]
-        public void EscapeInTheMatchOpensThePausePanel()
+        public void EscapeInTheMatchOpensThePausePanelWhoseButtonsRestartTheStageOrLeaveForTown()
         {
             ToStage("ST_1_2");
             Do("key Escape");
             Assert.Equal("pause_panel", UIController.Instance.Peek().PairKey);
+            Do("click UIController/PausePanel/Canvas/Panel/RetryButton");
+            Do("wait 4");
+            Assert.Equal(("GameScene", GameState.TURN_START), (Scene(), PlayManager.Instance.currentState));
+            Do("key Escape");
+            Do("click UIController/PausePanel/Canvas/Panel/ToDungeonButton");
+            Do("wait 6");
+            Assert.Equal("Dungeon", Scene());
         }
 
         [Fact]

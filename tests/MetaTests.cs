@@ -231,8 +231,9 @@ namespace Tests
             var near = Center.neighbors[0].block;
             near.SetBlockLevel(7);
             near.neighbors.Select(x => x.block).First(c => c.coordnates == near.coordnates * 2).SetBlockLevel(7);
-            NextBlockManager.Instance.SetCurrentNumber(7);
-            Drag(new[] { Center });
+            var group = NextBlockManager.Instance.currentNumbers.ToArray();
+            NextBlockManager.Instance.ChangeCurrentNumbers(new[] { 7 }.Concat(group.Skip(1)).ToArray());
+            Drag(new[] { Center }.Concat(Center.neighbors.Skip(1).Select(x => x.block)).Take(group.Length).ToList());
             Until(() => DailyQuestManager.Instance.data.TodayLevel7MonsterSummonCount > 0);
             Assert.Equal(1, ES3.Load<DailyQuestData>(DailyQuestData.SaveKey).TodayLevel7MonsterSummonCount);
         }
@@ -258,7 +259,7 @@ namespace Tests
         static void OpenConsole()
         {
             Until(() => GameObject.Find("GameUI/DeveloperConsole") != null);
-            GameObject.Find("GameUI/DeveloperConsole").transform.Find("Panel").gameObject.SetActive(true);
+            Do("click GameUI/DeveloperConsole/OpenButton");
         }
 
         [Fact]

@@ -174,7 +174,7 @@ namespace Tests
         [Fact]
         public void MergingEveryAttackLevelBreaksItsSlotAndOpensThePlayersAttack()
         {
-            ToPuzzle(() => AttackBlockManager.Instance.AttackBlockCountChance.AddRange(new float[] { 0, 5, 3, 2 }));
+            ToPuzzle();
             var abm = AttackBlockManager.Instance;
             var targets = abm.AttackBlocks.Where(a => a.gameObject.activeSelf).Select(a => a.Level).ToList();
             Assert.NotEmpty(targets);
@@ -329,16 +329,16 @@ namespace Tests
             Do("click GameUI/PuzzleSkillSlot1");
             Assert.StartsWith("Upgrader effect 1", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
             Drag(new[] { cell });
+            Assert.Equal(5, BattleManager.Instance.player.ability.currentSP);
             Do("wait 1");
             Assert.Equal(4, cell.BlockLevel);
-            Assert.Equal(5, BattleManager.Instance.player.ability.currentSP);
             WaitFor(GameState.PUZZLE);
             float sp = BattleManager.Instance.player.ability.currentSP;
             Do("click GameUI/PuzzleSkillSlot2");
             Drag(new[] { cell });
+            Assert.Equal(sp - 5, BattleManager.Instance.player.ability.currentSP);
             Do("wait 1");
             Assert.Equal(3, cell.BlockLevel);
-            Assert.Equal(sp - 5, BattleManager.Instance.player.ability.currentSP);
         }
 
         /// <summary>An upgrade that sets off a chain of two merges is resolved like a placement: the chain's combo pays its SP when the puzzle ends.</summary>
@@ -412,6 +412,7 @@ namespace Tests
             Assert.Equal(0.3f, player.skillController.buffs.OfType<Buff_Extract>().Single().atkIncreaseRate, 3);
             Assert.Equal(0, player.ability.currentSP);
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_PUTTING, BlockInterfaceManager.Instance.currentMode);
+            BattleTests.OpenAttack();
             Drag(Path(Center, NextBlockManager.Instance.currentNumbers.Count));
             WaitFor(GameState.TURN_END);
             Assert.Empty(player.skillController.buffs.OfType<Buff_Extract>());

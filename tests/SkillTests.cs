@@ -138,6 +138,16 @@ namespace Tests
             Assert.Equal(new[] { 102 }, skills.buffs.Select(b => b.skill_id).ToArray());   // level 1: head crush only
             Assert.Equal("SI_102", UI_BuffListManager.Instance.MainSkillSlots[0].slotItem.SlotItemImage.sprite.name);
             Assert.False(UI_BuffListManager.Instance.MainSkillSlots[1].slotItem.gameObject.activeSelf);
+            for (int i = 0; i < 4 && UIController.Instance.Peek()?.PairKey == "dialogue"; i++)   // the stage's stories skipped
+            {
+                Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                Do("wait 1");
+            }
+            Do("click GameUI/BuffList/MainSkill0/Item");   // its name and description in the modal window, closed by its button
+            Assert.Equal(("modal", skills.buffs[0].GetUpdatedSkillData().SkillName), (UIController.Instance.Peek().PairKey, UI_ModalDialog.Instance.TitleText.text));
+            Do("click UIController/ModalDialog/Canvas/Panel/CancelButton");
+            Do("wait 0.5");
+            Assert.NotEqual("modal", UIController.Instance.Peek()?.PairKey);
 
             skills.ClearAllBuff();
             skills.SetupSkill(11);   // levels 2, 2, 1
