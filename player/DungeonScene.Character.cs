@@ -40,15 +40,12 @@ namespace Player
             var prepare = Script<UI_BattlePrepare>("battle_prepare");
             prepare.characterSelect = CharacterSelect(Window("battle_prepare"), null, true);
             prepare.InfoItemPrefab = Pooled<UI_ItemInfoItem>("ItemInfoItem");
-            prepare.FoodItemPrefab = Pooled<SelectableListItem>("FoodItem");
 
             // the dragon's lair: a product on sale, bought through the payment dialog
             var product = Fillable<UI_DragonsLairProductItem>("Product", Window("dragons_lair"));
             product.ItemId = "IT_X001";
             product.StockData = new SD_StockData { itemData = new InventoryItemData("IT_X001", 3), StockCount = 3, paymentType = AssetType.GOLD, Price = 100 };
             product.PurchaseButton = Button(product.transform, "PurchaseButton", product.OnPurchaseButtonClick);
-            var payment = Script<UI_ItemPaymentInfoDialog>("item_payment");
-            Button(Window("item_payment"), "PurchaseButton", payment.OnPurchaseButtonClick);
 
             // the story map's stage list
             Script<UI_StoryModeSelectManager>("story_mode").StageSelector = Script<UI_StageSelectPanel>("stage_select");
@@ -69,10 +66,12 @@ namespace Player
             Script<UI_StageSelectPanel>("stage_select").stageListView = list;
             BuildCookingAndMonsterWindows(ui);
 
-            // the player info: its texts are set when it is enabled, so it stands inside the canvas that the pair shows
+            // the player info: its texts are set when it is enabled, so it stands inside the canvas that the pair shows; the
+            // player info bar's button opens it
             s_ToFill.RemoveAll(x => x.c is UI_PlayerInfoDialog);
             Object.DestroyImmediate(Script<UI_PlayerInfoDialog>("player_info"));
             Fillable<UI_PlayerInfoDialog>("PlayerInfo", Window("player_info"));
+            Button(ui.Find("main/Canvas/Window/PlayerInfoBar"), "PlayerInfoButton", () => UIController.Instance.AddUI("player_info")).gameObject.With<UI_PlayerInfoButton>();
         }
 
         /// <summary>The cafeteria's recipe list, the block-monster chooser, info dialog and submenu.</summary>
@@ -88,8 +87,9 @@ namespace Player
             var recipe = Engine.BuildAsset(() =>
             {
                 var go = Build.Obj(nameof(UI_RecipeListItem), (Transform)null, true);
-                var item = Fillable<UI_RecipeListItem>(go);
+                var item = go.With<UI_RecipeListItem>();
                 item.CookingStartButton = MetaButton("CookingStartButton", go.transform, item.OnStartCookingButtonClick);
+                Fill(item, null, 1);
                 return go;
             });
             s_Pooled.Add(new ObjectPoolItem { Prefab = recipe });

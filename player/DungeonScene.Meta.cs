@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -49,7 +50,7 @@ namespace Player
                 a.CheckTargetSlots = room.SlotRoot.GetComponentsInChildren<UI_TreasureBoxSlot>().ToList();
             });
             box.thisPairCamera = boxPair.PairCamera;
-            box.itemPrefab = MetaItemPrefab("ItemInfoItem");
+            box.itemPrefab = ui.Find("battle_prepare").GetComponent<UI_BattlePrepare>().InfoItemPrefab;
             box.CloseButton = MetaButton("CloseButton", W(boxPair), () => boxPair.GetComponent<UI_WindowTweener>().Close());
             box.WorldObjectRoot = Build.Obj("WorldObjectRoot", boxPair.transform);
             box.boxRenderer = Build.Add<SpriteRenderer>("Box", box.WorldObjectRoot.transform, b => box.BoxAnimator = b.gameObject.AddComponent<Animator>(), ui: false);
@@ -76,10 +77,11 @@ namespace Player
                 return g;
             });
 
-            // the quest guide: a tab per quest type, the daily quests on the third
+            // the quest guide, opened by its button on the main UI: a tab per quest type, the daily quests on the third
             var guidePair = P("quest_guide");
             var tabs = Build.Add<TabPanel>("Tabs", W(guidePair));
             guidePair.GetComponent<UI_QuestGuidePanel>().tabPanel = tabs;
+            MetaButton("QuestGuideButton", W(P("main")), guidePair.GetComponent<UI_QuestGuidePanel>().Show);
             var daily = new BaseQuestChecker[5];
             foreach (var (name, i) in new[] { "Main", "Sub", "Daily", "Event" }.Select((n, i) => (n, i)))
             {
@@ -140,8 +142,9 @@ namespace Player
             // the treasure room opens only once its statue stands; a rewarded ad for gems on the main UI
             var menu = ui.Find("main/Canvas/Window/MenuBar/TreasureRoom");
             menu.gameObject.With<FunctionAvailableChecker>(f => { f.NeedStructure = true; f.targetStructureId = "ds_statue"; f.NeedBuildPanel = Build.Obj("NeedBuildPanel", menu, ui: true); });
-            MetaButton("RewardAdButton", W(ui.Find("main").GetComponent<UI_CanvasCameraPair>()), null).gameObject
+            var ad = MetaButton("RewardAdButton", W(ui.Find("main").GetComponent<UI_CanvasCameraPair>()), null).gameObject
                 .With<RewardAdButton>(r => r.AssetRewardItems = new[] { new AssetRewardItem { RewardAssetType = AssetType.GEM, RewardAmount = 10 } });
+            ad.GetComponent<Button>().onClick.AddPersistent((UnityAction)(() => Advertisement.Show(ad.rewardAdType.ToString(), new ShowOptions { resultCallback = ad.OnADResult })));
             Build.Obj("IOSGameCenterManager", ui.parent).With<IOSGameCenterManager>();
 
             // the tutorial guide's one guide
@@ -159,6 +162,18 @@ namespace Player
             MetaButton("AddAssets", devRoot, dev.AddAssets);
             MetaButton("CreateItem", devRoot, dev.CreateItem);
             MetaButton("SetTutorialProgress", devRoot, dev.SetTutorialProgress);
+            MetaButton("BuildAllStructure", devRoot, dev.BuildAllStructure);
+            MetaButton("UnsealAll", devRoot, dev.UnsealAll);
+            MetaButton("EpisodeClear", devRoot, () => dev.EpisodeClear(1));
+            MetaButton("UnlockAllCharacter", devRoot, dev.UnlockAllCharacter);
+            MetaButton("CreateIngredients", devRoot, () => dev.CreateIngredients(10));
+            MetaButton("GetAllMonsterBlock", devRoot, () => dev.GetAllMonsterBlock(10));
+            MetaButton("RemoveAllAssets", devRoot, dev.RemoveAllAssets);
+            MetaButton("DeletePlayDataAndReset", devRoot, dev.DeletePlayDataAndReset);
+            MetaButton("ConsumArcana", devRoot, () => dev.ConsumArcana(10));
+            MetaButton("FulfillArcana", devRoot, dev.FulfillArcana);
+            MetaButton("CharacterLevelInit", devRoot, () => dev.CharacterLevelInit("Beelzevela"));
+            MetaButton("CharacterLevelUp", devRoot, () => dev.CharacterLevelUp("Beelzevela"));
             var getItem = devRoot.gameObject.With<TestItemGet>(t => { t.item_id = "IT_0016"; t.count = 100; t.panel = P("get_item").GetComponent<UI_GetItemEventPanel>(); });
             MetaButton("TestItemGet", devRoot, getItem.OnClick);
             var testBox = devRoot.gameObject.With<TestTreasureBox>(t => { t.TargetMonsterId = 101; t.PieceCount = 5; });
@@ -179,13 +194,6 @@ namespace Player
             item.ItemCountText = Build.Add<TextMeshProUGUI>("Count", item);
             item.ItemNameText = Build.Add<TextMeshProUGUI>("Name", item);
             return item;
-        }
-
-        static GameObject MetaItemPrefab(string name)
-        {
-            var prefab = Engine.BuildAsset(() => MetaItem(name, null).gameObject);
-            s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
-            return prefab;
         }
 
         static T MetaDaily<T>(Transform parent, string questId, int count, UI_CanvasCameraPair area) where T : BaseQuestChecker

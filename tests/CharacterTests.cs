@@ -46,6 +46,21 @@ namespace Tests
         }
     
         [Fact]
+        public void InspectorShowsTheSavedWeaponsLevelAndItsStats()
+        {
+            var saved = new System.Collections.Generic.Dictionary<string, SD_CharacterUpgradeInfo> { ["Beelzevela"] = new SD_CharacterUpgradeInfo("Beelzevela", 1, true), ["Astaroth"] = new SD_CharacterUpgradeInfo("Astaroth", 1, false) };
+            saved["Beelzevela"].Weapon.level = 3;
+            ES3.Save(CharacterUpgradeDM.SaveKey, saved);
+            Open(null);
+            Do("click UI/main/Canvas/Window/MenuBar/Character");
+            Do("wait 2");
+            var inspector = Object.FindObjectOfType<UI_CharacterInspector>();
+            Assert.EndsWith("\nLV 3", inspector.WeaponDataText.text);
+            // level 1's ATK 13 and HP 120, with weapon level 3's 15% ATK, +6 ATK and +30 HP
+            Assert.Equal(("20", "150"), (inspector.StatusAtkText.text, inspector.StatusHpText.text));
+        }
+
+        [Fact]
         public void TrainingLevelsTheCharacterUpForGoldAndSoulCrystalAndSavesIt()
         {
             Open("character");
@@ -120,12 +135,14 @@ namespace Tests
 
         static void Cook(int tools, int ingredients)
         {
+            ES3.Save("ds_cafeteria", new DungeonStructureStateData { currentState = StructureState.UPGRADE_MAX, Level = 1 });
             Open(null);
             DataController.Instance.assets[AssetType.KITCHEN_TOOL] = tools;
             if (ingredients > 0) ItemInventory.Instance.AddItem("IT_F101", ingredients);
-            UIController.Instance.AddUI("cafeteria");
+            Do("click Town/ds_cafeteria/Button");
             Do("wait 1");
-            Click(Items<UI_RecipeListItem>("UI/cafeteria/Canvas/Window/RecipePage")[0].CookingStartButton);
+            Do("click UI/cafeteria/Canvas/Window/RecipePage/RecipeListView/Content/UI_RecipeListItem/CookingStartButton");
+            Do("wait 0.1");
         }
 
         [Fact]
@@ -260,7 +277,7 @@ namespace Tests
         {
             Open(null);
             PlayerDataManager.Instance.playerData.Level = 2;
-            UIController.Instance.AddUI("player_info");
+            Do("click UI/main/Canvas/Window/PlayerInfoBar/PlayerInfoButton");
             Do("wait 0.5");
             var dlg = Object.FindObjectOfType<UI_PlayerInfoDialog>();
             Assert.Equal(new[] { "2", "5", "20", "4" }, new[] { dlg.PlayerLevelText.text, dlg.RequireExpText.text, dlg.HPAccText.text, dlg.AtkAccText.text });

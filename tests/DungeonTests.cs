@@ -79,6 +79,12 @@ namespace Tests
             Do("click UI/structure_info/Canvas/Window/BuildButton");
             Do("wait 6");
             Assert.Equal(0, forge.stateData.Level);
+            Do("key Escape");
+            Do("wait 1");
+            Do("click Town/ds_forge/Button");
+            Do("wait 1");
+            Do("click UI/forge/Canvas/Window/StructureInfoButton");
+            Do("wait 1");
             DataController.Instance.assets[AssetType.GOLD] = 100;
             Do("click UI/structure_info/Canvas/Window/BuildButton");
             Do("wait 6");
@@ -379,6 +385,36 @@ namespace Tests
             Do("key Escape");
             Do("wait 1");
             Assert.Null(UIController.Instance.Peek());
+        }
+
+        [Fact]
+        public void ExplorationSetsItsStageAndOpensTheSortieAndTheBossButtonSetsTheBossMode()
+        {
+            ToTown();
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 1");
+            Do("click UI/mode_select/Canvas/Window/ExplorationButton");
+            Do("wait 1");
+            var modes = Object.FindObjectOfType<UI_GameModeSelect>(true);
+            Assert.Equal((GameMode.EXPLORATION_MODE, "battle_prepare"), (GameParameter.Instance.selectedMode, UIController.Instance.Peek().PairKey));
+            Assert.Same(modes.ExplorationModeData, GameParameter.Instance.stageItemData);
+            Do("key Escape");
+            Do("wait 1");
+            Do("click UI/mode_select/Canvas/Window/BossButton");
+            Assert.Equal(GameMode.BOSS_MODE, GameParameter.Instance.selectedMode);
+        }
+
+        [Fact]
+        public void TheSortiesClearButtonDeletesTheSavedScenarioBoard()
+        {
+            ES3.Save(BlockStageManager.ScenarioModeBlocksSaveKey, 1);
+            ToTown();
+            Do("click UI/main/Canvas/Window/MenuBar/Sortie");
+            Do("wait 1");
+            Do("click UI/mode_select/Canvas/Window/ExplorationButton");
+            Do("wait 1");
+            Do("click UI/battle_prepare/Canvas/Window/ClearPuzzleStageButton");
+            Assert.False(ES3.KeyExists(BlockStageManager.ScenarioModeBlocksSaveKey));
         }
 
         [Fact]
