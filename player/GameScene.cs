@@ -189,6 +189,8 @@ namespace Player
             result.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
             result.NextStageButton.onClick.AddPersistent((UnityAction)result.ToNextStage);
             over.ToDungeonButton.onClick.AddPersistent((UnityAction)pm.QuitGame);
+            var levelup = result.levelupDialog.GetComponent<UI_CanvasCameraPair>();
+            result.levelupDialog.OkButton.onClick.AddPersistent((UnityAction)(() => UIController.Instance.CloseUI(levelup)));
             Button(pause, "RetryButton", pm.RestartGame);
             Button(pause, "ToDungeonButton", pm.QuitGame);
             BuildPuzzle(hud, pm, pool);

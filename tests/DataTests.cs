@@ -292,7 +292,7 @@ namespace Tests
             Assert.Equal(2, gp.PlayableEpisodeLimit);
         }
 
-        /// <summary>In the GameScene that the sortie loads, plays as a quick player (past the title card, stories and level-up; the enemies
+        /// <summary>In the GameScene that the sortie loads, plays as a quick player (past the title card, stories and the level-up dialog's OK; the enemies
         /// fall before each move, which drags the next blocks over a chain of empty cells) to the result dialog, then back to town.</summary>
         internal static void WinStageAndGoToTown()
         {
@@ -300,7 +300,7 @@ namespace Tests
             {
                 if (UIController.Instance?.Peek()?.PairKey == "game_title") Do("click UIController/GameTitle/Canvas/Panel");
                 Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
-                if (UIController.Instance?.Peek()?.PairKey == "dialog_levelup") Do("key Escape");
+                if (UIController.Instance?.Peek()?.PairKey == "dialog_levelup") Do("click UIController/LevelupDialog/Canvas/Panel/OkButton");
                 Do("wait 0.2");
                 var pm = PlayManager.Instance;
                 if (pm?.currentState != GameState.PUZZLE || pm.puzzleManager.State != PuzzleState.WAITING) continue;
@@ -313,6 +313,7 @@ namespace Tests
                     if (cells.Count == NextBlockManager.Instance.currentNumbers.Count) { Drag(cells); break; }
                 }
             }
+            Assert.NotEqual("dialog_levelup", UIController.Instance.Peek()?.PairKey);
             Do("click UIController/GameResult/Canvas/Panel/ToDungeonButton");
             Do("wait 8");
         }
