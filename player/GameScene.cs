@@ -98,7 +98,7 @@ namespace Player
             pool.Prefabs = new[]
             {
                 PoolItem(StatusBarPrefab()),
-                PoolItem(Build.Obj("RaisingText", ui: true).With<RaisingText>().Kids("text", "IconImage").gameObject),
+                PoolItem(Engine.BuildAsset(() => Build.Obj("RaisingText", ui: true).With<RaisingText>().Kids("text", "IconImage").gameObject)),
                 PoolItem(Engine.BuildAsset(() => Build.Obj("DropItem").With<DropItem>().Kids("itemSprite", "dropEffect").gameObject)),
             };
 
@@ -129,7 +129,7 @@ namespace Player
                 b.blockMaxCoordinate = board.blockMaxCoordinate; b.blockMinCoordinate = board.blockMinCoordinate;
             });
             var bim = Build.Add<BlockInterfaceManager>("BlockInterfaceManager", gui.BlockStageRoot);
-            bim.guideBlockManager = Build.Add<GuideBlockManager>("GuideBlocks", bim, g => g.guideBlockPrefab = Build.Obj("GuideBlock", ui: true).With<GuideBlock>().gameObject);
+            bim.guideBlockManager = Build.Add<GuideBlockManager>("GuideBlocks", bim, g => g.guideBlockPrefab = Engine.BuildAsset(() => Build.Obj("GuideBlock", ui: true).With<GuideBlock>().gameObject));
             bim.guideBlockManager.guideBlockParent = bim.guideBlockManager.transform;
             bim.CanvasCamera = cam.GetComponent<Camera>();
 
@@ -149,8 +149,8 @@ namespace Player
             var bm = pm.battleManager;
             bm.battleMonsterManager = Build.Add<BattleMonsterManager>("BattleMonsterManager", bm, ui: false).Kids("BattleMonsterPoolParent", "TestMonsterPool");
             bm.enemyManager = Build.Add<EnemyManager>("EnemyManager", bm, ui: false).Kids("EnemyPositionParent", "EnemyPoolParent", "CurrentEnemyParent", "TestEnemyPool");
-            bm.battleMonsterManager.meleeAttackCharacterPrefab = bm.enemyManager.meleeAttackCharacterPrefab = Character("Melee", "303", false, true);
-            bm.battleMonsterManager.rangeAttackCharacterPrefab = bm.enemyManager.rangeAttackCharacterPrefab = Character("Range", "303", false, false);
+            bm.battleMonsterManager.meleeAttackCharacterPrefab = bm.enemyManager.meleeAttackCharacterPrefab = Engine.BuildAsset(() => Character("Melee", "303", false, true));
+            bm.battleMonsterManager.rangeAttackCharacterPrefab = bm.enemyManager.rangeAttackCharacterPrefab = Engine.BuildAsset(() => Character("Range", "303", false, false));
             var abm = Build.Add<AttackBlockManager>("AttackBlockManager", gui.TopUIRoot).Kids("AttackReadyImage");
             abm.AttackBlocks = new UI_AttackBlock[3];
             for (int i = 0; i < 3; i++) abm.AttackBlocks[i] = Build.Add<UI_AttackBlock>("AttackBlock" + i, abm).Kids("BackgroundImage", "NumberImage");
@@ -203,7 +203,7 @@ namespace Player
 
         static ObjectPoolItem PoolItem(GameObject prefab) => new ObjectPoolItem { Prefab = prefab, defaultBufferAmount = 3 };
 
-        static GameObject StatusBarPrefab() => Build.Obj("CharacterStatusBar", ui: true).With<CharacterStatusBar>().StatusBar().gameObject;
+        static GameObject StatusBarPrefab() => Engine.BuildAsset(() => Build.Obj("CharacterStatusBar", ui: true).With<CharacterStatusBar>().StatusBar().gameObject);
 
         static GameObject HexagonBlockPrefab() => Engine.BuildAsset(() =>
         {
