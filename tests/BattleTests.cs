@@ -46,7 +46,7 @@ namespace Tests
         [Fact]
         public void TheWavesEnemiesWalkInToTheirPlaces()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             Assert.Equal("1/2", GameUIManager.Instance.WaveCountText.text);
             Assert.Equal(2, Battle.enemies.Count);
             for (int i = 0; i < 2; i++)
@@ -63,7 +63,7 @@ namespace Tests
         [Fact]
         public void TheSummonedMonsterThenThePlayerAttackAfterThePuzzleMove()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             OpenAttack();
             int level = NextBlockManager.Instance.currentNumbers.Peek();
             Move(true);
@@ -84,7 +84,7 @@ namespace Tests
         [Fact]
         public void DamageLessDefenceAtLeastOneEvasionAbsoluteDamageHealingAndDeath()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             var a = Enemy(0).ability;
             a.Damage(20, Battle.player.controller);
             Assert.Equal(48 - (20 - 6), a.CurrentHP);
@@ -110,7 +110,7 @@ namespace Tests
         [Fact]
         public void WhenTheWaveIsDownThePlayerWalksOnToTheNextWave()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             float x = Battle.player.transform.position.x;
             Battle.KillAllEnemy(false);
             Move(false);
@@ -127,7 +127,7 @@ namespace Tests
         [Fact]
         public void TheBossWaveBringsTheBossWithItsFeatureAndItDropsSoulCrystals()
         {
-            Sortie("ST_2_3");
+            Sortie("STG_0203");
             Battle.KillAllEnemy(false);
             Move(false);
             Until(() => GameUIManager.Instance.BossApearPanel.gameObject.activeSelf, 900);
@@ -145,7 +145,7 @@ namespace Tests
         [Fact]
         public void AnEnemyWhoseTurnHasComeAttacksThePlayerAndMayKillIt()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             var p = Battle.player.ability;
             Enemy(1).ability.IncreaseAP(10);
             Move(false);
@@ -166,7 +166,7 @@ namespace Tests
         [Fact]
         public void AKilledEnemyDropsItsItemByChanceWhichFadesIntoTheLootedPanel()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             var mushroom = ItemDatabase.Instance.GetObject("IT_F101");
             mushroom.DropChance = 1;
             Enemy(0).ability.AbsoluteDamage(48);
@@ -188,7 +188,7 @@ namespace Tests
         [Fact]
         public void ATouchOnAnEnemyAimsThePlayerAtItButAProtectorMustBeAimedAtFirst()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             var ai = (HXPlayerCharacterAI)Battle.player.characterAI;
             Touch(Enemy(1));
             Assert.Same(Enemy(1).controller, ai.customTargetEnemy);
@@ -205,7 +205,7 @@ namespace Tests
         [Fact]
         public void AtFullSPTheSpecialMoveButtonStrikesTheTargetAndSpendsTheSP()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             var p = Battle.player.ability;
             p.IncreaseSP(p.maxSP);
             Assert.Equal(0, p.currentSP);                                          // locked below character level 6
@@ -222,7 +222,7 @@ namespace Tests
         [Fact]
         public void AnEnemyWithASkillCastsItByItsChanceInsteadOfAttacking()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             var e = Enemy(1);
             var hp = Battle.player.ability.CurrentHP;
             e.skillController.AddSkill(401, 1);
@@ -244,7 +244,7 @@ namespace Tests
         [Fact]
         public void AHitFlashesTheCharacterButNotAGhost()
         {
-            Sortie("ST_1_2");
+            Sortie("STG_0102");
             Enemy(0).ability.Damage(10, Battle.player.controller);
             Assert.True(Enemy(0).GetComponent<HurtFlashEffect>().IsFlashing);
             var ghost = Enemy(1).GetComponent<CharacterGhostEffect>();

@@ -103,7 +103,7 @@ namespace Tests
             UIController.Instance.AddUI("stage_select");
             Do("wait 1");
             var stages = Items<UI_StageSelectItem>("UI/stage_select/Canvas/Window/StageList/Content");
-            Assert.Equal(new[] { "ST_1_1", "ST_1_2" }, stages.Select(i => i.ItemId));
+            Assert.Equal(new[] { "STG_0101", "STG_0102" }, stages.Select(i => i.ItemId));
             Assert.True(stages[1].LockObject.activeSelf && !stages[0].LockObject.activeSelf);
             Click(stages[1]);
             Assert.Equal("stage_select", UIController.Instance.Peek().PairKey);
@@ -111,7 +111,7 @@ namespace Tests
             Do("wait 1");
             Assert.Equal("battle_prepare", UIController.Instance.Peek().PairKey);
             Assert.Equal(GameMode.STORY_MODE, GameParameter.Instance.selectedMode);
-            Assert.Equal("ST_1_1", GameParameter.Instance.stageItemData.StageID);
+            Assert.Equal("STG_0101", GameParameter.Instance.stageItemData.StageID);
             Do("click UI/battle_prepare/Canvas/Window/CharacterSelect/Next");
             Assert.Equal("Astaroth", PlayerDataManager.Instance.GetCurrentPlayCharacterId());
         }

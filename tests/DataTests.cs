@@ -85,14 +85,14 @@ namespace Tests
         {
             Launch();
             var stages = StageDataManager.Instance.GetStageListByEpisodeID(1);
-            Assert.Equal(new[] { "ST_1_1", "ST_1_2", "ST_1_3" }, stages.Select(s => s.StageID));
+            Assert.Equal(new[] { "STG_0101", "STG_0102", "STG_0103" }, stages.Select(s => s.StageID));
             Assert.Equal(new[] { 1, 2, 3 }, stages.Select(s => s.StageOrder));
-            Assert.Equal(TranslateTextDataManager.Instance.GetNonParamText("STAGE_TITLE_ST_1_1"), stages[0].StageTitleText);
-            Assert.NotEqual("STAGE_TITLE_ST_1_1", stages[0].StageTitleText);
+            Assert.Equal(TranslateTextDataManager.Instance.GetNonParamText("STAGE_TITLE_STG_0101"), stages[0].StageTitleText);
+            Assert.NotEqual("STAGE_TITLE_STG_0101", stages[0].StageTitleText);
             Assert.Equal(new[] { 1, 1, 2 }, stages[0].EnemyList.Select(e => e.WaveNo));
             Assert.Equal(new[] { false, true, true }, stages.Select(s => s.IsLastStage));
-            Assert.Equal(new[] { "ST_1_3" }, StageDataManager.Instance.GetStageListByEpisodeID(1, 2).Select(s => s.StageID));
-            Assert.Equal("ST_2_2", StageDataManager.Instance.GetStageData(2, 2).StageID);
+            Assert.Equal(new[] { "STG_0103" }, StageDataManager.Instance.GetStageListByEpisodeID(1, 2).Select(s => s.StageID));
+            Assert.Equal("STG_0202", StageDataManager.Instance.GetStageData(2, 2).StageID);
             Assert.Null(StageDataManager.Instance.GetStageData(4, 1));
         }
 
@@ -200,18 +200,18 @@ namespace Tests
             var pd = PlayerDataManager.Instance;
             var cleared = new List<string>();
             pd.OnClearStage += id => cleared.Add(id);
-            pd.ClearStage("ST_1_1", 2);
-            pd.ClearStage("ST_1_1", 1);
-            pd.ClearStage("ST_9_9", 3);
-            Assert.Equal(new[] { "ST_1_1", "ST_1_1" }, cleared);
-            Assert.Equal(2, pd.GetStageClearData("ST_1_1").EarnedDarkStarCount);
+            pd.ClearStage("STG_0101", 2);
+            pd.ClearStage("STG_0101", 1);
+            pd.ClearStage("STG_0909", 3);
+            Assert.Equal(new[] { "STG_0101", "STG_0101" }, cleared);
+            Assert.Equal(2, pd.GetStageClearData("STG_0101").EarnedDarkStarCount);
             Assert.False(pd.IsEpisodeSubStageCleared(1, 1));
-            pd.ClearStage("ST_1_2", 2);
+            pd.ClearStage("STG_0102", 2);
             Assert.True(pd.IsEpisodeSubStageCleared(1, 1));
             Assert.False(pd.IsEpisodeCleared(1));
-            pd.ClearStage("ST_1_3", 1);
+            pd.ClearStage("STG_0103", 1);
             Assert.True(pd.IsEpisodeCleared(1));
-            Assert.Equal(2, pd.GetStageClearCount());   // ST_1_1 gives no exp
+            Assert.Equal(2, pd.GetStageClearCount());   // STG_0101 gives no exp
             Assert.Equal(3, pd.PlayerLevelUp());   // 5 stars: level 1 needs 2, level 2 needs 5 in all
             Assert.Equal(3, pd.GetExpRequiredToNextLevel());
             string changed = null;
@@ -225,7 +225,7 @@ namespace Tests
             pd = PlayerDataManager.Instance;
             Assert.Equal((3, "Astaroth", 3), (pd.playerData.Level, pd.GetCurrentPlayCharacterId(), pd.GetPuzzleSkillLevel(101)));
             Assert.True(pd.IsEpisodeCleared(1));
-            Assert.False(pd.IsStageCleared("ST_2_1"));
+            Assert.False(pd.IsStageCleared("STG_0201"));
         }
 
         [Fact]
@@ -352,7 +352,7 @@ namespace Tests
             Assert.Equal(0, DataController.Instance.TutorialProgress);   // progress 0's event runs in the GameScene
             GameProgressManager.Instance.RunCommand("LOAD_SCENE_TUTORIAL");
             var p = GameParameter.Instance;
-            Assert.Equal((true, GameMode.STORY_MODE, "ST_1_1"), (p.BattleTutorial, p.selectedMode, p.stageItemData.StageID));
+            Assert.Equal((true, GameMode.STORY_MODE, "STG_0101"), (p.BattleTutorial, p.selectedMode, p.stageItemData.StageID));
             Assert.Equal("GameScene", LoadingSceneManager.nextScene);
             bool ended = false;
             GameProgressManager.Instance.CheckAndStartEventProgress(() => ended = true);   // the replay is for the GameScene

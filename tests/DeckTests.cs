@@ -65,7 +65,7 @@ namespace Tests
             Commands.Start();
             Do("wait 1");
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
-            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("ST_1_3").ToStageItemData();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("STG_0103").ToStageItemData();
             LoadingSceneManager.LoadScene("GameScene");
             DataTests.WinStageAndGoToTown();
             Assert.Equal(2, BlockMonsterListDM.Instance.GetMonsterSD(902).count);

@@ -128,13 +128,13 @@ namespace Tests
             for (int i = 0; i < 12 && Do("scene").Trim() == "Dungeon"; i++) Touch();
             Do("wait 2");
             Assert.Equal("GameScene", Do("scene").Trim());
-            Assert.Equal((GameMode.STORY_MODE, 1, "ST_1_1"), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex, GameParameter.Instance.stageItemData.StageID));
+            Assert.Equal((GameMode.STORY_MODE, 1, "STG_0101"), (GameParameter.Instance.selectedMode, GameParameter.Instance.waveInfoIndex, GameParameter.Instance.stageItemData.StageID));
         }
 
         [Fact]
         public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurnAndItsFinishStoryBeforeTheResult()
         {
-            ToStage("ST_1_1");
+            ToStage("STG_0101");
             for (int i = 0; i < 20 && Box.nameText.text != "Beelzevela"; i++) Do("wait 0.5");
             Do("wait 1.5");
             Assert.Equal("Enemies in the forest.", Box.dialogueText.text);
@@ -155,7 +155,7 @@ namespace Tests
             }
             Assert.True(UIController.Instance.FindUI("game_result").IsClosed());
             Skip();
-            Assert.True(GameDatabase<QuestItemData, QuestManager>.Instance.IsQuestCompleted(GameDatabase<QuestItemData, QuestManager>.Instance.GetQuestIdByStageId("ST_1_1")));
+            Assert.True(GameDatabase<QuestItemData, QuestManager>.Instance.IsQuestCompleted(GameDatabase<QuestItemData, QuestManager>.Instance.GetQuestIdByStageId("STG_0101")));
             Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
         }
 
@@ -195,7 +195,7 @@ namespace Tests
         [Fact]
         public void TheTutorialsMiniDialogueTypesItsLinesOnTouchAndCallsBackAtTheEnd()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             var mini = TutorialScreen.Instance.GetMiniDialoguePlayer();
             bool ended = false;
             TutorialScreen.Instance.PlayMiniDialogue(2, () => ended = true);
@@ -231,7 +231,7 @@ namespace Tests
         [Fact]
         public void WithSkipLastTheMiniDialogueEndsByItselfAndAMissingIdCallsBackAtOnce()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             int ended = 0;
             TutorialScreen.Instance.PlayMiniDialogue(999, () => ended++);
             Assert.Equal(1, ended);

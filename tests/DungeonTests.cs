@@ -421,7 +421,7 @@ namespace Tests
         public void AStatusBarIsPinnedAboveItsCharacterAndFollowsIt()
         {
             ToTown();
-            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("ST_1_2").ToStageItemData();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("STG_0102").ToStageItemData();
             LoadingSceneManager.LoadScene("GameScene");
             Until(() => PlayManager.Instance?.currentState == GameState.PUZZLE, 900);
             var enemy = BattleManager.Instance.enemies[0];

@@ -63,7 +63,7 @@ namespace Tests
         [Fact]
         public void StagePlayedToItsWaveClearShowsItOnTheHudSavesRewardsAndItsRetryReplaysIt()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             var hud = new HashSet<string>();
             var seen = PlayToTheEnd(hud);
             Assert.Equal(GameState.PUZZLE, seen[0]);
@@ -82,27 +82,27 @@ namespace Tests
             Assert.True(PlayDataController.Instance.GoldWallet > 150); // the pack's 150 and the enemies' gold
             Assert.Equal(PlayDataController.Instance.GetGoldWalletResult(), DataController.Instance.assets[AssetType.GOLD]);
             Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_X001").Count);
-            Assert.True(PlayerDataManager.Instance.GetStageClearData("ST_1_2").IsCleared);
+            Assert.True(PlayerDataManager.Instance.GetStageClearData("STG_0102").IsCleared);
             Assert.Equal("game_result", UIController.Instance.Peek().PairKey);
             Assert.Contains("RewardItem(Clone) [UI_ItemInfoItem]", Do("tree UIController/GameResult/Canvas/Panel/RewardItemListRoot"));
             Assert.False(UI_GameResultDialog.Instance.NextStageButton.interactable); // the last stage of its part
             Do("click UIController/GameResult/Canvas/Panel/RetryButton");
             Assert.Equal("LoadingScene", Scene());
             Do("wait 4");
-            Assert.Equal(("GameScene", "ST_1_2", GameState.TURN_START), (Scene(), GameParameter.Instance.stageItemData.StageID, PlayManager.Instance.currentState));
+            Assert.Equal(("GameScene", "STG_0102", GameState.TURN_START), (Scene(), GameParameter.Instance.stageItemData.StageID, PlayManager.Instance.currentState));
         }
 
         [Fact]
         public void PlayersDeathEndsInGameOverWhoseButtonLeadsBackToTown()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             var player = PlayManager.Instance.battleManager.player;
             player.ability.AbsoluteDamage(player.ability.maxHP);
             PlayToTheEnd();
             Assert.Equal(GameEndCondition.FAIL, PlayManager.Instance.gameEndState);
             Do("wait 4");
             Assert.Equal("dialog_gameover", UIController.Instance.Peek().PairKey);
-            Assert.False(PlayerDataManager.Instance.GetStageClearData("ST_1_2").IsCleared);
+            Assert.False(PlayerDataManager.Instance.GetStageClearData("STG_0102").IsCleared);
             Do("click UIController/GameOver/Canvas/Panel/ToDungeonButton");
             Do("wait 6");
             Assert.Equal("Dungeon", Scene());
@@ -111,10 +111,10 @@ namespace Tests
         [Fact]
         public void TheFirstStageOpensWithItsTitleCardAndStoryAndItsNextStageButtonLoadsTheSecond()
         {
-            ToStage("ST_1_1", GameState.TURN_START);
+            ToStage("STG_0101", GameState.TURN_START);
             for (int i = 0; i < 20 && UIController.Instance.Peek()?.PairKey != "game_title"; i++) Do("wait 0.2");
             Do("wait 1");
-            Assert.Equal(QuestManager.Instance.GetQuestItemByStage("ST_1_1").GetTitleText(), UI_GameTitlePanel.Instance.TitleText.text);
+            Assert.Equal(QuestManager.Instance.GetQuestItemByStage("STG_0101").GetTitleText(), UI_GameTitlePanel.Instance.TitleText.text);
             Do("click UIController/GameTitle/Canvas/Panel");
             Do("wait 1.5");
             Assert.Equal("dialogue", UIController.Instance.Peek()?.PairKey); // the quest's opening story
@@ -129,13 +129,13 @@ namespace Tests
             Assert.True(QuestManager.Instance.IsQuestCompleted("Q_1_1"));
             Do("click UIController/GameResult/Canvas/Panel/NextStageButton");
             Do("wait 6");
-            Assert.Equal(("GameScene", "ST_1_2"), (Scene(), GameParameter.Instance.stageItemData.StageID));
+            Assert.Equal(("GameScene", "STG_0102"), (Scene(), GameParameter.Instance.stageItemData.StageID));
         }
 
         [Fact]
         public void EscapeInTheMatchOpensThePausePanelWhoseButtonsRestartTheStageOrLeaveForTown()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             Do("key Escape");
             Assert.Equal("pause_panel", UIController.Instance.Peek().PairKey);
             Do("click UIController/PausePanel/Canvas/Panel/RetryButton");
@@ -150,7 +150,7 @@ namespace Tests
         [Fact]
         public void ADroppedItemFadesAwayIntoTheLootedItemPanel()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             var item = ItemDatabase.Instance.GetObject("IT_M101");
             PlayManager.Instance.DropItem(item, new Vector3(5, 0, 0)); // as a killed enemy's drop check gives it
             Do("wait 1");
@@ -168,7 +168,7 @@ namespace Tests
         [Fact]
         public void TheCameraFollowsEachModesTargetsZoomsAndCallsBackAndTheMoverTogglesItsTwoPoints()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             var cc = CameraController.Instance;
             var pro = cc.GameViewCamera;
             var cam = pro.GetComponent<Camera>();
@@ -214,7 +214,7 @@ namespace Tests
         [Fact]
         public void SortieSpendsTheStagesArcanaEnergyAndLoadsTheGameScene()
         {
-            var prep = ToSortie("ST_1_2");
+            var prep = ToSortie("STG_0102");
             prep.gameStartButton.onClick.Invoke();
             Assert.Equal(45, DataController.Instance.assets[AssetType.ARCANA_ENERGY]);
             Do("wait 8");
@@ -245,7 +245,7 @@ namespace Tests
         [Fact]
         public void SortieWithoutEnoughArcanaEnergyShowsTheToastAndStays()
         {
-            var prep = ToSortie("ST_1_2");
+            var prep = ToSortie("STG_0102");
             DataController.Instance.assets.Consume(AssetType.ARCANA_ENERGY, 48);
             prep.gameStartButton.onClick.Invoke();
             Do("wait 1");
@@ -258,7 +258,7 @@ namespace Tests
         [Fact]
         public void AChainOfTwoMergesShowsItsComboCountOnTheHudThenItsPraise()
         {
-            ToStage("ST_1_2");
+            ToStage("STG_0102");
             var level = NextBlockManager.Instance.currentNumbers.Peek();
             var center = BlockStageManager.Instance.GetAllBlockList().First(b => b.coordnates == Vector3.zero);
             var around = center.neighbors.Select(x => x.block).ToList();

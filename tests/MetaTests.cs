@@ -96,7 +96,7 @@ namespace Tests
             Assert.True(row.MoveAndRewardButton.interactable);
             QuestManager.Instance.SetRewardReceived("Q_1_1");
             Assert.False(QuestManager.Instance.IsRewardReceived("Q_1_1"));
-            QuestManager.Instance.FinishQuest(QuestManager.Instance.GetQuestIdByStageId("ST_1_1"));
+            QuestManager.Instance.FinishQuest(QuestManager.Instance.GetQuestIdByStageId("STG_0101"));
             Click(row.MoveAndRewardButton, 1);
             Assert.True(QuestManager.Instance.IsRewardReceived("Q_1_1"));
             Assert.Equal(5, DataController.Instance.assets[AssetType.GEM]);

@@ -256,10 +256,10 @@ namespace Tests
             var enemies = BattleManager.Instance.enemies.ToList();
             Assert.True(gauge.IsFull());
             Assert.NotEmpty(enemies);
-            for (int i = 0; i < 30 && !PlayerDataManager.Instance.IsStageCleared("ST_3_1"); i++) Do("wait 0.5");
+            for (int i = 0; i < 30 && !PlayerDataManager.Instance.IsStageCleared("STG_0301"); i++) Do("wait 0.5");
             Assert.True(PlayManager.Instance.orbManager.Orb.activeSelf);
             Assert.All(enemies, e => Assert.Equal(CharacterState.DEAD, e.controller.CurrentState));
-            Assert.True(PlayerDataManager.Instance.IsStageCleared("ST_3_1"));
+            Assert.True(PlayerDataManager.Instance.IsStageCleared("STG_0301"));
         }
     
         /// <summary>A story stage won with a chain up to level L+3 raises the highest level the blocks are drawn from to L+3; the clear saves it

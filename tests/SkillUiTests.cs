@@ -80,7 +80,7 @@ namespace Tests
         {
             ToTown(library, levels);
             var prep = UI_BattlePrepare.Instance;
-            prep.SetStageData(StageDataManager.Instance.GetObject("ST_1_1").ToStageItemData());
+            prep.SetStageData(StageDataManager.Instance.GetObject("STG_0101").ToStageItemData());
             prep.Show();
             Do("wait 1");
             Do("click UI/battle_prepare/Canvas/Window/PuzzleSkillSlot1");

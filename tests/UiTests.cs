@@ -321,7 +321,7 @@ namespace Tests
         {
             Commands.Start();
             Do("wait 0.2");
-            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("ST_1_2").ToStageItemData();
+            GameParameter.Instance.stageItemData = StageDataManager.Instance.GetObject("STG_0102").ToStageItemData();
             GameParameter.Instance.selectedMode = GameMode.STORY_MODE;
             LoadingSceneManager.LoadScene("GameScene");
             for (int i = 0; i < 30 && (PlayManager.Instance == null || PlayManager.Instance.currentState != GameState.PUZZLE); i++) Do("wait 0.5");
