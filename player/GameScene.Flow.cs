@@ -1,4 +1,4 @@
-// The GameScene's stage flow: the title card's content, the result dialog's dark star texts, the HUD's looted item, the
+// The GameScene's stage flow: the title card's content, the result dialog's dark star and clear texts, the game over's lose text, the HUD's looted item, the
 // battle's pooled effects that the turn loop's hits and kills use, the camera's zoom per mode
 // with its test buttons, and the two-position camera toggle.
 using System.Linq;
@@ -17,13 +17,16 @@ namespace Player
             title.TitleText.transform.SetParent(title.contentParent, false);
             title.SubTitleText.transform.SetParent(title.contentParent, false);
 
-            // the result dialog's dark star requirements: self-translating texts
+            // the result dialog's dark star requirements: self-translating texts (the first star is the clear itself)
             var result = Object.FindObjectOfType<UI_GameResultDialog>();
             foreach (var req in result.starRequirements)
             {
                 req.TargetUIText = req.GetComponent<TMPro.TextMeshProUGUI>();
-                req.textData = new TranslateTextData("UI_TXT_DARK_STAR_TURNS", new[] { "" });
+                req.textData = new TranslateTextData(req == result.starRequirements[0] ? "UI_TXT_DARK_STAR_CLEAR" : "UI_TXT_DARK_STAR_TURNS", new[] { "" });
             }
+            // the result's clear text and the game over's lose text: self-translating too
+            result.StageClearUIText.gameObject.With<TranslateUITextMeshPro>(t => t.textData = new TranslateTextData("UI_TXT_STAGE_CLEAR", null));
+            Object.FindObjectOfType<UI_GameOver>().LoseText.gameObject.With<TranslateUITextMeshPro>(t => t.textData = new TranslateTextData("UI_TXT_GAME_OVER", null));
 
             // the HUD's looted item: its icon and count
             Object.FindObjectOfType<GameUIManager>().lootedItemInfo.Kids("ItemImage", "ItemCountText", "ItemNameText");

@@ -181,7 +181,7 @@ namespace Player
             for (int i = 0; i < 3; i++)
             {
                 result.stars[i] = Build.Add<Image>("Star" + i, result.GameResultPanel.transform).gameObject;
-                Build.Obj("Shine", result.stars[i].transform, true); Build.Add<Image>("Glow", result.stars[i].transform);
+                Build.Obj("Shine", result.stars[i].transform, true, false); Build.Add<Image>("Glow", result.stars[i].transform, active: false);
                 result.starRequirements[i] = Build.Add<TranslateUITextMeshPro>("StarRequirement" + i, result.GameResultPanel.transform);
             }
             result.RewardItemPrefab = Engine.BuildAsset(() => Build.Obj("RewardItem", ui: true).With<UI_ItemInfoItem>().Kids("ItemImage", "ItemCountText", "ItemNameText"));

@@ -79,6 +79,12 @@ namespace Tests
             // a dark star for each requirement (9999, 5, 3 turns) met; the first-clear pack's gold into the wallet, its item into the inventory
             int turns = PlayManager.Instance.turnCount;
             Assert.Equal(new[] { 9999, 5, 3 }.Count(t => turns <= t), PlayDataController.Instance.DarkStarCount);
+            // the result lights the earned stars only; the first star's requirement is the clear, the clear text shows
+            var dialog = UI_GameResultDialog.Instance;
+            var tt = TranslateTextDataManager.Instance;
+            Assert.Equal(Enumerable.Range(0, 3).Select(i => i < PlayDataController.Instance.DarkStarCount), dialog.stars.Select(s => s.transform.GetChild(0).gameObject.activeSelf && s.transform.GetChild(1).gameObject.activeSelf));
+            Assert.Equal(tt.GetNonParamText("UI_TXT_DARK_STAR_CLEAR"), dialog.starRequirements[0].TargetUIText.text);
+            Assert.Equal((tt.GetNonParamText("UI_TXT_STAGE_CLEAR"), 1f), (dialog.StageClearUIText.text, dialog.StageClearUIText.color.a));
             Assert.True(PlayDataController.Instance.GoldWallet > 150); // the pack's 150 and the enemies' gold
             Assert.Equal(PlayDataController.Instance.GetGoldWalletResult(), DataController.Instance.assets[AssetType.GOLD]);
             Assert.Equal(1, ItemInventory.Instance.FindItemData("IT_X001").Count);
@@ -102,6 +108,7 @@ namespace Tests
             Assert.Equal(GameEndCondition.FAIL, PlayManager.Instance.gameEndState);
             Do("wait 4");
             Assert.Equal("dialog_gameover", UIController.Instance.Peek().PairKey);
+            Assert.Equal((TranslateTextDataManager.Instance.GetNonParamText("UI_TXT_GAME_OVER"), 1f), (UI_GameOver.Instance.LoseText.text, UI_GameOver.Instance.LoseText.color.a));
             Assert.False(PlayerDataManager.Instance.GetStageClearData("STG_0102").IsCleared);
             Do("click UIController/GameOver/Canvas/Panel/ToDungeonButton");
             Do("wait 6");
@@ -130,6 +137,28 @@ namespace Tests
             Do("click UIController/GameResult/Canvas/Panel/NextStageButton");
             Do("wait 6");
             Assert.Equal(("GameScene", "STG_0102"), (Scene(), GameParameter.Instance.stageItemData.StageID));
+        }
+
+        [Fact]
+        public void TheConsolesGameWinOnTheFirstStageEndsTheMatchWithItsClearAndOneResultAndNoGameOver()
+        {
+            ToStage("STG_0101", GameState.TURN_START);
+            for (int i = 0; i < 40 && PlayManager.Instance.currentState != GameState.PUZZLE; i++)
+            {
+                if (UIController.Instance.Peek()?.PairKey == "game_title") Do("click UIController/GameTitle/Canvas/Panel");
+                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                Do("wait 0.5");
+            }
+            Do("click GameUI/DeveloperConsole/OpenButton");
+            Do("click GameUI/DeveloperConsole/Panel/GameWin");
+            for (int i = 0; i < 40 && !UI_GameResultDialog.Instance.NextStageButton.gameObject.activeInHierarchy; i++)
+            {
+                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                Do("wait 0.5");
+            }
+            Assert.Equal("game_result", UIController.Instance.Peek()?.PairKey);
+            Assert.False(UIController.Instance.Contains("dialog_gameover"));
+            Assert.True(PlayerDataManager.Instance.GetStageClearData("STG_0101").IsCleared);
         }
 
         [Fact]

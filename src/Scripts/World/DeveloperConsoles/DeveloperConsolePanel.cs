@@ -106,7 +106,8 @@ public class DeveloperConsolePanel : Singleton<DeveloperConsolePanel>
 
     public void GameWin()
     {
-        Singleton<PlayManager>.Instance.OnClearStage();
+        Singleton<PlayManager>.Instance.gameEndState = HEXA.GameEndCondition.WIN;
+        Singleton<PlayManager>.Instance.currentState = GameState.END;
     }
 
     public void GameLose()
