@@ -102,7 +102,7 @@ namespace Player
             var att = P("attendance");
             var days = Build.Obj("Days", W(att), ui: true).transform;
             att.GetComponent<UI_AttendanceCheckManager>().ItemsParent = days;
-            string[] gifts = { "IT_0016", "IT_0017", "IT_0018", "IT_F101" };
+            string[] gifts = { "IT_0016", "IT_0017", "IT_0018", "IT_3000" };
             for (int i = 0; i < 28; i++)
             {
                 var d = Build.Add<UI_AttendanceItem>("Day" + (i + 1), days, x => { x.ItemId = gifts[i % 4]; x.amount = i % 4 == 1 ? 10 : 100; });

@@ -167,7 +167,7 @@ namespace Tests
         public void AKilledEnemyDropsItsItemByChanceWhichFadesIntoTheLootedPanel()
         {
             Sortie("STG_0102");
-            var mushroom = ItemDatabase.Instance.GetObject("IT_F101");
+            var mushroom = ItemDatabase.Instance.GetObject("IT_3000");
             mushroom.DropChance = 1;
             Enemy(0).ability.AbsoluteDamage(48);
             var drop = Object.FindObjectsOfType<DropItem>().Single(d => d.isActiveAndEnabled && d != PlayManager.Instance.DroppedItemPrefab);
@@ -180,7 +180,7 @@ namespace Tests
             Assert.Contains(TranslateTextDataManager.Instance.GetNonParamText(mushroom.NameTextId), GameUIManager.Instance.LootedItemPanelText.text);
             mushroom.DropChance = 0;
             Enemy(1).ability.AbsoluteDamage(48);
-            Assert.Equal(new[] { "IT_F101" }, PlayDataController.Instance.GetLootedItemList().Select(i => i.ItemId));
+            Assert.Equal(new[] { "IT_3000" }, PlayDataController.Instance.GetLootedItemList().Select(i => i.ItemId));
         }
 
         static void Touch(HXCharacterBehaviour e) { EventSystem.Click(e.gameObject); Do("wait 0.1"); }

@@ -138,7 +138,7 @@ namespace Tests
             ES3.Save("ds_cafeteria", new DungeonStructureStateData { currentState = StructureState.UPGRADE_MAX, Level = 1 });
             Open(null);
             DataController.Instance.assets[AssetType.KITCHEN_TOOL] = tools;
-            if (ingredients > 0) ItemInventory.Instance.AddItem("IT_F101", ingredients);
+            if (ingredients > 0) ItemInventory.Instance.AddItem("IT_3000", ingredients);
             Do("click Town/ds_cafeteria/Button");
             Do("wait 1");
             Do("click UI/cafeteria/Canvas/Window/RecipePage/RecipeListView/Content/UI_RecipeListItem/CookingStartButton");
@@ -151,7 +151,7 @@ namespace Tests
             Cook(1, 2);
             Do("wait 4.5");
             Assert.Equal(0, DataController.Instance.assets[AssetType.KITCHEN_TOOL]);
-            Assert.Null(ItemInventory.Instance.FindItemData("IT_F101"));
+            Assert.Null(ItemInventory.Instance.FindItemData("IT_3000"));
             var scene = Object.FindObjectOfType<UI_CookingScene>();
             Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
             Assert.Equal("조리 성공!", scene.CookingResultText.text);
@@ -166,7 +166,7 @@ namespace Tests
             Cook(tools, ingredients);
             Do("wait 1");
             Assert.Equal(tools, DataController.Instance.assets[AssetType.KITCHEN_TOOL]);
-            Assert.Equal(ingredients, ItemInventory.Instance.FindItemData("IT_F101")?.Count ?? 0);
+            Assert.Equal(ingredients, ItemInventory.Instance.FindItemData("IT_3000")?.Count ?? 0);
             Assert.Null(Object.FindObjectOfType<UI_CookingScene>());
         }
 

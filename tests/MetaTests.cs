@@ -394,7 +394,8 @@ namespace Tests
             Do("click " + Dev + "CreateItem");
             Assert.Equal(3, ItemInventory.Instance.FindItemData("IT_S001").Count);
             Do("click " + Dev + "CreateIngredients");
-            Assert.Contains(ToastPopupManager.Instance.Popups, p => p.content.text == "존재하지 않는 아이템 ID입니다.");
+            Assert.All(new[] { "IT_3000", "IT_3001", "IT_3002", "IT_3003" }, id => Assert.Equal(10, ItemInventory.Instance.FindItemData(id).Count));
+            Assert.Contains(ToastPopupManager.Instance.Popups, p => p.content.text == "아이템 [Fish]을 10개 생성하였습니다.");
             int pieces = BlockMonsterListDM.Instance.GetMonsterSD(101).count;
             Do("click " + Dev + "TestTreasureBox");
             Do("click " + Dev + "GetAllMonsterBlock");
@@ -417,6 +418,21 @@ namespace Tests
             Assert.Equal(2, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Beelzevela").level);
             Do("click " + Dev + "CharacterLevelInit");
             Assert.Equal(1, CharacterUpgradeDM.Instance.GetCharacterUpgradeData("Beelzevela").level);
+        }
+
+        [Fact]
+        public void TheDeveloperToolsEpisodeClearClearsTheFirstEpisodesStagesOnTheStageList()
+        {
+            OpenDevTools();
+            Do("click " + Dev + "EpisodeClear");
+            Do("key Escape");
+            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
+            Do("wait 3");
+            Do("click Town/WorldMap/Ep1/Area1");
+            Do("wait 1");
+            const string Rows = "UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem";
+            Assert.All(new[] { Do("tree " + Rows + "[1]"), Do("tree " + Rows + "[2]") }, row => { Assert.Contains("DarkStar1", row); Assert.DoesNotContain("Lock", row); });
+            Assert.True(Object.FindObjectOfType<WorldMap>().GetWorldAreaItem(1, 2).IsOpen);
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace Tests
             Do("key Escape");
             Do("wait 1");
             Do("click " + Research + "NextButton");
-            Assert.Equal(("LEVEL 0", TranslateTextDataManager.Instance.GetNonParamText("SKILL_DESC_306")), (Text(Research + "Skill0/SkillLevelText"), Text(Research + "Skill0/SkillDescText")));
+            Assert.Equal(("LEVEL 0", "Rerolls the current block group."), (Text(Research + "Skill0/SkillLevelText"), Text(Research + "Skill0/SkillDescText")));
         }
 
         [Fact]
