@@ -27,6 +27,7 @@ namespace Player
             var story = Build.Add<UnityEngine.UI.Button>("StoryButton", modes.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0));
             story.gameObject.AddComponent<UI_ButtonAnimation>();
             story.onClick.AddPersistent((UnityAction)modes.OnStoryModeSelect);
+            modes.TranslateTextID_STORYMODE = "UI_TXT_MODE_STORY";
 
             // exploration goes straight to the sortie with its own stage: random waves of its monsters until the orb is
             // charged (the sortie's own stage data stands empty until a stage is chosen, as the scene serializes it); the
@@ -41,7 +42,8 @@ namespace Player
                 EnemyList = new List<StageWaveMonsterData> { new StageWaveMonsterData { WaveNo = 1, MonsterID = 901, MonsterLevel = 1, CharacterScale = 1f,
                     MonsterSkillIDList = new List<int>(), MonsterSkillLevelList = new List<int>() } },
             };
-            modes.TranslateTextID_EXPLORATION = modes.TranslateTextID_BOSS = "";
+            modes.TranslateTextID_EXPLORATION = "UI_TXT_MODE_EXPLORATION";
+            modes.TranslateTextID_BOSS = "UI_TXT_MODE_BOSS";
             var modeWindow = story.transform.parent;
             Button(modeWindow, "ExplorationButton", modes.OnExplorationModeSelect);
             Button(modeWindow, "BossButton", modes.OnBossModeSelect);

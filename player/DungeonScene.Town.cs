@@ -70,7 +70,7 @@ namespace Player
             var modes = Object.FindObjectOfType<UI_GameModeSelect>(true);
             var defense = Object.FindObjectOfType<UI_DefenseModeManager>(true);
             modes.DefenseModeUI = defense.GetComponent<UI_CanvasCameraPair>();
-            modes.TranslateTextID_DEFENCE = "";
+            modes.TranslateTextID_DEFENCE = "UI_TXT_MODE_DEFENCE";
             Button(modes.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0), "DefenceButton", modes.OnDefenceModeSelect);
             Build.Add<MenuUIItem>("Modes", modes.menuController.transform, m => { m.menuController = modes.menuController; m.Default = true; });
             var area = Build.Add<WorldAreaItem>("Area", defense.map.transform);

@@ -388,7 +388,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ExplorationSetsItsStageAndOpensTheSortieAndTheBossButtonSetsTheBossMode()
+        public void ExplorationSetsItsStageAndOpensTheSortieTitledByItsModeAsTheStoryModesStageDoesAndTheBossButtonSetsTheBossMode()
         {
             ToTown();
             Do("click UI/main/Canvas/Window/MenuBar/Sortie");
@@ -398,10 +398,19 @@ namespace Tests
             var modes = Object.FindObjectOfType<UI_GameModeSelect>(true);
             Assert.Equal((GameMode.EXPLORATION_MODE, "battle_prepare"), (GameParameter.Instance.selectedMode, UIController.Instance.Peek().PairKey));
             Assert.Same(modes.ExplorationModeData, GameParameter.Instance.stageItemData);
+            var title = UI_BattlePrepare.Instance.modeTitleText;
+            Assert.Equal("Exploration Mode", title.text);
             Do("key Escape");
             Do("wait 1");
             Do("click UI/mode_select/Canvas/Window/BossButton");
             Assert.Equal(GameMode.BOSS_MODE, GameParameter.Instance.selectedMode);
+            Do("click UI/mode_select/Canvas/Window/StoryButton");
+            Do("wait 3");
+            Do("click Town/WorldMap/Ep1/Area1");
+            Do("wait 1");
+            Do("click UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem");
+            Do("wait 1");
+            Assert.Equal(("battle_prepare", "Story Mode"), (UIController.Instance.Peek().PairKey, title.text));
         }
 
         [Fact]
