@@ -11,9 +11,10 @@ namespace Player
 {
     public static partial class Scenes
     {
-        static void BuildSkills(Transform ui, BaseDungeonStructure library)
+        /// <summary>The research screen: a skill item per skill of the shown magic type, the prev/next arrows and a tab per
+        /// type. It stands before the controller, so its skill items start before the controller's Start closes it.</summary>
+        static void BuildResearch(Transform ui)
         {
-            // the research screen: a skill item per skill of the shown magic type, the prev/next arrows and a tab per type
             var research = Pair<UI_SkillManager>(ui, "skill_manager");
             var sm = research.script;
             sm.DestroyTypeSkillIdArr = new[] { 301, 302, 305 };
@@ -29,7 +30,14 @@ namespace Player
                 int type = i;
                 Button(research.window, "Tab" + (PuzzleMagicType)i, () => sm.SetupSkillByMagicType(type));
             }
-            library.OnClickRunPair = research.pair;
+        }
+
+        static void BuildSkills(Transform ui, BaseDungeonStructure library)
+        {
+            // the library opens the research screen on the first magic type
+            var sm = ui.Find("skill_manager").GetComponent<UI_SkillManager>();
+            library.OnClickRunPair = sm.GetComponent<UI_CanvasCameraPair>();
+            library.OnClickWhenStructureActivated.AddPersistent((UnityAction)(() => sm.SetupSkillByMagicType(0)));
 
             Pair<UI_SkillUpgradeEventDialog>(ui, "skill_upgrade_event").pair.IsModalDialog = true;
 

@@ -21,6 +21,8 @@ namespace Player
         {
             s_ToFill.Clear();
             Build.Obj("EventSystem").With<EventSystem>();
+            // the arcana energy's refill, held by the town: its Start takes the asset listener that each scene change clears
+            Build.Obj("ArcanaEnergyManager").With<ArcanaEnergyManager>();
 
             // camera and its extensions
             var cam = Build.MainCamera(c => { c.orthographic = true; c.orthographicSize = 5f; });
@@ -40,6 +42,7 @@ namespace Player
                 l.GameStartTransitionsFX = fx;
                 l.cnFromSky = Cine("cnFromSky"); l.cnToSky = Cine("cnToSky"); l.cnToDungeon = Cine("cnToDungeon"); l.cnFromDungeon = Cine("cnFromDungeon");
             });
+            BuildResearch(uiRoot.transform);
             // the controller starts after the lobby: its Start closes the windows, whose close handlers zoom by the lobby's camera size
             var ui = lobby.uiController = uiRoot.With<UIController>();
             // the main UI and the menu bar come back when the camera has arrived at a place

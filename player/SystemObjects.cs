@@ -58,12 +58,20 @@ namespace Player
             Table<PlayerDataManager>("PlayerLevelData");
             Table<CharacterUpgradeDM>("CharacterAbilityData");
             Build.Add<DataController>("DataController", t, d => d.lang = SystemLanguage.English, ui: false);
-            Build.Add<GameParameter>("GameParameter", t, null, ui: false);
+            // the stage that the scene holds from the start, serialized in it: the first story stage (1-1), with its waves
+            Build.Add<GameParameter>("GameParameter", t, g => g.stageItemData = new StageItemData
+            {
+                EpisodeID = 1, EpisodeSubID = 1, StageID = "STG_0101", StageNumber = 1, StageOrder = 1, StageTitleText = "Forest Gate",
+                StageDescText = "Break through the forest gate.", StageBackgroundID = "BG_FOREST", ClearRewardItemDropPackId = "DP_1_1",
+                DarkStarRequirementsList = new List<int> { 9999, 4, 2 }, RecommandBattleAbility = 100, ArcanaEnergyCost = 5,
+                victoryCondition = VictoryCondition.WAVE_CLEAR, playPosition = PlayPosition.PLAY_LEFT,
+                EnemyList = new List<int> { 1, 1, 2 }.ConvertAll(w => new StageWaveMonsterData { WaveNo = w, MonsterID = 901, MonsterLevel = 1,
+                    CharacterScale = 1f, MonsterSkillIDList = new List<int>(), MonsterSkillLevelList = new List<int>() }),
+            }, ui: false);
             Build.Add<WeaponStateManager>("WeaponStateManager", t, null, ui: false);
             Build.Add<BlockMonsterListDM>("BlockMonsterListDM", t, d => d.defaultMonsterDeck = new List<int> { 101, 102, 103, 104, 105, 106, 107 }, ui: false);
             Build.Add<ItemInventory>("ItemInventory", t, null, ui: false);
             Build.Add<BlockMonsterSocketDataManager>("BlockMonsterSocketDataManager", t, null, ui: false);
-            Build.Add<ArcanaEnergyManager>("ArcanaEnergyManager", t, null, ui: false);
             Build.Add<DailyQuestManager>("DailyQuestManager", t, null, ui: false);
             Build.Add<TreasureBoxManager>("TreasureBoxManager", t, null, ui: false);
             Build.Add<SpriteData>("SpriteData", t, s =>

@@ -132,6 +132,18 @@ namespace Tests
         }
 
         [Fact]
+        public void OnAFreshTownTheStoryThatStartsAStageStartsTheFirstStoryStage()
+        {
+            LoadTown();
+            Play(2);
+            for (int i = 0; i < 12 && Do("scene").Trim() == "Dungeon"; i++) Touch();
+            Do("wait 2");
+            for (int i = 0; i < 20 && (Box == null || Box.nameText.text != "Beelzevela"); i++) Do("wait 0.5");
+            Do("wait 1.5");
+            Assert.Equal(("GameScene", "Enemies in the forest."), (Do("scene").Trim(), Box.dialogueText.text));
+        }
+
+        [Fact]
         public void AQuestStagePlaysItsBeginStoryBeforeTheFirstTurnAndItsFinishStoryBeforeTheResult()
         {
             ToStage("STG_0101");

@@ -432,6 +432,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TheArcanaEnergysRefillIsSavedSoASecondStartSoonAfterShowsTheSameEnergy()
+        {
+            // 38 energy saved, last checked ten minutes ago: three refills are due
+            ES3.Save(DataController.AssetsKey, new[] { 0, 0, 0, 0, 0, 0, 0, 0, 38, 0 });
+            ES3.Save(SD_ArcanaEnergy.SaveKey, new SD_ArcanaEnergy { LastEnergyCheckTime = DateTime.UtcNow.AddMinutes(-10) });
+            for (int start = 0; start < 2; start++)
+            {
+                Engine.Unload(true);
+                PlayerPrefs.Reload();
+                Commands.Start();
+                Do("wait 1");   // the title's objects start before the town loads
+                Do("load Dungeon");
+                Do("wait 2");
+                Assert.Contains("\"41/50\"", Do("tree UI/main/Canvas/Window/Assets/ArcanaEnergy/Amount"));
+            }
+        }
+
+        [Fact]
         public void TheDeveloperToolsResetDeletesTheSavedTownAndGivesTheCharactersLevelSix()
         {
             OpenDevTools();

@@ -24,14 +24,13 @@ namespace Tests
 
         static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
 
-        /// <summary>The library opens the research screen; a magic type's tab lists its skills.</summary>
+        /// <summary>The library opens the research screen on the first magic type's skills.</summary>
         static void OpenResearch(int gold, params PuzzleSkillUpgradeData[] levels)
         {
             ToTown(levels);
             DataController.Instance.assets[AssetType.GOLD] = gold;
             Do("click Town/ds_library/Button");
             Do("wait 1");
-            Do("click " + Research + "TabDESTROY");
         }
 
         [Fact]
