@@ -243,10 +243,9 @@ namespace Player
                 ch.summoningPoints = Build.Obj("SummoningPoints", go.transform);
                 ch.enemyPositions = Build.Obj("EnemyPositions", go.transform);
                 for (int i = 0; i < 3; i++)
-                {
-                    Build.Obj("Point" + i, ch.summoningPoints.transform).transform.localPosition = new Vector3(1 + i, 0, 0);
                     Build.Obj("Position" + i, ch.enemyPositions.transform).transform.localPosition = new Vector3(6 + i, 0, 0);
-                }
+                for (int i = 0; i < 3 * 7; i++)   // a point for each summon of one move: each block of the group can chain up to the top level 7
+                    Build.Obj("Point" + i, ch.summoningPoints.transform).transform.localPosition = new Vector3(1 + i % 3, 0.3f * (i / 3), 0);
             }
             else
             {

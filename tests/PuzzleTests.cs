@@ -106,10 +106,11 @@ namespace Tests
             ToPuzzle();
             var levels = NextBlockManager.Instance.currentNumbers.ToArray();
             var cells = Path(Center, levels.Length);
-            Drag(cells.Append(NextBlockManager.Instance.nextBlocks[0].hexagonBlock)); // released away, over the next group's slot
+            Drag(cells.Append(Cells.OrderBy(c => (c.coordnates - cells.Last().coordnates).sqrMagnitude).Last())); // released away, over a far cell
             if (levels.Length > 1) Drag(cells.Take(levels.Length - 1).ToList());
             Do("wait 1");
             Assert.All(cells, c => Assert.Equal(0, c.BlockLevel));
+            Assert.Equal(levels, NextBlockManager.Instance.currentNumbers);
             Assert.Equal(GameState.PUZZLE, PlayManager.Instance.currentState);
             Drag(cells);
             Assert.Equal(levels, cells.Select(c => c.BlockLevel));
@@ -133,6 +134,24 @@ namespace Tests
             Assert.True(BattleManager.Instance.BattleMonsterList.Count >= 2);
         }
     
+        /// <summary>A chain of four merges in one move summons four monsters, each at its own summoning point, and the turn comes back.</summary>
+        [Fact]
+        public void AChainOfFourMergesSummonsEachMonsterAtItsPointAndTheTurnComesBack()
+        {
+            ToPuzzle();
+            var group = NextBlockManager.Instance.currentNumbers.Count;
+            NextBlockManager.Instance.ChangeCurrentNumbers(new[] { 1, 6, 7 }.Take(group).ToArray());
+            var around = Center.neighbors.Select(x => x.block).ToList();
+            for (int l = 1; l <= 4; l++) { around[l - 1].SetBlockLevel(l); Out(around[l - 1]).SetBlockLevel(l); }
+            Drag(Path(Center, group, around.Take(4).ToArray()));
+            var bm = BattleManager.Instance;
+            Until(() => bm.BattleMonsterList.Count == 4 && bm.CheckAllMonsterSummoned());
+            Assert.Equal(4, bm.BattleMonsterList.Count);
+            for (int i = 0; i < 4; i++) Assert.Equal((Vector2)bm.GetSummonigPosition(i), (Vector2)bm.BattleMonsterList[i].monster.transform.position);
+            ToTurn2();
+            Assert.Equal(GameState.PUZZLE, PlayManager.Instance.currentState);
+        }
+
         [Fact]
         public void TwoOfALevelDoNotMerge()
         {

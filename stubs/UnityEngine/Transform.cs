@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Transform and RectTransform: the hierarchy, Find by path, local and world
-// position/rotation/scale. A RectTransform's anchoredPosition is its local x/y; its size is sizeDelta.
+// position/rotation/scale. A RectTransform's anchoredPosition is its local x/y measured from its anchors' place in the
+// parent's rect; its size is sizeDelta plus the part of the parent's size that its anchors span.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,14 +44,15 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0 ? a : a / b;
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
-        public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
+        internal virtual Vector3 AnchorOffset => Vector3.zero;
+        public Vector3 localPosition { get => m_LocalPosition + AnchorOffset; set => m_LocalPosition = value - AnchorOffset; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
         public Vector3 position
         {
-            get => m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
-            set => m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
+            get => m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition);
+            set => localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
         }
         public Quaternion rotation
         {
@@ -175,7 +177,17 @@ namespace UnityEngine
         public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
         public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); set { var d = value - offsetMin; m_SizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot); } }
         public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); set { var d = value - offsetMax; m_SizeDelta += d; anchoredPosition += Vector2.Scale(d, m_Pivot); } }
-        public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
+        Vector2 Size => m_AnchorMin == m_AnchorMax || !(m_Parent is RectTransform p) ? m_SizeDelta : m_SizeDelta + Vector2.Scale(p.rect.size, m_AnchorMax - m_AnchorMin);
+        public Rect rect { get { var s = Size; return new Rect(-s.x * m_Pivot.x, -s.y * m_Pivot.y, s.x, s.y); } }
+        internal override Vector3 AnchorOffset
+        {
+            get
+            {
+                if (!(m_Parent is RectTransform p)) return Vector3.zero;
+                var r = p.rect;
+                return new Vector3(r.x + r.width * Mathf.LerpUnclamped(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x), r.y + r.height * Mathf.LerpUnclamped(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y), 0);
+            }
+        }
         public enum Axis { Horizontal, Vertical }
         public enum Edge { Left, Right, Top, Bottom }
         public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) m_SizeDelta.x = size; else m_SizeDelta.y = size; }
