@@ -241,6 +241,53 @@ namespace Tests
             Assert.True(Battle.player.ability.CurrentHP < hp);
         }
 
+        /// <summary>A move that merges nothing (so nobody is hit): the next blocks over a chain of empty cells where no
+        /// three blocks of a level touch; then the turn played to the next puzzle, or until done.</summary>
+        static void CalmMove(System.Func<bool> done = null)
+        {
+            var levels = NextBlockManager.Instance.currentNumbers.ToList();
+            int turn = PlayManager.Instance.turnCount;
+            var path = BlockStageManager.Instance.GetAllEmptyBlock().SelectMany(b => Chains(new List<HexagonBlock> { b }, levels.Count))
+                .First(c => !c.Any(b => Merges(b, x => c.Contains(x) ? levels[c.IndexOf(x)] : x.BlockLevel)));
+            Drag(path);
+            Until(done ?? (() => PlayManager.Instance.turnCount > turn && PlayManager.Instance.puzzleManager.State == PuzzleState.WAITING), 900);
+        }
+
+        static IEnumerable<List<HexagonBlock>> Chains(List<HexagonBlock> chain, int n) => chain.Count == n ? new[] { chain }
+            : chain.Last().neighbors.Select(x => x.block).Where(b => b != null && b.IsEmptyBlock() && !chain.Contains(b)).SelectMany(b => Chains(chain.Append(b).ToList(), n));
+
+        static bool Merges(HexagonBlock cell, System.Func<HexagonBlock, int> level)
+        {
+            var group = new HashSet<HexagonBlock> { cell };
+            for (var todo = new Stack<HexagonBlock>(group); todo.Count > 0;)
+                foreach (var b in todo.Pop().neighbors.Select(x => x.block).Where(b => b != null && level(b) == level(cell) && group.Add(b))) todo.Push(b);
+            return group.Count >= 3;
+        }
+
+        [Fact]
+        public void OnItsTurnAnEnemyOfStageOneThreeGuardsInsteadOfAttackingAndTheGuardsIconCountsItsTurnsDown()
+        {
+            Sortie("STG_0103");
+            Do("click UIController/GameTitle/Canvas/Panel");                           // its title card and story
+            Do("wait 1.5");
+            Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+            Until(() => PlayManager.Instance.currentState == GameState.PUZZLE, 900);
+            var p = Battle.player.ability;
+            var e = Enemy(0);
+            for (int i = 0; i < 10; i++) CalmMove();                                  // ten turns: AP up to the enemy's speed
+            Assert.Equal((56f, 10), (e.ability.CurrentHP, e.ability.currentAP));
+            CalmMove(() => e.statusBar.IconList.Count > 0);
+            var icon = (SlotItem_Skill)e.statusBar.IconList.Single().slotItem;       // its turn: the guard cast, not an attack
+            Assert.Equal(("401", "2", p.maxHP), (icon.SkillId, icon.DurationText.text, p.CurrentHP));
+            Assert.True(e.skillController.HasBuff(typeof(Buff_Defender)));
+            Until(() => PlayManager.Instance.turnCount == 12 && PlayManager.Instance.puzzleManager.State == PuzzleState.WAITING, 900);
+            Assert.Equal("1", icon.DurationText.text);
+            CalmMove();
+            Assert.True(p.CurrentHP < p.maxHP);                                       // guarded, it attacks; its guard is over
+            Assert.Empty(e.statusBar.IconList);
+            Assert.False(e.skillController.HasBuff(401));
+        }
+
         [Fact]
         public void AHitFlashesTheCharacterButNotAGhost()
         {
