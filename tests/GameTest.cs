@@ -47,6 +47,18 @@ namespace Tests
             Do("wait " + wait);
         }
 
+        /// <summary>The stage list's rows (the n-th: StageRows + "[n]").</summary>
+        protected const string StageRows = "UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem";
+
+        /// <summary>The menu bar's story map, then episode 1's first area: its stage list.</summary>
+        protected static void OpenStageList()
+        {
+            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
+            Do("wait 3");
+            Do("click Town/WorldMap/Ep1/Area1");
+            Do("wait 1");
+        }
+
         /// <summary>A touch on c, then wait seconds run.</summary>
         protected static void Click(Component c, float wait = 0.1f)
         {

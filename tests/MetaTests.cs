@@ -426,12 +426,8 @@ namespace Tests
             OpenDevTools();
             Do("click " + Dev + "EpisodeClear");
             Do("key Escape");
-            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
-            Do("wait 3");
-            Do("click Town/WorldMap/Ep1/Area1");
-            Do("wait 1");
-            const string Rows = "UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem";
-            Assert.All(new[] { Do("tree " + Rows + "[1]"), Do("tree " + Rows + "[2]") }, row => { Assert.Contains("DarkStar1", row); Assert.DoesNotContain("Lock", row); });
+            OpenStageList();
+            Assert.All(new[] { Do("tree " + StageRows + "[1]"), Do("tree " + StageRows + "[2]") }, row => { Assert.Contains("DarkStar1", row); Assert.DoesNotContain("Lock", row); });
             Assert.True(Object.FindObjectOfType<WorldMap>().GetWorldAreaItem(1, 2).IsOpen);
         }
 

@@ -27,13 +27,9 @@ namespace Tests
             Assert.Equal(-10f, ObscuredPrefs.GetFloat(AudioManager.BGMVolumeName));
             Assert.Contains("no slider", Do("set UI/config/Canvas/Window/BGMSlider loud"));
             Do("key Escape");
-            Do("click UI/main/Canvas/Window/MenuBar/StoryMap");
-            Do("wait 3");
-            Do("click Town/WorldMap/Ep1/Area1");
-            Do("wait 1");
-            const string Rows = "UI/stage_select/Canvas/Window/StageList/Content/UI_StageSelectItem";
-            Assert.Contains("STAGE 2", Do("tree " + Rows + "[2]"));
-            Assert.Contains("no active object", Do("tree " + Rows + "[3]"));
+            OpenStageList();
+            Assert.Contains("STAGE 2", Do("tree " + StageRows + "[2]"));
+            Assert.Contains("no active object", Do("tree " + StageRows + "[3]"));
         }
     }
 }

@@ -327,7 +327,7 @@ namespace Tests
             Assert.True(slot.SkillEnabled);
             Do("click GameUI/PuzzleSkillSlot1");
             Assert.Equal(BlockInterfaceManager.Mode.BLOCK_SELECT, BlockInterfaceManager.Instance.currentMode);
-            Assert.StartsWith("Block Breaker effect 1", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
+            Assert.Equal("Breaks a chosen block.", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
             var cell = Cells.First(c => !c.IsEmptyBlock());
             Drag(new[] { cell });
             Assert.Equal(0, cell.BlockLevel);
@@ -346,7 +346,7 @@ namespace Tests
             var cell = Cells.First(c => c.IsEmptyBlock() && c.neighbors.All(n => n.block == null || n.block.IsEmptyBlock()));
             cell.SetBlockLevel(3);
             Do("click GameUI/PuzzleSkillSlot1");
-            Assert.StartsWith("Upgrader effect 1", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
+            Assert.Equal("Raises a chosen block by one level.", GameUIManager.Instance.puzzleSkillPreparePanel.ExplainText.text);
             Drag(new[] { cell });
             Assert.Equal(5, BattleManager.Instance.player.ability.currentSP);
             Do("wait 1");
