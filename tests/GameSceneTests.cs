@@ -58,6 +58,16 @@ namespace Tests
             return seen;
         }
 
+        /// <summary>Runs until the result's next-stage button shows, skipping the finish story.</summary>
+        static void ToResult()
+        {
+            for (int i = 0; i < 40 && !UI_GameResultDialog.Instance.NextStageButton.gameObject.activeInHierarchy; i++)
+            {
+                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
+                Do("wait 0.5");
+            }
+        }
+
         static string Scene() => SceneManager.GetActiveScene().name;
 
         [Fact]
@@ -128,11 +138,7 @@ namespace Tests
             Assert.Equal(GameState.TURN_START, PlayManager.Instance.currentState);
             PlayToTheEnd(kill: true);
             Assert.Equal(GameEndCondition.WIN, PlayManager.Instance.gameEndState);
-            for (int i = 0; i < 40 && !UI_GameResultDialog.Instance.NextStageButton.gameObject.activeInHierarchy; i++)
-            {
-                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
-                Do("wait 0.5");
-            }
+            ToResult();
             Assert.True(QuestManager.Instance.IsQuestCompleted("Q_1_1"));
             Do("click UIController/GameResult/Canvas/Panel/NextStageButton");
             Do("wait 6");
@@ -151,11 +157,7 @@ namespace Tests
             }
             Do("click GameUI/DeveloperConsole/OpenButton");
             Do("click GameUI/DeveloperConsole/Panel/GameWin");
-            for (int i = 0; i < 40 && !UI_GameResultDialog.Instance.NextStageButton.gameObject.activeInHierarchy; i++)
-            {
-                if (UIController.Instance.Peek()?.PairKey == "dialogue") Do("click UIController/Dialogue/Canvas/Panel/SkipButton");
-                Do("wait 0.5");
-            }
+            ToResult();
             Assert.Equal("game_result", UIController.Instance.Peek()?.PairKey);
             Assert.False(UIController.Instance.Contains("dialog_gameover"));
             Assert.True(PlayerDataManager.Instance.GetStageClearData("STG_0101").IsCleared);
