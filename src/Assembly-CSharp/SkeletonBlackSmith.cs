@@ -13,7 +13,7 @@ public class SkeletonBlackSmith : MonoBehaviour
         controller.spineAnimation.AnimationState.Event += HandleEvent;
     }
 
-    private void HandleEvent(TrackEntry trackEntry, Event e)
+    private void HandleEvent(TrackEntry trackEntry, Spine.Event e)
     {
         if(e.Data.Name.ToLower() == "swing")
         {
