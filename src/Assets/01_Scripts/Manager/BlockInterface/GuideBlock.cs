@@ -48,7 +48,7 @@ public class GuideBlock : MonoBehaviour
 
     public void SetTwinkle(bool use , float maxFade = 0.5f, float duration = 0.3f, float delay = 0.3f)
     {
-        blockImage.DOComplete();
+        blockImage.DOKill();
         blockImage.DOFade(1, 0);
 
         if (use)
