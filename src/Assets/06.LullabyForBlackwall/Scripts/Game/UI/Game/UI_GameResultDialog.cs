@@ -233,6 +233,8 @@ public class UI_GameResultDialog : Singleton<UI_GameResultDialog>
                     stars[2].transform.GetChild(1).GetComponent<Image>().DOFade(0.5f, 0.3f).From();
                     stars[2].transform.GetChild(1).DOScale(0.5f, 0.3f).From();
                     starRequirements[2].gameObject.SetActive(true);
+                    starRequirements[2].textData.UpdateParam(GameParameter.Instance.stageItemData.DarkStarRequirementsList[2].ToString());
+                    starRequirements[2].Refresh();
                 });
             }
             else {
