@@ -84,7 +84,9 @@ public class UI_GameTitlePanel : Singleton<UI_GameTitlePanel>
         {
             image.DOComplete();
         }
-        dimBG.DOFade(0.8f, 0.25f).OnComplete(() => {
+        dimBG.DOFade(0f, 0.25f).OnComplete(() => {
+            IsTitleShowing = false;
+            Skip = false;
             if(OnEndCallback != null) OnEndCallback();
         });
     }
