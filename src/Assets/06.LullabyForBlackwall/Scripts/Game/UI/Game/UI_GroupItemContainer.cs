@@ -45,5 +45,6 @@ public class UI_GroupItemContainer : MonoBehaviour
       layoutGroup.spacing.y *
       (float) (Mathf.Clamp(Mathf.CeilToInt((float) ItemCount() / 4) - 1, 0, 999))
       ;
+    rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
   }
 }
