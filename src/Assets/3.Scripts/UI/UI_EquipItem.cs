@@ -25,6 +25,7 @@ public class UI_EquipItem : MonoBehaviour, IPointerClickHandler
 	{
 		ItemId = item_id;
 		itemData = GameDatabase<BaseItemData, ItemDatabase>.Instance.GetObject(ItemId);
+		UpdateUI();
 	}
 
 	void UpdateUI()
