@@ -17,7 +17,8 @@ public class BaseItemViewUI : MonoBehaviour, IPointerClickHandler
 
 	void Start()
 	{
-		ShowingCanCamPairOnClick.OnCloseEvent += OnUIPairClosed;
+		if (ShowingCanCamPairOnClick != null)
+			ShowingCanCamPairOnClick.OnCloseEvent += OnUIPairClosed;
 	}
 
 	void OnUIPairClosed()
@@ -32,6 +33,8 @@ public class BaseItemViewUI : MonoBehaviour, IPointerClickHandler
 		OwnerCharacterId = owner;
 		if (item_id != string.Empty)
 			itemData = GameDatabase<BaseItemData, ItemDatabase>.Instance.GetObject(ItemId);
+		else
+			itemData = null;
 	}
 
 	public void UpdateUI()
@@ -46,6 +49,7 @@ public class BaseItemViewUI : MonoBehaviour, IPointerClickHandler
 	{
 		ItemId = string.Empty;
 		OwnerCharacterId = string.Empty;
+		itemData = null;
 		ItemImage.sprite = SpriteData.Instance.GetNoImage();
 	}
 
