@@ -217,6 +217,13 @@ public abstract class BasePopupableListItem : MonoBehaviour, IMiniPopupVisibleIt
         if (Initialized == false)
             return;
 
+        if (minipopup != null)
+        {
+            UI_MiniPopup previous = minipopup;
+            previous.OnClosed = () => ObjectPool.current.PoolObject(previous.gameObject);
+            previous.Close();
+        }
+
         minipopup = ObjectPool.current.GetObject("MiniPopup").GetComponent<UI_MiniPopup>();
         if (minipopup == null)
             return;

@@ -164,6 +164,13 @@ public class SelectableListItem : ListItemObject, IMiniPopupVisibleItem
         if (Initialized == false)
             return;
 
+        if (minipopup != null)
+        {
+            UI_MiniPopup previous = minipopup;
+            previous.OnClosed = () => ObjectPool.current.PoolObject(previous.gameObject);
+            previous.Close();
+        }
+
         minipopup = ObjectPool.current.GetObject("MiniPopup").GetComponent<UI_MiniPopup>();
         if (minipopup == null)
             return;
