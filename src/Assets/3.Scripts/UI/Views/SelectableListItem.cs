@@ -110,7 +110,11 @@ public class SelectableListItem : ListItemObject, IMiniPopupVisibleItem
         item = GameDatabase<BaseItemData, ItemDatabase>.Instance.GetObject(id);
 
         if (item == null)
+        {
             Debug.Log("아이템이 인벤토리에 없습니다.");
+            Initialized = false;
+            return;
+        }
 
         selected = false;
         Initialized = true;
