@@ -44,7 +44,7 @@ public class SkillHeadCrush : HXBasePassiveSkill
                 WorldUIManager.Instance.ShowRaisingText("HEAD CRUSH!",
                     caster.transform.position + Vector3.up * 0.7f, Vector3.up, 
                     Color.red, 0.2f, 1f, true, 15);
-                target.ability.DecreaseAP(UnityEngine.Random.Range(1, MaxAddAP[skillLevel]));
+                target.ability.DecreaseAP(UnityEngine.Random.Range(1, MaxAddAP[skillLevel] + 1));
                 HeadCrushed = false;
 
                 if (OnHeadCrushEffect != null)
