@@ -102,7 +102,7 @@ public class HXCharacterController : MonoBehaviour
             Debug.LogWarning(gameObject.name + "캐릭터의 스파인 애니메이션이 설정되지 않음");
         }
 
-        StateNodeObject = transform.Find("States").gameObject;
+        StateNodeObject = transform.Find("States") != null ? transform.Find("States").gameObject : null;
 
         if (StateNodeObject == null)
         {
@@ -399,6 +399,7 @@ public class HXCharacterController : MonoBehaviour
         shadow.enabled = false;
         var delay = spineAnimation.SkeletonDataAsset.GetSkeletonData(true).FindAnimation(spineAnimationNames[(int)AnimationStates.Damage]).Duration;
         StopState();
+        CancelInvoke("OnEnd");
         spineAniState.SetAnimation(0, spineAnimationNames[(int)AnimationStates.Damage], false);
         spineAniState.AddAnimation(0, spineAnimationNames[(int)AnimationStates.Death], false, delay);
         currentState = CharacterState.DEAD;
