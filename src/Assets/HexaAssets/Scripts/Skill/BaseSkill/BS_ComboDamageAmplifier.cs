@@ -19,6 +19,7 @@ public class BS_ComboDamageAmplifier : BaseBlockSkill
         //몬스터 블록 레벨 총합만큼의 1 콤보당 추가 데미지 적용 해주기
         if (BattleManager.Instance != null)
         {
+            TotalAmplifiedDamage = 0;
             for (int i = 1; i <= 7; i++)
             {
                 var monster = BattleMonsterManager.Instance.GetMonsterByGrade(i);

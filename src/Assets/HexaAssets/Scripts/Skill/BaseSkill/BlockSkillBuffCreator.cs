@@ -25,7 +25,7 @@ public class BlockSkillBuffCreator : BaseBlockSkill
     public override void InitializeSkill(CharacterAbility data)
     {
         base.InitializeSkill(data);
-
+        TotalChance = 0f;
 
 
         for (int i = 1; i <= 7; i++)
