@@ -17,6 +17,7 @@ public class BS_ComboStarter : BaseBlockSkill
         base.InitializeSkill(data);
 
         //subscribe Puzzle End event
+        PuzzleProcessManager.Instance.OnPuzzleEnd -= CheckCombo;
         PuzzleProcessManager.Instance.OnPuzzleEnd += CheckCombo;
     }
 
@@ -38,6 +39,7 @@ public class BS_ComboStarter : BaseBlockSkill
 
     public override void OnDebuff()
     {
+        PuzzleProcessManager.Instance.OnPuzzleEnd -= CheckCombo;
     }
 
 }

@@ -16,6 +16,7 @@ public class BS_Evocation : BaseBlockSkill
     {
 
         base.InitializeSkill(data);
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
         BattleManager.Instance.BeforeCalculateSummoningMonsterAttack += BeforeCalculateDamage;
     }
     float BeforeCalculateDamage(HXCharacterController monster, HXCharacterController target)
@@ -34,6 +35,7 @@ public class BS_Evocation : BaseBlockSkill
 
     public override void OnDebuff()
     {
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
     }
 
 }

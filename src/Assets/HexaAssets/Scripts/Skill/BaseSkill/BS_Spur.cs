@@ -17,6 +17,7 @@ public class BS_Spur : BaseBlockSkill
     public override void InitializeSkill(CharacterAbility data)
     {
         base.InitializeSkill(data);
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
         BattleManager.Instance.BeforeCalculateSummoningMonsterAttack += BeforeCalculateDamage;
     }
 
@@ -36,6 +37,7 @@ public class BS_Spur : BaseBlockSkill
 
     public override void OnDebuff()
     {
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
     }
 
 }
