@@ -15,6 +15,7 @@ public class BS_Exhaustion : BaseBlockSkill
     public override void InitializeSkill(CharacterAbility data)
     {
         base.InitializeSkill(data);
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
         BattleManager.Instance.BeforeCalculateSummoningMonsterAttack += BeforeCalculateDamage;
     }
 
@@ -30,6 +31,7 @@ public class BS_Exhaustion : BaseBlockSkill
 
     public override void OnDebuff()
     {
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
     }
 
 }
