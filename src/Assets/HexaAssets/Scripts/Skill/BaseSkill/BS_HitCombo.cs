@@ -17,6 +17,8 @@ public class BS_HitCombo : BaseBlockSkill
         base.InitializeSkill(data);
 
         //subscribe Puzzle End event
+        PuzzleProcessManager.Instance.OnPuzzleEnd -= CheckCombo;
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
         PuzzleProcessManager.Instance.OnPuzzleEnd += CheckCombo;
         BattleManager.Instance.BeforeCalculateSummoningMonsterAttack += BeforeCalculateDamage;
     }
@@ -52,6 +54,9 @@ public class BS_HitCombo : BaseBlockSkill
 
     public override void OnDebuff()
     {
+        PuzzleProcessManager.Instance.OnPuzzleEnd -= CheckCombo;
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
+        myCombo = 0;
     }
 
 }
