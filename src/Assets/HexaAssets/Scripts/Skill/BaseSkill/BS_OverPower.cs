@@ -11,6 +11,7 @@ public class BS_OverPower : BaseBlockSkill
     public override void InitializeSkill(CharacterAbility data)
     {
         base.InitializeSkill(data);
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
         BattleManager.Instance.BeforeCalculateSummoningMonsterAttack += BeforeCalculateDamage;
     }
     float BeforeCalculateDamage(HXCharacterController monster, HXCharacterController target)
@@ -31,6 +32,7 @@ public class BS_OverPower : BaseBlockSkill
 
     public override void OnDebuff()
     {
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
     }
 
 }
