@@ -15,6 +15,7 @@ public class BS_PlayerHeal : BaseBlockSkill
     public override void InitializeSkill(CharacterAbility data)
     {
         base.InitializeSkill(data);
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
         BattleManager.Instance.BeforeCalculateSummoningMonsterAttack += BeforeCalculateDamage;
     }
     float BeforeCalculateDamage(HXCharacterController monster, HXCharacterController target)
@@ -37,6 +38,7 @@ public class BS_PlayerHeal : BaseBlockSkill
 
     public override void OnDebuff()
     {
+        BattleManager.Instance.BeforeCalculateSummoningMonsterAttack -= BeforeCalculateDamage;
     }
 
 }
