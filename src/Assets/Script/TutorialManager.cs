@@ -43,7 +43,6 @@ public class TutorialManager : Singleton<TutorialManager>
 
     public void PlayTutorial(string tutorial_id, Action OnComplete)
     {
-        IsRun = true;
         OnTutorialCompleted = OnComplete;
 
         for (int i = 0; i < TutorialItems.Length; i++)
@@ -51,7 +50,8 @@ public class TutorialManager : Singleton<TutorialManager>
             if (TutorialItems[i].TutorialId == tutorial_id && !TutorialItems[i].IsComplete())
             { 
             currentTutorialItem = TutorialItems[i];
-                TutorialItems[i].Run(OnTutorialCompleted);
+                IsRun = true;
+                TutorialItems[i].Run(() => { Complete(); if (OnComplete != null) OnComplete(); });
                 break;
             }
             else
