@@ -55,6 +55,7 @@ public class TutorialScreen : Singleton<TutorialScreen>
 
     public void Close()
     {
+        DelegateButton.gameObject.SetActive(false);
         canvas.gameObject.SetActive(false);
     }
 
@@ -130,6 +131,7 @@ public class TutorialScreen : Singleton<TutorialScreen>
     {
         Debug.Log("튜토리얼 스크린 끝!");
         FinishButton.gameObject.SetActive(false);
+        DelegateButton.gameObject.SetActive(false);
         TargetPointer.gameObject.SetActive(false);
         finishByDialogueEnd = false;
         DimImage.raycastTarget = true;
