@@ -247,6 +247,7 @@ public class TutorialPointAndTouchListener : BaseTutorialItem
                 blockTouchCompleteCount = 0;
                 for (int i = 0; i < TouchTargetBlockCoords.Count; i++)
                 {
+                    BlockStageManager.Instance.GetBlock(TouchTargetBlockCoords[i]).OnSetBlock -= OnSetBlock;
                     BlockStageManager.Instance.GetBlock(TouchTargetBlockCoords[i]).OnSetBlock += OnSetBlock;
                 }
 
@@ -327,6 +328,10 @@ public class TutorialPointAndTouchListener : BaseTutorialItem
             BlockStageManager.Instance.UnlockAll();
             BlockInterfaceManager.Instance.OnDragStartAction -= OnBlockDragStart;
             BlockInterfaceManager.Instance.OnCanceled -= OnBlockDragCancel;
+            for (int i = 0; i < TouchTargetBlockCoords.Count; i++)
+            {
+                BlockStageManager.Instance.GetBlock(TouchTargetBlockCoords[i]).OnSetBlock -= OnSetBlock;
+            }
         }
 
         if (TargetUIPair != null)
