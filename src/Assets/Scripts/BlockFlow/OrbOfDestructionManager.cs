@@ -40,7 +40,7 @@ public class OrbOfDestructionManager : MonoBehaviour
         {
             ShowRaisingText(BonusScoreByCombo[data.Combo].ToString(), Singleton<GameUIManager>.Instance.OrbOfDestructionGageBar.transform.position + Vector3.right * 0.6f, Vector3.up, Color.red, 0.2f, 1, true, 80);
             CurrentScore += BonusScoreByCombo[data.Combo];
-            Singleton<GameUIManager>.Instance.OrbOfDestructionGageBar.Fill(DefaultScore);
+            Singleton<GameUIManager>.Instance.OrbOfDestructionGageBar.Fill(BonusScoreByCombo[data.Combo]);
         }
     }
     bool AlreadyFull;
