@@ -45,6 +45,9 @@ public class NextBlock : MonoBehaviour
     hexagonBlock.monsterBlock.transform.DOLocalMoveY(50f, 0.5f).From(true).SetEase(Ease.Linear)
     .OnComplete(delegate {
       transform.localPosition = initLocalPosition;
+
+      if(OnComplete != null)
+        OnComplete();
     });
   }
 }

@@ -87,6 +87,9 @@ public class UI_AttackBlock : MonoBehaviour
             NumberImage.transform.DOScale(2f, 0.5f).SetLoops(2, LoopType.Yoyo);
 
             transform.localPosition = initLocalPosition;
+
+            if (OnComplete != null)
+                OnComplete();
         });
 
 
