@@ -28,11 +28,14 @@ public class BaseItemData : DatabaseObject, System.ICloneable
         {
             NameTextId = this.NameTextId,
             DescTextId = this.DescTextId,
+            ItemImageName = this.ItemImageName,
             ItemType = this.ItemType,
             PaymentAssetType = this.PaymentAssetType,
             Price = this.Price,
             SkillId = this.SkillId,
-            IsAutoUse = this.IsAutoUse
+            DropChance = this.DropChance,
+            IsAutoUse = this.IsAutoUse,
+            exData = this.exData
         };
     }
 
