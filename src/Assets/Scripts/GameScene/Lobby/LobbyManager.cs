@@ -149,7 +149,7 @@ public class LobbyManager : Singleton<LobbyManager>
     {
         if (CurrentLobbyPlace != LobbyPlace.SANCTUM)
         {
-            cnFromDungeon.Play();
+            ChangeUI(cnFromDungeon);
         }
     }
 
@@ -274,7 +274,7 @@ public class LobbyManager : Singleton<LobbyManager>
         else
         {
             currentZoomValue += zoomAmount;
-            zoomValue = currentZoomValue;
+            zoomValue = InitCameraSize + currentZoomValue;
         }
 
 
@@ -282,7 +282,7 @@ public class LobbyManager : Singleton<LobbyManager>
 
         MainCamera.OnUpdateScreenSizeFinished = (float size) =>
         {
-            currentZoomValue = InitCameraSize - size;
+            currentZoomValue = size - InitCameraSize;
             if (OnZoomEndCallback != null)
             {
                 OnZoomEndCallback();
