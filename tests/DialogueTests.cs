@@ -241,6 +241,21 @@ namespace Tests
         }
 
         [Fact]
+        public void AStoryStartedWhileTheLastOneClosesStaysOnTop()
+        {
+            LoadTown();
+            Do("click UI/StoryTrigger");
+            Do("wait 1.5");
+            for (int i = 0; i < 8 && Box.nameText.text != "Astaroth"; i++) Touch();
+            Do("wait 1");
+            Touch(0.1f);
+            Play(1);
+            Do("wait 0.5");
+            Assert.Equal("dialogue", UIController.Instance.Peek().PairKey);
+            Assert.False(UIController.Instance.MainGameUI.activeSelf);
+        }
+
+        [Fact]
         public void WithSkipLastTheMiniDialogueEndsByItselfAndAMissingIdCallsBackAtOnce()
         {
             ToStage("STG_0102");

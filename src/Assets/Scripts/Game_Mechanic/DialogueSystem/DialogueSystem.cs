@@ -97,6 +97,7 @@ public class DialogueSystem : Singleton<DialogueSystem> {
 
     public void ShowDialogue()
     {
+        if (IsInvoking("Closing")) { Closing(); }
         if (!Singleton<UIController>.Instance.FindUI(pair.PairKey).IsClosed()) {
           Debug.Log("다이얼로그 이미 켜져있는뎅?");
           return;
@@ -113,17 +114,18 @@ public class DialogueSystem : Singleton<DialogueSystem> {
     
     public void SetVisible(bool _visible)
     {
+        bool wasVisible = isVisible;
         isVisible = _visible;
 
         //Self Children의 Graphic을 찾아서 전부 Fade out 시켜버림.
         Graphic[] g = transform.GetComponentsInChildren<Graphic>();
-        if (!_visible) { beforeFadeValues = new float[g.Length]; }
+        if (!_visible && wasVisible) { beforeFadeValues = new float[g.Length]; }
 
         int index = 0;
         foreach (Graphic graph in g)
         {
-            if (!_visible) { beforeFadeValues[index] = graph.color.a; }
             graph.DOComplete();
+            if (!_visible && wasVisible) { beforeFadeValues[index] = graph.color.a; }
             float restoreAlpha = (beforeFadeValues != null && index < beforeFadeValues.Length) ? beforeFadeValues[index] : 1f;
             graph.DOFade(_visible ? restoreAlpha : 0.01f, 0.1f);
             index++;
