@@ -32,7 +32,7 @@ public class HXCommandQueue : Singleton<HXCommandQueue>
 
     public void Undo()
     {
-        for (int i = 0; i < history.Count; i++)
+        for (int i = history.Count; i > 0; i--)
         {
             HXCommand cmd = PopCommand();
             if (cmd != null)
@@ -59,7 +59,9 @@ public class HXCommandQueue : Singleton<HXCommandQueue>
     {
         if (history.Count > 0)
         {
-            return history[history.Count - 1];
+            HXCommand last = history[history.Count - 1];
+            history.RemoveAt(history.Count - 1);
+            return last;
         }
 
         return null;
