@@ -5,21 +5,31 @@ public class SkillCriticalHit : HXBasePassiveSkill
 {
 
     public float[] criticalProbability = new float[3];
+    private bool IsCritical;
 
     //스킬 초기화
     public override void InitializeSkill()
     {
         Debug.Log("스킬 초기화 : " + this.gameObject.name);
-        caster.controller.OnHit += OnCriticalHit;
+        caster.controller.OnHit += OnHitCritical;
     }
 
     //능력치 계산
     public override void Calculate(ref CharacterAbility ability)
     {
-        if (Random.Range(0.0f, 1.0f) <= criticalProbability[skillLevel])
+        IsCritical = Random.Range(0.0f, 1.0f) <= criticalProbability[skillLevel];
+        if (IsCritical)
         {
             ability.status.MultiplyAttackPoint(2f);
         }
+    }
+
+    void OnHitCritical()
+    {
+        if (!IsCritical)
+            return;
+        IsCritical = false;
+        OnCriticalHit();
     }
 
     //조건에 의해 트리거 되는 함수
