@@ -69,7 +69,7 @@ public class MiniDialoguePlayer : MonoBehaviour
             return;
         }
 
-        if (IsLastDialogue)
+        if (IsLastDialogue && currentDialogueIndex >= currentDialogueData.dialogues.Count)
         {
             Debug.Log(DateTime.Now + " Play, Is Last Dialogue");
             DialogueFinished = true;
@@ -199,7 +199,7 @@ public class MiniDialoguePlayer : MonoBehaviour
             DialogueStateIcon.DOKill();
             DialogueStateIcon.DOFade(1, 0);
             Debug.Log("Use Skip Last = " + UseSkipLast);
-            if (UseSkipLast)
+            if (UseSkipLast && currentDialogueIndex >= currentDialogueData.dialogues.Count)
             {
                 EndDialogue();
             }
