@@ -106,6 +106,7 @@ public class BasePuzzleSkill : MonoBehaviour {
 
 
 	public void InitCostChangeAmount(){
+		consumptionAmount -= CostChangeAmount;
 		CostChangeAmount = 0;
 		if(OnChangeConsumption != null)
 			OnChangeConsumption();
@@ -113,6 +114,7 @@ public class BasePuzzleSkill : MonoBehaviour {
 
 	public void AddCostChangeAmount(int amount){
 		CostChangeAmount += amount;
+		consumptionAmount += amount;
 		if(OnChangeConsumption != null)
 			OnChangeConsumption();		
 	}
