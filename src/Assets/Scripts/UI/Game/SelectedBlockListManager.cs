@@ -70,8 +70,14 @@ public class SelectedBlockListManager : MonoBehaviour
     {
         List<int> deckElements = Singleton<BlockMonsterListDM>.Instance.GetPlayerMonsterDeck();
 
-        for (int i = 0; i < 7; ++i)
+        for (int i = 0; i < PlayerMonsterDeck.Length; ++i)
         {
+            if (deckElements[i] == 0)
+            {
+                PlayerMonsterDeck[i].Empty();
+                continue;
+            }
+
             PlayerMonsterDeck[i].Setup(GameDatabase<BlockMonsterData, BlockMonsterDataManager>.Instance.GetObject(deckElements[i].ToString()),
                 Singleton<BlockMonsterListDM>.Instance.GetMonsterSD(deckElements[i]));
 
