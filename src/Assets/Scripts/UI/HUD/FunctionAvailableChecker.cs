@@ -94,4 +94,12 @@ public class FunctionAvailableChecker : MonoBehaviour
         thisButton.interactable = Enable;
         NeedBuildPanel.gameObject.SetActive(!Enable);
     }
+
+    void OnDestroy()
+    {
+        if (TargetStructure != null)
+        {
+            TargetStructure.OnStateChanged -= UpdateUI;
+        }
+    }
 }
