@@ -141,6 +141,9 @@ namespace Tests
             Open("attendance");
             Assert.Equal(10, DataController.Instance.assets[AssetType.GEM]);
             Assert.Equal(2, ES3.Load<AttendanceCheckData>(UI_AttendanceCheckManager.AttendanceKey).AttendanceProccessDay);
+            Do("click UI/attendance/Canvas/Window/CloseButton");
+            Do("wait 1");
+            Assert.Equal("get_item", UIController.Instance.Peek().PairKey);
             UIController.Instance.CloseUI();
             Open("attendance");
             Assert.Equal(10, DataController.Instance.assets[AssetType.GEM]);

@@ -18,6 +18,8 @@ public class UI_AttendanceCheckManager : Singleton<UI_AttendanceCheckManager>
 
     private InventoryItemData todayRewardItem;
 
+    private bool rewardGrantedToday;
+
     private void Awake()
     {
         pair = gameObject.GetComponent<UI_CanvasCameraPair>();
@@ -87,6 +89,7 @@ public class UI_AttendanceCheckManager : Singleton<UI_AttendanceCheckManager>
             else if (i == checkData.AttendanceProccessDay - 1)
             {
                 todayRewardItem = new InventoryItemData(Items[i].ItemId, Items[i].amount);
+                rewardGrantedToday = true;
                 Items[i].SetReceiveToday(ShowReceivedItem);
                 ItemInventory.Instance.AddItem(Items[i].ItemId, Items[i].amount);
             }
@@ -107,8 +110,9 @@ public class UI_AttendanceCheckManager : Singleton<UI_AttendanceCheckManager>
 
     public void CloseClick()
     {
-        if (!CheckAttendance())
+        if (rewardGrantedToday)
         {
+            rewardGrantedToday = false;
             var panel = UI_GetItemEventPanel.Instance;
             panel.SetItemData(new InventoryItemData[] { todayRewardItem });
             panel.Show(null);
