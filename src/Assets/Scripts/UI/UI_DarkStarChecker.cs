@@ -36,8 +36,8 @@ public class UI_DarkStarChecker : MonoBehaviour
 
         GageBar[0].fillAmount = 1 - Mathf.Min(Singleton<PlayManager>.Instance.turnCount, star_2) / star_2;
 
-        GageBar[1].fillAmount = Mathf.Min(star_2 + star_1 - Singleton<PlayManager>.Instance.turnCount, star_1) / (star_1 - star_2);
+        GageBar[1].fillAmount = Mathf.Min(star_1 - Singleton<PlayManager>.Instance.turnCount, star_1 - star_2) / (star_1 - star_2);
 
-        GageBar[2].fillAmount = Mathf.Min(star_2 + star_1 + star_0 - Singleton<PlayManager>.Instance.turnCount, star_0) / (star_0 - star_1 - star_2);
+        GageBar[2].fillAmount = Mathf.Min(star_0 - Singleton<PlayManager>.Instance.turnCount, star_0 - star_1) / (star_0 - star_1);
     }
 }
