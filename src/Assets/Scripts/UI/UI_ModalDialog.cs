@@ -140,11 +140,12 @@ public class UI_ModalDialog : Singleton<UI_ModalDialog>
     {
         CloseDialog();
 
-        if (OnPositive != null)
-            OnPositive();
-
+        Action positive = OnPositive;
         OnPositive = null;
         OnNegative = null;
+
+        if (positive != null)
+            positive();
     }
 
     public void OnNoClick()
@@ -158,11 +159,12 @@ public class UI_ModalDialog : Singleton<UI_ModalDialog>
     {
         CloseDialog();
 
-        if (OnNegative != null)
-            OnNegative();
-
+        Action negative = OnNegative;
         OnPositive = null;
         OnNegative = null;
+
+        if (negative != null)
+            negative();
     }
 
     public void CloseDialog()
