@@ -225,14 +225,14 @@ public class CameraController : Singleton<CameraController>
         else
         {
             currentZoomValue += zoomAmount;
-            targetZoomAmount = currentZoomValue;
+            targetZoomAmount = InitCameraSize + currentZoomValue;
         }
 
         GameViewCamera.UpdateScreenSize(targetZoomAmount, duration);
 
         GameViewCamera.OnUpdateScreenSizeFinished = new Action<float>((float size) =>
         {
-            currentZoomValue = InitCameraSize - size;
+            currentZoomValue = size - InitCameraSize;
 
             if (OnZoomEndCallback != null)
                 OnZoomEndCallback();
