@@ -89,7 +89,7 @@ public class UI_CharacterTrainingPanel : MonoBehaviour
 
         CurrentBattleScoreText.text = table.GetAbilityByLevel(levelupData.level).GetBattleScore().ToString();
 
-        if (levelupData.level + 1 < PlayerDataManager.MaxLevel)
+        if (levelupData.level < PlayerDataManager.MaxLevel)
         {
             MaxLevelPanel.gameObject.SetActive(false);
             NextLevelText.text = (levelupData.level + 1).ToString();
