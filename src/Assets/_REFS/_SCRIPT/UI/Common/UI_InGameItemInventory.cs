@@ -68,6 +68,11 @@ public class UI_InGameItemInventory : MonoBehaviour
     public void AddItemData(string item_id, int count)
     {
         UI_UsableItem item = GetEmptyItem();
+        if (item == null)
+        {
+            ExpandItemSpace();
+            item = GetEmptyItem();
+        }
         item.SetItemData(item_id, count, string.Empty, true);
         item.OnItemUse += OnItemUse;
     }
