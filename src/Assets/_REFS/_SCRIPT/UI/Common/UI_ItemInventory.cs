@@ -67,6 +67,11 @@ public class UI_ItemInventory : MonoBehaviour
     public void AddItemData(string item_id, int count)
     {
         UI_ItemInfoItem item = GetEmptyItem();
+        if (item == null)
+        {
+            ExpandItemSpace(item_id, count);
+            return;
+        }
         item.SetItemData(item_id, count, string.Empty, true);
     }
 
