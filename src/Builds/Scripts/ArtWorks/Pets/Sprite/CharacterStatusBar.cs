@@ -131,11 +131,13 @@ public class CharacterStatusBar : MonoBehaviour
         else
         {
             AlertImage.DOKill();
+            AlertImage.transform.DOKill();
             AlertImage.DOComplete();
             AlertImage.DOFade(0, 0);
             AlertImage.gameObject.transform.localScale = originalLocalScale;
 
             AlertImage2.DOKill();
+            AlertImage2.transform.DOKill();
             AlertImage2.DOComplete();
             AlertImage2.DOFade(0, 0);
             AlertImage2.gameObject.transform.localScale = originalLocalScale;
