@@ -283,6 +283,17 @@ public class PlayerDataManager : GameDatabase<PlayerLevelData, PlayerDataManager
     public void ClearStage(string stage_id, int darkstar_count)
     {
         Debug.Log("스테이지 클리어 : " + stage_id + "/" + darkstar_count);
+        if (!stageClearDataList.ContainsKey(stage_id) && GameDatabase<StageData, StageDataManager>.Instance.GetObject(stage_id) != null)
+        {
+            StageClearData newData = new StageClearData();
+
+            newData.StageID = stage_id;
+            newData.IsCleared = false;
+            newData.HighScore = 0;
+            newData.EarnedDarkStarCount = 0;
+
+            stageClearDataList.Add(newData.StageID, newData);
+        }
         if (stageClearDataList.ContainsKey(stage_id))
         {
             StageClearData cleartData = stageClearDataList[stage_id];
