@@ -520,6 +520,7 @@ public class GameUIManager : Singleton<GameUIManager>
     public void ShowLootedItem(string item_id, string item_name)
     {
         CancelInvoke("CloseLootedItemPanel");
+        LootedItemInfoPanel.transform.DOComplete();
         if (!LootedItemInfoPanel.activeSelf)
         {
             LootedItemInfoPanel.SetActive(true);
