@@ -309,7 +309,7 @@ namespace Tests
             ability.ResetStatus();
             float atk = ability.status.GetCalculatedAttackPoint(), hurt = ability.status.CalculateDamage(100);
             c.ApplyBuff(ref ability);
-            Assert.Equal(atk * 1.5f * 1.25f, ability.status.GetCalculatedAttackPoint(), 2);   // extract +50%, then "decrease" attack +25%
+            Assert.Equal(atk * 1.5f * 0.75f, ability.status.GetCalculatedAttackPoint(), 2);   // extract +50%, then decrease attack -25%
             Assert.Equal(hurt - 25, ability.status.CalculateDamage(100), 3);   // honey waffle: defend rate +25%
             Assert.Equal(0.3f, player.characterAI.skillActivationProbability);
             Assert.Equal(new[] { 412, 413, 414 }, c.buffs.Where(b => b.skill_id > 400).Select(b => b.skill_id).ToArray());

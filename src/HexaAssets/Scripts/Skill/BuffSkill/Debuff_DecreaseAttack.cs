@@ -4,7 +4,7 @@ public class Debuff_DecreaseAttack : HXBaseBuff
 
     public override void Calculate(ref CharacterAbility ability)
     {
-        ability.status.AddAttackPoint(ability.status.GetCalculatedAttackPoint() * DecreaseRateAmount);
+        ability.status.AddAttackPoint(-ability.status.GetCalculatedAttackPoint() * DecreaseRateAmount);
         buffTarget.skillController.RemoveBuff(this);
     }
 
