@@ -81,6 +81,7 @@ public class DialogueCharacterImage : MonoBehaviour
             Disappearing(false);
             yield return new WaitForSeconds(appearingTime + disappearingDelayTime);
             transform.DOComplete();
+            characterImage.sprite = s;
             Appearing();
             yield return new WaitForSeconds(appearingTime);
             transform.DOComplete();
