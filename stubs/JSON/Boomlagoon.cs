@@ -5,8 +5,11 @@ using System.Text.Json;
 
 namespace Boomlagoon.JSON
 {
+    public enum JSONValueType { String, Number, Object, Array, Boolean, Null }
+
     public class JSONValue
     {
+        public JSONValueType Type { get; private set; } = JSONValueType.Null;
         public string Str { get; private set; }
         public double Number { get; private set; }
         public JSONObject Obj { get; private set; }
@@ -18,11 +21,13 @@ namespace Boomlagoon.JSON
             var v = new JSONValue();
             switch (e.ValueKind)
             {
-                case JsonValueKind.String: v.Str = e.GetString(); break;
-                case JsonValueKind.Number: v.Number = e.GetDouble(); break;
-                case JsonValueKind.True: v.Boolean = true; break;
-                case JsonValueKind.Object: v.Obj = JSONObject.From(e); break;
+                case JsonValueKind.String: v.Type = JSONValueType.String; v.Str = e.GetString(); break;
+                case JsonValueKind.Number: v.Type = JSONValueType.Number; v.Number = e.GetDouble(); break;
+                case JsonValueKind.True: v.Type = JSONValueType.Boolean; v.Boolean = true; break;
+                case JsonValueKind.False: v.Type = JSONValueType.Boolean; break;
+                case JsonValueKind.Object: v.Type = JSONValueType.Object; v.Obj = JSONObject.From(e); break;
                 case JsonValueKind.Array:
+                    v.Type = JSONValueType.Array;
                     v.Array = new JSONArray();
                     foreach (var item in e.EnumerateArray()) v.Array.m_Values.Add(From(item));
                     break;

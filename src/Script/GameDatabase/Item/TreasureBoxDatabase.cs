@@ -68,7 +68,7 @@ public class TreasureBoxDatabase : GameDatabase<TreasureBoxRawData, TreasureBoxD
             for(int i = 0; i < itemIdList.Length; ++i)
             {
                 InventoryItemData itemData  = new InventoryItemData();
-                itemData.ItemId             = itemIdList[i].Str;
+                itemData.ItemId             = itemIdList[i].Type == JSONValueType.Number ? itemIdList[i].Number.ToString() : itemIdList[i].Str;
                 itemData.Count              = (int)itemCountList[i].Number;
                 newData.ItemList.Add(itemData);
             }
