@@ -92,6 +92,10 @@ public class PuzzleSkillItem : ISlotItem
 
     private void OnAssetValueChange(AssetType type, int amount)
     {
+        if ((costType == CostType.GOLD && type != AssetType.GOLD) ||
+            (costType == CostType.GEM && type != AssetType.GEM) ||
+            (costType == CostType.SOUL_CRYSTAL && type != AssetType.SOUL_CRYSTAL))
+            return;
         this.SkillEnabled = this.puzzleSkill.GetConsumptionAmount() <= amount;
         if(OnItemClickable != null)
         {
