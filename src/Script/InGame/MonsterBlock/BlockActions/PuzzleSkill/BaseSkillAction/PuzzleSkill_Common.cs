@@ -97,6 +97,10 @@ public class PuzzleSkill_Extract : BasePuzzleSkill
                     {
                         extractCount++; // ②-선택된 블록 주변른 블록 중 버프가 있으면서 풀 수 있으면 추출 블록 수 증가
                     }
+                    else
+                    {
+                        continue;
+                    }
                 }
                 else
                 {
