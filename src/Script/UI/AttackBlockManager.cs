@@ -62,6 +62,8 @@ public class AttackBlockManager : Singleton<AttackBlockManager>
 		}
 		Debug.Log(System.DateTime.Now.ToLongTimeString() + "캐릭터 공격 블록 생성 종료");
 		ShowAttackBlockUI();
+		if (OnComplete != null)
+			OnComplete();
 	}
 
 	void ShowAttackBlockUI()
