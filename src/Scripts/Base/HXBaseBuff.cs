@@ -58,7 +58,7 @@ public abstract class HXBaseBuff : MonoBehaviour
         if (OnDebuffAction != null)
             OnDebuffAction.Invoke(this);
 
-        if ( InitBuffDuration > 0 )
+        if ( InitBuffDuration > 0 && PlayManager.Instance != null )
         {
             PlayManager.Instance.OnTurnStartEvent -= OnTurnStart;
         }
