@@ -109,6 +109,7 @@ public class CharacterAbility : MonoBehaviour
                     break;
                 default:
                     BossSpecializedStatusName = status.NameText;
+                    maxHP = status.GetCurrentStatus().HP;
                     break;
             }
             currentHP = maxHP;
