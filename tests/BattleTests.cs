@@ -72,9 +72,10 @@ namespace Tests
             Until(() => Enemy(0).ability.CurrentHP < 48);
             float atk = monster.ability.status.GetCalculatedAttackPoint() * 3 * Battle.GetComboBonusDamageRate(0) / 100f;
             Assert.Equal((uint)atk, PlayDataController.Instance.Score);
-            Assert.Equal(48 - (atk - 2 * 3), Enemy(0).ability.CurrentHP);         // less the defence (counted twice)
+            Assert.Equal(Mathf.Max(0, 48 - (atk - 3)), Enemy(0).ability.CurrentHP);   // less the defence (3)
             Until(() => Enemy(0).controller.CurrentState == CharacterState.DEAD);
             Assert.True(Enemy(0).ability.CurrentHP < 48);
+            Until(() => !monster.gameObject.activeSelf);
             Assert.False(monster.gameObject.activeSelf);
             Assert.InRange(PlayDataController.Instance.GoldWallet, 20, 39);          // a level 2 enemy: row 2 of the gold ranges
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
@@ -87,12 +88,12 @@ namespace Tests
             Sortie("STG_0102");
             var a = Enemy(0).ability;
             a.Damage(20, Battle.player.controller);
-            Assert.Equal(48 - (20 - 6), a.CurrentHP);
+            Assert.Equal(48 - (20 - 3), a.CurrentHP);
             a.Damage(3, Battle.player.controller);
-            Assert.Equal(33, a.CurrentHP);
+            Assert.Equal(30, a.CurrentHP);
             a.OnEvasionCalc = () => true;
             a.Damage(20, Battle.player.controller);
-            Assert.Equal(33, a.CurrentHP);
+            Assert.Equal(30, a.CurrentHP);
             Assert.Contains(Object.FindObjectsOfType<RaisingText>(), t => t.isActiveAndEnabled && t.text.text == "EVADED!");
             a.AbsoluteDamage(10);
             a.HealHP(100);
@@ -150,7 +151,7 @@ namespace Tests
             Enemy(1).ability.IncreaseAP(10);
             Move(false);
             Until(() => p.CurrentHP < p.maxHP);
-            Assert.Equal(p.maxHP - Mathf.Max(1, Enemy(1).ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP);
+            Assert.Equal(p.maxHP - Mathf.Max(1, Enemy(1).ability.status.GetCalculatedAttackPoint() - p.status.GetCurrentStatus().Def), p.CurrentHP);
             Until(() => PlayManager.Instance.currentState == GameState.TURN_END);
             Until(() => PlayManager.Instance.currentState == GameState.PUZZLE);
             Do("wait 0.5");

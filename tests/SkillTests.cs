@@ -211,7 +211,7 @@ namespace Tests
             var enemy = BattleManager.Instance.enemies[1];
             Cast(enemy, 404);
             var p = player.ability;
-            Assert.Equal(p.maxHP - (2 * enemy.ability.status.GetCalculatedAttackPoint() - 2 * p.status.GetCurrentStatus().Def), p.CurrentHP, 3);
+            Assert.Equal(p.maxHP - (2 * enemy.ability.status.GetCalculatedAttackPoint() - p.status.GetCurrentStatus().Def), p.CurrentHP, 3);
         }
 
         [Fact]

@@ -123,7 +123,7 @@ public struct CharacterStatus
     {
         Debug.Log("데미지 감소 계산 1 = " + damagePoint);
         damagePoint -= damagePoint * DefendRatePoint;
-        damagePoint -= currentStatus.Def + DefendValuePoint;
+        damagePoint -= DefendValuePoint;
 
         damagePoint = Mathf.Max(damagePoint, 1);
         Debug.Log("데미지 감소 계산 2 = " + damagePoint);
