@@ -45,7 +45,7 @@ public class BlockMonsterListDM : Singleton<BlockMonsterListDM>
 
         for (int i = 0; i < playerMonsterDeck.Count; i++)
         {
-            if(monsters[playerMonsterDeck[i]].level >= BlockMonsterData.MAX_LEVEL)
+            if(monsters.ContainsKey(playerMonsterDeck[i]) && monsters[playerMonsterDeck[i]].level >= BlockMonsterData.MAX_LEVEL)
             {
                 SD_MonsterInfo info = monsters[playerMonsterDeck[i]];
                 info.level = BlockMonsterData.MAX_LEVEL;
