@@ -392,7 +392,7 @@ public class CharacterUpgradeDM : GameDatabase<AbilityTable, CharacterUpgradeDM>
                     Debug.LogWarning(this.gameObject.name + "(" + typeof(CharacterUpgradeDM).ToString() + ") 데이터베이스 초기화 중 NULL인 객체가 발생하였습니다.");
                 }
 
-                current_item_table = new AbilityTable(jsonObj.GetNumber("ABILITY_ID").ToString());
+                current_item_table = new AbilityTable(current_ability_id);
             }
 
 
