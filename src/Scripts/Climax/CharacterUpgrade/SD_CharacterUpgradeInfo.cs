@@ -25,7 +25,16 @@ public class SD_CharacterUpgradeInfo : System.ICloneable
     public object Clone()
     {
         SD_CharacterUpgradeInfo temp = new SD_CharacterUpgradeInfo(CharacterId, level, enable);
-        temp.Weapon = Weapon;
+        if (Weapon != null)
+        {
+            temp.Weapon.level = Weapon.level;
+            temp.Weapon.socketLevels = (int[])Weapon.socketLevels.Clone();
+            temp.Weapon.socketBlocks = (int[])Weapon.socketBlocks.Clone();
+        }
+        else
+        {
+            temp.Weapon = null;
+        }
         return temp;
     }
 
