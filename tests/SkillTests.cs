@@ -227,8 +227,8 @@ namespace Tests
 
             Cast(enemy, 407);
             var smoke = NextBlockManager.Instance.nextBlocks[0].transform.parent.GetComponentInChildren<NextBlockBlinder>();
-            Assert.Equal(3, smoke.turnRemainCount);   // level 1 reads the second entry of {2, 3, 4}
-            for (int i = 0; i < 3; i++) PlayManager.Instance.OnTurnEndAction();
+            Assert.Equal(2, smoke.turnRemainCount);   // level 1 reads the first entry of {2, 3, 4}
+            for (int i = 0; i < 2; i++) PlayManager.Instance.OnTurnEndAction();
             Assert.Equal("0", smoke.TurnRemainText.text);
             Do("wait 2.1");
             Assert.False(smoke.gameObject.activeSelf);

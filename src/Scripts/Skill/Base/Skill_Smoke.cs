@@ -12,7 +12,7 @@ public class Skill_Smoke : BaseSkill
         GameObject obj = ObjectPool.current.GetObject(SmokePrefab);
         NextBlockBlinder blinder = obj.GetComponent<NextBlockBlinder>();
 
-        blinder.Play(DurationTurnsByLevel[skill_level]);
+        blinder.Play(DurationTurnsByLevel[skill_level - 1]);
 
         if (callback != null)
             callback();
