@@ -18,8 +18,11 @@ public class NextBlockBlinder : MonoBehaviour
     public void Play(int turn_count)
     {
         gameObject.SetActive(true);
+        PlayManager.Instance.OnTurnEndAction -= OnTurnEnd;
+        PlayManager.Instance.OnTurnEndAction += OnTurnEnd;
 
         turnRemainCount = turn_count;
+        UpdateTurnRemainCount();
         TargetUI = (RectTransform)NextBlockManager.Instance.nextBlocks[0].transform.parent;
         transform.SetParent(TargetUI, false);
 
