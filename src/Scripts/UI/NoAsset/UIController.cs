@@ -98,7 +98,7 @@ public class UIController : Singleton<UIController>
         
         if(ui != null)
         {         
-            if(ui.UseTransition && Peek() != null && Peek() != ui)
+            if(ui.UseTransition && transitionsFx != null && Peek() != null && Peek() != ui)
             {
                 TransitionExit();
                 yield return new WaitForSeconds(transitionsFx.DurationExit);
@@ -216,7 +216,10 @@ public class UIController : Singleton<UIController>
     public void ClosingTransition(Action OnTransitionExit)
     {
         if(OnTransition)
+        {
+            OnTransitionExit();
             return;
+        }
 
         if (transitionsFx == null)
         {
