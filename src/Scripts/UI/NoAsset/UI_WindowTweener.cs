@@ -48,8 +48,10 @@ public class UI_WindowTweener : MonoBehaviour
         if(pair.IsCannotBack)
 			return;
 
-        DialogObject.transform.DOComplete();
-        DimImage.DOComplete();
+        if(DialogObject != null)
+            DialogObject.transform.DOComplete();
+        if(DimImage != null)
+            DimImage.DOComplete();
         if(Initialized)
         {
             Singleton<AudioManager>.Instance.PlaySFX(WindowCloseSFX);
