@@ -201,6 +201,7 @@ namespace Tests
             Assert.Equal(mana + 10, ArcanaSystem.Instance.CurrentMana);
             enemy.ability.AbsoluteDamage(30);
             Cast(enemy, 405);
+            Assert.Equal(mana + 10, ArcanaSystem.Instance.CurrentMana);
             Assert.Equal(enemy.ability.maxHP - 30 + enemy.ability.maxHP / 4, enemy.ability.CurrentHP);
         }
 

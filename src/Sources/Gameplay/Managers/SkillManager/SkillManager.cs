@@ -155,7 +155,7 @@ public class SkillManager : Singleton<SkillManager> {
         }
 
 
-        bool spellLaunching = true;
+        bool spellLaunching = skill.UseSkillAnimation;
         if (skill.UseSkillAnimation) {
             skill.caster.SkillAnimation(() => {
                 spellLaunching = false;
@@ -163,11 +163,14 @@ public class SkillManager : Singleton<SkillManager> {
         }
 
 
-        skill.caster.spineAnimation.AnimationState.Event += (ent, eventData) => {
+        Spine.AnimationState.TrackEntryEventDelegate onCastingEvent = null;
+        onCastingEvent = (ent, eventData) => {
             if (eventData.Data.Name == "casting") {
+                skill.caster.spineAnimation.AnimationState.Event -= onCastingEvent;
                 skill.ApplySkill(OnSkillProgressEnd, skill_level);
             }
         };
+        skill.caster.spineAnimation.AnimationState.Event += onCastingEvent;
 
         while (spellLaunching) {
             yield return null;
@@ -212,7 +215,7 @@ public class SkillManager : Singleton<SkillManager> {
         }
         else {
             print("스킬을 찾을 수 없는데?");
-            OnSkillEnd?.Invoke();
+            onSkillProgressEnd = OnSkillEnd;
             OnSkillProgressEnd();
         }
     }
@@ -230,7 +233,7 @@ public class SkillManager : Singleton<SkillManager> {
         }
         else {
             print("아이템 스킬을 찾을 수 없는데?");
-            OnSkillEnd?.Invoke();
+            onSkillProgressEnd = OnSkillEnd;
             OnSkillProgressEnd();
         }
     }
