@@ -31,6 +31,7 @@ public class SwordChargeBall : MonoBehaviour
         transform.localPosition = initLocalPosition;
         transform.RotateAround(target.position,angle, startDegree);
 
+        spriteRenerer.DOKill();
         var c = spriteRenerer.DOColor(Color.grey, 0.5f).SetLoops(-1, LoopType.Yoyo);
     }
 
