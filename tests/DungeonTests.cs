@@ -161,6 +161,7 @@ namespace Tests
             Do("click UI/modal/Canvas/Window/OKButton");
             Do("wait 1");
             Assert.Equal((lumber + 20, iron + 10), (DataController.Instance.assets[AssetType.LUMBER], DataController.Instance.assets[AssetType.IRONORE]));
+            Assert.Equal(0, DataController.Instance.assets[AssetType.GEM]);
             Assert.Equal((WorkerState.NONE, WorkerState.NONE), (rows[0].workerState, rows[1].workerState));
             Assert.False(shop.TargetWorker.gameObject.activeSelf);
         }

@@ -99,6 +99,7 @@ public class UI_Workshop : MonoBehaviour {
             .OnPositiveClick( // 완료
                 () => {
                     if (DataController.Instance.assets[AssetType.GEM] >= sd_workState.GetInstantOpeningCost()) {
+                        DataController.Instance.assets[AssetType.GEM] -= sd_workState.GetInstantOpeningCost();
                         OnFinishRequest(item);
                     } else {
                         ToastPopupManager.Instance.Show(
