@@ -9,6 +9,7 @@ public class RangeAttackStateNode : BaseAttackStateNode
     public List<BaseProjectile> projectiles;
 
     public int projectileCount = 5;
+    int pendingProjectiles = 0;
     public SFX HitSFX = SFX.ATTACK;
     public override void OnStateExit()
     {
@@ -30,6 +31,7 @@ public class RangeAttackStateNode : BaseAttackStateNode
                     p.gameObject.SetActive(true);
                     p.transform.position = muzzle.position;
                     p.SetDestination(p.transform, atkParam.HitTargets[i].gameObject, atkParam.attacker, 1f);
+                    pendingProjectiles++;
 
                     p.Run(OnProjectileCollision);
                 }
@@ -119,7 +121,9 @@ public class RangeAttackStateNode : BaseAttackStateNode
 
         yield return new WaitForSeconds(delay);
         target.gameObject.SetActive(false);
-        OnStateExit();
+        pendingProjectiles--;
+        if (pendingProjectiles == 0)
+            OnStateExit();
     }
 
     public void SetMuzzle(Transform muzzlePosition)
