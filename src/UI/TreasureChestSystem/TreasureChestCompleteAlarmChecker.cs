@@ -79,7 +79,7 @@ public class TreasureChestCompleteAlarmChecker : MonoBehaviour
 	void SyncState(bool state)
 	{
 		Debug.Log("싱크 변화 됨");
-		SyncStateTarget();
+		ChangeState(state);
 	}
 
 	private void SyncStateTarget()
