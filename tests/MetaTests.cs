@@ -130,7 +130,7 @@ namespace Tests
             var dq = DailyQuestManager.Instance;
             Assert.False(dq.CheckResetTime());
             dq.TestSetLastDayToYesterday();
-            Assert.Equal(DateTime.UtcNow.Hour >= dq.DailyQuestResetUtcTimeHour, dq.CheckResetTime());
+            Assert.True(dq.CheckResetTime());
         }
 
         [Fact]

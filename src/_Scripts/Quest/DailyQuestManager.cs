@@ -63,12 +63,15 @@ public class DailyQuestManager : Singleton<DailyQuestManager>
         {
             DateTime now = Singleton<ServerTimeUtils>.Instance.GetTime();
 
-            if (lastCheckDateTime.Date < now.Date)
+            DateTime lastResetDateTime = now.Date.AddHours(DailyQuestResetUtcTimeHour);
+            if (now < lastResetDateTime)
             {
-                if (now.Hour >= DailyQuestResetUtcTimeHour)
-                {
-                    return true;
-                }
+                lastResetDateTime = lastResetDateTime.AddDays(-1);
+            }
+
+            if (lastCheckDateTime < lastResetDateTime)
+            {
+                return true;
             }
         }
 
