@@ -92,7 +92,7 @@ namespace Tests
         {
             LoadTown(1);
             Open("quests");
-            var row = Object.FindObjectOfType<UI_MainQuestListItem>();
+            var row = Assert.Single(Object.FindObjectsOfType<UI_MainQuestListItem>());
             Assert.True(row.MoveAndRewardButton.interactable);
             QuestManager.Instance.SetRewardReceived("Q_1_1");
             Assert.False(QuestManager.Instance.IsRewardReceived("Q_1_1"));

@@ -20,9 +20,12 @@ public class UI_MainQuestGroupListItem : MonoBehaviour
         SubStageText.text = GameDatabase<TextData, TranslateTextDataManager>.Instance.GetNonParamText("UI_BG_NAME_" + data.StageBackgroundID) + " " + data.EpisodeID + "-" + data.EpisodeSubID;
 
         List<QuestItemData> questList = GameDatabase<QuestItemData, QuestManager>.Instance.GetQuestListByEpisodeAndSubId(episode_id, sub_id);
-        for (int i = 0; i < questList.Count; i++)
+        for (int i = 0; i < ItemList.Count; i++)
         {
-            ItemList[i].Setup(questList[i], minipopupParent);
+            bool hasQuest = i < questList.Count;
+            ItemList[i].gameObject.SetActive(hasQuest);
+            if (hasQuest)
+                ItemList[i].Setup(questList[i], minipopupParent);
         }
     }
 }
