@@ -51,7 +51,7 @@ namespace Player
             Script<UI_StoryModeSelectManager>("story_mode").StageSelector = Script<UI_StageSelectPanel>("stage_select");
             var stageItem = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj(nameof(UI_StageSelectItem), (Transform)null, true);
+                var go = Build.Obj(nameof(UI_StageSelectItem), null, true);
                 go.With<Image>();
                 var item = go.With<UI_StageSelectItem>();
                 item.StageNumberText = Build.Add<TextMeshProUGUI>("StageNumberText", go.transform);
@@ -86,7 +86,7 @@ namespace Player
             cafeteria.Panels = new[] { page };
             var recipe = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj(nameof(UI_RecipeListItem), (Transform)null, true);
+                var go = Build.Obj(nameof(UI_RecipeListItem), null, true);
                 var item = go.With<UI_RecipeListItem>();
                 item.CookingStartButton = MetaButton("CookingStartButton", go.transform, item.OnStartCookingButtonClick);
                 Fill(item, null, 1);
@@ -99,13 +99,13 @@ namespace Player
             // the block-monster chooser: a list of all monsters by faction, and one of a block level with socket info
             var blockItem = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj(nameof(BlockUIItem), (Transform)null, true);
+                var go = Build.Obj(nameof(BlockUIItem), null, true);
                 var item = Fillable<BlockUIItem>(go);
                 Dots(item.DotNumber);
                 go.With<Button>().onClick.AddPersistent((UnityAction)item.Select);
                 return go;
             });
-            var group = Engine.BuildAsset(() => Fillable<UI_GroupItemContainer>(Build.Obj("GroupContainer", (Transform)null, true)).gameObject);
+            var group = Engine.BuildAsset(() => Fillable<UI_GroupItemContainer>(Build.Obj("GroupContainer", null, true)).gameObject);
             var chooser = Script<UI_BlockMonsterChooser>("blockmonster_chooser");
             BlockMonsterListView List(string name, bool grouped)
             {
@@ -162,7 +162,7 @@ namespace Player
         {
             var prefab = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj(name, (Transform)null, true);
+                var go = Build.Obj(name, null, true);
                 go.With<ParticleSystem>();
                 go.With<PoolObjectBehaviour>();
                 if (projectile) go.With<PuzzleSummoningProjectileEffect>();
@@ -184,7 +184,7 @@ namespace Player
             s.NextButton = Button(s.transform, "Next", s.NextClick);
             s.CharacterSelectItemPrefab = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj("CharacterSelectItem", (Transform)null, true);
+                var go = Build.Obj("CharacterSelectItem", null, true);
                 var item = Fillable<UI_CharacterSelectItem>(go);
                 go.With<Button>().onClick.AddPersistent((UnityAction)item.Select);
                 return go;
@@ -195,7 +195,7 @@ namespace Player
         /// <summary>A list item prefab of the scene's object pool (the code asks the pool for it by name).</summary>
         static GameObject Pooled<T>(string name) where T : Component
         {
-            var prefab = Engine.BuildAsset(() => { var go = Build.Obj(name, (Transform)null, true); Fillable<T>(go); return go; });
+            var prefab = Engine.BuildAsset(() => { var go = Build.Obj(name, null, true); Fillable<T>(go); return go; });
             s_Pooled.Add(new ObjectPoolItem { Prefab = prefab });
             return prefab;
         }

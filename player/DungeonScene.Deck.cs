@@ -25,7 +25,7 @@ namespace Player
                 d.BuffListRoot = Build.Obj("BuffList", d, true).transform;
                 d.BlockSkillIconPrefab = Engine.BuildAsset(() =>
                 {
-                    var icon = Build.Obj("BlockSkillIcon", (Transform)null, true).With<UI_BlockSkillIconListItem>();
+                    var icon = Build.Obj("BlockSkillIcon", null, true).With<UI_BlockSkillIconListItem>();
                     icon.SkillIconImage = Build.Add<Image>("SkillIconImage", icon);
                     icon.SkillLevelText = Build.Add<TextMeshProUGUI>("SkillLevelText", icon);
                     return icon.gameObject;

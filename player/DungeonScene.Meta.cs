@@ -61,7 +61,7 @@ namespace Player
             quests.QuestListRoot = Build.Obj("QuestList", W(P("quests")), ui: true).transform;
             quests.mainQuestGroupItemPrefab = Engine.BuildAsset(() =>
             {
-                var g = Build.Obj("QuestGroup", (Transform)null, true).AddComponent<UI_MainQuestGroupListItem>();
+                var g = Build.Obj("QuestGroup", null, true).AddComponent<UI_MainQuestGroupListItem>();
                 g.SubStageBackgroundImage = Build.Add<Image>("Background", g);
                 g.SubStageText = Build.Add<TextMeshProUGUI>("SubStage", g);
                 for (int i = 0; i < 2; i++)

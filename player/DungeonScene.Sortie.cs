@@ -15,7 +15,7 @@ namespace Player
             var pair = prep.GetComponent<UI_CanvasCameraPair>();
             prep.FoodItemPrefab = Engine.BuildAsset(() =>
             {
-                var food = Build.Obj("FoodItem", (Transform)null, true).With<SelectableListItem>();
+                var food = Build.Obj("FoodItem", null, true).With<SelectableListItem>();
                 Fill(food, pair, 1);
                 return food.gameObject;
             });

@@ -109,7 +109,7 @@ namespace Player
             sel.ItemSelectController.Content = sel.Content;
             sel.CharacterSelectItemPrefab = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj("CharacterSelectItem", (Transform)null, true);
+                var go = Build.Obj("CharacterSelectItem", null, true);
                 go.With<Image>();
                 var item = go.With<UI_CharacterSelectItem>();
                 Fill(item, null, 1);

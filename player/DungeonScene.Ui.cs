@@ -23,7 +23,7 @@ namespace Player
 
             var mini = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj("MiniPopup", (Transform)null, true);
+                var go = Build.Obj("MiniPopup", null, true);
                 go.With<UI_MiniPopup>(m =>
                 {
                     m.Popup = Build.Add<Image>("Popup", go.transform);

@@ -240,7 +240,7 @@ namespace Player
         {
             if (ft == typeof(UI_CanvasCameraPair)) return pair;
             if (ft == typeof(GameObject)) return name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
-                ? Engine.BuildAsset(() => Build.Obj(name, (Transform)null, true)) : Build.Obj(name, parent, ui: true);
+                ? Engine.BuildAsset(() => Build.Obj(name, null, true)) : Build.Obj(name, parent, ui: true);
             if (ft == typeof(Transform) || ft == typeof(RectTransform)) return Build.Obj(name, parent, ui: true).transform;
             if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Camera) && depth > 0) return null;
             bool game = ft.Assembly != typeof(Engine).Assembly;
@@ -252,7 +252,7 @@ namespace Player
             if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.EndsWith("Item") && typeof(ListItemObject).IsAssignableFrom(ft))
                 return Engine.BuildAsset(() =>
                 {
-                    var a = Build.Obj(name, (Transform)null, true).AddComponent(ft);
+                    var a = Build.Obj(name, null, true).AddComponent(ft);
                     if (game) Fill(a, pair, depth + 1);
                     return a;
                 });
@@ -269,7 +269,7 @@ namespace Player
             var itemType = t.GetGenericArguments()[0];
             var prefab = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj(itemType.Name, (Transform)null, true);
+                var go = Build.Obj(itemType.Name, null, true);
                 Fill(go.AddComponent(itemType), pair, depth + 1);
                 return go;
             });

@@ -50,7 +50,7 @@ namespace Player
             Button(ct.transform, "WaitMode", ct.CtrlWaitMode);
             Button(ct.transform, "MovingMode", ct.CtrlMovingMode);
             Button(ct.transform, "AttackReady", ct.CtrlAttackReady);
-            var mover = Build.Add<CameraMover>("CameraMover", (Transform)null, m => { m.Upper = Build.Obj("Upper").transform; m.Lower = Build.Obj("Lower").transform; }, ui: false);
+            var mover = Build.Add<CameraMover>("CameraMover", null, m => { m.Upper = Build.Obj("Upper").transform; m.Lower = Build.Obj("Lower").transform; }, ui: false);
             mover.Lower.position = new Vector3(0, -5, 0);
             Button(ct.transform, "CameraMoveButton", mover.OnClick);
         }

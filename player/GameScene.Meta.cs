@@ -16,7 +16,7 @@ namespace Player
             // the in-game inventory: scrolls in pooled slots, a touch uses one
             var slot = Engine.BuildAsset(() =>
             {
-                var go = Build.Obj("UsableInventoryItem", (Transform)null, true);
+                var go = Build.Obj("UsableInventoryItem", null, true);
                 var u = go.With<UI_UsableItem>().Kids("ItemImage", "ItemCountText", "ItemNameText");
                 go.With<Image>();
                 go.With<Button>().onClick.AddPersistent((UnityAction)u.Use);

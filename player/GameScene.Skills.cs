@@ -110,11 +110,11 @@ namespace Player
             heal.healType = BaseSkillTargetHeal.HealingAmountType.ByMaxHP;
             heal.healingAmountByLevel = new[] { Points(0.25f, true) };
             var ice = ScriptableObject.CreateInstance<SkillMakeIceBlock>();
-            ice.IceBlockPrefab = Engine.BuildAsset(() => Build.Add<IceBlock>("IceBlock", (Transform)null, b => b.blockImage = b.gameObject.AddComponent<Image>()).gameObject);
+            ice.IceBlockPrefab = Engine.BuildAsset(() => Build.Add<IceBlock>("IceBlock", null, b => b.blockImage = b.gameObject.AddComponent<Image>()).gameObject);
             ice.TargetMinMaxCountByLevel = new[] { new Vector2Int(2, 4) };
             var smoke = ScriptableObject.CreateInstance<Skill_Smoke>();
             smoke.DurationTurnsByLevel = new[] { 2, 3, 4 };
-            smoke.SmokePrefab = Engine.BuildAsset(() => Build.Add<NextBlockBlinder>("Smoke", (Transform)null, b =>
+            smoke.SmokePrefab = Engine.BuildAsset(() => Build.Add<NextBlockBlinder>("Smoke", null, b =>
             {
                 b.SmokeImage = Build.Add<Image>("SmokeImage", b);
                 b.TurnRemainText = Build.Add<Text>("TurnRemainText", b);
@@ -129,7 +129,7 @@ namespace Player
             shield.IsCreateBuffCanceller = true;
             shield.cancelConditions = protect.BuffSheildCountByLevel;
             shield.orbit = Build.Add<OrbitController>("Orbit", shield, o => o.chargeBalls = new SwordChargeBall[0], ui: false);
-            var canceller = Engine.BuildAsset(() => Build.Add<BuffCanceller>("BuffCanceller", (Transform)null, c =>
+            var canceller = Engine.BuildAsset(() => Build.Add<BuffCanceller>("BuffCanceller", null, c =>
             {
                 c.ConditionSprites = Enumerable.Range(1, 7).Select(i => new Sprite { name = "Condition" + i }).ToArray();
                 for (int i = 0; i < 4; i++) Build.Add<SpriteRenderer>("Condition" + i, c, ui: false);

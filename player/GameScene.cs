@@ -79,22 +79,22 @@ namespace Player
             cam.AddComponent<ProCamera2DShake>();
             cam.AddComponent<ProCamera2DPixelPerfect>();
             cam.AddComponent<ProCamera2DTransitionsFX>();
-            var camCtl = Build.Add<CameraController>("CameraController", (Transform)null, c => { c.GameViewCamera = pro; }, ui: false);
+            var camCtl = Build.Add<CameraController>("CameraController", null, c => { c.GameViewCamera = pro; }, ui: false);
             camCtl.Kids("ZoomTrigger");
             camCtl.zoomItem = new CameraModeZoomLevelItem[7];
             for (int i = 0; i < camCtl.zoomItem.Length; i++) camCtl.zoomItem[i] = new CameraModeZoomLevelItem();
 
-            var ui = Build.Add<UIController>("UIController", (Transform)null, ui: false);
-            Build.Add<EventSystem>("EventSystem", (Transform)null, ui: false);
-            Build.Add<BackgroundManager>("BackgroundManager", (Transform)null, ui: false);
-            Build.Add<Effects>("Effects", (Transform)null, ui: false);
-            Build.Add<WorldUIManager>("WorldUIManager", (Transform)null, ui: false);
-            Build.Add<PlayDataController>("PlayDataController", (Transform)null, ui: false);
-            Build.Add<HXCommandQueue>("HXCommandQueue", (Transform)null, ui: false);
-            Build.Add<NumberGenerator>("NumberGenerator", (Transform)null, ui: false, init: n => n.numberChance = new float[] { 0, 10, 10, 8, 6, 4, 2, 1 });
+            var ui = Build.Add<UIController>("UIController", null, ui: false);
+            Build.Add<EventSystem>("EventSystem", null, ui: false);
+            Build.Add<BackgroundManager>("BackgroundManager", null, ui: false);
+            Build.Add<Effects>("Effects", null, ui: false);
+            Build.Add<WorldUIManager>("WorldUIManager", null, ui: false);
+            Build.Add<PlayDataController>("PlayDataController", null, ui: false);
+            Build.Add<HXCommandQueue>("HXCommandQueue", null, ui: false);
+            Build.Add<NumberGenerator>("NumberGenerator", null, ui: false, init: n => n.numberChance = new float[] { 0, 10, 10, 8, 6, 4, 2, 1 });
 
             // pools
-            var pool = Build.Add<ObjectPool>("ObjectPool", (Transform)null, ui: false);
+            var pool = Build.Add<ObjectPool>("ObjectPool", null, ui: false);
             pool.Prefabs = new[]
             {
                 PoolItem(StatusBarPrefab()),
@@ -103,7 +103,7 @@ namespace Player
             };
 
             // HUD
-            var hud = Build.Add<Canvas>("GameUI", (Transform)null);
+            var hud = Build.Add<Canvas>("GameUI", null);
             var gui = Build.Add<GameUIManager>("GameUIManager", hud).Kids("UIRoot", "PlayerStatusBar", "ArcanaSystemMP", "SpecialSkillBG", "SpecialMoveButton",
                 "DamageEffectScreen", "TopUIRoot", "BlockStageRoot", "TileParent", "LowHPAlarmImage", "PuzzleFullImage", "EnemyAttackAlarmImage",
                 "SummoningModeUIRoot", "OrbOfDestructionGageBar", "EnemyStatusBar", "BossApearPanel", "WaveCountText", "TurnCountText",
@@ -134,7 +134,7 @@ namespace Player
             bim.CanvasCamera = cam.GetComponent<Camera>();
 
             // managers
-            var pm = Build.Add<PlayManager>("PlayManager", (Transform)null, ui: false);
+            var pm = Build.Add<PlayManager>("PlayManager", null, ui: false);
             pm.PlayerCharacterParent = Build.Obj("Characters");
             pm.PlayerCharaterDefaultTransform = Build.Obj("PlayerPosition").transform;
             pm.puzzleManager = Build.Add<PuzzleProcessManager>("PuzzleProcessManager", pm, ui: false);
