@@ -139,11 +139,11 @@ public class BattleMonsterManager : Singleton<BattleMonsterManager>
         {
             if(data.GetAttackType() == AttackType.MELEE)
             {
-                character = Instantiate(meleeAttackCharacterPrefab) as GameObject;
+                character = Instantiate(meleeAttackCharacterPrefab);
             }
             else
             {
-                character = Instantiate(rangeAttackCharacterPrefab) as GameObject;
+                character = Instantiate(rangeAttackCharacterPrefab);
             }
             
             SD_MonsterInfo info = Singleton<BlockMonsterListDM>.Instance.GetMonsterSD(int.Parse(id));

@@ -38,7 +38,7 @@ public class ArcanaSystem : Singleton<ArcanaSystem>
 		{
 			CurrentMana = MAX_MANA;
 		}
-		OnManaChange((float)CurrentMana, 100);
+		OnManaChange(CurrentMana, 100);
 	}
 
 	public bool Use(int amount)
@@ -49,7 +49,7 @@ public class ArcanaSystem : Singleton<ArcanaSystem>
 		}
 
 		CurrentMana -= amount;
-		OnManaChange((float)CurrentMana, 100);
+		OnManaChange(CurrentMana, 100);
 		return true;
 	}
 

@@ -369,7 +369,7 @@ public class CharacterUpgradeDM : GameDatabase<AbilityTable, CharacterUpgradeDM>
         AbilityTable current_item_table = null;
         while (iter.MoveNext())
         {
-            var node = (KeyValuePair<string, JSONValue>)iter.Current;
+            var node = iter.Current;
             JSONObject jsonObj = node.Value.Obj;
             var current_ability_id = jsonObj.GetString("ABILITY_ID");
             if (current_item_ability_id.Equals(string.Empty) || current_item_ability_id != current_ability_id || current_item_table == null)

@@ -75,7 +75,7 @@ public class SkillManager : Singleton<SkillManager> {
         foreach (var res in puzzle_skill_res) {
             var p = Instantiate(res);
             p.transform.SetParent(PuzzleSkillParent);
-            p.Initialize((int)GameDatabase<PlayerLevelData, PlayerDataManager>.Instance.GetPuzzleSkillLevel(p.SkillID));
+            p.Initialize(GameDatabase<PlayerLevelData, PlayerDataManager>.Instance.GetPuzzleSkillLevel(p.SkillID));
             p.OnSkillExecuted += OnPuzzleSkillExecuted;
 
             if (p.SkillID == Singleton<GameParameter>.Instance.puzzleSkillId_1) {

@@ -119,7 +119,7 @@ public class PlayManager : Singleton<PlayManager>
 
         //플레이 중인 캐릭터를 구성
         var character = Resources.Load<GameObject>("PlayerCharacter/" + GameDatabase<PlayerLevelData, PlayerDataManager>.Instance.GetCurrentPlayCharacterId());
-        character = Instantiate(character) as GameObject;
+        character = Instantiate(character);
 
         if (character != null)
         {

@@ -41,9 +41,9 @@ public class UI_GroupItemContainer : MonoBehaviour
         RectTransform
       >().rect.height +
       layoutGroup.cellSize.y *
-      (float) (Mathf.CeilToInt((float) ItemCount() / 4)) +
+      Mathf.CeilToInt((float) ItemCount() / 4) +
       layoutGroup.spacing.y *
-      (float) (Mathf.Clamp(Mathf.CeilToInt((float) ItemCount() / 4) - 1, 0, 999))
+      Mathf.Clamp(Mathf.CeilToInt((float) ItemCount() / 4) - 1, 0, 999)
       ;
     rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
   }
