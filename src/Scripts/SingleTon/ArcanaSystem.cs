@@ -38,7 +38,7 @@ public class ArcanaSystem : Singleton<ArcanaSystem>
 		{
 			CurrentMana = MAX_MANA;
 		}
-		OnManaChange(CurrentMana, 100);
+		OnManaChange(CurrentMana, MAX_MANA);
 	}
 
 	public bool Use(int amount)
@@ -49,7 +49,7 @@ public class ArcanaSystem : Singleton<ArcanaSystem>
 		}
 
 		CurrentMana -= amount;
-		OnManaChange(CurrentMana, 100);
+		OnManaChange(CurrentMana, MAX_MANA);
 		return true;
 	}
 

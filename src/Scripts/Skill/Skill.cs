@@ -126,7 +126,7 @@ public class Skill : MonoBehaviour
                 caster.ability.UseSP(currentProperty.AllInCost ? caster.ability.maxSP : currentProperty.costAmount);
                 break;
             case CostType.MANA:
-                ArcanaSystem.Instance.Use(currentProperty.AllInCost ? 100 : currentProperty.costAmount);
+                ArcanaSystem.Instance.Use(currentProperty.AllInCost ? ArcanaSystem.MAX_MANA : currentProperty.costAmount);
                 break;
         }
     }

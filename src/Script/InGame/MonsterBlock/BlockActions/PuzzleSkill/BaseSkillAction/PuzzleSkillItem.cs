@@ -84,7 +84,7 @@ public class PuzzleSkillItem : ISlotItem
                 break;
             case CostType.MANA:
                 Singleton<ArcanaSystem>.Instance.OnManaChange += OnTargetCostChanged;
-                OnTargetCostChanged(Singleton<ArcanaSystem>.Instance.CurrentMana, 100f);
+                OnTargetCostChanged(Singleton<ArcanaSystem>.Instance.CurrentMana, ArcanaSystem.MAX_MANA);
                 SkillEnabled = puzzleSkill.GetConsumptionAmount() <= Singleton<ArcanaSystem>.Instance.CurrentMana;
                 break;
         }

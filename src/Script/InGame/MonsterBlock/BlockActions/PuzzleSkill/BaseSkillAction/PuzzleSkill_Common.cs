@@ -177,7 +177,7 @@ public class PuzzleSkill_ManaPotion : BasePuzzleSkill
         {
             base.Run();
 
-            Singleton<ArcanaSystem>.Instance.GenerateMana((int)(100 * FillingRate));
+            Singleton<ArcanaSystem>.Instance.GenerateMana((int)(ArcanaSystem.MAX_MANA * FillingRate));
 
             SkillExecute();
         }
