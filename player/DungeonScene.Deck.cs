@@ -16,7 +16,7 @@ namespace Player
             var window = prep.GetComponent<UI_CanvasCameraPair>().PairCanvas.transform.GetChild(0);
             var deck = Build.Add<SelectedBlockListManager>("Deck", window, d =>
             {
-                d.PlayerMonsterDeck = Enumerable.Range(1, 7).Select(n =>
+                d.PlayerMonsterDeck = Enumerable.Range(1, BlockMonsterListDM.playerMonsterDeckSize).Select(n =>
                 {
                     var slot = Object.Instantiate(all.itemPrefab, d.transform);
                     slot.name = "Slot" + n;

@@ -20,7 +20,7 @@ public class DungeonNPCManager : Singleton<DungeonNPCManager>
     {
         playerMonsterDeck = Singleton<BlockMonsterListDM>.Instance.GetPlayerMonsterDeck();
 
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < BlockMonsterListDM.playerMonsterDeckSize; i++)
         {
             GameObject go = InstantiateCharacter(playerMonsterDeck[i].ToString());
             villagerList.Add(go.GetComponent<VilliageCharacterController>());
