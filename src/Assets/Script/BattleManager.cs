@@ -539,8 +539,7 @@ public class BattleManager : Singleton<BattleManager>
 
     public int GetComboBonusDamageRate(int comboCount)
     {
-        int calculatedRate = 20 * ComboBonusDamageCoefficient * comboCount + ComboBonusDamageAdder + 100;
-        return calculatedRate;
+        return 20 * ComboBonusDamageCoefficient * comboCount + ComboBonusDamageAdder + 100;
     }
 
     int attackCount;

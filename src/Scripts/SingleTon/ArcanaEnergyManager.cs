@@ -118,8 +118,7 @@ public class ArcanaEnergyManager : Singleton<ArcanaEnergyManager>
 		{
 			var nowTime = Singleton<ServerTimeUtils>.Instance.GetTime();
 			var diffTime = (nowTime - energy.LastEnergyCheckTime).TotalSeconds;
-			var remainRefillableEnergy = EnergyRefillTimeSec - Mathf.FloorToInt((float)(diffTime % EnergyRefillTimeSec));
-			return remainRefillableEnergy;
+			return EnergyRefillTimeSec - Mathf.FloorToInt((float)(diffTime % EnergyRefillTimeSec));
 		}
 		return EnergyRefillTimeSec;
 	}

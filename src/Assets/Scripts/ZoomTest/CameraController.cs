@@ -291,14 +291,12 @@ public class CameraController : Singleton<CameraController>
     /// </summary>
     public Vector3 MainUIPositionToWorldPosition(Vector3 mainUIPosition)
     {
-        var worldPos = GameViewCamera.GameCamera.ScreenToWorldPoint(MainUICamera.WorldToScreenPoint(mainUIPosition));
-        return worldPos;
+        return GameViewCamera.GameCamera.ScreenToWorldPoint(MainUICamera.WorldToScreenPoint(mainUIPosition));
     }
 
     public Vector3 WorldPositionToMainUIPosition(Vector3 worldPosition)
     {
-        var mainUIPos = MainUICamera.ScreenToWorldPoint(GameViewCamera.GameCamera.WorldToScreenPoint(worldPosition));
-        return mainUIPos;
+        return MainUICamera.ScreenToWorldPoint(GameViewCamera.GameCamera.WorldToScreenPoint(worldPosition));
     }
 
 
