@@ -285,14 +285,7 @@ public class PlayerDataManager : GameDatabase<PlayerLevelData, PlayerDataManager
         Debug.Log("스테이지 클리어 : " + stage_id + "/" + darkstar_count);
         if (!stageClearDataList.ContainsKey(stage_id) && GameDatabase<StageData, StageDataManager>.Instance.GetObject(stage_id) != null)
         {
-            StageClearData newData = new StageClearData();
-
-            newData.StageID = stage_id;
-            newData.IsCleared = false;
-            newData.HighScore = 0;
-            newData.EarnedDarkStarCount = 0;
-
-            stageClearDataList.Add(newData.StageID, newData);
+            stageClearDataList.Add(stage_id, new StageClearData { StageID = stage_id });
         }
         if (stageClearDataList.ContainsKey(stage_id))
         {
