@@ -102,7 +102,8 @@ public class HXCharacterController : MonoBehaviour
             Debug.LogWarning(gameObject.name + "캐릭터의 스파인 애니메이션이 설정되지 않음");
         }
 
-        StateNodeObject = transform.Find("States") != null ? transform.Find("States").gameObject : null;
+        Transform states = transform.Find("States");
+        StateNodeObject = states != null ? states.gameObject : null;
 
         if (StateNodeObject == null)
         {
