@@ -388,6 +388,10 @@ namespace Tests
             ToNextPuzzle(() => { });
             BattleManager.Instance.player.ability.currentSP = 10;
             var nbm = NextBlockManager.Instance;
+            nbm.ChangeCurrentNumbers(new[] { 2, 0, 0 });
+            Do("click GameUI/PuzzleSkillSlot1");   // a group of one: turned away with a toast, free, and the skill stays usable
+            Assert.Equal(new[] { 2, 0, 0 }, nbm.currentNumbers);
+            Assert.Equal(10f, BattleManager.Instance.player.ability.currentSP);
             nbm.ChangeCurrentNumbers(new[] { 2, 3, 4 });
             Do("click GameUI/PuzzleSkillSlot1");
             Assert.Equal(new[] { 3, 4 }, nbm.currentNumbers);

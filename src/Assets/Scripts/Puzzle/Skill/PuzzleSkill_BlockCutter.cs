@@ -22,6 +22,7 @@ public class PuzzleSkill_BlockCutter : BasePuzzleSkill {
 			else {
 				Debug.Log("2개 이상 블록 배열에만 사용 가능!");
 				Singleton<ToastPopupManager>.Instance.Show("현재 블록 배열이 2개 이상일때만 사용가능합니다.");
+				Cancel();
 			}
 		}
 	}
