@@ -256,6 +256,15 @@ namespace Tests
             Assert.Equal(("", 0f), (item.TextCoolDown.text, item.ImageCoolDown.fillAmount));
             ArcanaSystem.Instance.Use(ArcanaSystem.Instance.CurrentMana - 29);
             Assert.Equal(Color.gray, item.SlotItemImage.color);   // the cost can't be paid
+            Assert.DoesNotContain(ToastPopupManager.Instance.Popups, t => t.content.text == "마나가부족합니다.");   // no toast until a click
+            Do("click PlayManager/SkillManager/SkillSlotsParent/ItemSkill");
+            Assert.Contains(ToastPopupManager.Instance.Popups, t => t.content.text == "마나가부족합니다.");
+            item.GetSkill.currentProperty.costType = CostType.HP;
+            p.AbsoluteDamage(60);
+            float hp = p.CurrentHP;
+            Do("click PlayManager/SkillManager/SkillSlotsParent/ItemSkill");
+            Do("wait 3");
+            Assert.Equal(hp - 30 + p.maxHP * 0.3f, p.CurrentHP, 3);   // paid from HP
         }
 
         [Fact]

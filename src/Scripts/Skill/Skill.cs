@@ -120,7 +120,7 @@ public class Skill : MonoBehaviour
                 break;
 
             case CostType.HP:
-                caster.ability.UseSP(currentProperty.AllInCost ? caster.ability.maxHP - 1 : currentProperty.costAmount);
+                caster.ability.CurrentHP -= currentProperty.AllInCost ? caster.ability.maxHP - 1 : currentProperty.costAmount;
                 break;
             case CostType.SP:
                 caster.ability.UseSP(currentProperty.AllInCost ? caster.ability.maxSP : currentProperty.costAmount);
@@ -131,7 +131,7 @@ public class Skill : MonoBehaviour
         }
     }
 
-    public bool CheckCost()
+    public bool CheckCost(bool showToast = true)
     {
         bool check = false;
         if (PlayManager.Instance.currentState != GameState.PUZZLE)
@@ -163,7 +163,7 @@ public class Skill : MonoBehaviour
                 break;
         }
 
-        if ( !check )
+        if ( !check && showToast )
         {
             ToastPopupManager.Instance.NotEnoughToasts(currentProperty.costType);
         }

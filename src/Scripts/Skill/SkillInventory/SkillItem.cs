@@ -55,7 +55,7 @@ public class SkillItem : ISlotItem
 
     private void OnManaChange(float current, float max)
     {
-        if (!skill.CheckCost())
+        if (!skill.CheckCost(false))
         {
             SlotItemImage.color = Color.gray;
         }
