@@ -112,6 +112,12 @@ namespace Tests
             tween.Close();
             Assert.Null(Ui.Peek());
             Assert.True(sfx[(int)SFX.UI_CLOSE].isPlaying);
+            tween.DimImage = null;   // a window without a dim image slides in from its canvas's edge
+            Ui.AddUI(pair);
+            Do("wait 0.3");
+            Assert.NotEqual(Vector3.zero, tween.DialogObject.transform.localPosition);
+            Do("wait 0.6");
+            Assert.Equal(Vector3.zero, tween.DialogObject.transform.localPosition);
         }
 
         [Fact]

@@ -78,19 +78,20 @@ public class UI_WindowTweener : MonoBehaviour
             DialogObject.transform.DOComplete();
             if(TweenType == UIWIndowTweenType.MOVE_FROM)
             {
+                RectTransform area = (DimImage != null ? DimImage.transform : DialogObject.transform.parent) as RectTransform;
                 switch(AppearFromDir)
                 {
                     case UIWindowTweenDirection.Top:
-                        DialogObject.transform.DOLocalMoveY(DimImage.GetComponent<RectTransform>().rect.height, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
+                        DialogObject.transform.DOLocalMoveY(area.rect.height, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
                         break;
                     case UIWindowTweenDirection.Bottom:
-                        DialogObject.transform.DOLocalMoveY(-DimImage.GetComponent<RectTransform>().rect.height, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
+                        DialogObject.transform.DOLocalMoveY(-area.rect.height, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
                         break;
                     case UIWindowTweenDirection.Left:
-                        DialogObject.transform.DOLocalMoveX(-DimImage.GetComponent<RectTransform>().rect.width * 1.5f, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
+                        DialogObject.transform.DOLocalMoveX(-area.rect.width * 1.5f, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
                         break;
                     case UIWindowTweenDirection.Right:
-                        DialogObject.transform.DOLocalMoveX(DimImage.GetComponent<RectTransform>().rect.width * 1.5f, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
+                        DialogObject.transform.DOLocalMoveX(area.rect.width * 1.5f, OnAddedTweenDuration).From(true).SetEase(OnAddedEaseType).OnStart(() => {if(Initialized) Singleton<AudioManager>.Instance.PlaySFX(WindowOpenSFX); }).OnComplete(OnAppearComplete).SetDelay(0.2f);
                         break;
                     default : break;
                 }
